@@ -1,0 +1,10 @@
+using Valderel.Core.Forms;
+
+
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace Demat.View {
+  public partial class App:ValderelApplication {
+  }
+}

@@ -1,0 +1,241 @@
+using Demat.Business.BusinessObject.Interface.Audit;
+using Demat.View.Controls;
+using Demat.View.Extensions;
+using Demat.ViewModel;
+using Demat.ViewModel.ViewModels.Accueil;
+using Demat.ViewModel.ViewModels.Audit;
+using Plugin.InputKit.Shared.Controls;
+using SignaturePad.Forms;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using Xamarin.Forms;
+
+namespace Demat.View.Views.Audit
+{
+    public partial class FeuilleEngagementPage : DematContentPage, IFeuilleEngagementView, Valderel.Core.Navigation.IView
+    {
+        /// <summary>
+        /// Builds the toolbar buttons in code and shows any stored signatures. Everything after
+        /// InitializeComponent depends on the XAML providing a FeuilleEngagementViewModel as
+        /// BindingContext. With any other context the audit is not assigned and no buttons are
+        /// added.
+        /// </summary>
+        public FeuilleEngagementPage(IAudit audit)
+        {
+            InitializeComponent();
+            
+            var vm = BindingContext as FeuilleEngagementViewModel;
+           
+            if(vm != null)
+            {
+                vm.Audit = audit;
+
+                // The two toolbars each get their own button instances, because a view can have
+                // only one parent.
+                DematButton btnSupprimerSignature = new DematButton { Text = "Supprimer", TextColor = Color.White, BackgroundColor = Color.FromHex("#bf3737"), CornerRadius = 4, BorderWidth = 1, BorderColor = Color.FromHex("#bf3737"), Padding = new Thickness(5, 0, 5, 0) };
+                DematButton btnSupprimerSignature2 = new DematButton { Text = "Supprimer", TextColor = Color.White, BackgroundColor = Color.FromHex("#bf3737"), CornerRadius = 4, BorderWidth = 1, BorderColor = Color.FromHex("#bf3737"), Padding = new Thickness(5, 0, 5, 0) };
+                DematButton btnModiferSignature = new DematButton { Text = "Modifier", TextColor = Color.White, BackgroundColor = Color.FromHex("#e3bb44"), CornerRadius = 4, Padding = new Thickness(5, 0, 5, 0) };
+                DematButton btnModiferSignature2 = new DematButton { Text = "Modifier", TextColor = Color.White, BackgroundColor = Color.FromHex("#e3bb44"), CornerRadius = 4, Padding = new Thickness(5, 0, 5, 0) };
+                
+                btnModiferSignature.Clicked += ModifierSignatureClicked;
+                btnModiferSignature2.Clicked += ModifierSignature2Clicked;
+                btnSupprimerSignature.Clicked += SupprimerSignatureClicked;
+                btnSupprimerSignature2.Clicked += SupprimerSignature2Clicked;
+
+                sl_toolbar_exist.Children.Add(btnSupprimerSignature);
+                sl_toolbar_exist.Children.Add(btnModiferSignature);
+
+                sl_toolbar_exist2.Children.Add(btnSupprimerSignature2);
+                sl_toolbar_exist2.Children.Add(btnModiferSignature2);
+
+
+                // A null or empty byte array counts as "no signature", and the image keeps its
+                // XAML default. The stream factory wraps the audit's array each time it is called,
+                // so later changes to that array show up on reload.
+                if (audit.Signature1 != null)
+                {
+                    if (audit.Signature1.Length > 0)
+                    {
+                        ImgSignature.Source = ImageSource.FromStream(() => new MemoryStream(audit.Signature1));
+                       
+                    }
+                }
+                if (audit.Signature2 != null)
+                {
+                    if (audit.Signature2.Length > 0)
+                    {
+                        ImgSignature2.Source = ImageSource.FromStream(() => new MemoryStream(audit.Signature2));
+
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The "Modifier" handler for the first signature. It clears the current capture, closes
+        /// the popup and rebinds the image to the view model's signature.
+        /// </summary>
+        private async void ModifierSignatureClicked(object sender, EventArgs e)
+        {
+            var fpclient = BindingContext as FeuilleEngagementViewModel;
+            if (fpclient != null)
+            {
+                // The image is cleared first so the old signature is not shown while the popup is
+                // closed. The four signature properties are reset before PopAsync, so nothing from
+                // the previous capture remains afterwards.
+                ImgSignature.Source = "";
+                fpclient.ClientSignature = null;
+                fpclient.DemandeSignature = null;
+                fpclient.FaitSignature = null;
+                fpclient.FaitAccordSignature = null;
+                await NavigationExtension.PopupNavigation.PopAsync();
+                // FromStream takes a factory, so GetSignature is called each time the image loads,
+                // not once here. The image follows whatever the view model holds at that time.
+                ImgSignature.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+            }
+        }
+        private async void ModifierSignature2Clicked(object sender, EventArgs e)
+        {
+            var fpclient = BindingContext as FeuilleEngagementViewModel;
+            if (fpclient != null)
+            {
+                ImgSignature2.Source = "";
+                fpclient.ClientSignature = null;
+                fpclient.DemandeSignature = null;
+                fpclient.FaitSignature = null;
+                fpclient.FaitAccordSignature = null;
+                await NavigationExtension.PopupNavigation.PopAsync();
+                ImgSignature2.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+            }
+        }
+        /// <summary>
+        /// The "Supprimer" handler for the first signature. It asks for confirmation, then clears
+        /// the image and ClientSignature.
+        /// </summary>
+        private async void SupprimerSignatureClicked(object sender, EventArgs e)
+        {
+            var fpclient = BindingContext as FeuilleEngagementViewModel;
+            if (fpclient != null)
+            {
+                // The image and stored signature change only if the user confirms. Cancelling
+                // leaves both as they are.
+                bool canDelete = await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOKCancel("Validation", "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Confirmer", "Annuler");
+                if (canDelete)
+                {
+                    ImgSignature.Source = "";
+                    fpclient.ClientSignature = null;
+                }
+            }
+        }
+        private async void SupprimerSignature2Clicked(object sender, EventArgs e)
+        {
+            var fpclient = BindingContext as FeuilleEngagementViewModel;
+            if (fpclient != null)
+            {
+                bool canDelete = await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOKCancel("Validation", "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Confirmer", "Annuler");
+                if (canDelete)
+                {
+                    ImgSignature2.Source = "";
+                    // The second pad's delete clears DemandeSignature, while its validation writes
+                    // ClientSignature.
+                    fpclient.DemandeSignature = null;
+                }
+            }
+        }
+
+        private async void ValiderSignature_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                IReadOnlyList<SignaturePoint> lst = null;
+                lst = mySignaturePad.Points.ToList();
+                // More than 11 captured points are required before the pad is accepted. Fewer
+                // points, or any exception while reading the points or rendering the PNG, shows
+                // the same validation message and leaves the popup open.
+                if (lst.Count > 11)
+                {
+                    var fpclient = BindingContext as FeuilleEngagementViewModel;
+                    if (fpclient != null)
+                    {
+
+                        var sourceStream = await mySignaturePad.GetImageStreamAsync(SignatureImageFormat.Png);
+                        fpclient.ClientSignature = ReadFully(sourceStream);
+                        ImgSignature.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+                        // The popup is closed only after the image is stored and displayed. On the
+                        // failure paths it stays open so the user can sign again.
+                        await NavigationExtension.PopupNavigation.PopAsync();
+                    }
+                }
+                else
+                {
+                    await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+                }
+
+            }
+            catch (Exception ex)
+            {
+                await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+            }
+
+        }
+        private async void ValiderSignature2_Clicked(object sender, EventArgs e)
+        {
+            try
+            {
+                IReadOnlyList<SignaturePoint> lst = null;
+                lst = mySignaturePad2.Points.ToList();
+                if (lst.Count > 11)
+                {
+                    var fpclient = BindingContext as FeuilleEngagementViewModel;
+                    if (fpclient != null)
+                    {
+
+                        var sourceStream = await mySignaturePad2.GetImageStreamAsync(SignatureImageFormat.Png);
+                        // This pad's PNG is also stored in ClientSignature, the same property the
+                        // first pad writes to.
+                        fpclient.ClientSignature = ReadFully(sourceStream);
+                        ImgSignature2.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+                        await NavigationExtension.PopupNavigation.PopAsync();
+                    }
+                }
+                else
+                {
+                    await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+                }
+
+            }
+            catch (Exception ex)
+            {
+                await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+            }
+
+        }
+
+        /// <summary>
+        /// Copies the whole stream into a byte array in 16 KB chunks. Returns null when the input
+        /// is null, and an empty array when the stream has no bytes. The caller stores the result
+        /// as the signature as it is, so a null stream clears it.
+        /// </summary>
+        private static byte[] ReadFully(Stream input)
+        {
+            byte[] buffer = new byte[16 * 1024];
+            using (MemoryStream ms = new MemoryStream())
+            {
+                if (input != null)
+                {
+                    int read;
+                    while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+                    {
+                        ms.Write(buffer, 0, read);
+                    }
+                    return ms.ToArray();
+                }
+            }
+
+            return null;
+        }
+    }
+}

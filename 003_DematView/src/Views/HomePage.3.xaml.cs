@@ -1,0 +1,220 @@
+using Valderel.Core.Forms.Controls;
+using Valderel.Core.Forms.Navigation;
+using Valderel.Core.Forms.Properties;
+using Demat.Business.WebService;
+using Demat.View.Helpers;
+using Demat.ViewModel;
+using Demat.ViewModel.ViewModels;
+using Rg.Plugins.Popup.Extensions;
+using Rg.Plugins.Popup.Services;
+using System;
+using System.Threading.Tasks;
+using Demat.View.Views.Audit;
+using Application = Xamarin.Forms.Application;
+using ValderelApplication = Valderel.Core.Forms.ValderelApplication;
+using Valderel.Core.Navigation;
+using Xamarin.Forms;
+
+namespace Demat.View.Views
+{
+    [Navigation]
+	public partial class HomePage : Controls.DematContentPage, IHomeView
+    {
+        byte NumberOfTaps { get; set; }
+        DateTime? LastTap { get; set; }
+
+        Task IView.EndEditAsync()
+        {
+            return base.EndEditAsync();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The flag is consumed here, so the menu colours are reset once per request rather
+            // than on every appearance.
+            if (VMLocator.ResetAppVM._resetApp)
+            {
+                ChangerCouleurMenuAsync();
+                VMLocator.ResetAppVM._resetApp = false;
+            }
+        }
+
+        protected override async Task AnimeMenuAsync(Frame frame)
+        {
+            // The frame starts transparent before it becomes visible, so it never flashes at full
+            // opacity before the fade.
+            frame.Opacity = 0;
+            frame.IsVisible = true;
+            // The one-millisecond move puts the frame at its offset at once, and only the fade is
+            // seen.
+            await frame.TranslateTo(0, 10, 1);
+            await frame.FadeTo(1, 50);
+        }
+
+        private async void ChangerCouleurMenuAsync()
+        {
+            frame_mod_elevage.BackgroundColor = Color.White;
+            frame_mod_biosec.BackgroundColor = Color.White;
+            frame_mod_chauffeur.BackgroundColor = Color.White;
+            frame_mod_da.BackgroundColor = Color.White;
+            frame_mod_lpf.BackgroundColor = Color.White;
+        }
+
+        private async void MenuElevageFrame_Tapped(object sender, EventArgs e)
+        {
+            await PopupNavigation.Instance.PopAsync();
+        }
+
+        private async void MenuExitFrame_Tapped(object sender, EventArgs args)
+        {
+            QuestionResult result = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo,
+                                            FormsResources.ConfirmationFermeture);
+            if (result == QuestionResult.Yes)
+            {
+                NavigationService.Instance.Close();
+            }
+        }
+
+        private async void MenuLogoTap_Tapped(ValderelRadioButton prod, ValderelRadioButton preprod, ValderelRadioButton dev)
+        {
+            // The admin popup is closed first so the alert below is not shown behind it.
+            await PopupNavigation.Instance.PopAsync();
+
+            // These defaults apply when no button is checked, so the server falls back to
+            // production rather than staying unchanged.
+            string url = "https://www.server.example/bdporcprod/";
+            string serveur = "Production";
+
+            if (prod.Checked)
+            {
+                url = "https://www.server.example/bdporcprod/";
+                serveur = "Production";
+            }
+            else if (preprod.Checked)
+            {
+                url = "https://www.server.example/bdporcpreprod_v4/";
+                serveur = "Préproduction";
+            }
+            else if (dev.Checked)
+            {
+                url = "https://dev.server.example/WebService/";
+                serveur = "Développement";
+            }
+
+            // The new URL is set before the alert, so it is already in use while the message is on
+            // screen.
+            WebServiceBaseResource.UrlServeur = url;
+            await ValderelApplication.Current.MainPage.DisplayAlert("Avertissement", "Passage sur le serveur de " + serveur, "Ok");
+        }
+
+        private async void RefreshDemat_Tapped(object sender, EventArgs e)
+        {
+            // Only Android and iOS open a store page. On other platforms the tap does nothing.
+            switch (Device.RuntimePlatform)
+            {
+                case Device.Android:
+                    Device.OpenUri(new Uri("market://details?id=com.example.demat"));
+                    break;
+                case Device.iOS:
+                    Device.OpenUri(new Uri("itms-apps://itunes.apple.com/app/com.example.demat"));
+                    break;
+            }
+        }
+
+        //Admin parameter url
+        private async void MenuLogo_Tapped(object sender, EventArgs e)
+        {
+            // A gap of one second or more restarts the count at 1, so only a run of taps each
+            // under a second apart can reach the popup. The first tap ever has no LastTap and
+            // falls through to the increment below.
+            if (LastTap != null && !((DateTime.Now - (DateTime)LastTap).TotalMilliseconds < 1000))
+            {
+                NumberOfTaps = 1;
+                LastTap = DateTime.Now;
+            }
+            else if (NumberOfTaps == 9)
+            {
+                string dev = "Développement";
+                string preprod = "Préproduction";
+                string prod = "Production";
+
+                ValderelRadioButton _prod = new ValderelRadioButton { Text = dev, Checked = false };
+                ValderelRadioButton _preprod = new ValderelRadioButton { Text = preprod, Checked = false };
+                ValderelRadioButton _dev = new ValderelRadioButton { Text = prod, Checked = false };
+
+                // Exactly one button is pre-checked from the current URL. Any URL other than these
+                // two matches goes to the final branch.
+                if (WebServiceBaseResource.UrlServeur == "https://dev.server.example/WebService/")
+                {
+                    _prod.Checked = true;
+                }
+                else if (WebServiceBaseResource.UrlServeur == "https://www.server.example/bdporcpreprod_v4/")
+                {
+                    _preprod.Checked = true;
+                }
+                else
+                {
+                    _dev.Checked = true;
+                }
+
+                PopupView popupPage = new PopupView();
+
+                ValderelRadioButtonGroup test = new ValderelRadioButtonGroup
+                {
+                    Children =
+                    {
+                        _prod,
+                        _preprod,
+                        _dev
+                    }
+                };
+
+                AddComment(test, popupPage, _prod, _preprod, _dev);
+
+                await PopupNavigation.Instance.PushAsync(popupPage);
+
+                NumberOfTaps = 0;
+                LastTap = null;
+            }
+            else
+            {
+                NumberOfTaps += 1;
+                LastTap = DateTime.Now;
+            }
+        }
+
+        private async void Label_Tapped(object sender, EventArgs e)
+        {
+            // The profile popup needs the home view model, and nothing is shown when the binding
+            // context is of another type or null.
+            HomeViewModel viewmodel = BindingContext as HomeViewModel;
+
+            if (viewmodel != null)
+            {
+                if (viewmodel.IsPopupVisible)
+                {
+
+                    try
+                    {
+
+                        // The same view model is passed to the constructor and set as the binding
+                        // context, so the commands and the bindings share one instance.
+                        PopupProfilPage popupPage = new PopupProfilPage(viewmodel.SelectionnerSiteCommand, viewmodel.ValiderNouvelleConnexionCommand, viewmodel)
+                        {
+                            BindingContext = viewmodel
+
+                        };
+
+                        await this.Navigation.PushPopupAsync(popupPage);
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+
+                }
+            }
+        }
+    }
+}

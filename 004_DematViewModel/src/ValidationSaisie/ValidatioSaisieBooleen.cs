@@ -1,0 +1,42 @@
+using Valderel.Core.Extensions;
+using Demat.ViewModel.Properties;
+using Demat.Business.Referentiel;
+
+namespace Demat.ViewModel.ValidationSaisie
+{
+    public class ValidatioSaisieBooleen : ValidationSaisieBase
+    {
+        public override bool ValiderValeurSaisie()
+        {
+            if (!base.ValiderValeurSaisie())
+                return false;
+
+            MessageErreur = string.Empty;
+            ValeurInvalide = false;
+            return true;
+		}
+
+        public override object ObtenirValeur()
+        {
+            // An unset or non-boolean value reads as false.
+            if (ValeurSaisie is bool)
+            {
+                bool val = (bool)ValeurSaisie;
+                return val;
+            }
+
+            return false;
+        }
+
+        public override bool ChampRenseigne()
+        {
+            // A boolean equal to its default counts as not filled in; any other non-null value
+            // counts as filled.
+            if (ValeurSaisie is bool)
+            {
+                return !EstValeurParDefaut();
+            }
+            return ValeurSaisie != null;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace Valderel.Core.Forms.Controls
+{
+    /// <summary>
+    /// Behaves exactly as Button; it adds no members.
+    /// </summary>
+    public class ValderelSystemButton : Button
+    {
+    }
+}
