@@ -275,6 +275,12 @@ namespace Demat.Business.Properties {
             }
         }
         
+        public static string MajGroupement {
+            get {
+                return ResourceManager.GetString("MajGroupement", resourceCulture);
+            }
+        }
+        
         public static string MajGroupements {
             get {
                 return ResourceManager.GetString("MajGroupements", resourceCulture);
