@@ -3,7 +3,6 @@ using Demat.Business.BusinessService.Interface;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Valderel.Core.BusinessObject;
-using Valderel.Core.Mobile;
 using Newtonsoft.Json;
 using SQLite;
 using System;

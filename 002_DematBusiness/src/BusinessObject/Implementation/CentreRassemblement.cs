@@ -2,7 +2,6 @@ using Demat.Business.BusinessObject.Interface;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using Valderel.Core.BusinessObject;
-using Valderel.Core.Mobile;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 

@@ -1,0 +1,12 @@
+using Valderel.Core.BusinessObject;
+
+namespace Demat.Business.BusinessObject.Interface
+{
+    /// <summary>
+    /// Trajet.
+    /// </summary>
+    public interface ITrajet : IBusinessObject
+    {
+
+    }
+}
