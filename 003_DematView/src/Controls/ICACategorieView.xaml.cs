@@ -168,7 +168,7 @@ namespace Demat.View.Controls
                 // just added.
                 var currentRow = rowCount - 1;
                 var column = 1;
-                if (questionReponse.Question.Type == TypeQuestion.Boolean || questionReponse.Question.Type == TypeQuestion.Numeric)
+                if (questionReponse.Question.Type == TypeQuestion.Booleen || questionReponse.Question.Type == TypeQuestion.Entier)
                 {
                     // A label longer than 25 characters makes the control column size to its
                     // content and gives the label the rest. This changes the columns for every row
@@ -189,7 +189,7 @@ namespace Demat.View.Controls
                 } else
                 {
                     column = sousQuestionColumn;
-                    if (questionReponse.Question.Type == TypeQuestion.MultipleText
+                    if (questionReponse.Question.Type == TypeQuestion.Commentaire
                         || questionReponse.Question.Type == TypeQuestion.Date)
                     {
                         if (questionReponse.Question.Libelle != null)
@@ -294,7 +294,7 @@ namespace Demat.View.Controls
             }
 
             View element;
-            if (questionReponse.Question.Type == TypeQuestion.Text)
+            if (questionReponse.Question.Type == TypeQuestion.Texte)
             {
                 element = new Entry();
                 if (questionReponse.Question.Libelle != null)
@@ -302,7 +302,7 @@ namespace Demat.View.Controls
                     ((Entry) element).Placeholder = questionReponse.Question.Libelle;
                 }
                 element.SetBinding(Entry.TextProperty, new Binding("ValeurSaisie"));
-            } else if (questionReponse.Question.Type == TypeQuestion.MultipleText)
+            } else if (questionReponse.Question.Type == TypeQuestion.Commentaire)
             {
                 element = new DematEditor();
                 element.SetBinding(Editor.TextProperty, new Binding("ValeurSaisie"));
@@ -315,7 +315,7 @@ namespace Demat.View.Controls
                 };
                 element.SetBinding(ValderelDateEntry.TextProperty, new Binding("ValeurSaisie"));
             }
-            else if (questionReponse.Question.Type == TypeQuestion.Boolean)
+            else if (questionReponse.Question.Type == TypeQuestion.Booleen)
             {
                 element = new Switch()
                 {
@@ -375,7 +375,7 @@ namespace Demat.View.Controls
                 error.HorizontalOptions = LayoutOptions.Center;
                 error.WidthRequest = _dateEntryWidthRequest;
             }
-            else if (questionReponse.Question.Type == TypeQuestion.Numeric || questionReponse.Question.Type == TypeQuestion.Boolean)
+            else if (questionReponse.Question.Type == TypeQuestion.Entier || questionReponse.Question.Type == TypeQuestion.Booleen)
             {
                 error.HorizontalOptions = LayoutOptions.End;
                 // The width matches the input's width request (80 for numeric entries, 150 for

@@ -218,7 +218,7 @@ namespace Demat.View.Controls
                 // their message under column 0, and other types span the full width.
                 var currentColumn = 1;
 
-                if (questionReponse.Question.Type == TypeQuestion.Booleen || questionReponse.Question.Type == TypeQuestion.Numerique)
+                if (questionReponse.Question.Type == TypeQuestion.Booleen || questionReponse.Question.Type == TypeQuestion.Entier)
                 {
                     // A long label switches the column widths for the whole grid, not just this
                     // row. The change is never undone for later rows.
@@ -235,7 +235,7 @@ namespace Demat.View.Controls
                 {
                     currentColumn = nbColumn;
 
-                    if (questionReponse.Question.Type == TypeQuestion.Date || questionReponse.Question.Type == TypeQuestion.LongTexte)
+                    if (questionReponse.Question.Type == TypeQuestion.Date || questionReponse.Question.Type == TypeQuestion.Commentaire)
                     {
                         if (questionReponse.Question.Libelle != null)
                         {
@@ -289,7 +289,7 @@ namespace Demat.View.Controls
                     Margin = Device.RuntimePlatform == Device.iOS ? new Thickness(0) : new Thickness(0, 5, 0, 0)
                 };
             }
-            else if (questionReponse.Question.Type == TypeQuestion.Alerte)
+            else if (questionReponse.Question.Type == TypeQuestion.Avertissement)
             {
                 return new Frame
                 {
@@ -324,7 +324,7 @@ namespace Demat.View.Controls
                 }
                 questionReponseView.SetBinding(Entry.TextProperty, nameof(QuestionReponse.ValeurSaisie));
             }
-            else if (questionReponse.Question.Type == TypeQuestion.LongTexte)
+            else if (questionReponse.Question.Type == TypeQuestion.Commentaire)
             {
                 questionReponseView = new DematEditor();
                 questionReponseView.SetBinding(Editor.TextProperty, nameof(QuestionReponse.ValeurSaisie));
@@ -339,7 +339,7 @@ namespace Demat.View.Controls
                 questionReponseView = new Switch { HorizontalOptions = estSousQuestion ? LayoutOptions.Center : LayoutOptions.End };
                 questionReponseView.SetBinding(Switch.IsToggledProperty, nameof(QuestionReponse.ValeurSaisie));
             }
-            else if (questionReponse.Question.Type == TypeQuestion.Image)
+            else if (questionReponse.Question.Type == TypeQuestion.Photo)
             {
                 questionReponseView = new DematPictureEditor { Margin = new Thickness(0, 5, 0, 0), HorizontalOptions = estSousQuestion ? LayoutOptions.Center : LayoutOptions.End };
                 questionReponseView.SetBinding(DematPictureEditor.ImageDataProperty, nameof(QuestionReponse.ValeurSaisie));
@@ -364,7 +364,7 @@ namespace Demat.View.Controls
 
         void AddErrorMessage(QuestionReponse questionReponse, Grid grid, int column, int columnSpan, int currentRow, ref int rowCount)
         {
-            if (questionReponse.Question.Type == TypeQuestion.Titre || questionReponse.Question.Type == TypeQuestion.Alerte)
+            if (questionReponse.Question.Type == TypeQuestion.Titre || questionReponse.Question.Type == TypeQuestion.Avertissement)
             {
                 return;
             }
@@ -388,7 +388,7 @@ namespace Demat.View.Controls
                 messageErreur.HorizontalOptions = LayoutOptions.Center;
                 messageErreur.WidthRequest = _dateEntryWidthRequest;
             }
-            else if (questionReponse.Question.Type == TypeQuestion.Numerique || questionReponse.Question.Type == TypeQuestion.Booleen)
+            else if (questionReponse.Question.Type == TypeQuestion.Entier || questionReponse.Question.Type == TypeQuestion.Booleen)
             {
                 messageErreur.HorizontalOptions = LayoutOptions.End;
                 messageErreur.WidthRequest = _entryWidthRequest;

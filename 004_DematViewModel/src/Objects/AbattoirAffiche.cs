@@ -61,7 +61,7 @@ namespace Demat.ViewModel.Objects
         /// implement IBusinessObject or the constructor throws InvalidCastException. The third base
         /// argument is always null for an abattoir.
         /// </summary>
-        public AbattoirAffiche (IAbattoir abattoir, bool modifiable, ICommand modifierCommand) : base(((IBusinessObject)abattoir).ID, abattoir.Nom, null, modifiable, modifierCommand)
+        public AbattoirAffiche (IAbattoir abattoir, bool modifiable = false, ICommand modifierCommand = null) : base(((IBusinessObject)abattoir).ID, abattoir.Nom, null, modifiable, modifierCommand)
         {
             CreerAdresseComplete(abattoir.Adresse, abattoir.CodePostal, abattoir.Commune);
         }

@@ -56,7 +56,7 @@ namespace Demat.ViewModel.Objects
 
             // For any other order type, Destination and Groupement stay null and GroupementAffiche
             // stays false.
-            if (bonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Enlevement)
+            if (bonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Abattoir)
             {
                 IAbattoir abattoir = null;
                 if (bonEnlevement.IDSiteDechargement != null)

@@ -58,7 +58,7 @@ namespace Demat.ViewModel.Objects
                 var categoriesQuestions = await ParametrageService.GetQuestionsICAAsync(bonEnlevement.TypeBonEnlevement);
 
                 // The last argument is true only for removal slips of type Normal.
-                categoriesQuestionsICA.AddRange(CategorieICA.CreerQuestionsReponsesParCategorie(categoriesQuestions, reponsesQuestionsICA, bonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Normal));
+                categoriesQuestionsICA.AddRange(CategorieICA.CreerQuestionsReponsesParCategorie(categoriesQuestions, reponsesQuestionsICA, bonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Abattoir));
             }
 
             var sb = new StringBuilder();

@@ -45,7 +45,7 @@ namespace Demat.ViewModel.Objects
 
         public int SaisieDchChauffeur { get; protected set; }
 
-        public GroupementAffiche(IGroupement groupement, bool modifiable, ICommand modifierCommand)
+        public GroupementAffiche(IGroupement groupement, bool modifiable = false, ICommand modifierCommand = null)
             : base(groupement.ID, groupement.Nom, groupement.Commune, modifiable, modifierCommand)
         {
             InterdictionChauffeur = groupement.InterdictionChauffeur;

@@ -110,7 +110,7 @@ namespace Demat.ViewModel.Objects
             // Only one of Poids and Tatouage is created, by slip type: Achat builds Poids, Vente
             // builds Tatouage, and any other type leaves both null, so bound views must tolerate a
             // null field.
-            if (typeBonEnlevement == TypeBonEnlevement.Achat)
+            if (typeBonEnlevement == TypeBonEnlevement.Transfert)
             {
                 // A missing pig type counts as weight not required, and the weight field is then
                 // hidden as well as optional.
@@ -126,7 +126,7 @@ namespace Demat.ViewModel.Objects
                 };
                 this.Poids.FieldValueChanged += (s, e) => RaiseFieldValueChangedEvent(e);
             }
-            else if (typeBonEnlevement == TypeBonEnlevement.Vente)
+            else if (typeBonEnlevement == TypeBonEnlevement.Abattoir)
             {
                 this.Tatouage = new ValidationSaisieTexte
                 {

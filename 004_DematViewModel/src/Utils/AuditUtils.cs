@@ -464,7 +464,7 @@ namespace Demat.ViewModel.Utils
                 }
                 else
                 {
-                    viewModel.Audit.Etat = EtatAudit.CREATION;
+                    viewModel.Audit.Etat = EtatAudit.EnAttenteEnvoi;
                 }
 
                 await BusinessServices.AuditService.SaveAsync(viewModel.Audit);

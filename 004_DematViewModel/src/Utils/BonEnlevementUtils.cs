@@ -334,7 +334,7 @@ namespace Demat.ViewModel.Utils
 			}
 			else
 			{
-				return TypeBonEnlevement.Standard;
+				return TypeBonEnlevement.Transfert;
 			}
 		}
 		#endregion

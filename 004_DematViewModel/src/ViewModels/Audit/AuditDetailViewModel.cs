@@ -577,7 +577,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                     // kept locally; when it returns true, it is removed with its children.
                     if (!await WebServices.AuditWebService.DeleteAuditAsync(identifiant, CryptographyUtils.Decrypt(password), Audit, this))
                     {
-                        Audit.Etat = EtatAudit.Supprime;
+                        Audit.Etat = EtatAudit.EnAttenteSuppression;
                         await BusinessServices.AuditService.SaveAsync(Audit);
                     }
                     else

@@ -79,7 +79,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // The displayed list is emptied first so that results from the last visit are not
             // shown while the recent slips load.
             BonsEnlevementHistoriqueAffiches = new List<DetailBonEnlevement>();
-            _bonsEnlevementHistorique = await BusinessServices.BonEnlevementService.GetRecentsBonsEnlevementAsync(SiteChargement.ID, TypeBonEnlevement.Classique);
+            _bonsEnlevementHistorique = await BusinessServices.BonEnlevementService.GetRecentsBonsEnlevementAsync(SiteChargement.ID, TypeBonEnlevement.Abattoir);
 
             BonsEnlevementHistoriqueAffiches = await DetailBonEnlevement.CreerListeAsync(_bonsEnlevementHistorique, SiteChargement, estBonsEnlevementHistorique: true);
         }
@@ -179,7 +179,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 // The reused slip may come from a different loading site, so it is moved onto the
                 // current one.
                 BonEnlevement.IDSiteChargement = SiteChargement.ID;
-                BonEnlevement.Etat = EtatBonEnlevement.Saisi;
+                BonEnlevement.Etat = EtatBonEnlevement.EnCreation;
                 // The reused slip is dated now and has no send date, so it counts as a new slip
                 // that has not been sent yet.
                 BonEnlevement.DateCreation = DateTime.Now;

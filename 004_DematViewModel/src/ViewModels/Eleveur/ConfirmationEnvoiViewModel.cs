@@ -93,7 +93,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 					BonEnlevement.DateEnvoi = DateHeureEnvoi;
 				}
 				else
-					BonEnlevement.Etat = EtatBonEnlevement.Complete;
+					BonEnlevement.Etat = EtatBonEnlevement.EnAttenteEnvoi;
 			}
 		}
 	}

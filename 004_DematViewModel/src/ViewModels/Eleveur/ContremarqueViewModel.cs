@@ -122,7 +122,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // numbering before anything else reads it.
             if (!String.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
             {
-                UpdateNumeroEtape(TypeBonEnlevement.Magicien, true);
+                UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }
                         
             _listeIdASupprimer = new List<int>();

@@ -83,7 +83,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // Tmp_BestiauxRepresentatif slip type.
             if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
             {
-                UpdateNumeroEtape(TypeBonEnlevement.Tmp_BestiauxRepresentatif, true);
+                UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }
 
             IList<IBonEnlevementDemarcheQualite> demarchesQualiteBE = await BonEnlevementDemarcheQualiteService.FindAllByBonEnlevementAndSiteAsync(BonEnlevement.ID, SiteChargement.ID);

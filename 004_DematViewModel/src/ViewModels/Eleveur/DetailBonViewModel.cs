@@ -116,13 +116,13 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
       switch (this.EtatBonEnlevement)
       {
-        case EtatBonEnlevement.ACompleter:
+        case EtatBonEnlevement.Annonce:
           this.TitrePage = Resources.DetailBonsEnlevementACompleter;
           break;
-        case EtatBonEnlevement.EnCoursSaisie:
+        case EtatBonEnlevement.EnCreation:
           this.TitrePage = Resources.DetailBonsEnlevementEnCoursSaisie;
           break;
-        case EtatBonEnlevement.Envoyes:
+        case EtatBonEnlevement.Envoye:
           this.TitrePage = Resources.DetailBonsEnlevementEnvoyes;
           break;
         case EtatBonEnlevement.ICAACompleter:
@@ -173,7 +173,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
       // The target screen depends on the listed status. Slips being entered resume at the step
       // that follows type selection; slaughterhouse and transfer slips take different routes.
-      if (this.EtatBonEnlevement == EtatBonEnlevement.EnCoursSaisie)
+      if (this.EtatBonEnlevement == EtatBonEnlevement.EnCreation)
       {
         // A slip being entered whose type is neither slaughterhouse nor transfer causes no
         // navigation.
@@ -186,7 +186,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
           NavigationService.Navigate(typeof(ISiteDechargementView), false, this.SiteChargement, bonEnlevement);
         }
       }
-      else if (this.EtatBonEnlevement == EtatBonEnlevement.ACompleter)
+      else if (this.EtatBonEnlevement == EtatBonEnlevement.Annonce)
       {
         // Slips to complete and sent slips both open the animal count screen.
         NavigationService.Navigate(typeof(INombreAnimauxView), false, this.SiteChargement, bonEnlevement);
@@ -195,7 +195,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
       {
         NavigationService.Navigate(typeof(IICAView), false, this.SiteChargement, bonEnlevement);
       }
-      else if (this.EtatBonEnlevement == EtatBonEnlevement.Envoyes)
+      else if (this.EtatBonEnlevement == EtatBonEnlevement.Envoye)
       {
         NavigationService.Navigate(typeof(INombreAnimauxView), false, this.SiteChargement, bonEnlevement);
       }

@@ -165,7 +165,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         public override async void OnViewOpened(Valderel.Core.Navigation.IView view)
         {
             var bonsEnlevements = await BonEnlevementService.FindAll();
-            var bonsEnlevementsTermines = bonsEnlevements.Where(be => be.Etat == EtatBonEnlevement.Termine);
+            var bonsEnlevementsTermines = bonsEnlevements.Where(be => be.Etat == EtatBonEnlevement.EnAttenteEnvoi);
             // Where() never returns null, so the null check always passes. With no slips the count
             // is 0 and the plain sync icon is shown.
             int nbBonsEnlevement = (bonsEnlevementsTermines != null) ? bonsEnlevementsTermines.Count() : 0;

@@ -113,7 +113,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         /// <summary>
         /// Etat Bon Enlevement Envoye
         /// </summary>
-        public EtatBonEnlevement EtatBonEnlevementEnvoye { get; } = EtatBonEnlevement.Finalisee;
+        public EtatBonEnlevement EtatBonEnlevementEnvoye { get; } = EtatBonEnlevement.Envoye;
         
         private int _nombreBonsEnCoursSaisie;
         /// <summary>
@@ -134,7 +134,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         /// <summary>
         /// Etat Bon Enlevement EnCours Saisie
         /// </summary>
-        public EtatBonEnlevement EtatBonEnlevementEnCoursSaisie { get; } = EtatBonEnlevement.EnCoursSaisie;
+        public EtatBonEnlevement EtatBonEnlevementEnCoursSaisie { get; } = EtatBonEnlevement.EnCreation;
 
         private int _nombreBonsACompleter;
         /// <summary>
@@ -155,7 +155,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         /// <summary>
         /// Etat Bon Enlevement A Completer
         /// </summary>
-        public EtatBonEnlevement EtatBonEnlevementACompleter { get; } = EtatBonEnlevement.Controlee;
+        public EtatBonEnlevement EtatBonEnlevementACompleter { get; } = EtatBonEnlevement.Annonce;
 
 
         private int _nombreBonsICAACompleter;
@@ -177,7 +177,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         /// <summary>
         /// Etat Bon Enlevement ICA A Completer
         /// </summary>
-        public EtatBonEnlevement EtatBonEnlevementICAACompleter { get; } = EtatBonEnlevement.ICA;
+        public EtatBonEnlevement EtatBonEnlevementICAACompleter { get; } = EtatBonEnlevement.ICAACompleter;
 
         private int _nombreTotalBons;
         /// <summary>
@@ -348,7 +348,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // still waiting to be sent. It is a separate tally from the four per-state counters,
             // and it reads every slip from the local store. It is not filtered by SiteChargement,
             // so slips of other sites are counted too.
-            var enlevementEnAttente = (await BonEnlevementService.FindAll()).Where(be => be.Etat == EtatBonEnlevement.EnAttente);
+            var enlevementEnAttente = (await BonEnlevementService.FindAll()).Where(be => be.Etat == EtatBonEnlevement.EnAttenteEnvoi);
             if(enlevementEnAttente != null)
                 NombreBonEnlevementEnAttente = enlevementEnAttente.Count();
             

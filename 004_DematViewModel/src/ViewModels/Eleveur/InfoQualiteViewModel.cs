@@ -102,7 +102,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // collection type. Substring needs at least two characters, so a one-character ID
             // would throw here.
             if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
-                UpdateNumeroEtape(TypeBonEnlevement.Collecte, true);
+                UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
 
 
             DateAujourdhui = DateTime.Today.Date;

@@ -100,14 +100,14 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // A discharge site whose code starts with "99" moves the slip onto the groupement step
             // numbering, whatever its type.
             if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0,2) == "99")
-                UpdateNumeroEtape(TypeBonEnlevement.GROUPEMENT, true);
+                UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
 
             // The pig-type query is started here and awaited only at the end, so it runs while the
             // lots are loading.
-            var typesPorcTask = BusinessServices.TypePorcService.GetByTypeBonEnlevementAsync(TypeMouvementPorcs.Eleveur);
+            var typesPorcTask = BusinessServices.TypePorcService.GetByTypeBonEnlevementAsync(TypeMouvementPorcs.ADepecer);
             SaisieValide = false;
             _listeIdASupprimer = new List<int>();
-            bool estBonEnlevementAbattoir = BonEnlevement.TypeBonEnlevement == TypeBonEnlevement.ABATTOIR;
+            bool estBonEnlevementAbattoir = BonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Abattoir;
             LibelleColonne3 = estBonEnlevementAbattoir ? Resources.Tatouage : Resources.PoidsTotal;
             IList<ILot> lots = await BusinessServices.LotService.FindWithTypePorcByBonEnlevementAsync(BonEnlevement.ID);
             LotsAffiches = new ObservableCollection<LotAffiche>(LotAffiche.CreerListe(lots, BonEnlevement.TypeBonEnlevement));
@@ -150,11 +150,11 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
         protected override void AllerPagePrecedente()
         {
-            if (Equals(BonEnlevement.TypeBonEnlevement, TypeBonEnlevement.GROUPEMENT))
+            if (Equals(BonEnlevement.TypeBonEnlevement, TypeBonEnlevement.Transfert))
             {
                 NavigationService.Navigate(typeof (IGroupementView), false, new object[] {SiteChargement, BonEnlevement});
             }
-            else if (Equals(BonEnlevement.TypeBonEnlevement, TypeBonEnlevement.ABATTOIR))
+            else if (Equals(BonEnlevement.TypeBonEnlevement, TypeBonEnlevement.Abattoir))
             {
                 NavigationService.Navigate(typeof (IUsagerAbatteurView), false, new object[] {SiteChargement, BonEnlevement, false});
             }

@@ -141,14 +141,14 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     try
                     {
                         // Vérifier son état avant de faire l'appel au Webservice
-                        if (BonEnlevement.Etat == EtatBonEnlevement.ValidationDefinitiveEtPDFCree ||
-                            BonEnlevement.Etat == EtatBonEnlevement.ValidationDefinitiveSansPDF ||
-                            BonEnlevement.Etat == EtatBonEnlevement.Valide)
+                        if (BonEnlevement.Etat == EtatBonEnlevement.ValideAbattoir ||
+                            BonEnlevement.Etat == EtatBonEnlevement.SaisieEleveurEtChauffeur ||
+                            BonEnlevement.Etat == EtatBonEnlevement.Envoye)
                         {
                             // The state is set before the call so the web service receives the
                             // slip marked Supprimee. If the remote call fails, this same state is
                             // what gets saved locally in the finally block.
-                            BonEnlevement.Etat = EtatBonEnlevement.Supprimee; // l'objet envoyé au WS n'est pas modifié mais il est envoyé avec l'état Supprimer
+                            BonEnlevement.Etat = EtatBonEnlevement.EnAttenteSuppression; // l'objet envoyé au WS n'est pas modifié mais il est envoyé avec l'état Supprimer
                             // Supprimer le bon d'enlèvement cloud si non brouillon. Si brouillon supprimé que en local.
                             suppressionDistant = await BonEnlevementWebService.SupprimerAsync(BonEnlevement, SiteChargement.IDM, null, this);
                         }
@@ -230,7 +230,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             {
                 // An unloading site whose identifier starts with "99" switches the step numbering
                 // to the transfer-and-closed-slaughterhouse case.
-                UpdateNumeroEtape(TypeBonEnlevement.TransfertEtAbattoirFerme, true);
+                UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }
 
             #region Récupération des lots, des réponses ICA, des démarches qualité

@@ -310,7 +310,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
             base.OnViewOpened(view);
             SaisieValide = false;
-            UpdateNumeroEtape(TypeBonEnlevement.EnlevementVolailles, false);
+            UpdateNumeroEtape(TypeBonEnlevement.Transfert, false);
 
             BackButtonText = (BonEnlevement == null) ? Resources.Annuler : Resources.Retour;
 
@@ -514,9 +514,9 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             if (BonEnlevement == null)
             {
                 BonEnlevement = BusinessServices.BonEnlevementService.CreateObject();
-                BonEnlevement.Etat = EtatBonEnlevement.EnCoursDeSaisie;
+                BonEnlevement.Etat = EtatBonEnlevement.EnCreation;
                 BonEnlevement.DateCreation = DateTime.Now;
-                BonEnlevement.TypeBonEnlevement = TypeBonEnlevement.EnlevementVolailles;
+                BonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Transfert;
                 BonEnlevement.IDSiteChargement = SiteChargement?.ID;
                 BonEnlevement.CodePaysSiteChargement = SiteChargement?.CodePays;
                 BonEnlevement.IDBdPorcSiteChargement = SiteChargement?.IDM;

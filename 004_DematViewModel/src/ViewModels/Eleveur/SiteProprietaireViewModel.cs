@@ -465,7 +465,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             if (this.BonEnlevement == null)
             {
                 this.BonEnlevement = BusinessServices.BonEnlevementService.CreateObject();
-                this.BonEnlevement.Etat = EtatBonEnlevement.Brouillon;
+                this.BonEnlevement.Etat = EtatBonEnlevement.EnCreation;
                 this.BonEnlevement.DateCreation = DateTime.Now;
                 this.BonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
                 this.BonEnlevement.IDSiteChargement = this.SiteChargement.ID;

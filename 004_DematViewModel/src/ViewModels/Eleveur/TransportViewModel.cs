@@ -178,7 +178,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement)
                 && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
             {
-                UpdateNumeroEtape(TypeBonEnlevement.EleveurAbattoir, true);
+                UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }
 
             // A null flag is treated as false, so a slip with no answer yet opens on the carrier

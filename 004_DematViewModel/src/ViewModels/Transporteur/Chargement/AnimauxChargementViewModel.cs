@@ -97,7 +97,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             SaisieValide = false;
 
             // Récupération de la liste des types de porcs
-            TypesPorc = await TypePorcService.GetByTypeBonEnlevementAsync(TypeMouvementPorcs.ChargementVersTransporteur);
+            TypesPorc = await TypePorcService.GetByTypeBonEnlevementAsync(TypeMouvementPorcs.ADepecer);
 
             // Récupération des lots en base de données
             await ObtenirLots();
@@ -147,7 +147,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
                 // pour le même site que l'étape
                 IList<IBonEnlevement> bonsEnlevementSite = null;
 
-                if (Etape.TypeSite == TypeSite.Eleveur)
+                if (Etape.TypeSite == TypeSite.Elevage)
                 {
                     // Récupération des BE disponibles sur le site de chargement (élevage)
                     bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementAsync(
@@ -155,12 +155,12 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
                         RemoteEtatBonEnlevement.ATransporter,
                         Etape.CodePaysSite);
                 }
-                else if (Etape.TypeSite == TypeSite.Cooperative)
+                else if (Etape.TypeSite == TypeSite.CentreRassemblement)
                 {
                     // Récupération des BE disponibles au point de rassemblement
                     bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementParCentreRassemblementAsync(Etape.IDBdPorcSite, RemoteEtatBonEnlevement.ATransporter);
                 }
-                else if (Etape.TypeSite == TypeSite.Negoce)
+                else if (Etape.TypeSite == TypeSite.Camion)
                 {
                     // Récupération des BE disponibles au point de rassemblement
                     bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementParCentreRassemblementAsync(Etape.NomImmatriculationSite, RemoteEtatBonEnlevement.ATransporter);
@@ -325,7 +325,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
 
                 // Trading orders go to the slaughterhouse choice; other types go to the unloading
                 // site choice.
-                if (_beACompleter.TypeBonEnlevement == TypeBonEnlevement.Negoce)
+                if (_beACompleter.TypeBonEnlevement == TypeBonEnlevement.Abattoir)
                 {
                     NavigationService.Navigate(typeof(IAbattoirView), false, siteChargement, _beACompleter);
                 }
@@ -350,7 +350,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             var bonEnlevementSite = await BonEnlevementService.FindFirstByIDEtapeChargementAsync(Etape.ID);
 
             // Récupération des informations du BE - lorsque l'étape est un élevage
-            if (Etape.TypeSite == TypeSite.Eleveur)
+            if (Etape.TypeSite == TypeSite.Elevage)
             {
                 // On a farm the lot is pre-filled with the site identifier and the step's order;
                 // on other sites the driver enters them.
@@ -403,7 +403,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
                 IBonEnlevement bonEnlevement = BonEnlevementService.CreateObject();
 
                 bonEnlevement.Etat = EtatBonEnlevement.Transporte;
-                bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Negoce;
+                bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
                 bonEnlevement.DateCreation = DateTime.Now;
                 bonEnlevement.IDBdPorcSiteChargement = bonEnlevementSite.Key;
 
@@ -443,7 +443,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             foreach (LotSaisiChauffeur lot in LotsSaisisChauffeur.Where(l => l.EstSelectionne && l.Nombre == null && l.TypePorc != null && l.IDBonEnlevement is int))
             {
                 INombre nombre = NombreService.CreateObject();
-                nombre.Type = TypeNombre.SaisieChauffeur;
+                nombre.Type = TypeNombre.Chauffeur;
                 nombre.IDBonEnlevement = lot.IDBonEnlevement.Value;
                 nombre.IDTypePorc = ((ITypePorc)lot.TypePorc.ValeurSaisie).ID;
 
@@ -512,7 +512,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             }
 
             // Proposition de compléter le BE avec l'éleveur lorsque l'élevage n'a qu'un seul BE transporté
-            if (Etape.TypeSite == TypeSite.Eleveur && listeBonEnlevement.Count == 1 && listeBonEnlevement[0].Etat == EtatBonEnlevement.Transporte)
+            if (Etape.TypeSite == TypeSite.Elevage && listeBonEnlevement.Count == 1 && listeBonEnlevement[0].Etat == EtatBonEnlevement.Transporte)
             {
                 try
                 {

@@ -171,15 +171,15 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 					{
 						bonEnlevement.DateHeureEtapeChargement = Etape.DateHeureEtape;
 
-						if (Etape.TypeSite == TypeSite.ElevageCollectif)
+						if (Etape.TypeSite == TypeSite.Camion)
 						{
 							bonEnlevement.IdentifiantEtapeChargement = Etape.NomImmatriculationSite;
-							bonEnlevement.TypeLieuEtape = TypeLieuEtape.ElevageCollectif;
+							bonEnlevement.TypeLieuEtape = TypeLieuEtape.Camion;
 						}
-						else if (Etape.TypeSite == TypeSite.ElevageIndividuel)
+						else if (Etape.TypeSite == TypeSite.CentreRassemblement)
 						{
 							bonEnlevement.IdentifiantEtapeChargement = Etape.IDBdPorcSite;
-							bonEnlevement.TypeLieuEtape = TypeLieuEtape.ElevageIndividuel;
+							bonEnlevement.TypeLieuEtape = TypeLieuEtape.CentreAllotement;
 
 							// Ajouter 1 minute à l'heure de chargement pour éviter l'erreur
 							// "La date de l'étape est antérieure ou égale à l'étape précédente".
@@ -226,7 +226,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 						if (Etape.TypeSite == TypeSite.Abattoir)
 						{
 							bonEnlevement.SiteDechargementInconnu = false;
-							bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Interne;
+							bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
 						}
 						else
 						{
@@ -257,15 +257,15 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 					}
 					else
 					{
-						if (Etape.TypeSite == TypeSite.ElevageCollectif)
+						if (Etape.TypeSite == TypeSite.Camion)
 						{
 							bonEnlevement.IdentifiantEtape = Etape.NomImmatriculationSite;
-							bonEnlevement.TypeLieuEtape = TypeLieuEtape.ElevageCollectif;
+							bonEnlevement.TypeLieuEtape = TypeLieuEtape.Camion;
 						}
-						else if (Etape.TypeSite == TypeSite.ElevageIndividuel)
+						else if (Etape.TypeSite == TypeSite.CentreRassemblement)
 						{
 							bonEnlevement.IdentifiantEtape = Etape.IDBdPorcSite;
-							bonEnlevement.TypeLieuEtape = TypeLieuEtape.ElevageIndividuel;
+							bonEnlevement.TypeLieuEtape = TypeLieuEtape.CentreAllotement;
 						}
 
 						bonEnlevement.DateHeureEtape = Etape.DateHeureEtape;

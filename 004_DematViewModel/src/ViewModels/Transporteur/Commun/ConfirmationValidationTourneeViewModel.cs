@@ -151,13 +151,13 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 // failed send changes only its state.
                 if (Envoye.Value) // Envoi complet
                 {
-                    Tournee.Etat = EtatTournee.EnregistreeEnvoyee;
-                    Tournee.Type = TypeTournee.Validee;
+                    Tournee.Etat = EtatTournee.Envoyee;
+                    Tournee.Type = TypeTournee.Realisee;
                     Tournee.DateHeureEnvoi = DateHeureEnvoi;
                 }
                 else // Envoi incomplet
                 {
-                    Tournee.Etat = EtatTournee.EnregistreePasEnvoyee;
+                    Tournee.Etat = EtatTournee.EnAttenteEnvoi;
                 }
                     await BusinessServices.TourneeService.SaveAsync(Tournee);
             }

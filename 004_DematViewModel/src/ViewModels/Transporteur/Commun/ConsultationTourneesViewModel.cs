@@ -75,7 +75,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
         {
             base.OnViewOpened(view);
             var businessService = TourneeService;
-            var tournees = await businessService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Demat, new List<EtatTournee> { EtatTournee.REC, EtatTournee.PRE });
+            var tournees = await businessService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Realisee, new List<EtatTournee> { EtatTournee.EnAttenteValidation, EtatTournee.EnCours });
             // Items are added to the list after it is assigned, so bindings only see the change if
             // they read the list again; a fresh list replaces the previous one on every opening.
             this.TourneesAffichees = new List<TourneeAffichee>();

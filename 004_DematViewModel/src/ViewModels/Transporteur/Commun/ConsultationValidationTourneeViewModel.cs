@@ -38,7 +38,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         // A handling stop that is already confirmed cannot be reopened; every
                         // other stop opens its location screen with this view as the return
                         // target.
-                        if (etape.Type != TypeEtape.MANUT || etape.Etat != EtatEtape.CONFIRMEE)
+                        if (etape.Type != TypeEtape.MANUT || etape.Etat != EtatEtape.Termine)
                         {
                             NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, etape, typeof(IConsultationValidationTourneeView));
                         }
@@ -175,12 +175,12 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 
             var bonsEnAttenteEnvoi = 0;
             var bonsEnAttenteEnvoiCount = await BusinessServices.BonEnlevementService.FindAll();
-            var bonsEnAttente = bonsEnAttenteEnvoiCount.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EN_ATTENTE_ENVOI);
+            var bonsEnAttente = bonsEnAttenteEnvoiCount.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi);
             if (bonsEnAttente != null)
                 bonsEnAttenteEnvoi = bonsEnAttente.Count();
 
             // The round's state sets the starting value; pending slips can only turn it off below.
-            EstValidable = Tournee.Etat == EtatTournee.MODIFIABLE;
+            EstValidable = Tournee.Etat == EtatTournee.EnAttenteValidation;
 
             
             // Pending slips block validation whether or not the device is online.
@@ -213,11 +213,11 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         // validation is re-enabled only if none remain and the round is still
                         // MODIFIABLE.
                         bonsEnAttenteEnvoiCount = await BusinessServices.BonEnlevementService.FindAll();
-                        bonsEnAttente = bonsEnAttenteEnvoiCount.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EN_ATTENTE_ENVOI);
+                        bonsEnAttente = bonsEnAttenteEnvoiCount.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi);
                         if (bonsEnAttente != null)
                             bonsEnAttenteEnvoi = bonsEnAttente.Count();
 
-                        if (bonsEnAttenteEnvoi == 0 && Tournee.Etat == EtatTournee.MODIFIABLE)
+                        if (bonsEnAttenteEnvoi == 0 && Tournee.Etat == EtatTournee.EnAttenteValidation)
                             EstValidable = true;
                     }
                 }

@@ -340,7 +340,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     if (Tournee == null)
                     {
                         //Recuperation de sa tournée du jour ou la plus récente s'il n'a pas de tournée du jour.
-                        IList<ITournee> searchResultTournee = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Planifiee, new List<EtatTournee>() { EtatTournee.Confirmee, EtatTournee.EnCours });
+                        IList<ITournee> searchResultTournee = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Realisee, new List<EtatTournee>() { EtatTournee.EnCours, EtatTournee.EnCours });
 
                         //S'il y a des tournees
                         if (searchResultTournee.Count > 0)
@@ -381,7 +381,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         else
                         {
                             //sinon il n'a pas de tournee planifiee donc on teste si il a une tournee previsionnelle
-                            IList<ITournee> searchResultTournees = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Previsionnelle, new List<EtatTournee>() { EtatTournee.Confirmee, EtatTournee.EnCours });
+                            IList<ITournee> searchResultTournees = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Previsionnelle, new List<EtatTournee>() { EtatTournee.EnCours, EtatTournee.EnCours });
 
                             if (searchResultTournees.Count > 0)
                             {
@@ -670,7 +670,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     // Planned rounds in the confirmed, in-progress or finished state linked to
                     // this truck are deleted with it, after a second confirmation; answering No
                     // cancels the whole deletion.
-                    IList<ITournee> listTournee = await TourneeService.FindByCamionTypeAndEtatsAsync(camionAffiche.ID, TypeTournee.Planifiee, new List<EtatTournee>() { EtatTournee.Confirmee, EtatTournee.EnCours, EtatTournee.Terminee });
+                    IList<ITournee> listTournee = await TourneeService.FindByCamionTypeAndEtatsAsync(camionAffiche.ID, TypeTournee.Realisee, new List<EtatTournee>() { EtatTournee.EnCours, EtatTournee.EnCours, EtatTournee.EnAttenteValidation });
 
                     if (listTournee.Count > 0)
                     {
@@ -831,13 +831,13 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 
             // Confirmed rounds are fetched as well, but only closed ones count as waiting to be
             // sent.
-            IList<ITournee> lstTourneesAEnvoyer = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Planifiee, new List<EtatTournee>() { EtatTournee.Confirmee, EtatTournee.Cloturee });
+            IList<ITournee> lstTourneesAEnvoyer = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Realisee, new List<EtatTournee>() { EtatTournee.EnCours, EtatTournee.EnAttenteEnvoi });
 
-            nbTourneeEnAttenteSync = lstTourneesAEnvoyer.Count(tournee => tournee.Etat == EtatTournee.Cloturee);
+            nbTourneeEnAttenteSync = lstTourneesAEnvoyer.Count(tournee => tournee.Etat == EtatTournee.EnAttenteEnvoi);
 
             IList<IBonEnlevement> lstBesAEnvoyer = await BonEnlevementService.FindAll();
             // Pickup slips count as waiting once finished.
-            IEnumerable<IBonEnlevement> lstBucket = lstBesAEnvoyer.Where(be => be.Etat == EtatBonEnlevement.Terminee);
+            IEnumerable<IBonEnlevement> lstBucket = lstBesAEnvoyer.Where(be => be.Etat == EtatBonEnlevement.EnAttenteEnvoi);
             if (lstBucket != null)
             {
                 nbBeEnAttenteSync = lstBucket.Count();

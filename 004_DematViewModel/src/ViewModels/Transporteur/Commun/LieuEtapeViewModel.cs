@@ -511,8 +511,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 Tournee.IDChauffeur = BusinessServices.SettingsService.Identifiant;
                 // Camion must be set when no tour exists yet.
                 Tournee.IDCamion = Camion.ID;
-                Tournee.Type = TypeTournee.Entree;
-                Tournee.Etat = EtatTournee.Non_debutee;
+                Tournee.Type = TypeTournee.Realisee;
+                Tournee.Etat = EtatTournee.EnCours;
                 Tournee.DateHeureCreation = DateTime.Now;
                 await BusinessServices.TourneeService.SaveAsync(Tournee);
             }
@@ -523,15 +523,15 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 Etape = BusinessServices.EtapeService.CreateObject();
                 Etape.IDTournee = Tournee.ID;
                 Etape.Type = TypeEtape;
-                Etape.Etat = EtatEtape.En_cours;
+                Etape.Etat = EtatEtape.EnCours;
                 Etape.DateHeurePrevu = DateTime.Now;
                 Etape.DateHeureEtape = Etape.DateHeurePrevu;
                 Etape.CamionVideAvant = false;
                 Etape.CamionVideApres = false;
                 // Adding a step puts the tour back to not started and saves it.
-                if (Tournee.Etat != EtatTournee.Non_debutee)
+                if (Tournee.Etat != EtatTournee.EnCours)
                 {
-                    Tournee.Etat = EtatTournee.Non_debutee;
+                    Tournee.Etat = EtatTournee.EnCours;
                     await BusinessServices.TourneeService.SaveAsync(Tournee);
                 }
                 if (Tournee.Etapes == null)
@@ -586,7 +586,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             try
             {
                 // Si l'on est en chargement, alors on supprime le BE s'il a déjà été créé afin d'en créer un nouveau
-                if (TypeEtape == TypeEtape.Chargement && Etape.TypeSite == TypeSite.Site)
+                if (TypeEtape == TypeEtape.Chargement && Etape.TypeSite == TypeSite.Elevage)
                 {
                     // Any slip already tied to this loading step is deleted first. Re-choosing a
                     // place on the same step therefore replaces its slip instead of adding a
@@ -604,7 +604,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         taskRegistered = true;
 
                         // Si l'étape est en chargement, alors on récupère le premier bon enlevement disponible pour ce site, quelque soit le numéro de tournée 
-                        if (TypeEtape == TypeEtape.Chargement && Etape.TypeSite == TypeSite.Site)
+                        if (TypeEtape == TypeEtape.Chargement && Etape.TypeSite == TypeSite.Elevage)
                         {
                             // The first lookup is by site alone, whatever the tour. The second, by
                             // tour, step, planned time and site, runs only if the first returns
@@ -625,7 +625,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             }
             finally
             {
-                if (TypeEtape == TypeEtape.Chargement && Etape.TypeSite == TypeSite.Site)
+                if (TypeEtape == TypeEtape.Chargement && Etape.TypeSite == TypeSite.Elevage)
                 {
                     // Ligne de BE hors réseau
                     if (bonEnlevement == null)
@@ -634,10 +634,10 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         // site fields. It is taken when the lookup found nothing or threw.
                         bonEnlevement = BusinessServices.BonEnlevementService.CreateObject();
                         bonEnlevement.Etat = EtatBonEnlevement.Absent;
-                        bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Chargement;
+                        bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Inconnu;
                         bonEnlevement.DateCreation = DateTime.Now;
 
-                        if (Etape.TypeSite == TypeSite.Site)
+                        if (Etape.TypeSite == TypeSite.Elevage)
                         {
                             bonEnlevement.IDBdPorcSiteChargement = Etape.IDBdPorcSite;
                             bonEnlevement.NomImmatriculationSiteChargement = Etape.NomImmatriculationSite;
@@ -674,9 +674,9 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 // This only changes the type on the in-memory object, and nothing saves it here.
                 // For an unloading step, bonEnlevement is always null at this point, because only
                 // the loading branch fills it.
-                if (TypeEtape == TypeEtape.Dechargement && Etape.TypeSite == TypeSite.Site && bonEnlevement != null)
+                if (TypeEtape == TypeEtape.Dechargement && Etape.TypeSite == TypeSite.Elevage && bonEnlevement != null)
                 {
-                    bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Dechargement;
+                    bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Transfert;
                 }
 
                 if (taskRegistered) UnregisterAsyncTask(task);

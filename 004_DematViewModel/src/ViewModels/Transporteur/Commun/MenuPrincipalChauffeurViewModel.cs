@@ -109,12 +109,12 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 			{
 				// Loading and unloading share the same step screen, and TypeEtape selects the kind
 				// of step being entered.
-				NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, Camion, TypeEtape.CHARGEMENT, typeof(IMenuPrincipalChauffeurView));
+				NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, Camion, TypeEtape.Chargement, typeof(IMenuPrincipalChauffeurView));
 			});
 
 			SaisirDechargementCommand = new RelayCommand(() =>
 			{
-				NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, Camion, TypeEtape.DECHARGEMENT, typeof(IMenuPrincipalChauffeurView));
+				NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, Camion, TypeEtape.Dechargement, typeof(IMenuPrincipalChauffeurView));
 			});
 
 			ConsulterTourneesPrevisionnellesCommand = new RelayCommand(() =>
@@ -130,7 +130,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 				{
 					// Only collection routes that are still upcoming or validated count. If none
 					// exists, nothing is deleted, even when Tournee is set.
-					var liTournees = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.COLLECTE, new List<EtatTournee>() { EtatTournee.EN_DEVENIR, EtatTournee.VALIDEE });
+					var liTournees = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Realisee, new List<EtatTournee>() { EtatTournee.EnCours, EtatTournee.EnAttenteValidation });
 					if (liTournees.Count > 0)
 					{
 						var liBonEnlevementsTournee = await BonEnlevementService.FindByIDTourneeAsync(Tournee.ID);
@@ -206,7 +206,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 
 			// The query is started before the steps are loaded and awaited only at the end, so the
 			// two reads overlap.
-			var liTournees = TourneeService.FindByChauffeurAndTypeAsync(SettingsService.Identifiant, TypeTournee.TRANSPORT);
+			var liTournees = TourneeService.FindByChauffeurAndTypeAsync(SettingsService.Identifiant, TypeTournee.Previsionnelle);
 
 			if (Tournee != null)
 			{
@@ -217,12 +217,12 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 				{
 					// When several steps are in progress, the lowest Ordre is offered for
 					// resuming.
-					var etapeEncours = liEtapes.Where(e => e.Etat == EtatEtape.EN_COURS).OrderBy(e => e.Ordre).FirstOrDefault();
+					var etapeEncours = liEtapes.Where(e => e.Etat == EtatEtape.EnCours).OrderBy(e => e.Ordre).FirstOrDefault();
 					if (etapeEncours != null)
 					{
-						string actionEtape = etapeEncours.Type == TypeEtape.CHARGEMENT ? Resources.Chargement.ToLower() : Resources.Dechargement.ToLower();
+						string actionEtape = etapeEncours.Type == TypeEtape.Chargement ? Resources.Chargement.ToLower() : Resources.Dechargement.ToLower();
 						string nomSite = string.IsNullOrEmpty(etapeEncours.NomImmatriculationSite) ? etapeEncours.IDBdPorcSite : etapeEncours.NomImmatriculationSite;
-						string message = string.Format(Tournee.Type == TypeTournee.TRANSPORT
+						string message = string.Format(Tournee.Type == TypeTournee.Previsionnelle
 								? Resources.RecuperationEtapePrevue
 								: Resources.RecuperationEtapeEnCours, actionEtape, nomSite);
 
@@ -230,7 +230,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 						{
 							NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, etapeEncours, typeof(IMenuPrincipalChauffeurView));
 						}
-						else if (Tournee.Type == TypeTournee.COLLECTE)
+						else if (Tournee.Type == TypeTournee.Realisee)
 						{
 							liEtapes.Remove(etapeEncours);
 							await EtapeService.DeleteByIDAsync(etapeEncours.ID);
@@ -246,7 +246,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 					}
 					// Unloading is allowed only once the route has at least one loading step. This
 					// is checked after any step removal above.
-					SaisieDechargementAutorisee = liEtapes.Where(e => e.Type == TypeEtape.CHARGEMENT).Count() > 0;
+					SaisieDechargementAutorisee = liEtapes.Where(e => e.Type == TypeEtape.Chargement).Count() > 0;
 				}
 			}
 

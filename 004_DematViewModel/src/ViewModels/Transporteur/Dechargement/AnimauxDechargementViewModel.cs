@@ -129,13 +129,13 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
                             AllerPagePrecedente();
                             return;
                         }
-                        if (bon.TypeBonEnlevement == TypeBonEnlevement.BillonPorc && Etape.TypeSite == TypeSite.Elevage)
+                        if (bon.TypeBonEnlevement == TypeBonEnlevement.Transfert && Etape.TypeSite == TypeSite.Elevage)
                         {
                             await MessageService.Instance.DisplayInfoMessageAsync("Vous avez récupérer un bon de type abattoir et avez sélectionner une destination de type élevage", "Erreur");
                             AllerPagePrecedente();
                             return;
                         }
-                        if (bon.TypeBonEnlevement == TypeBonEnlevement.ElevageAbattoir && Etape.TypeSite == TypeSite.Abattoir)
+                        if (bon.TypeBonEnlevement == TypeBonEnlevement.Abattoir && Etape.TypeSite == TypeSite.Abattoir)
                         {
                             await MessageService.Instance.DisplayInfoMessageAsync("Vous avez récupérer un bon de type élevage et avez sélectionner une destination de type abattoir", "Erreur");
                             AllerPagePrecedente();
@@ -158,7 +158,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
             {
                 // First throws if a selected lot's slip is not among the stored slips.
                 var bon = bons.First(b => b.ID == id);
-                if (bon.TypeBonEnlevement == TypeBonEnlevement.ElevageAbattoir)
+                if (bon.TypeBonEnlevement == TypeBonEnlevement.Abattoir)
                 {
                     if (bon.IDGroupement == null && bon.ElevageIndependant != true)
                         bonsSelectionnes.Add(bon);

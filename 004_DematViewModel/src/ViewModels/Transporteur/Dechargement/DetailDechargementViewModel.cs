@@ -233,7 +233,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 		{
 			// An empty truck ends the tour in DechargementVide; otherwise it returns to
 			// Chargement.
-			Tournee.Etat = CamionVide.Value == true ? EtatTournee.DechargementVide : EtatTournee.Chargement;
+			Tournee.Etat = CamionVide.Value == true ? EtatTournee.EnAttenteValidation : EtatTournee.EnCours;
 			await BusinessServices.TourneeService.SaveAsync(Tournee);
 
 			if (DateHeureChauffeur != null)
