@@ -1,4 +1,3 @@
-using Valderel.Core.Properties;
 
 namespace Valderel.Core.Ioc
 {

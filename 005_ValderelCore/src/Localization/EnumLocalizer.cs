@@ -40,7 +40,7 @@ namespace Valderel.Core.Localization
             return result;
         }
 
-        public static string LocalizeValue(object value)
+        public static string LocalizeValue(this object value)
         {
             if (value == null)
             {

@@ -34,7 +34,7 @@ namespace Valderel.Core.Utils {
         /// Case-insensitive; blank text gives null, and any other unrecognised text throws
         /// InvalidCastException.
         /// </summary>
-        public static Boolean? ConvertToBool(string text) {
+        public static Boolean? ConvertToBool(this string text) {
             if (StringUtils.Equals(text, "true") || StringUtils.Equals(text, "1")) {
                 return true;
             }

@@ -16,7 +16,7 @@ namespace Valderel.Core.Collections
         {
             var items = await provider.GetItemsAsync(null);
             var itemsTexts = items.Select(i => i.ToString()).ToList();
-            var indexSelectionnes = await MessageService.Instance.SelectItemsAsync(Resources.ChoixTextesAInserer, itemsTexts, title: provider.Caption);
+            var indexSelectionnes = await MessageService.Instance.SelectItemsAsync(Resources.ChoixTextesAInserer, itemsTexts, null, provider.Caption);
             if (indexSelectionnes != null)
             {
                 // With empty or whitespace text, the selection replaces it without asking.

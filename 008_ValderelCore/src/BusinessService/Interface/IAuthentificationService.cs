@@ -16,6 +16,6 @@ namespace Valderel.Core.BusinessService.Interface
         /// <summary>
         /// Appelle l'interface d'auth0. Retourne un token en cas de réussite, ou null.
         /// </summary>
-        Task<Valderel.Core.Model.Auth0Token> Auth0LoginAsync(String domain, String clientId, String scope, Core.Model.Auth0Token currentToken);
+        Task<Auth0Token> Auth0LoginAsync(String domain, String clientId, String scope, Auth0Token currentToken);
     }
 }

@@ -1,4 +1,3 @@
-using Valderel.Core.Model.Activit2.Messaging;
 using System;
 
 namespace Valderel.Core.BusinessService.Interface
