@@ -9,7 +9,7 @@ using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.Helpers;
 using Demat.Business.WebService;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Valderel.Core.Dao;
 using Microsoft.Azure.Mobile.Analytics;
 using Newtonsoft.Json.Linq;

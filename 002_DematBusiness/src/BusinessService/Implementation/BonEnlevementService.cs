@@ -8,7 +8,6 @@ using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService.Interface;
 
 using Valderel.Core.Dao;
-using Demat.Helpers.Constants;
 using Valderel.Core.BusinessObject;
 
 namespace Demat.Business.BusinessService.Implementation

@@ -6,8 +6,6 @@ using System.Net.Http;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Valderel.Core.Dao;
-using Valderel.Core.Helpers;
-using Valderel.Core.Services.Rest;
 using Valderel.Core.Utils;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.BusinessObject.Interface;

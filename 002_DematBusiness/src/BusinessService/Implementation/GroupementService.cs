@@ -1,9 +1,7 @@
-using Demat.Business.AppData;
 using Demat.Business.BusinessObject.Implementation;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService.Interface;
 using Valderel.Core.Dao;
-using Valderel.Core.Helper;
 using SQLite;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Demat.Business.BusinessObject.Implementation;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService.Interface;
-using Demat.Business.ExternalAccess;
 using Valderel.Core.Dao;
 using System;
 using System.Collections.Generic;

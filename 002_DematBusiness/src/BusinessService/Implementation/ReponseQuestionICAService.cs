@@ -7,7 +7,6 @@ using Demat.Business.BusinessObject.Implementation;
 using Demat.Business.BusinessService.Interface;
 using Valderel.Core.Dao;
 using System.Linq.Expressions;
-using Demat.Business.BusinessMessage;
 
 
 namespace Demat.Business.BusinessService.Implementation

@@ -4,27 +4,29 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight;
+using Newtonsoft.Json.Linq;
+using Plugin.Connectivity;
 using Valderel.Core;
 using Valderel.Core.Async;
 using Valderel.Core.BusinessObject;
 using Valderel.Core.Exceptions;
 using Valderel.Core.Utils;
+using Demat.Business.BusinessObject.Implementation;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService.Interface;
-using Demat.Business.BusinessService.Interface.PortcTelematique;
 using Demat.Business.Dao;
-using Demat.Business.Dao.Object;
-using Demat.Business.ModelAccessor.Interface;
+using Demat.Business.Helpers;
 using Demat.Business.Properties;
-using Demat.Business.TechnicalService;
+using Demat.Business.WebService;
 using Demat.Business.WebService.Converter;
 using Demat.Business.WebService.Object;
 using Demat.Business.WebService.Object.Audit;
-using Demat.Business.WebService.Proxy;
+using Demat.Business.WebService.Service.Implementation;
 
 #endregion
 
@@ -138,572 +140,796 @@ namespace Demat.Business.BusinessService.Implementation
 
         #region ISyncService
 
-        #region Synchronisation Initiale et totale
-
-        public async Task<string> SynchronizeAsync(bool syncForcee, string utilisateur = null,
-            string password = null, IAsyncTaskCaller asyncTaskCaller = null)
+        /// <summary>
+        ///     Synchronize all on startup
+        /// </summary>
+        public async Task<string> SynchronizeAsync(bool syncForcee, string utilisateur = null, string password = null, IAsyncTaskCaller asyncTaskCaller = null)
         {
-            String error = String.Empty;
+            // Returned unchanged when the sync is skipped, when connectivity is missing or when
+            // the server reply carries no "message" field.
+            string message = string.Empty;
 
-            Boolean ICAMiseAJour = BusinessServices.ParametrageService.DataIsUpToDate(BoolTypeDonnee.ReferentielICA);
-            DateTime? ICAMiseAJourLe = null;
+            // Re-entrancy guard shared with the background overload: a second call while either
+            // sync runs returns an empty string at once. The flag is a plain field with no lock,
+            // so two threads can both pass this check.
+            if (_inSynchronize)
+            {
+                return string.Empty;
+            }
 
             try
             {
-                // While this flag is set, CheckDatabaseAsync leaves the description and the task
-                // registration to the calling sync.
                 _inSynchronize = true;
 
-                Boolean synchronize = false;
+                IsBusy = true;
+                Description = Valderel.Core.Properties.Resources.ChargementEnCours;
 
-                // The warning buffer is recreated only for a non-forced run. A forced run appends
-                // to the existing buffer and skips this when it is null.
-                if (!syncForcee)
+                _messageAvertissement = new StringBuilder();
+
+                JObject json = null;
+
+                // Defaults to today, so with no stored date, or one that does not parse, the
+                // server is only contacted when syncForcee is true.
+                DateTime dateHeureDerniereSynchroLocale = DateTime.Today;
+
+                await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
+
+                DateTime dateHeureDerniereSynchro;
+                // Blocks on .Result and calls the service twice; a fault surfaces as
+                // AggregateException, which the catch below turns into an empty string.
+                if (BusinessServices.ParametrageAppliService.GetDateHeureDerniereSynchroAsync().Result != null && DateTime.TryParse(BusinessServices.ParametrageAppliService.GetDateHeureDerniereSynchroAsync().Result.Valeur,out dateHeureDerniereSynchro))
                 {
-                    synchronize = !BusinessServices.ParametrageService.DataIsUpToDate(BoolTypeDonnee.Initialisation);
-                    _messageAvertissement = new StringBuilder();
-                }
-                else
-                {
-                    synchronize = true;
+                    dateHeureDerniereSynchroLocale = dateHeureDerniereSynchro;
                 }
 
-                if (BusinessServices.BusinessInitialisation.Current != null)
+                // At most one authentication per calendar day unless forced: a stored date other
+                // than today triggers it, a date in the past or future alike.
+                if (syncForcee || dateHeureDerniereSynchroLocale != DateTime.Today)
                 {
-                    BusinessServices.BusinessInitialisation.Current.SynchronizationLaunched();
-                }
-
-                if (synchronize)
-                {
-                    Description = LocalResources.SynchroniserEnCours;
-                    MobileLogAccessor.LogMetric("Synchronisation.Initiale.Demarree", 0);
-                    if ((syncForcee) && (null != _messageAvertissement))
+                    if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this)
                     {
-                        _messageAvertissement.Append(LocalResources.SyncForcee);
-                        MobileLogAccessor.LogMetric("Synchronisation.Initiale.Forcee", 0);
+                        asyncTaskCaller.RegisterAsyncTask(this);
                     }
 
-                    await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
-
-                    BusinessServices.ConnectionService.SetConfiguration();
-
-                    try
+                    if (CrossConnectivity.Current.IsConnected)
                     {
-                        if (System.Diagnostics.Debugger.IsAttached)
+                        bool annulerSynchro = false;
+
+                        // Blocking .Result, so a failed request raises AggregateException and
+                        // skips the credential clearing below.
+                        string resultAuthJson = WebServices.UtilisateurWebService.AuthentifierAsync(utilisateur, password, false, asyncTaskCaller).Result;
+                        if (!string.IsNullOrEmpty(resultAuthJson))
                         {
-                            Description = LocalResources.SynchroniserEnCours;
-                        } else
-                        {
-                            using ( Valderel.Core.TechnicalService.Injection.PowerManagement.HoldingPowerConfig(PowerState.KeepScreenAwake) ) {
-                                Description = LocalResources.SynchroniserEnCours;
+                            // Every stored parameter, including the sync date and the modules, is
+                            // wiped before the reply is checked, so a refused login also leaves no
+                            // stored date and the next startup authenticates again.
+                            await BusinessServices.ParametrageAppliService.DeleteAll().ConfigureAwait(false);
+                            json = JObject.Parse(resultAuthJson);
+                            if (json != null)
+                            {
+                                if (json["message"] != null)
+                                {
+                                    message = (string)json["message"];
+                                }
+
+                                if (json["RIGHTS"] != null)
+                                {
+                                    // Only the first entry is checked for PERIMETRE_FONCTIONNEL;
+                                    // an empty RIGHTS array throws here. Later entries missing the
+                                    // field store a MODULE row with a null value.
+                                    if (json["RIGHTS"][0]["PERIMETRE_FONCTIONNEL"] != null)
+                                    {
+                                        List<ParametrageAppli> localData = new List<ParametrageAppli>();
+                                        // Stored first, so a successful login is not repeated the
+                                        // same day.
+                                        localData.Add(new ParametrageAppli() { Cle = "DATEHEURESYNCHRO", Valeur =  DateTime.Today.ToString() });
+
+                                        // One MODULE row per granted right; duplicates are kept as
+                                        // they come.
+                                        foreach (JObject typeMission in json["RIGHTS"])
+                                        {
+                                            localData.Add(new ParametrageAppli() { Cle = "MODULE", Valeur = (string)typeMission["PERIMETRE_FONCTIONNEL"] });
+                                        }
+
+                                        await BusinessServices.ParametrageAppliService.SaveAsync(localData);
+                                    }
+                                    else
+                                    {
+                                        annulerSynchro = true;
+                                    }
+                                }
+                                else
+                                {
+                                    annulerSynchro = true;
+                                }
                             }
-                        }
-
-                        BusinessServices.ConnectionService.SetConfiguration();
-
-                        // The common sync result is added to Errors with a trailing newline, even
-                        // when it is empty.
-                        Errors.Add(String.Concat(await SynchronizeCommonAsync(asyncTaskCaller, utilisateur, password).ConfigureAwait(false), "\n"));
-                        await BusinessServices.ParametrageService.DataIsReferentialICAUpdated().ConfigureAwait(false);
-                        ICAMiseAJour = true;
-                        ICAMiseAJourLe = DateTimeHelper.Now;
-                        IsBusy = false;
-                        MobileLogAccessor.LogMetric("Synchronisation.Initiale.Terminee", 0);
-                        Description = String.Empty;
-                    }
-                    catch (WebServiceException we)
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.Initiale.WebServeurException", 0);
-                        error = we.Message;
-                        MobileLogAccessor.LogMessage(LocalResources.SynchroServeurKO);
-                    }
-                    catch (Exception e)
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.Initiale.NoWebServiceException", 0);
-                        error = e.Message;
-                        MobileLogAccessor.LogMessage(LocalResources.SynchroRuntimeError);
-                    }
-                }
-
-            }
-            catch (Exception e)
-            {
-                MobileLogAccessor.LogMetric("Synchronisation.Initiale.ConfigurationException", 0);
-                error = e.Message;
-                MobileLogAccessor.LogMessage(LocalResources.SynchroConfigurationErreur);
-            }
-            finally
-            {
-                // The ICA reference data is flagged as not up to date whenever the sync did not
-                // complete. Its date is written only after a full successful sync.
-                if (!ICAMiseAJour)
-                {
-                    await BusinessServices.ParametrageService.SaveBoolParameter(BoolTypeDonnee.ReferentielICA,
-                        false).ConfigureAwait(false);
-                }
-
-                if (ICAMiseAJourLe != null)
-                {
-                    await
-                        BusinessServices.ParametrageService.SaveDateTimeParameter(DateTimeTypeDonnee.ReferentielICALe,
-                            ICAMiseAJourLe).ConfigureAwait(false);
-                }
-
-                _inSynchronize = false;
-            }
-
-            // Warnings collected during the run are returned only when there is no error, so an
-            // error message always takes precedence.
-            if (String.IsNullOrEmpty(error) && null != _messageAvertissement && _messageAvertissement.Length > 0)
-            {
-                error = _messageAvertissement.ToString();
-            }
-            return error;
-
-        }
-
-        public async Task<string> SynchronizeEleveurAsync(IList<ISiteChargement> sites, bool syncForcee, bool syncBEForcee, IAsyncTaskCaller asyncTaskCaller = null, bool alertEnvoi = false)
-        {
-            string error = String.Empty;
-            try
-            {
-                bool synchronize = false;
-                if (!syncForcee)
-                {
-                    synchronize = !BusinessServices.ParametrageService.DataIsUpToDate(BoolTypeDonnee.Initialisation);
-                    _messageAvertissement = new StringBuilder();
-                }
-                else
-                {
-                    synchronize = true;
-                }
-
-                if (BusinessServices.BusinessInitialisation.Current != null)
-                {
-                    BusinessServices.BusinessInitialisation.Current.SynchronizationLaunched();
-                }
-
-                if (synchronize)
-                {
-                    MobileLogAccessor.LogMetric("Synchronisation.Eleveur.Demarree", 0);
-                    Description = LocalResources.SynchroniserEnCours;
-                    if ((syncForcee) && (null != _messageAvertissement))
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.Eleveur.Forcee", 0);
-                        _messageAvertissement.Append(LocalResources.SyncForcee);
-                    }
-
-                    await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
-
-                    BusinessServices.ConnectionService.SetConfiguration();
-
-                    try
-                    {
-                        if (System.Diagnostics.Debugger.IsAttached)
-                        {
-                            Description = LocalResources.SynchroniserEnCours;
+                            else
+                            {
+                                annulerSynchro = true;
+                            }
                         }
                         else
                         {
-                            using ( Valderel.Core.TechnicalService.Injection.PowerManagement.HoldingPowerConfig(PowerState.KeepScreenAwake))
+                            annulerSynchro = true;
+                        }
+
+                        // Any refused or malformed reply forgets the saved identity, so the user
+                        // must log in again.
+                        if (annulerSynchro)
+                        {
+                            BusinessServices.SettingsService.Identifiant = null;
+                            BusinessServices.SettingsService.Password = null;
+                            BusinessServices.SettingsService.NumeroAgrement = null;
+                            BusinessServices.SettingsService.Transporteur = null;
+                        }
+
+                        resultAuthJson = null;
+                    }
+                }
+
+                return message;
+
+            }
+            catch (AggregateException)
+            {
+                return string.Empty;
+            }
+            finally
+            {
+                // Busy state is reset only when a caller was given; with a null caller IsBusy
+                // stays true.
+                if (asyncTaskCaller != null)
+                {
+                    asyncTaskCaller.UnregisterAsyncTask(this);
+
+                    Description = string.Empty;
+                    IsBusy = false;
+                }
+                this._inSynchronize = false;
+            }
+        }
+
+        /// <summary>
+        /// Site-level variant: on a new day or when forced, sends slips, refreshes settings,
+        /// slaughterhouses, groups and each site; otherwise it may send slips and refresh each
+        /// site's pickup slips.
+        /// </summary>
+        public async Task<string> SynchronizeEleveurAsync(
+            IList<ISiteChargement> sites, 
+            bool syncForcee, 
+            bool syncBEForcee,
+            IAsyncTaskCaller asyncTaskCaller = null,
+            bool alertEnvoi = false)
+        {
+            if (_inSynchronize)
+                return null;
+
+            try
+            {
+                // An empty list returns the previous run's message without touching the guard or
+                // busy state.
+                if (sites.Count <= 0)
+                    return _messageAvertissement.ToString();
+
+                _inSynchronize = true;
+                bool result = false;
+                IResultatEnvoi r1 = null;
+
+                IsBusy = true;
+                Description = Valderel.Core.Properties.Resources.ChargementEnCours;
+
+                _messageAvertissement = new StringBuilder();
+
+                //
+                // Demande de rattrapage automatique du matin
+                // ------------------------------------------
+                DateTime synchroDate = BusinessServices.SettingsService.DateHeureDerniereSynchronisation.ToLocalTime();
+
+                if (syncForcee || synchroDate.Date != DateTime.Today)
+                {
+                    if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this)
+                        asyncTaskCaller.RegisterAsyncTask(this);
+
+                    r1 = await BusinessServices.BackgroundService.EnvoyerTousLesBonsAsync().ConfigureAwait(false);
+
+                    //
+                    // Récupération du mot de passe
+                    // ----------------------------
+                    string passw = CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password);
+
+                    Task<bool> taskGroupement = UpdateParametrageAsync(BusinessServices.SettingsService.Identifiant, passw);
+
+                    var r3 = await UpdateAbattoirsAsync(BusinessServices.SettingsService.Identifiant, passw).ConfigureAwait(false);
+
+                    var r4 = await UpdateGroupementsAsync(BusinessServices.SettingsService.Identifiant, passw).ConfigureAwait(false);
+
+                    // Every site is attempted even after one fails; any failure keeps the date
+                    // from being stored.
+                    bool sitesOk = true;
+
+                    foreach (ISiteChargement siteChargement in sites)
+                    {
+                        var ok = await SynchronizeSiteAsync(siteChargement, null, null, null).ConfigureAwait(false);
+
+                        if (!ok)
+                        {
+                            sitesOk = false;
+                        }
+                    }
+
+                    var r7 = await taskGroupement.ConfigureAwait(false);
+
+                    // Driver data and collection centres are not refreshed on this path, yet
+                    // success still stores the date.
+                    result = r7 && r3 && r4 && sitesOk;
+
+                    if (alertEnvoi)
+                    {
+                        int nbEnvoyeBE = 0;
+                        if (r1 != null)
+                        {
+                            nbEnvoyeBE = r1.NombreEnvoye;
+                        }
+
+                        if (nbEnvoyeBE > 0)
+                        {
+                            if (nbEnvoyeBE == 1)
                             {
-                                Description = LocalResources.SynchroniserEnCours;
+                                AjouterMessageAvertissement(nbEnvoyeBE.ToString() + " bon d'enlèvement en attente a été envoyé");
+                            }
+                            else
+                            {
+                                AjouterMessageAvertissement(nbEnvoyeBE.ToString() + " bons d'enlèvement en attente ont été envoyés");
+                            }
+                        }
+                    }
+                }
+                else
+                {
+                    //Rattrapage automatique si pas eu de synchro depuis 60 minutes
+                    bool rattrapage = syncBEForcee;
+                    if (!rattrapage)
+                    {
+                        // Example: last sync at 08:00 and now 09:15 gives 75 minutes, so slips are
+                        // sent; at 08:50 it is 50 minutes and nothing runs.
+                        double diff = (DateTime.Now - synchroDate).TotalMinutes;
+                        rattrapage = diff > 60;
+                    }
+                    //
+                    // Demande de synchronisation automatique
+                    // --------------------------------------
+                    if (rattrapage)
+                    {
+                        if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this)
+                            asyncTaskCaller.RegisterAsyncTask(this);
+
+                        await BusinessServices.BackgroundService.EnvoyerTousLesBonsAsync().ConfigureAwait(false);
+
+                    // Only reached when a catch-up runs; without one, result stays false and the
+                    // date is not stored.
+                    result = true;
+
+                    foreach (ISiteChargement siteChargement in sites)
+                    {
+                        var ok = await UpdateBonsEnlevement(siteChargement, null, null).ConfigureAwait(false);
+                            if (!ok)
+                                result = false;
+                        }
+                    }
+                }
+
+                if (result == true)
+                    BusinessServices.SettingsService.DateHeureDerniereSynchronisation = DateTime.Now;
+
+                return _messageAvertissement.ToString();
+            }
+            finally
+            {
+                if (asyncTaskCaller != null)
+                {
+                    asyncTaskCaller.UnregisterAsyncTask(this);
+                    Description = string.Empty;
+                    IsBusy = false;
+                }
+
+                _inSynchronize = false;
+            }
+        }
+
+        /// <summary>
+        /// Synchronise les données d'un centre de chargement avec le serveur
+        /// </summary>
+        /// <param name="utilisateur">Utilisateur</param>
+        /// <param name="site">Site pour lequel il faut synchroniser les données</param>
+        /// <param name="password">Mot de passe. Si null, le mot de passe réel est utilisé</param>
+        /// <param name="asyncTaskCaller">Caller asynchrone</param>
+        /// <returns>True si la synchronisation s'est déroulée entièrement sans erreur, False si des erreurs sont apparues</returns>
+        public async Task<bool> SynchronizeSiteAsync(ISiteChargement site, IAsyncTaskCaller asyncTaskCaller = null, string utilisateur = null, string password = null)
+        {
+            // Busy state and registration are tied to the caller, so a call without one runs
+            // without any progress display.
+            if (asyncTaskCaller != null)
+            {
+                IsBusy = true;
+                asyncTaskCaller.RegisterAsyncTask(this);
+            }
+            try
+            {
+                // When no user or password is given, the site's IDM in upper case and its stored
+                // decrypted password are used instead.
+                utilisateur = utilisateur ?? site.IDM.ToUpper();
+                password = password ?? CryptographyUtils.Decrypt(site.Password);
+
+                Description = string.Format(BusinessResources.MajSite, site.IDM);
+                var sites = await WebServices.SiteWebService.FindByIDM(utilisateur, password, site.IDM, site.CodePays).ConfigureAwait(false);
+
+                // A null list means the web call failed, which counts as a failed sync, whereas an
+                // empty list means the site is unknown and raises a business error.
+                if (sites == null)
+                    return false;
+
+                if (sites.Count == 0)
+                    throw new BusinessException(string.Format(BusinessResources.SiteNonTrouve, site.IDM));
+
+                // Only the first match is used; these fields are overwritten from the server and
+                // saved before the dependent data is refreshed.
+                site.Civilite = sites[0].Civilite;
+                site.Nom = sites[0].Nom;
+                site.Adresse = sites[0].Adresse;
+                site.CodePostal = sites[0].CodePostal;
+                site.Commune = sites[0].Commune;
+                site.EstIndemneTrichine = sites[0].EstIndemneTrichine;
+                site.PleinAir = sites[0].PleinAir;
+                site.IDMSitesEmetteursLies = sites[0].IDMSitesEmetteursLies;
+                site.IDMSitesRecepteursLies = sites[0].IDMSitesRecepteursLies;
+
+                await BusinessServices.SiteChargementService.SaveAsync(site).ConfigureAwait(false);
+
+                // Each step stops the sync on its first failure, so orders are not refreshed when
+                // quality schemes fail.
+                if (!(await UpdateSiteDemarcheQualite(site, utilisateur, password).ConfigureAwait(false)))
+                    return false;
+
+                if (!(await UpdateBonsEnlevement(site, utilisateur, password).ConfigureAwait(false)))
+                    return false;
+            }
+            catch (WebServiceException)
+            {
+                // Web service errors become a false result; any other exception propagates after
+                // cleanup.
+                return false;
+            }
+            finally
+            {
+                // Cleanup runs on every exit path, including early returns, so the caller never
+                // stays registered.
+                if (asyncTaskCaller != null)
+                {
+                    asyncTaskCaller.UnregisterAsyncTask(this);
+                    Description = string.Empty;
+                    IsBusy = false;
+                }
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Sends pending slips and rounds, then refreshes reference data, once per day or when
+        /// forced. Returns the collected warning text, or null when another synchronisation is
+        /// already running.
+        /// </summary>
+        public async Task<string> SynchronizeChauffeurAsync(
+            bool syncForcee,
+            bool changementChauffeur,
+            IAsyncTaskCaller asyncTaskCaller = null,
+            bool alertEnvoi = false)
+        {
+            // Re-entrancy guard shared with SynchronizeSitesAsync; a second call returns null
+            // rather than an empty message, so callers can tell "skipped" from "nothing to
+            // report".
+            if (_inSynchronize)
+                return null;
+
+            try
+            {
+                _inSynchronize = true;
+                bool result = false;
+
+                IsBusy = true;
+                Description = Valderel.Core.Properties.Resources.ChargementEnCours;
+
+                _messageAvertissement = new StringBuilder();
+
+                IResultatEnvoi r1 = null;
+                IResultatEnvoi r2 = null;
+
+                // The database check comes first so the sends and updates below work against a
+                // ready database.
+                await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
+
+                //
+                // Récupération login/mot de passe
+                // --------------------------------
+                string login = BusinessServices.SettingsService.Identifiant;
+                string passw = CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password);
+
+                //
+                // Demande de rattrapage automatique du matin
+                // ------------------------------------------
+                DateTime synchroDate = BusinessServices.SettingsService.DateHeureDerniereSynchronisation.ToLocalTime();
+
+                // Runs when forced or when the last successful synchronisation was on an earlier
+                // local day; a failed run leaves the stored date unchanged, so the next call
+                // retries.
+                if (syncForcee || synchroDate.Date != DateTime.Today)
+                {
+                    // Registers only if not already the caller's current task, so a nested or
+                    // repeated call does not register twice.
+                    if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this)
+                        asyncTaskCaller.RegisterAsyncTask(this);
+
+                    // Pending slips are sent before rounds, and both before reference data is
+                    // refreshed.
+                    r1 = await BusinessServices.BackgroundService.EnvoyerTousLesBonsAsync().ConfigureAwait(false);
+
+                    r2 = await BusinessServices.BackgroundService.EnvoyerToutesLesTourneesAsync().ConfigureAwait(false);
+
+                    // A null send result counts as zero sent, so with alerts on and nothing sent
+                    // the message is "Aucun envoi n'a été effectué".
+                    if (alertEnvoi)
+                    {
+                        int nbEnvoyeBE = 0;
+                        int nbEnvoyeTournee = 0;
+                        if (r1 != null)
+                        {
+                            nbEnvoyeBE = r1.NombreEnvoye;
+                        }
+                        if (r2 != null)
+                        {
+                            nbEnvoyeTournee = r2.NombreEnvoye;
+                        }
+
+                        if (nbEnvoyeBE > 0)
+                        {
+                            if (nbEnvoyeBE == 1)
+                            {
+                                AjouterMessageAvertissement(nbEnvoyeBE.ToString() + " bon d'enlèvement en attente a été envoyé");
+                            }
+                            else
+                            {
+                                AjouterMessageAvertissement(nbEnvoyeBE.ToString() + " bons d'enlèvement en attente ont été envoyés");
                             }
                         }
 
-                        BusinessServices.ConnectionService.SetConfiguration();
+                        if (nbEnvoyeTournee > 0)
+                        {
+                            if (nbEnvoyeTournee == 1)
+                            {
+                                AjouterMessageAvertissement(nbEnvoyeTournee.ToString() + " tournée en attente a été envoyée");
+                            }
+                            else
+                            {
+                                AjouterMessageAvertissement(nbEnvoyeTournee.ToString() + " tournées en attente ont été envoyés");
+                        }
+                        }
 
-                        // Errors from the common sync are accumulated with a newline, while an
-                        // exception replaces the whole text.
-                        error += String.Concat(await SynchronizeCommonAsync(asyncTaskCaller, null, null, sites, syncForcee, syncBEForcee, alertEnvoi).ConfigureAwait(false), "\n");
+                        if (nbEnvoyeTournee == 0 && nbEnvoyeBE == 0)
+                        {
+                            AjouterMessageAvertissement("Aucun envoi n'a été effectué");
+                        }
+                    }
 
-                        IsBusy = false;
-                        MobileLogAccessor.LogMetric("Synchronisation.Eleveur.Terminee", 0);
-                        Description = String.Empty;
-                    }
-                    catch (WebServiceException we)
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.Eleveur.WebServeurException", 0);
-                        error = we.Message;
-                        MobileLogAccessor.LogMessage(LocalResources.SynchroServeurKO);
-                    }
-                    catch (Exception e)
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.Eleveur.NoWebServiceException", 0);
-                        error = e.Message;
-                        MobileLogAccessor.LogMessage(LocalResources.SynchroRuntimeError);
-                    }
+                    // Started without awaiting so settings download alongside the sequential
+                    // updates below; it is awaited last and its result joins the overall result.
+                    Task<bool> taskGroupement = UpdateParametrageAsync(login, passw);
+
+                    var r3 = await UpdateAbattoirsAsync(login, passw).ConfigureAwait(false);
+
+                    var r4 = await UpdateGroupementsAsync(login, passw).ConfigureAwait(false);
+
+                    var r5 = await UpdateCentresRassemblementAsync(login, passw).ConfigureAwait(false);
+
+                    var r6 = await UpdateDonneesChauffeurAsync(login, passw).ConfigureAwait(false);
+
+                    var r7 = await taskGroupement.ConfigureAwait(false);
+
+                    // Every update must succeed for the date to be stored; one false keeps the
+                    // daily catch-up pending.
+                    result = r3 && r4 && r5 && r6 && r7;
+                }
+                else if (changementChauffeur)
+                {
+                    if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this)
+                        asyncTaskCaller.RegisterAsyncTask(this);
+
+                    result = await UpdateDonneesChauffeurAsync(login, passw).ConfigureAwait(false);
                 }
 
+                if (result == true)
+                    BusinessServices.SettingsService.DateHeureDerniereSynchronisation = DateTime.Now;
+
+                return _messageAvertissement.ToString();
             }
-            catch (Exception e)
+            catch (HttpRequestException ex)
             {
-                MobileLogAccessor.LogMetric("Synchronisation.Eleveur.ConfigurationException", 0);
-                error = e.Message;
-                MobileLogAccessor.LogMessage(LocalResources.SynchroConfigurationErreur);
+                // A network failure returns whatever warnings were gathered so far and does not
+                // store a synchronisation date.
+                return _messageAvertissement.ToString();
             }
-            // The description is set to "finished" in every outcome, including a failure or a
-            // skipped sync.
-            Description = LocalResources.SynchroniserTermine;
+            finally
+            {
+                // Busy state and description are reset only when a caller was given, so without
+                // one IsBusy stays true after the call.
+                if (asyncTaskCaller != null)
+                {
+                    asyncTaskCaller.UnregisterAsyncTask(this);
+                    Description = string.Empty;
+                    IsBusy = false;
+                }
 
-            return error;
+                // Cleared in finally so an exception cannot leave the guard set and block every
+                // later synchronisation.
+                _inSynchronize = false;
+            }
         }
-
-        #endregion
-
-        #region Synchronisation d'un Site
 
         /// <summary>
-        /// Synchronisation des bons d'enlèvement et de la démarche qualité d'un site.
+        ///     Synchronize all on background
         /// </summary>
-        public async Task<bool> SynchronizeSiteAsync(ISiteChargement site, IAsyncTaskCaller asyncTaskCaller = null, string utilisateur = null, string password = null)
-        {
-            bool result = false;
-            try
-            {
-                MobileLogAccessor.LogMetric("Synchronisation.Site.Demarrage", 0, new Dictionary<string, string> { { @"idSite", site.IDBdPorc.ToString() }, { @"ChangementDate", site.ChangementDate.ToString() ?? "NULL" }, { @"RefreshDate", site.RefreshDate.ToString() ?? "NULL" } });
-                await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
-
-                string errors = String.Empty;
-
-                StringBuilder errBuilder = new StringBuilder();
-
-                Description = LocalResources.MettreAJourLesBonsEnlevementEnCours;
-                // Orders are updated before the quality scheme, and each part reports its error
-                // text separately.
-                errBuilder.Append(await SynchronizeOperationAsync(() => UpdateBonsEnlevement(site, utilisateur, password)));
-                Description = LocalResources.MettreAJourLeSiteDeDemarcheQualiteEnCours;
-                errBuilder.Append(await SynchronizeOperationAsync(() => UpdateSiteDemarcheQualite(site, utilisateur, password)));
-
-                errors = errBuilder.ToString();
-
-                if (!String.IsNullOrEmpty(errors))
-                {
-                    // Any failed part is turned into one TechnicalException, so the result stays
-                    // false and the error is recorded once.
-                    throw new TechnicalException(errors);
-                }
-                MobileLogAccessor.LogMetric("Synchronisation.Site.Terminee", 0, new Dictionary<string, string> { { @"idSite", site.IDBdPorc.ToString() }, { @"ChangementDate", site.ChangementDate.ToString() ?? "NULL" }, { @"RefreshDate", site.RefreshDate.ToString() ?? "NULL" } });
-                result = true;
-            }
-            catch (WebServiceException we)
-            {
-                MobileLogAccessor.LogMetric("Synchronisation.Site.WebServeurException", 0);
-                Errors.Add(we.Message);
-            }
-            catch (Exception e)
-            {
-                MobileLogAccessor.LogMetric("Synchronisation.Site.NoWebServiceException", 0);
-                Errors.Add(LocalResources.SynchroniserSiteErreur + String.Concat("\nErreur : ", e.Message));
-            }
-
-            return result;
-        }
-
-        #endregion
-
-        #region Synchronisation d'un Chauffeur
-
-        public async Task<string> SynchronizeChauffeurAsync(bool syncForcee, bool changementChauffeur, IAsyncTaskCaller asyncTaskCaller = null, bool alertEnvoi = false)
-        {
-            string error = String.Empty;
-
-            try
-            {
-                BusinessServices.ConnectionService.SetConfiguration();
-
-                MobileLogAccessor.LogMetric("Synchronisation.Chauffeur.Demarree", 0);
-                Description = LocalResources.SynchroniserEnCours;
-
-                _inSynchronize = true;
-
-                if (changementChauffeur)
-                {
-                    if (BusinessServices.BusinessInitialisation.Current != null)
-                    {
-                        BusinessServices.BusinessInitialisation.Current.SynchronizationLaunched();
-                    }
-
-                    Description = LocalResources.SynchroniserEnCours;
-                }
-                await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
-
-                BusinessServices.ConnectionService.SetConfiguration();
-
-                // The authenticated user is cast to Chauffeur, so this path expects a driver to be
-                // logged in.
-                Chauffeur chauffeur = (Chauffeur)ModelBusiness.Current.LocalModel.AuthenticatedUser;
-                error = await SynchronizeCommonAsync(asyncTaskCaller, chauffeur.Login, chauffeur.PassWord, null, syncForcee, true, alertEnvoi).ConfigureAwait(false);
-                MobileLogAccessor.LogMetric("Synchronisation.Chauffeur.Terminee", 0);
-            }
-            catch (WebServiceException we)
-            {
-                MobileLogAccessor.LogMetric("Synchronisation.Chauffeur.WebServeurException", 0);
-                error = we.Message;
-                MobileLogAccessor.LogMessage(LocalResources.SynchroServeurKO);
-            }
-            catch (Exception e)
-            {
-                MobileLogAccessor.LogMetric("Synchronisation.Chauffeur.NoWebServiceException", 0);
-                error = e.Message;
-                MobileLogAccessor.LogMessage(LocalResources.SynchroRuntimeError);
-            }
-            finally
-            {
-
-                _inSynchronize = false;
-            }
-
-            return error;
-        }
-
-        #endregion
-
-        #region Synchronisation d'un Auditeur
-
         public async Task<string> SynchronizeAuditeurAsync(bool syncForcee, IAsyncTaskCaller asyncTaskCaller = null, bool alertEnvoi = false)
         {
-            string error = String.Empty;
+            // Returns null here rather than an empty string, so callers must handle both.
+            if (_inSynchronize)
+            {
+                return null;
+            }
+
+            _messageAvertissement = new StringBuilder();
 
             try
             {
-                BusinessServices.ConnectionService.SetConfiguration();
-
-                MobileLogAccessor.LogMetric("Synchronisation.Auditeur.Demarree", 0);
                 _inSynchronize = true;
+
+                IsBusy = true;
+                Description = Valderel.Core.Properties.Resources.ChargementEnCours;
+
+                bool synchronisationReussie = false;
 
                 await CheckDatabaseAsync(asyncTaskCaller).ConfigureAwait(false);
 
-                BusinessServices.ConnectionService.SetConfiguration();
+                string identifiant = BusinessServices.SettingsService.Identifiant;
+                string password = CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password);
 
-                // The authenticated user is cast to Utilisateur, so this path expects an auditor
-                // account.
-                Utilisateur utilisateur = ((Dao.Object.Utilisateur)ModelBusiness.Current.LocalModel.AuthenticatedUser);
-                error = await SynchronizeCommonAsync(asyncTaskCaller, utilisateur.Login, utilisateur.PassWord, null, syncForcee, true, alertEnvoi).ConfigureAwait(false);
+                DateTime derniereSynchro = BusinessServices.SettingsService.DateHeureDerniereSynchronisation;
 
-                MobileLogAccessor.LogMetric("Synchronisation.Auditeur.Terminee", 0);
+                // The stored date is assumed to be convertible to local time; if it was never set,
+                // the elapsed span is large and the sync runs.
+                DateTime dateHeureDerniereSynchro = derniereSynchro.ToLocalTime();
+                TimeSpan? laDerniereSynchroDeLApp = DateTime.Now - dateHeureDerniereSynchro;
+
+                // Forced, or more than one hour since the last successful sync. Deletions are sent
+                // before pending audits.
+                if (syncForcee || laDerniereSynchroDeLApp.Value.TotalHours > 1)
+                {
+                    // Audits are sent even without connectivity; the check below gates only the
+                    // questionnaire update.
+                    await BusinessServices.BackgroundService.EnvoyerTousLesAuditsASupprimerAsync();
+
+                    IResultatEnvoi resultatEnvoi = await BusinessServices.BackgroundService.EnvoyerTousLesAuditsAEnvoyerAsync();
+
+                    if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this)
+                    {
+                        asyncTaskCaller.RegisterAsyncTask(this);
+                    }
+
+                    bool questionnairesUpdated = false;
+
+                    if (CrossConnectivity.Current.IsConnected)
+                    {
+                        questionnairesUpdated = await UpdateQuestionnaireAsync(identifiant, password).ConfigureAwait(false);
+                    }
+
+                    // Success depends only on the questionnaire update, so audit sending alone
+                    // never moves the sync date forward and the next call retries within the hour.
+                    synchronisationReussie = questionnairesUpdated;
+
+                    if (alertEnvoi)
+                    {
+                        if (resultatEnvoi != null)
+                        {                            
+                            // Plural message for two or more, singular for exactly one, nothing
+                            // for zero.
+                            if (resultatEnvoi.NombreEnvoye > 1)
+                            {
+                                AjouterMessageAvertissement(resultatEnvoi.NombreEnvoye.ToString() + " saisies en attente a été envoyé");
+                            }
+                            else if (resultatEnvoi.NombreEnvoye > 0)
+                            {
+                                AjouterMessageAvertissement("Une saisie en attente a été envoyé");
+                            }
+                        }
+                    }
+
+                    resultatEnvoi = null;
+                }
+
+                if (synchronisationReussie)
+                {
+                    // Saved as local time here; it is converted again with ToLocalTime above on
+                    // the next call.
+                    BusinessServices.SettingsService.DateHeureDerniereSynchronisation = DateTime.Now;
+                }
+
+                identifiant = null;
+                password = null;
+
             }
-            catch (WebServiceException we)
+            catch (WebServiceException)
             {
-                MobileLogAccessor.LogMetric("Synchronisation.Auditeur.WebServeurException", 0);
-                error = we.Message;
-                MobileLogAccessor.LogMessage(LocalResources.SynchroServeurKO);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                MobileLogAccessor.LogMetric("Synchronisation.Auditeur.NoWebServiceException", 0);
-                error = e.Message;
-                MobileLogAccessor.LogMessage(LocalResources.SynchroRuntimeError);
             }
             finally
             {
+                if (asyncTaskCaller != null)
+                {
+                    asyncTaskCaller.UnregisterAsyncTask(this);
+
+                    Description = string.Empty;
+                    IsBusy = false;
+                }
                 _inSynchronize = false;
             }
 
-            return error;
+            return _messageAvertissement.ToString();
         }
-        #endregion
 
         #endregion
 
         #region Questionnaire
 
-        async Task<Boolean> UpdateQuestionnaireAsync(String utilisateur, String password)
+        /// <summary>
+        /// Synchronise les questionnaires depuis le serveur
+        /// </summary>
+        /// <param name="utilisateur">Utilisateur</param>
+        /// <param name="password">Mot de passe</param>
+        async Task<bool> UpdateQuestionnaireAsync(string utilisateur, string password)
         {
-            Boolean resultat = false;
-            try
+            //appel WebService GET liste Questionnaire
+            Description = Properties.BusinessResources.MajQuestionnaires;
+            IList<RemoteQuestionnaire> remoteQuestionnaires = await WebServices.QuestionnaireWebService.GetQuestionnaireAsync(utilisateur, password);
+
+            List<RemoteQuestionnaire> remoteObjects = new List<RemoteQuestionnaire>();
+            List<IQuestionnaire> newObjects = new List<IQuestionnaire>();
+            List<IQuestionnaire> objectsToDelete = new List<IQuestionnaire>();
+
+            if (remoteQuestionnaires == null)
+                throw new BusinessException(string.Format("GET questionnaires failed for {0} user.", utilisateur), null, true);
+
+            // An empty server list is treated as an error. Continuing would mark every local
+            // questionnaire as not on the server, leading to its deletion or unavailability.
+            if (remoteQuestionnaires.Count == 0)
+                throw new BusinessException(string.Format("GET questionnaires result contains 0 items for {0} user.",
+                    utilisateur), null, true);
+
+            IList<IQuestionnaire> localObjects = await BusinessServices.QuestionnaireService.GetAllWithChildren().ConfigureAwait(false);
+            IList<IAudit> audits = await BusinessServices.AuditService.GetAll();
+
+            //Liste des questionnaires à supprimer
+            List<IQuestionnaire> forDelete = new List<IQuestionnaire>();
+            foreach (IQuestionnaire localObject in localObjects)
             {
-                IList<RemoteQuestionnaire> questionnaires = await new QuestionnaireProxy().GetAllQuestionnaireAsync(utilisateur, password).ConfigureAwait(false);
-
-                BusinessServices.QuestionnaireService.DesactiverTous();
-                IList<IQuestionnaire> localObjects = await BusinessServices.QuestionnaireService.GetAsync().ConfigureAwait(false);
-
-                List<IQuestionnaire> questionnairesToInsert = new List<IQuestionnaire>();
-                List<IQuestionnaire> questionnairesToUpdate = new List<IQuestionnaire>();
-                List<IQuestionnaire> questionnairesToDelete = new List<IQuestionnaire>();
-
-                IList<BusinessObject.Interface.Audit.IAudit> auditsArchive = await BusinessServices.AuditService.SearchArchiveAsync().ConfigureAwait(false);
-
-                IList<List<BusinessObject.Interface.Audit.IAuditInformation>> infoParams =
-                    new List<List<IAuditInformation>>();
-
-                IList<List<BusinessObject.Interface.Audit.IAuditQuestion>> questionParams =
-                    new List<List<IAuditQuestion>>();
-
-                IList<IList<BusinessObject.Interface.Audit.IAuditReponse>> reponseParams =
-                    new List<IList<IAuditReponse>>();
-
-                IList<IList<Demat.Business.BusinessObject.Interface.Audit.IListeDeValeurs>> listeDeValeursParams =
-                    new List<IList<IListeDeValeurs>>();
-
-                if (questionnaires != null)
+                bool exists = false;
+                foreach (RemoteQuestionnaire remoteObject in remoteQuestionnaires)
                 {
-                    Boolean questionnaireAffecte = false;
-                    // The active local questionnaire becomes the current one. If none is active,
-                    // the current ID is reset to 0 below.
-                    foreach (var localObject in localObjects)
-                    {
-                        if (localObject.Actif)
-                        {
-                            QuestionnaireAccessor.CurrentQuestionnaire.ID = localObject.ID;
-                            questionnaireAffecte = true;
+                    if (remoteObject.CodeQuestionnaire == localObject.CodeQuestionnaire)
+                        exists = true;
+                }
 
-                            // Nettoyage des audits 
-                            IQuestionnaire questionnaire = localObject;
-                            IList<IAuditInformation> auditInformationParam = new List<IAuditInformation>();
-                            IList<IAuditQuestion> auditQuestionParam = new List<IAuditQuestion>();
-                            IList<IAuditReponse> auditReponseParam = new List<IAuditReponse>();
-                            IList<Demat.Business.BusinessObject.Interface.Audit.IListeDeValeurs> listeParams =
-                                new List<IListeDeValeurs>();
+                if (!exists)
+                {                  
+                    // si le questionnaire est validé ne pas supprimer (risque de perdre le travail terrain)
+                    if(audits.Count(i => i.Questionnaire.CodeQuestionnaire == localObject.CodeQuestionnaire && i.Questionnaire.Version == localObject.Version) > 0)
+                        localObject.Disponible = false;                        
+                    else
+                        forDelete.Add(localObject);
+                }
+            }
+            // Deletion happens before the add loop. localObjects still holds the deleted items,
+            // but their codes are absent from the server list, so they never match in that loop.
+            await BusinessServices.QuestionnaireService.DeleteWithChildrenAsync(forDelete).ConfigureAwait(false);
 
-                            IEnumerable<BusinessObject.Interface.Audit.IAudit> localAuditsForQuestionnaires =
-                                auditsArchive.Where(i => i.Questionnaire.CodeQuestionnaire == questionnaire.CodeQuestionnaire && i.Questionnaire.Version == questionnaire.Version);
+            //ajout ou mise à jour des questionnaires
+            foreach (RemoteQuestionnaire remoteObject in remoteQuestionnaires)
+            {
+                IEnumerable<IQuestionnaire> maxKnownVersionObjects = (from l in localObjects
+                                                                      where l.CodeQuestionnaire == remoteObject.CodeQuestionnaire
+                                                                      select l);
 
-                            if (codeIcaSelected == String.Empty)
-                            {
-                                foreach (BusinessObject.Interface.Audit.IAudit localAudit in localAuditsForQuestionnaires)
-                                {
-                                    auditInformationParam.Add(localAudit.AuditInformation);
-                                }
-
-                                infoParams.Add(new List<IAuditInformation>(auditInformationParam));
-
-                                foreach (BusinessObject.Interface.Audit.IAudit localAudit in localAuditsForQuestionnaires)
-                                {
-                                    auditQuestionParam =
-                                        BusinessServices.AuditQuestionService.GetByAuditId(localAudit.ID);
-                                    
-                                    questionParams.Add(new List<IAuditQuestion>(auditQuestionParam));
-                                }
-
-                                foreach (BusinessObject.Interface.Audit.IAudit localAudit in localAuditsForQuestionnaires)
-                                {
-                                    auditReponseParam =
-                                        BusinessServices.AuditReponseService.GetByAuditId(localAudit.ID);
-
-                                    if (auditReponseParam.Count != 0)
-                                    {
-                                        reponseParams.Add(new List<IAuditReponse>(auditReponseParam));
-                                    }
-                                }
-
-                                foreach (BusinessObject.Interface.Audit.IAudit localAudit in localAuditsForQuestionnaires)
-                                {
-                                    IList<Demat.Business.BusinessObject.Interface.Audit.IListeDeValeurs> listeDeValeurssParam =
-                                        BusinessServices.ListeDeValeursService.GetByAuditId(localAudit.ID);
-
-                                    if (listeDeValeurssParam.Count != 0)
-                                    {
-                                        listeDeValeursParams.Add(new List<IListeDeValeurs>(listeDeValeurssParam));
-                                    }
-                                }
-                            }
-                        }
-                    }
-
-                    // Fin de nettoyage des audits
-
-                    if (!questionnaireAffecte)
-                    {
-                        QuestionnaireAccessor.CurrentQuestionnaire.ID = 0;
-                    }
-
-                    // The update and delete lists filled here are not saved in this method.
-                    await GetChangeAsync(questionnaires, LocalResources.QuestionnaireNonRecu, new QuestionnaireService(),
-                        new QuestionnaireConverter(), questionnairesToUpdate, questionnairesToDelete).ConfigureAwait(false);
-
-                    bool questionnairesExist = false;
-                    bool info = false;
-                    bool questions = false;
-                    bool reponses = false;
-                    bool valeurs = false;
-                    if (questionnaires != null)
-                    {
-                        foreach (var i in questionnaires)
-                        {
-                            questionnairesExist = true;
-                        }
-                    }
-
-                    if (infoParams.Count == 0)
-                    {
-                        info = true;
-                    }
-                    
-                    if (questionParams.Count == 0)
-                    {
-                        questions = true;
-                    }
-
-                    if (reponseParams.Count == 0)
-                    {
-                        reponses = true;
-                    }
-
-                    if (listeDeValeursParams.Count == 0)
-                    {
-                        valeurs = true;
-                    }
-
-                    // All audit and questionnaire tables are cleared as soon as the server
-                    // returned any questionnaire, or any of the collected audit lists is empty.
-                    if ((questionnairesExist) || (info) || (questions) || (reponses) || (valeurs))
-                    {
-                        BusinessServices.AuditService.DeleteAll();
-                        BusinessServices.QuestionnaireService.DeleteAll();
-                        BusinessServices.BlocService.DeleteAll();
-                        BusinessServices.QuestionService.DeleteAll();
-                        BusinessServices.ReponseService.DeleteAll();
-                        BusinessServices.AuditInformationService.DeleteAll();
-                        BusinessServices.AuditQuestionService.DeleteAll();
-                        BusinessServices.AuditReponseService.DeleteAll();
-                        BusinessServices.ListeDeValeursService.DeleteAll();
-                    }
-
-                    resultat = true;
+                if (maxKnownVersionObjects == null || maxKnownVersionObjects.Count() == 0)
+                {
+                    //Questionnaire non existant en local donc création d'un nouveau questionnaire
+                    IQuestionnaire IQuestionnaire = BusinessServices.QuestionnaireService.CreateObject();
+                    IQuestionnaire.Disponible = true;
+                    newObjects.Add(IQuestionnaire);
+                    remoteObjects.Add(remoteObject);
                 }
                 else
                 {
-                    // A null answer from the server clears the current questionnaire, and the
-                    // method returns false.
-                    QuestionnaireAccessor.CurrentQuestionnaire = null;
+                    // Starts at 0, so any local version above 0 replaces it as the maximum.
+                    int maxKnownVersion = 0;
+                    foreach (IQuestionnaire localObject in maxKnownVersionObjects)
+                    {
+                        if (localObject.Version > maxKnownVersion)
+                            maxKnownVersion = localObject.Version;
+
+                        // Every local version below the server version is retired, not only the
+                        // highest one. The same audit check applies: a version still used by an
+                        // audit is kept and made unavailable.
+                        if (remoteObject.VersionQuestionnaire > localObject.Version)
+                            if(audits.Count(i => i.Questionnaire.CodeQuestionnaire == remoteObject.CodeQuestionnaire && i.Questionnaire.Version == localObject.Version) > 0)
+                                localObject.Disponible = false;
+                            else
+                                objectsToDelete.Add(localObject);                        
+                    }
+
+                    // A new questionnaire is created only if the server version is above every
+                    // local version. For example, with local versions 2 and 3, server version 4
+                    // creates one, while server version 3 creates nothing.
+                    if (maxKnownVersion < remoteObject.VersionQuestionnaire)
+                    {
+                        //Questionnaire nouvelle version en local donc création d'un nouveau questionnaire
+                        IQuestionnaire nouveauQuestionnaire = BusinessServices.QuestionnaireService.CreateObject();
+                        nouveauQuestionnaire.Disponible = true;
+                        newObjects.Add(nouveauQuestionnaire);
+                        remoteObjects.Add(remoteObject);
+                    }
                 }
             }
-            catch (Exception)
+
+            RemoteQuestionnaireConverter convertor = new RemoteQuestionnaireConverter();
+
+            //Mise à jour des questionnaires en base avec les données récupérées du WebService
+            if (remoteObjects.Count == newObjects.Count && newObjects.Count > 0)
             {
-                resultat = false;
+                convertor.UpdateLocalObjects(newObjects, remoteObjects);
+
+                await BusinessServices.QuestionnaireService.SaveWithChildDataAsync(newObjects).ConfigureAwait(false);
             }
-            return resultat;
+            //Pour le nettoyage des questionnaires obsolètes
+            if (objectsToDelete.Count > 0)
+                await BusinessServices.QuestionnaireService.DeleteWithChildrenAsync(objectsToDelete).ConfigureAwait(false);
+
+            return true;
         }
 
         #endregion
 
         #region Données Chauffeur
 
-        async Task<Boolean> UpdateDonneesChauffeurAsync(String idChauffeur, String password)
+        /// <summary>
+        /// Trucks are updated first because planned tours are tied to trucks. An exception from the
+        /// truck update stops the method before the tours are fetched.
+        /// </summary>
+        public async Task<bool> UpdateDonneesChauffeurAsync(string idChauffeur, string password)
         {
-            Boolean resultat = false;
-            try
-            {
-                // The result is read without a null check, so a null answer ends in the catch and
-                // returns false.
-                MXCamion remoteMxCamion = await new CamionProxy().FindFirstAffecteForChauffeurAsync(idChauffeur, password).ConfigureAwait(false);
+            // Se rappeler que les camions sont supprimés vu que ces données contiennent la liste des tournées
+            // prévisionnelles (donc associées aux camions).
+            bool areCamionsUpdated = await UpdateCamionsAsync(idChauffeur, password)
+                                            .ConfigureAwait(false);
 
-                if (ModelBusiness.Current != null)
-                {
-                    ModelBusiness.Current.LocalModel.Camion = remoteMxCamion.Camion;
-                }
+            bool areTourneesUpdated = await UpdateTourneesPrevisionnellesAsync(idChauffeur, password)
+                                            .ConfigureAwait(false);
 
-                resultat = true;
-            }
-            catch (Exception)
-            {
-                resultat = false;
-            }
-            return resultat;
+            // Both updates have already run by this point. The non-short-circuit & only combines
+            // their results, so the method is true only when both succeeded.
+            return areCamionsUpdated & areTourneesUpdated;
         }
 
         #endregion
+
 
         #region GetChange
         /// <summary>
@@ -754,49 +980,36 @@ namespace Demat.Business.BusinessService.Implementation
         #endregion
 
         #region Parametrage
-        async Task<Boolean> UpdateParametrageAsync(String utilisateur, String password)
+        /// <summary>
+        /// Downloads the ICA settings for both pickup types and stores them locally. It returns
+        /// false and changes nothing unless both downloads return a non-null result.
+        /// </summary>
+        public async Task<bool> UpdateParametrageAsync(string utilisateur, string password)
         {
-            Boolean resultat = false;
-            try
-            {
-                IList<RemoteParametre> remoteParametrages = await new ParametrageProxy().FindAllTelematiqueAsync(utilisateur, password).ConfigureAwait(false);
-                IList<IParametrage> localParametrages = await BusinessServices.ParametrageService.GetAsync().ConfigureAwait(false);
-                IParametrage localParameter = null;
-                foreach (RemoteParametre remoteParametre in remoteParametrages)
-                {
-                    // Settings are matched by Code rather than by ID. Unknown codes are added to
-                    // the local list.
-                    localParameter = localParametrages.Where(l => l.Code == remoteParametre.Code).FirstOrDefault();
-                    if (localParameter == null)
-                    {
-                        localParameter = BusinessServices.ParametrageService.CreateObject();
-                        localParameter.Code = remoteParametre.Code;
-                        localParametrages.Add(localParameter);
-                    }
-                    localParameter.Donnees = remoteParametre.Donnees;
-                }
-                // These settings always get a local row, even when the server sends no value for
-                // them. In that case Donnees becomes null.
-                UpdateParametrageICA(localParametrages, Parametrage.SEUIL_DEFAUT_INFO_CARROSSERIE, remoteParametrages);
-                UpdateParametrageICA(localParametrages, Parametrage.TEMPERATURE_SEUIL_MINIMUM, remoteParametrages);
-                UpdateParametrageICA(localParametrages, Parametrage.NOMBRE_MAX_DE_PRELEVEMENT, remoteParametrages);
-                UpdateParametrageICA(localParametrages, Parametrage.DISTANCE_MINIMALE_COUVERTURE_SOL, remoteParametrages);
-                UpdateParametrageICA(localParametrages, Parametrage.LARGEUR_MAX_VIANDE_AVANT, remoteParametrages);
-                UpdateParametrageICA(localParametrages, Parametrage.VERIFICATIONS_AUTOMATIQUES, remoteParametrages);
+            var icaAbattoir = await ((ParametrageWebService)WebServices.ParametrageWebService).GetParametrageICAAsync(utilisateur, password, TypeBonEnlevement.Abattoir).ConfigureAwait(false);
+            var icaTransfert = await ((ParametrageWebService)WebServices.ParametrageWebService).GetParametrageICAAsync(utilisateur, password, TypeBonEnlevement.Transfert).ConfigureAwait(false);
 
-                resultat = true;
-            }
-            catch (Exception)
+            if (icaAbattoir != null && icaTransfert != null)
             {
-                resultat = false;
-            }
-            return resultat;
-        }
+                // The local settings list is loaded once so both ICA entries are applied to the
+                // same list and saved in a single call.
+                var lstParametrage = (await BusinessServices.ParametrageService.GetAsync().ConfigureAwait(false)).ToList();
 
-        void UpdateParametrageICA(IList<IParametrage> localParametrages, String code, IList<RemoteParametre> remoteParametrages)
-        {
-            var donnees = remoteParametrages.Where(reParam => reParam.Code == code).Select(reParam => reParam.Donnees).FirstOrDefault();
-            UpdateParametrageICA(localParametrages, code, donnees);
+                UpdateParametrageICA(lstParametrage, "ICAAbattoir", icaAbattoir);
+                UpdateParametrageICA(lstParametrage, "ICATransfert", icaTransfert);
+
+                await BusinessServices.ParametrageService.SaveAsync(lstParametrage).ConfigureAwait(false);
+
+                // Questionnaires are initialised only after the new settings are saved. This call
+                // is awaited without ConfigureAwait(false), unlike the others.
+                await BusinessServices.ParametrageService.InitialiserQuestionnairesICAAsync();
+
+                return true;
+            }
+            else
+            {
+                return false;
+            }
         }
 
         void UpdateParametrageICA(IList<IParametrage> localParametrages, String code, string donnees)
@@ -814,680 +1027,451 @@ namespace Demat.Business.BusinessService.Implementation
 
         #region Abattoirs
 
-        async Task<Boolean> UpdateAbattoirsAsync(String utilisateur, String password)
+        /// <summary>
+        /// Synchronise les abattoirs et les destination que l'utilisateur peut consulter avec le serveur
+        /// </summary>
+        /// <param name="utilisateur">Utilisateur</param>
+        /// <param name="password">Mot de passe de l'utilisateur à synchroniser</param>
+        /// <returns>True si la synchronisation s'est déroulée entièrement sans erreur, False si des erreurs sont apparues</returns>
+        public async Task<bool> UpdateAbattoirsAsync(string utilisateur, string password)
         {
-            Boolean resultat = false;
-            try
+            Description = BusinessResources.MajAbattoirs;
+            var abs = await WebServices.AbattoirWebService.GetAbattoirsAsync(utilisateur, password).ConfigureAwait(false);
+
+            var abCreats = new List<IAbattoir>();
+            var abModifs = new List<IAbattoir>();
+
+            // A false result here means the remote list could not be reconciled, and nothing local
+            // is changed.
+            if (!(await GetChangeAsync(abs, BusinessResources.ErreurSynchronisationAbattoir, BusinessServices.AbattoirService, new RemoteAbattoirConverter(), abModifs, abCreats)))
+                return false;
+
+            // The save runs alongside the order cleanup and is awaited only at the end, so its
+            // errors surface after the deletions.
+            var creationTask = BusinessServices.AbattoirService.SaveAsync(abModifs);
+            var abattoirsSync = abCreats.Select(a => a.ID).ToList();
+
+            // Only orders still pointing at a synced slaughterhouse ID in one of these four states
+            // are affected; other states keep their unloading site untouched.
+            var abattoirs = await BusinessServices.BonEnlevementService.FindBySiteDechargementTypeBonAndEtatAsync(abattoirsSync, TypeBonEnlevement.Abattoir, new List<EtatBonEnlevement>
             {
-                IList<RemoteAbattoir> remoteAbattoirs = await new ReferentielAbattoirProxy().FindAllEntiteNegoceAbattoirsAutoControleAsync(utilisateur, password).ConfigureAwait(false);
+                EtatBonEnlevement.Envoye,
+                EtatBonEnlevement.EnCreation,
+                EtatBonEnlevement.EnAttenteEnvoi,
+                EtatBonEnlevement.EnAttenteSuppression
+            }).ConfigureAwait(false);
 
-                IList<IAbattoir> localAbattoirs = await BusinessServices.AbattoirService.GetAsync().ConfigureAwait(false);
+            if (abattoirs.Count > 0)
+            {
+                bool abattoirEleveur = false;
+                var listASupprimer = new List<IBonEnlevement>();
 
-                List<IAbattoir> objectsToDelete = new List<IAbattoir>(localAbattoirs);
-                List<IAbattoir> objectsToUpdate = new List<IAbattoir>();
-
-                AbattoirConverter converter = new AbattoirConverter();
-
-                // A null remote list leaves local rows untouched and still returns true. The
-                // delete list is not applied here.
-                if (remoteAbattoirs != null)
+                foreach (var ba in abattoirs)
                 {
-                    foreach (RemoteAbattoir remoteAbattoir in remoteAbattoirs)
+                    // A sent order is dropped outright, while one that is still local or pending
+                    // is kept and detached from its slaughterhouse.
+                    if (ba.Etat == EtatBonEnlevement.Envoye)
                     {
-                        IAbattoir localAbattoir = localAbattoirs.Where(l => l.IDBdPorc == remoteAbattoir.ID).FirstOrDefault();
-                        if (localAbattoir == null)
-                        {
-                            localAbattoir = BusinessServices.AbattoirService.CreateObject();
-                        }
-                        else
-                        {
-                            objectsToDelete.Remove(localAbattoir);
-                        }
-                        objectsToUpdate.Add(localAbattoir);
-                    }
-
-                    converter.UpdateLocalObjects(objectsToUpdate, remoteAbattoirs);
-                }
-
-                resultat = true;
-            }
-            catch (Exception)
-            {
-                resultat = false;
-            }
-            return resultat;
-        }
-        #endregion
-
-        #region Groupements
-        async Task<Boolean> UpdateGroupementsAsync(String utilisateur, String password)
-        {
-            Boolean resultat = false;
-            try
-            {
-                IList<RemoteEntiteNegoce> remoteGroupements = await new EntiteNegoceProxy().FindAllGroupementsOperationControleAsync(utilisateur, password).ConfigureAwait(false);
-
-                IList<IGroupement> localGroupements = await BusinessServices.GroupementService.GetAsync().ConfigureAwait(false);
-
-                List<IGroupement> objectsToDelete = new List<IGroupement>(localGroupements);
-                List<IGroupement> objectsToUpdate = new List<IGroupement>();
-
-                GroupementConverter converter = new GroupementConverter();
-
-                if (remoteGroupements != null)
-                {
-                    foreach (RemoteEntiteNegoce remoteGroupement in remoteGroupements)
-                    {
-                        IGroupement localGroupement = localGroupements.FirstOrDefault(l => l.IDBdPorc == remoteGroupement.ID);
-                        if (localGroupement == null)
-                        {
-                            localGroupement = BusinessServices.GroupementService.CreateObject();
-                        }
-                        else
-                        {
-                            objectsToDelete.Remove(localGroupement);
-                        }
-                        objectsToUpdate.Add(localGroupement);
-                    }
-
-                    converter.UpdateLocalObjects(objectsToUpdate, remoteGroupements);
-                }
-
-                resultat = true;
-            }
-            catch (Exception)
-            {
-                resultat = false;
-            }
-            return resultat;
-        }
-        #endregion
-
-        #region DemarcheQualite
-        async Task<Boolean> UpdateSiteDemarcheQualite(ISiteChargement site, string utilisateur = null, string password = null)
-        {
-            Boolean resultat = false;
-            try
-            {
-                // Nothing is fetched unless the site, its search type and its department are all
-                // set. The method still returns true in that case.
-                if ((site != null) && (site.TypePerquisitionIdentifiant != null) && (site.NumeroDepartement != null))
-                {
-                    RemoteDemarcheQualite remoteDemarcheQualite = await new SiteServiceProxy().FindDemarcheQualiteAsync(site.NumeroDepartement.ToString(), site.TypePerquisitionIdentifiant, utilisateur, password).ConfigureAwait(false);
-
-                    ISiteDemarcheQualite localDemarcheQualite = BusinessServices.SiteDemarcheQualiteService.Get().FirstOrDefault(o => o.Code == remoteDemarcheQualite.Code);
-
-                    if (remoteDemarcheQualite.Descripteur.Value != null)
-                    {
-                        RemoteDemarcheQualiteDescripteur remoteDescripteur = remoteDemarcheQualite.Descripteur.Value;
-                        // A scheme that has a descriptor is stored under the composite code
-                        // "scheme/descriptor". For example, scheme "QS" with descriptor "D1" is
-                        // stored as "QS/D1".
-                        ISiteDemarcheQualite localDescripteur = BusinessServices.SiteDemarcheQualiteService.Get().FirstOrDefault(o => o.Code == remoteDemarcheQualite.Code + "/" + remoteDescripteur.Code);
-                        remoteDemarcheQualite.Code = remoteDemarcheQualite.Code + "/" + remoteDescripteur.Code;
-                        if (localDescripteur == null)
-                        {
-                            localDescripteur = BusinessServices.SiteDemarcheQualiteService.CreateObject();
-                        }
-                        if (localDemarcheQualite != null)
-                        {
-                            // The plain-code record is deleted once the composite-code record
-                            // takes over, so only one record remains for the scheme.
-                            BusinessServices.SiteDemarcheQualiteService.Delete(localDemarcheQualite);
-                        }
-                        localDemarcheQualite = localDescripteur;
+                        listASupprimer.Add(ba);
                     }
                     else
                     {
+                        abattoirEleveur = true;
+                        ba.IDSiteDechargement = null;
+
+                        // An order awaiting deletion keeps its state so that deletion still goes
+                        // through; for a breeder, other detached orders go back to being drafted
+                        // so a new slaughterhouse can be chosen.
+                        if (ba.Etat != EtatBonEnlevement.EnAttenteSuppression && BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
+                            ba.Etat = EtatBonEnlevement.EnCreation;
+                    }
+                }
+
+                // Detached orders are saved before the sent ones are deleted, and both happen
+                // before the slaughterhouses are removed, so no saved order is left pointing at a
+                // missing slaughterhouse.
+                await BusinessServices.BonEnlevementService.SaveAsync(abattoirs).ConfigureAwait(false);
+                await BusinessServices.BonEnlevementService.DeleteAsync(listASupprimer);
+
+                // The warning is shown only to a breeder, and only when at least one of their
+                // orders lost its slaughterhouse.
+                if (abattoirEleveur && BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
+                    AjouterMessageAvertissement(BusinessResources.AbattoirSupprime);
+            }
+
+            // D'abord je supprime les abattoirs
+            await BusinessServices.AbattoirService.DeleteAsync(abCreats).ConfigureAwait(false);
+
+            await creationTask.ConfigureAwait(false);
+
+            return true;
+        }
+
+        #endregion
+
+        #region Groupements
+
+        /// <summary>
+        /// Applies server changes to producer groups. Pending pickup orders in deleted groups are
+        /// detached before those groups are removed locally.
+        /// </summary>
+        public async Task<bool> UpdateGroupementsAsync(string utilisateur, string password)
+        {
+            Description = BusinessResources.MajGroupements;
+
+            var groupements = await ((GroupementWebService)WebServices.GroupementWebService).GetGroupementsAsync(utilisateur, password).ConfigureAwait(false);
+
+            var lstGroupementSuppr = new List<IGroupement>();
+            var lstGroupement = new List<IGroupement>();
+
+            // GetChangeAsync fills lstGroupement and lstGroupementSuppr. If it returns false, no
+            // local data is touched.
+            if (await GetChangeAsync<IGroupement, WebService.Object.RemoteGroupement>(groupements
+                                                                                    , BusinessResources.ErreurSynchronisationGroupement
+                                                                                    , BusinessServices.GroupementService
+                                                                                    , new WebService.Converter.RemoteGroupementConverter()
+                                                                                    , lstGroupement
+                                                                                    , lstGroupementSuppr))
+            {
+                // This save is started without being awaited, so it runs alongside the order
+                // handling. It is awaited last, so a failure in it only surfaces at the end.
+                var taskSaveGroupement = ((ITableService<Demat.Business.BusinessObject.Interface.IGroupement>)BusinessServices.GroupementService).SaveAsync(lstGroupement);
+
+                var idGroupements = lstGroupementSuppr.Select(a => a.ID).ToList();
+                // Orders in these states are the ones treated as still pending.
+                var etats = new List<EtatBonEnlevement>() { EtatBonEnlevement.EnCreation, EtatBonEnlevement.EnAttenteEnvoi, EtatBonEnlevement.EnAttenteSuppression };
+                var bonEnlevements = await BusinessServices.BonEnlevementService.FindByListeIdGroupementAndEtatAsync(idGroupements, etats).ConfigureAwait(false);
+                if (bonEnlevements.Count > 0)
+                {
+                    foreach (var b in bonEnlevements)
+                    {
+                        b.IDGroupement = null;
+                        // Orders awaiting deletion keep their state. For breeders, every other
+                        // affected order goes back to being created.
+                        if (b.Etat != EtatBonEnlevement.EnAttenteSuppression && BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
+                            b.Etat = EtatBonEnlevement.EnCreation;
+                    }
+
+                    await ((ITableService<IBonEnlevement>)BusinessServices.BonEnlevementService).SaveAsync(bonEnlevements).ConfigureAwait(false);
+
+                    if (BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
+                        AjouterMessageAvertissement(BusinessResources.GroupementSupprime);
+                }
+
+                // Groups are deleted only after the orders referring to them have been saved with
+                // no group.
+                await BusinessServices.GroupementService.DeleteAsync(lstGroupementSuppr).ConfigureAwait(false);
+
+                await taskSaveGroupement.ConfigureAwait(false);
+
+                return true;
+            }
+
+            return false;
+        }        
+
+        public async Task<bool> UpdateGroupementAsync(string utilisateur, string password)
+        {
+            Description = BusinessResources.MajGroupement;
+
+            // Récupération de la liste des groupements.
+            IList<RemoteGroupement> remoteList = await WebServices.GroupementWebService
+                                                            .GetGroupementsAsync(utilisateur, password)
+                                                            .ConfigureAwait(false);
+
+            // Vérification préalable que la liste des groupements est cohérente
+            // avant toute opération (mise à jour et création).
+            List<IGroupement> added = new List<IGroupement>();
+            List<IGroupement> deleted = new List<IGroupement>();
+
+            // Transforme les données remote en entité, ajoute celles qui manquent côté client et supprime
+            // les autres.
+            bool areUpdated = await GetChangeAsync(remoteList,
+                BusinessResources.ErreurSynchronisationGroupement,
+                BusinessServices.GroupementService,
+                new RemoteGroupementConverter(), added, deleted);
+
+            // Nothing has been deleted or saved at this point, so returning false leaves the local
+            // groups as they were.
+            if (!areUpdated)
+            {
+                return false;
+            }
+
+            // Suppression des groupements absents.
+            await BusinessServices.GroupementService.DeleteAsync(deleted)
+                                    .ConfigureAwait(false);
+
+            // Sauvegarde dans la base de données des nouvelles valeurs récupérées.
+            await BusinessServices.GroupementService.SaveAsync(added)
+                                    .ConfigureAwait(false);
+
+            return true;
+        }
+
+        #endregion
+
+        #region DemarcheQualite
+
+        /// <summary>
+        /// Synchronise les sites démarches de qualité depuis le serveur
+        /// </summary>
+        /// <param name="utilisateur"></param>
+        /// <param name="password"></param>
+        /// <param name="site"></param>
+        private async Task<bool> UpdateSiteDemarcheQualite(ISiteChargement site, string utilisateur = null, string password = null)
+        {
+            //Appel WebService GET liste Demarche qualité
+            //si utilisateur ou password null alors récupération sur le site
+            utilisateur = utilisateur ?? site.IDM.ToUpper();
+            // The site password is stored encrypted and must be decrypted before the web service
+            // call.
+            password = password ?? CryptographyUtils.Decrypt(site.Password);
+            
+            IList<RemoteDemarcheQualite> remoteDemarchesQualite = await WebServices.SiteWebService.GetDemarcheQualiteBySiteAsync(utilisateur, password, site)
+                .ConfigureAwait(false);
+            
+            // A failed call returns false and leaves local schemes untouched. An empty list, by
+            // contrast, leads to every local scheme of the site being deleted.
+            if (remoteDemarchesQualite == null) return false;
+            
+            IList<ISiteDemarcheQualite> sitesDemarcheQualite = await BusinessServices.SiteDemarcheQualiteService.FindBySiteAsync(site.ID).ConfigureAwait(false);
+            // This is a copy. Matched rows are removed from the copy while lookups still use the
+            // full list. Whatever remains in the copy is not on the server and gets deleted.
+            IList<ISiteDemarcheQualite> localDemarchesQualite = sitesDemarcheQualite.ToList();
+            List<ISiteDemarcheQualite> objectsToSave = new List<ISiteDemarcheQualite>();
+            //Mise à jour des démarches qualité en base avec les données récupérées du WebService
+            foreach (var remoteDemarcheQualite in remoteDemarchesQualite)
+            {
+                //Recopie des description et informations sur les démarches de qualité
+                //Création en local des sites démarches qualites
+                if (remoteDemarcheQualite.Descripteurs.Count > 0)
+                {
+                    foreach (RemoteDemarcheQualiteDescripteur remoteDescripteur in remoteDemarcheQualite.Descripteurs)
+                    {
+                        // A scheme with descriptors is stored as one local row per descriptor,
+                        // keyed "scheme code/descriptor code". For example, "Q1" with descriptor
+                        // "D2" gives "Q1/D2".
+                        ISiteDemarcheQualite localDemarcheQualite = sitesDemarcheQualite.Where(
+                            o => o.Code == remoteDemarcheQualite.Code + "/" + remoteDescripteur.Code).FirstOrDefault();
                         if (localDemarcheQualite == null)
                         {
                             localDemarcheQualite = BusinessServices.SiteDemarcheQualiteService.CreateObject();
+                            localDemarcheQualite.IDSiteChargement = site.ID;
                         }
+                        else
+                            localDemarchesQualite.Remove(localDemarcheQualite);
+                        objectsToSave.Add(localDemarcheQualite);
                     }
+                }
+                else
+                {
+                    // A scheme without descriptors is keyed by its own code alone.
+                    ISiteDemarcheQualite localDemarcheQualite = sitesDemarcheQualite.Where(
+                        o => o.Code == remoteDemarcheQualite.Code).FirstOrDefault();
+                    if (localDemarcheQualite == null)
+                    {
+                        localDemarcheQualite = BusinessServices.SiteDemarcheQualiteService.CreateObject();
+                        localDemarcheQualite.IDSiteChargement = site.ID;
+                    }
+                    else
+                        localDemarchesQualite.Remove(localDemarcheQualite);
+                    objectsToSave.Add(localDemarcheQualite);
+                }                
+            }
 
-                    new DemarcheQualiteConverter().UpdateLocalObject(localDemarcheQualite, remoteDemarcheQualite);
-                    await BusinessServices.SiteDemarcheQualiteService.SaveAsync(localDemarcheQualite).ConfigureAwait(false);
+            RemoteSiteDemarcheQualiteConverter convertor = new RemoteSiteDemarcheQualiteConverter();
+            convertor.UpdateLocalObjects(objectsToSave, remoteDemarchesQualite);
+
+            // The save is started without awaiting, so it runs while the pickup slips are reset
+            // and the stale rows are deleted. It is awaited at the end so that its errors still
+            // surface.
+            Task saveTask = BusinessServices.SiteDemarcheQualiteService.SaveAsync(objectsToSave);
+
+            if (BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
+            {
+                // These are the ids of the schemes about to be deleted. Only farmer users have
+                // their pickup slips checked against them.
+                IList<int> listeIdsSiteDemarcheQualiteToDelete = localDemarchesQualite.Select(o => o.ID).ToList();
+                IList<Demat.Business.BusinessObject.Interface.EtatBonEnlevement> listeEtatsAneteoyer = new List<Demat.Business.BusinessObject.Interface.EtatBonEnlevement>() 
+                { 
+                    BusinessObject.Interface.EtatBonEnlevement.EnCreation, 
+                    BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi 
+                };
+                IList<IBonEnlevement> bonEnlevementsFound = await BusinessServices.BonEnlevementService.FindByListeIdSiteDemarcheQualiteAndEtatAsync(listeIdsSiteDemarcheQualiteToDelete, listeEtatsAneteoyer).ConfigureAwait(false);
+                if (bonEnlevementsFound.Count > 0)
+                {
+                    foreach (IBonEnlevement bon in bonEnlevementsFound)
+                    {
+                        // Slips in creation or awaiting sending that point to a removed scheme are
+                        // set back to creation, and the user is warned once.
+                        bon.Etat = BusinessObject.Interface.EtatBonEnlevement.EnCreation;
+                    }
+                    await BusinessServices.BonEnlevementService.SaveAsync(bonEnlevementsFound).ConfigureAwait(false);
+                    AjouterMessageAvertissement(Properties.BusinessResources.BonEnlevementDemarcheQualiteSupprime);
                 }
 
-                resultat = true;
             }
-            catch (Exception)
-            {
-                resultat = false;
-            }
-            return resultat;
+            // Removes the local schemes the server no longer lists, for every profile.
+            await BusinessServices.SiteDemarcheQualiteService.DeleteAsync(localDemarchesQualite).ConfigureAwait(false);
+            await saveTask.ConfigureAwait(false);
+
+            return true;
         }
+
         #endregion
 
         #region BonsEnlevement
 
-        async Task<Boolean> UpdateBonsEnlevement(ISiteChargement site, string utilisateur = null, string password = null)
+        private async Task<bool> UpdateBonsEnlevement(ISiteChargement site, string utilisateur = null, string password = null)
         {
-            Boolean resultat = false;
-            try
+            Description = string.Format(BusinessResources.MajBonsEnlevement, site.IDM);
+
+            // Without explicit credentials, the user name is the site's IDM in upper case.
+            if (utilisateur == null)
             {
-                int idSite = site.IDBdPorc;
-                MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.Start", 0, new Dictionary<string, string> { { @"idSite", site.IDBdPorc.ToString() }, { @"ChangementDate", site.ChangementDate.ToString() ?? "NULL" }, { @"RefreshDate", site.RefreshDate.ToString() ?? "NULL" } });
-                List<RemoteBonEnlevement> allRemoteBonsEnlevement = new List<RemoteBonEnlevement>();
+                utilisateur = site.IDM.ToUpper();
+            }
 
-                List<IBonEnlevement> bonsEnlevementToUpdate = new List<IBonEnlevement>();
-                List<IBonEnlevement> bonsEnlevementToDelete = new List<IBonEnlevement>();
+            // Without an explicit password, the site's stored password is decrypted.
+            if (password == null)
+            {
+                password = CryptographyUtils.Decrypt(site.Password);
+            }
 
-                List<RemoteBonEnlevementSearched> remoteBonsEnlevementSearched = await new BonEnlevementSearchProxy().FindBonEnlevementRecherchesForSiteAsync(idSite, site.ChangementDate, utilisateur, password).ConfigureAwait(false);
+            // The three remote requests are started here and awaited later, so they run
+            // concurrently with each other and with the local query.
+            var getRemoteBonsSaisisEleveurTask = WebServices.BonEnlevementWebService
+                .FindBonsEnlevementBySiteAndEtatAsync(utilisateur, password, site.IDM,
+                    null, RemoteEtatBonEnlevement.SaisieEleveur, null);
+            var getRemoteBonsAnnonceTask = WebServices.BonEnlevementWebService
+                .FindBonsEnlevementBySiteAndEtatAsync(utilisateur, password, site.IDM,
+                    null, RemoteEtatBonEnlevement.Annonce, null);
+            var getRemoteBonsCompleterICATask = WebServices.BonEnlevementWebService
+                .FindBonsEnlevementBySiteAndEtatAsync(utilisateur, password, site.IDM,
+                    null, RemoteEtatBonEnlevement.CompleterICA, null);
 
-                if (null != remoteBonsEnlevementSearched)
+            var localEtats = new List<EtatBonEnlevement> { EtatBonEnlevement.SaisiEleveur, EtatBonEnlevement.Annonce, EtatBonEnlevement.ICAACompleter };
+            var getLocalBonsSaisisEleveurTask = BusinessServices.BonEnlevementService.FindBySiteAndEtatsAsync(site.ID, localEtats).ConfigureAwait(false);
+            var localBonsByEtat = await getLocalBonsSaisisEleveurTask;
+
+            var bonsTraites = new List<IBonEnlevement>();
+            // A separate list is built so later merges change this list rather than the query
+            // result.
+            var bonsNonTraites = localBonsByEtat.ToList();
+
+            var modifiedRemoteBons=new List<RemoteBonEnlevement>();
+            var remoteBonsSaisisEleveur = await getRemoteBonsSaisisEleveurTask.ConfigureAwait(false);
+            var success = await GetChangeBonsEnlevementAsync(site.ID, utilisateur, password, remoteBonsSaisisEleveur, modifiedRemoteBons, bonsTraites, bonsNonTraites);
+
+            var remoteBonsAnnonce = await getRemoteBonsAnnonceTask.ConfigureAwait(false);
+            // The await comes before "&& success" so every state is still merged after an earlier
+            // merge fails; the three calls share the same lists and accumulate into them.
+            success= await GetChangeBonsEnlevementAsync(site.ID, utilisateur, password, remoteBonsAnnonce, modifiedRemoteBons, bonsTraites, bonsNonTraites) && success;
+
+            var remoteBonsCompleterICA = await getRemoteBonsCompleterICATask.ConfigureAwait(false);
+            success = await GetChangeBonsEnlevementAsync(site.ID, utilisateur, password, remoteBonsCompleterICA, modifiedRemoteBons, bonsTraites, bonsNonTraites) && success;
+
+            // If any merge failed, nothing is saved or deleted, so local slips stay as they were.
+            if (success)
+            {
+                //Recuperation des bons modifiés
+                var webServiceConverter = new RemoteBonEnlevementConverter();
+                // Every list starts empty so the converter can add to it and each delete call
+                // below gets a non-null list.
+                var childrenToDelete = new BonsEnlevementDonneesEnfantsToDelete
                 {
-                    MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.TrouvesSite", 0, new Dictionary<string, string> { { @"bonsEnlevementTrouves", remoteBonsEnlevementSearched.Count.ToString() }, { @"idSite", idSite.ToString() } });
+                    LotsToDelete = new List<ILot>(),
+                    DemarchesQualiteToDelete = new List<IBonEnlevementDemarcheQualite>(),
+                    ReponseQuestionICAToDelete = new List<IReponseQuestionICA>(),
+                    ContremarquesToDelete = new List<IContremarque>(),
+                    NombresToDelete = new List<INombre>(),
+                    NombresEtapeToDelete = new List<INombre>()
+                };
+                await webServiceConverter.UpdateLocalObjectsAsync(bonsTraites, modifiedRemoteBons,childrenToDelete);
+
+                // The save is started without awaiting so it runs while the deletions proceed; it
+                // is awaited at the end so its failure still surfaces before returning.
+                var saveTask =
+                    BusinessServices.BonEnlevementService.SaveWithChildDataAsync(bonsTraites);
+
+                // Whatever is still in bonsNonTraites after all three merges is deleted locally.
+                await BusinessServices.BonEnlevementService.DeleteAsync(bonsNonTraites).ConfigureAwait(false);
+                await BusinessServices.LotService.DeleteAsync(childrenToDelete.LotsToDelete).ConfigureAwait(false);
+                await BusinessServices.NombreService.DeleteAsync(childrenToDelete.NombresToDelete).ConfigureAwait(false);
+                await BusinessServices.NombreService.DeleteAsync(childrenToDelete.NombresEtapeToDelete).ConfigureAwait(false);
+                await BusinessServices.ReponseQuestionICAService.DeleteAsync(childrenToDelete.ReponseQuestionICAToDelete).ConfigureAwait(false);
+                await BusinessServices.BonEnlevementDemarcheQualiteService.DeleteAsync(childrenToDelete.DemarchesQualiteToDelete).ConfigureAwait(false);
+                await BusinessServices.ContremarqueService.DeleteAsync(childrenToDelete.ContremarquesToDelete).ConfigureAwait(false);
+
+                await saveTask.ConfigureAwait(false);
+            }
+
+            return success;
+        }
+
+        /// <summary>
+        ///     Retrieves the remote pick-up vouchers and matches them with the local ones
+        /// </summary>
+        private async Task<bool> GetChangeBonsEnlevementAsync(int idSite, string utilisateur, string password, IList<RemoteBonEnlevementSearched> remoteBonsEnlevementSearched, List<RemoteBonEnlevement> allRemoteBonsEnlevement, IList<IBonEnlevement> bonsEnlevementToUpdate, IList<IBonEnlevement> bonsEnlevementToDelete)
+        {
+            // A null search list means nothing was found; it counts as no new data.
+            if (remoteBonsEnlevementSearched == null)
+            {
+                return false;
+            }
+
+            IList<RemoteBonEnlevement> remoteBonsEnlevement = new List<RemoteBonEnlevement>();
+            bool hasNewData = true;
+
+            // récupère les détails des bons d'enlèvement
+            foreach (RemoteBonEnlevementSearched bonEnlevementSearched in remoteBonsEnlevementSearched)
+            {
+                RemoteBonEnlevement remoteBonEnlevement = await WebServices.BonEnlevementWebService.GetBonEnlevement(
+                    utilisateur, password, bonEnlevementSearched.IDMSite, bonEnlevementSearched.DateCreation).ConfigureAwait(false);
+
+                if (remoteBonEnlevement != null)
+                {
+                    remoteBonsEnlevement.Add(remoteBonEnlevement);
                 }
                 else
                 {
-                    MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.TrouvesSite", 0, new Dictionary<string, string> { { @"bonsEnlevementTrouves", "NULL" }, { @"idSite", idSite.ToString() } });
-                }
-
-                if ((null != remoteBonsEnlevementSearched) && (remoteBonsEnlevementSearched.Count > 0))
-                {
-                    foreach (var reb in remoteBonsEnlevementSearched)
-                    {
-                        RemoteBonEnlevement rbe = await new BonEnlevementProxy().FindByIdAsync(reb.ID, utilisateur, password).ConfigureAwait(false);
-                        allRemoteBonsEnlevement.Add(rbe);
-                    }
-                }
-
-                DateTime? maxDateChangement = null;
-
-                IList<IBonEnlevement> localBonsEnlevement = BusinessServices.BonEnlevementService.GetForSite(idSite);
-                MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.TotalTrouvesLocalement", 0, new Dictionary<string, string> { { @"bonsEnlevementTrouves", localBonsEnlevement.Count.ToString() }, { @"idSite", idSite.ToString() } });
-                foreach (var remoteBe in remoteBonsEnlevementSearched)
-                {
-                    IBonEnlevement localBonEnlevement = localBonsEnlevement.FirstOrDefault(o => o.BeId == remoteBe.ID);
-                    // This tracks the latest ChangementDate among the remote orders found for the
-                    // site. For example, with dates 3 March, 7 March and 5 March,
-                    // maxDateChangement ends at 7 March. It is stored on the site afterwards and
-                    // passed as the starting point of the next search.
-                    if (remoteBe.ChangementDate > (maxDateChangement ?? DateTime.MinValue))
-                    {
-                        maxDateChangement = remoteBe.ChangementDate;
-                    }
-                    // Only one full reconciliation is needed. It starts as soon as one remote
-                    // order already exists locally, then the loop stops. If no remote order
-                    // matches a local one, nothing is queued for update or delete here.
-                    if (localBonEnlevement != null)
-                    {
-                        await GetChangeBonsEnlevementAsync(idSite, utilisateur, password, remoteBonsEnlevementSearched,
-                            allRemoteBonsEnlevement, bonsEnlevementToUpdate, bonsEnlevementToDelete).ConfigureAwait(false);
-                        break;
-                    }
-                }
-
-                // Both lists pass through the service filter and then FilterBonsEnlevement before
-                // saving. Only the filtered lists reach SaveObjectsForSynchroAsync.
-                IList<IBonEnlevement> bonsEnlevementToUpdateFinal = await
-                    BusinessServices.BonEnlevementService.FilterIncompatibleObjectsAsync(bonsEnlevementToUpdate)
-                        .ConfigureAwait(false);
-
-                if (bonsEnlevementToUpdateFinal != null)
-                {
-                    bonsEnlevementToUpdateFinal = FilterBonsEnlevement(bonsEnlevementToUpdateFinal);
-                }
-                IList<IBonEnlevement> bonsEnlevementToDeleteFinal = await BusinessServices.BonEnlevementService.FilterIncompatibleObjectsAsync(bonsEnlevementToDelete).ConfigureAwait(false);
-
-                if (bonsEnlevementToDeleteFinal != null)
-                {
-                    bonsEnlevementToDeleteFinal = FilterBonsEnlevement(bonsEnlevementToDeleteFinal);
-                }
-                // The counts logged here are read from the final lists, so these lines expect both
-                // filter results to be non-null.
-                MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.TotalToUpdate", 0, new Dictionary<string, string> { { @"updateCount", bonsEnlevementToUpdateFinal.Count.ToString() }, { @"idSite", idSite.ToString() } });
-                MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.TotalToDelete", 0, new Dictionary<string, string> { { @"deleteCount", bonsEnlevementToDeleteFinal.Count.ToString() }, { @"idSite", idSite.ToString() } });
-
-                string typePerquisitionCode = null;
-                int? numeroDepartementCode = null;
-                // The quality-scheme keys are passed only when both the department number and the
-                // search type are set. Otherwise both are passed as null.
-                if (site.NumeroDepartement != null && site.TypePerquisitionIdentifiant != null)
-                {
-                    typePerquisitionCode = site.TypePerquisitionIdentifiant;
-                    numeroDepartementCode = site.NumeroDepartement;
-                }
-
-                await BusinessServices.BonEnlevementService.SaveObjectsForSynchroAsync(bonsEnlevementToUpdateFinal, bonsEnlevementToDeleteFinal,
-                    typePerquisitionCode, numeroDepartementCode, true).ConfigureAwait(false);
-
-                await BusinessServices.BonEnlevementService.SaveDeletedObjectsAsync().ConfigureAwait(false);
-
-                // The site's ChangementDate moves forward only when at least one remote order was
-                // returned. An empty or null search leaves it unchanged, so the next search starts
-                // from the same date.
-                if (maxDateChangement != null)
-                {
-                    site.ChangementDate = maxDateChangement;
-                    await BusinessServices.SiteService.SaveAsync(site).ConfigureAwait(false);
-                }
-
-                resultat = true;
-                MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.Success", 0, new Dictionary<string, string> { { @"idSite", idSite.ToString() } });
-
-            }
-            catch (Exception e)
-            {
-                resultat = false;
-                MobileLogAccessor.LogMessage("Synchronisation.Site.UpdateBonsEnlevement.Failed");
-                MobileLogAccessor.LogException(e);
-            }
-
-            return resultat;
-        }
-
-        async Task<Boolean> GetChangeBonsEnlevementAsync(int idSite, string utilisateur, string password, IList<RemoteBonEnlevementSearched> remoteBonsEnlevementSearched, List<RemoteBonEnlevement> allRemoteBonsEnlevement, IList<IBonEnlevement> bonsEnlevementToUpdate, IList<IBonEnlevement> bonsEnlevementToDelete)
-        {
-            Boolean resultat = false;
-            // The do/while(false) is a single-pass block. Its body runs at most once, and the
-            // break further down leaves it early.
-            do
-            {
-                // Liste les bons d'enlèvement qui viennent d'être retirés du site.
-                IList<IBonEnlevement> localBonsEnlevement = BusinessServices.BonEnlevementService.GetForSite(idSite);
-                // Every local order of the site starts as a delete candidate. Each one matched by
-                // a remote order is removed from that list below, so what remains is what the
-                // server no longer lists for the site.
-                foreach (IBonEnlevement localBon in localBonsEnlevement)
-                {
-                    bonsEnlevementToDelete.Add(localBon);
-                }
-
-                if (null != remoteBonsEnlevementSearched)
-                {
-                    foreach (RemoteBonEnlevementSearched remoteBon in remoteBonsEnlevementSearched)
-                    {
-                        RemoteBonEnlevement remoteBonEnlevement = await new BonEnlevementProxy().FindByIdAsync(remoteBon.ID, utilisateur, password).ConfigureAwait(false);
-                        // Local orders are matched on BeId against the remote IDBonEnlevement. A
-                        // remote order with no local match gets a new WS object, which is then
-                        // filled by the converters.
-                        IBonEnlevement localBonEnlevement = localBonsEnlevement.Where(l => l.BeId == remoteBonEnlevement.IDBonEnlevement).FirstOrDefault();
-                        if (localBonEnlevement == null)
-                        {
-                            localBonEnlevement = BusinessServices.BonEnlevementService.CreateWSObject();
-                        }
-                        else
-                        {
-                            bonsEnlevementToDelete.Remove(localBonEnlevement);
-                        }
-
-                        // Présence d'un numéro d'enregistrement officiel => l'abattoir a déjà répondu
-                        if (!String.IsNullOrEmpty(remoteBonEnlevement.NumeroEnregistrementOfficiel))
-                        {
-                            localBonEnlevement.EnvoyeChauffeur = true;
-                        }
-
-                        bonsEnlevementToUpdate.Add(localBonEnlevement);
-
-                        EtapesConverter etapesConverter = new EtapesConverter();
-                        etapesConverter.UpdateLocalObjects(localBonEnlevement, remoteBonEnlevement);
-
-                        EtapeConverter etapeConverter = new EtapeConverter();
-
-                        // Child rows follow the same pattern at every level. All local rows start
-                        // as delete candidates, each remote row updates or creates its match by
-                        // IDBdPorc, and the leftovers are deleted. For example, local steps
-                        // {1,2,3} against remote {2,4} update 2, create 4 and delete 1 and 3.
-                        IList<IEtape> localEtapes = BusinessServices.EtapeService.GetForBonEnlevement(localBonEnlevement.ID);
-                        List<IEtape> etapesToDelete = new List<IEtape>(localEtapes);
-
-                        foreach (RemoteEtape remoteEtape in remoteBonEnlevement.Etapes)
-                        {
-                            IEtape localEtape = localEtapes.Where(l => l.IDBdPorc == remoteEtape.ID).FirstOrDefault();
-                            if (localEtape == null)
-                            {
-                                localEtape = BusinessServices.EtapeService.CreateObject();
-                            }
-                            else
-                            {
-                                etapesToDelete.Remove(localEtape);
-                            }
-                            etapeConverter.UpdateLocalObject(localEtape, remoteEtape);
-                            // Each step is saved inside the loop, so steps that were already saved
-                            // stay in the database even if a later remote call fails.
-                            await BusinessServices.EtapeService.SaveAsync(localEtape).ConfigureAwait(false);
-                        }
-
-                        if (etapesToDelete.Count > 0)
-                        {
-                            foreach (IEtape etapeToDelete in etapesToDelete)
-                            {
-                                await BusinessServices.EtapeService.DeleteAsync(etapeToDelete).ConfigureAwait(false);
-                            }
-                        }
-
-                        // Composants
-                        ComposantConverter composantConverter = new ComposantConverter();
-
-                        List<IComposant> composantsToDelete = new List<IComposant>();
-
-                        IList<IComposant> localComposants = BusinessServices.ComposantService.GetComposants(localBonEnlevement.ID);
-
-                        composantsToDelete.AddRange(localComposants);
-
-                        foreach (RemoteComposant remoteComposant in remoteBonEnlevement.Composants)
-                        {
-                            IComposant localComposant = localComposants.Where(l => l.IDBdPorc == remoteComposant.ID).FirstOrDefault();
-                            if (localComposant == null)
-                            {
-                                localComposant = BusinessServices.ComposantService.CreateObject();
-                            }
-                            else
-                            {
-                                composantsToDelete.Remove(localComposant);
-                            }
-                            composantConverter.UpdateLocalObject(localComposant, remoteComposant);
-                            await BusinessServices.ComposantService.SaveAsync(localComposant).ConfigureAwait(false);
-                        }
-
-                        if (composantsToDelete.Count > 0)
-                        {
-                            foreach (IComposant composantToDelete in composantsToDelete)
-                            {
-                                await BusinessServices.ComposantService.DeleteAsync(composantToDelete).ConfigureAwait(false);
-                            }
-                        }
-
-                        // Défauts
-                        DefautsConverter defautsConverter = new DefautsConverter();
-                        defautsConverter.UpdateLocalObjects(localBonEnlevement, remoteBonEnlevement);
-
-                        DefautConverter defautConverter = new DefautConverter();
-
-                        IList<IDefaut> localDefauts = BusinessServices.DefautService.GetByBonEnlevementId(localBonEnlevement.ID);
-                        List<IDefaut> defauntsToDelete = new List<IDefaut>(localDefauts);
-
-                        foreach (RemoteDefaut remoteDefaut in remoteBonEnlevement.Defauts)
-                        {
-                            IDefaut localDefaut = localDefauts.Where(l => l.IDBdPorc == remoteDefaut.ID).FirstOrDefault();
-                            if (localDefaut == null)
-                            {
-                                localDefaut = BusinessServices.DefautService.CreateObject();
-                            }
-                            else
-                            {
-                                defauntsToDelete.Remove(localDefaut);
-                            }
-                            defautConverter.UpdateLocalObject(localDefaut, remoteDefaut);
-                            await BusinessServices.DefautService.SaveAsync(localDefaut).ConfigureAwait(false);
-                        }
-
-                        if (defauntsToDelete.Count > 0)
-                        {
-                            foreach (IDefaut defautToDelete in defauntsToDelete)
-                            {
-                                await BusinessServices.DefautService.DeleteAsync(defautToDelete).ConfigureAwait(false);
-                            }
-                        }
-
-                        PieceConverter pieceConverter = new PieceConverter();
-
-                        List<IPiece> piecesToDelete = new List<IPiece>();
-
-                        IList<IPiece> localPieces = BusinessServices.PieceService.GetPieces(localBonEnlevement.ID);
-
-                        piecesToDelete.AddRange(localPieces);
-
-                        foreach (RemotePiece remotePiece in remoteBonEnlevement.Pieces)
-                        {
-                            IPiece localPiece = localPieces.Where(l => l.IDBdPorc == remotePiece.ID).FirstOrDefault();
-                            if (localPiece == null)
-                            {
-                                localPiece = BusinessServices.PieceService.CreateObject();
-                            }
-                            else
-                            {
-                                piecesToDelete.Remove(localPiece);
-                            }
-                            // The piece must be saved before its ratings and samples are handled,
-                            // because those are looked up and attached by localPiece.ID.
-                            pieceConverter.UpdateLocalObject(localPiece, remotePiece);
-                            await BusinessServices.PieceService.SaveAsync(localPiece).ConfigureAwait(false);
-
-                            // Cotation
-                            CotationConverter cotationConverter = new CotationConverter();
-
-                            List<ICotation> cotationsToDelete = new List<ICotation>();
-
-                            IList<ICotation> localCotations = BusinessServices.CotationService.GetCotations(localPiece.ID);
-
-                            cotationsToDelete.AddRange(localCotations);
-
-                            foreach (RemoteCotation remoteCotation in remotePiece.Cotations)
-                            {
-                                ICotation localCotation = localCotations.Where(l => l.IDBdPorc == remoteCotation.ID).FirstOrDefault();
-                                if (localCotation == null)
-                                {
-                                    localCotation = BusinessServices.CotationService.CreateObject();
-                                }
-                                else
-                                {
-                                    cotationsToDelete.Remove(localCotation);
-                                }
-                                cotationConverter.UpdateLocalObject(localCotation, remoteCotation);
-                                await BusinessServices.CotationService.SaveAsync(localCotation).ConfigureAwait(false);
-                            }
-
-                            if (cotationsToDelete.Count > 0)
-                            {
-                                foreach (ICotation cotationToDelete in cotationsToDelete)
-                                {
-                                    await BusinessServices.CotationService.DeleteAsync(cotationToDelete).ConfigureAwait(false);
-                                }
-                            }
-
-                            PrelevementConverter prelevementConverter = new PrelevementConverter();
-
-                            List<IPrelevement> prelevementsToDelete = new List<IPrelevement>();
-
-                            IList<IPrelevement> localPrelevements = BusinessServices.PrelevementService.GetPrelevements(localPiece.ID);
-
-                            prelevementsToDelete.AddRange(localPrelevements);
-
-                            foreach (RemotePrelevement remotePrelevement in remotePiece.Prelevements)
-                            {
-                                IPrelevement localPrelevement = localPrelevements.Where(l => l.IDBdPorc == remotePrelevement.ID).FirstOrDefault();
-                                if (localPrelevement == null)
-                                {
-                                    localPrelevement = BusinessServices.PrelevementService.CreateObject();
-                                }
-                                else
-                                {
-                                    prelevementsToDelete.Remove(localPrelevement);
-                                }
-                                prelevementConverter.UpdateLocalObject(localPrelevement, remotePrelevement);
-                                await BusinessServices.PrelevementService.SaveAsync(localPrelevement).ConfigureAwait(false);
-                            }
-
-                            if (prelevementsToDelete.Count > 0)
-                            {
-                                foreach (IPrelevement prelevementToDelete in prelevementsToDelete)
-                                {
-                                    await BusinessServices.PrelevementService.DeleteAsync(prelevementToDelete).ConfigureAwait(false);
-                                }
-                            }
-
-                        }
-
-                        // Pieces are deleted only after all remote pieces and their children have
-                        // been processed.
-                        if (piecesToDelete.Count > 0)
-                        {
-                            foreach (IPiece pieceToDelete in piecesToDelete)
-                            {
-                                await BusinessServices.PieceService.DeleteAsync(pieceToDelete).ConfigureAwait(false);
-                            }
-                        }
-
-                        LieuMarquageConverter lieuMarquageConverter = new LieuMarquageConverter();
-
-                        List<ILieuMarquage> lieuxMarquageToDelete = new List<ILieuMarquage>();
-
-                        IList<ILieuMarquage> localLieuxMarquage = BusinessServices.LieuMarquageService.GetLieuxMarquages(localBonEnlevement.ID);
-
-                        lieuxMarquageToDelete.AddRange(localLieuxMarquage);
-
-                        foreach (RemoteLieuMarquage remoteLieuMarquage in remoteBonEnlevement.LieuxMarquage)
-                        {
-                            ILieuMarquage localLieuMarquage = localLieuxMarquage.Where(l => l.IDBdPorc == remoteLieuMarquage.ID).FirstOrDefault();
-                            if (localLieuMarquage == null)
-                            {
-                                localLieuMarquage = BusinessServices.LieuMarquageService.CreateObject();
-                            }
-                            else
-                            {
-                                lieuxMarquageToDelete.Remove(localLieuMarquage);
-                            }
-                            // The marking location is saved first, because tattoos, stamps,
-                            // brandings and health-alert reasons are all keyed on
-                            // localLieuMarquage.ID.
-                            lieuMarquageConverter.UpdateLocalObject(localLieuMarquage, remoteLieuMarquage);
-                            await BusinessServices.LieuMarquageService.SaveAsync(localLieuMarquage).ConfigureAwait(false);
-
-                            TatouageConverter tatouageConverter = new TatouageConverter();
-
-                            List<ITatouage> tatouagesToDelete = new List<ITatouage>();
-
-                            IList<ITatouage> localTatouages = BusinessServices.TatouageService.GetTatouages(localLieuMarquage.ID);
-
-                            tatouagesToDelete.AddRange(localTatouages);
-
-                            foreach (RemoteTatouage remoteTatouage in remoteLieuMarquage.Tatouages)
-                            {
-                                ITatouage localTatouage = localTatouages.Where(l => l.IDBdPorc == remoteTatouage.ID).FirstOrDefault();
-                                if (localTatouage == null)
-                                {
-                                    localTatouage = BusinessServices.TatouageService.CreateObject();
-                                }
-                                else
-                                {
-                                    tatouagesToDelete.Remove(localTatouage);
-                                }
-                                tatouageConverter.UpdateLocalObject(localTatouage, remoteTatouage);
-                                await BusinessServices.TatouageService.SaveAsync(localTatouage).ConfigureAwait(false);
-                            }
-
-                            if (tatouagesToDelete.Count > 0)
-                            {
-                                foreach (ITatouage tatouageToDelete in tatouagesToDelete)
-                                {
-                                    await BusinessServices.TatouageService.DeleteAsync(tatouageToDelete).ConfigureAwait(false);
-                                }
-                            }
-
-                            EstampillageConverter estampillageConverter = new EstampillageConverter();
-
-                            List<IEstampillage> estampillagesToDelete = new List<IEstampillage>();
-
-                            IList<IEstampillage> localEstampillages = BusinessServices.EstampillageService.GetObjectsByLieuMarquageId(localLieuMarquage.ID);
-
-                            estampillagesToDelete.AddRange(localEstampillages);
-
-                            foreach (RemoteEstampillage remoteEstampillage in remoteLieuMarquage.Estampillages)
-                            {
-                                IEstampillage localEstampillage = localEstampillages.Where(l => l.IDBdPorc == remoteEstampillage.ID).FirstOrDefault();
-                                if (localEstampillage == null)
-                                {
-                                    localEstampillage = BusinessServices.EstampillageService.CreateObject();
-                                }
-                                else
-                                {
-                                    estampillagesToDelete.Remove(localEstampillage);
-                                }
-                                estampillageConverter.UpdateLocalObject(localEstampillage, remoteEstampillage);
-                                await BusinessServices.EstampillageService.SaveAsync(localEstampillage).ConfigureAwait(false);
-                            }
-
-                            if (estampillagesToDelete.Count > 0)
-                            {
-                                foreach (IEstampillage estampillageToDelete in estampillagesToDelete)
-                                {
-                                    await BusinessServices.EstampillageService.DeleteAsync(estampillageToDelete).ConfigureAwait(false);
-                                }
-                            }
-
-                            BadigeonnageConverter badigeonnageConverter = new BadigeonnageConverter();
-
-                            List<IBadigeonnage> badigeonnagesToDelete = new List<IBadigeonnage>();
-
-                            IList<IBadigeonnage> localBadigeonnages = BusinessServices.BadigeonnageService.GetObjectsByLieuMarquageId(localLieuMarquage.ID);
-
-                            badigeonnagesToDelete.AddRange(localBadigeonnages);
-
-                            foreach (RemoteBadigeonnage remoteBadigeonnage in remoteLieuMarquage.Badigeonnages)
-                            {
-                                IBadigeonnage localBadigeonnage = localBadigeonnages.Where(l => l.IDBdPorc == remoteBadigeonnage.ID).FirstOrDefault();
-                                if (localBadigeonnage == null)
-                                {
-                                    localBadigeonnage = BusinessServices.BadigeonnageService.CreateObject();
-                                }
-                                else
-                                {
-                                    badigeonnagesToDelete.Remove(localBadigeonnage);
-                                }
-                                badigeonnageConverter.UpdateLocalObject(localBadigeonnage, remoteBadigeonnage);
-                                await BusinessServices.BadigeonnageService.SaveAsync(localBadigeonnage).ConfigureAwait(false);
-                            }
-
-                            if (badigeonnagesToDelete.Count > 0)
-                            {
-                                foreach (IBadigeonnage badigeonnageToDelete in badigeonnagesToDelete)
-                                {
-                                    await BusinessServices.BadigeonnageService.DeleteAsync(badigeonnageToDelete).ConfigureAwait(false);
-                                }
-                            }
-
-                            MotifAlerteSanitaireConverter motifAlerteSanitaireConverter = new MotifAlerteSanitaireConverter();
-
-                            List<IMotifAlerteSanitaire> motifAlerteSanitairesToDelete = new List<IMotifAlerteSanitaire>();
-
-                            IList<IMotifAlerteSanitaire> localMotifAlerteSanitaires = BusinessServices.MotifAlerteSanitaireService.GetMotifAlerteSanitaireByLieuMarquageId(localLieuMarquage.ID);
-
-                            motifAlerteSanitairesToDelete.AddRange(localMotifAlerteSanitaires);
-
-                            foreach (RemoteMotifAlerteSanitaire remoteMotifAlerteSanitaire in remoteLieuMarquage.MotifAlerteSanitaires)
-                            {
-                                IMotifAlerteSanitaire localMotifAlerteSanitaire = localMotifAlerteSanitaires.Where(l => l.IDBdPorc == remoteMotifAlerteSanitaire.ID).FirstOrDefault();
-                                if (localMotifAlerteSanitaire == null)
-                                {
-                                    localMotifAlerteSanitaire = BusinessServices.MotifAlerteSanitaireService.CreateObject();
-                                }
-                                else
-                                {
-                                    motifAlerteSanitairesToDelete.Remove(localMotifAlerteSanitaire);
-                                }
-                                motifAlerteSanitaireConverter.UpdateLocalObject(localMotifAlerteSanitaire, remoteMotifAlerteSanitaire);
-                                await BusinessServices.MotifAlerteSanitaireService.SaveAsync(localMotifAlerteSanitaire).ConfigureAwait(false);
-                            }
-
-                            if (motifAlerteSanitairesToDelete.Count > 0)
-                            {
-                                foreach (IMotifAlerteSanitaire motifAlerteSanitaireToDelete in motifAlerteSanitairesToDelete)
-                                {
-                                    await BusinessServices.MotifAlerteSanitaireService.DeleteAsync(motifAlerteSanitaireToDelete).ConfigureAwait(false);
-                                }
-                            }
-                        }
-
-                        // Marking locations are deleted only after every remote location and its
-                        // sub-lists have been processed.
-                        if (lieuxMarquageToDelete.Count > 0)
-                        {
-                            foreach (ILieuMarquage lieuMarquageToDelete in lieuxMarquageToDelete)
-                            {
-                                await BusinessServices.LieuMarquageService.DeleteAsync(lieuMarquageToDelete).ConfigureAwait(false);
-                            }
-                        }
-                    }
-
+                    // One missing detail aborts the rest: details fetched so far are still
+                    // appended to allRemoteBonsEnlevement, but no local voucher is created or
+                    // matched.
+                    hasNewData = false;
                     break;
                 }
-                resultat = true;
-            } while (false);
-            return resultat;
+            }
+
+            allRemoteBonsEnlevement.AddRange(remoteBonsEnlevement);
+
+            //crée les bons d'enlèvement s'il n'existe pas
+            if (hasNewData)
+            {
+                foreach (RemoteBonEnlevement remoteBonEnlevement in remoteBonsEnlevement)
+                {
+                    //récupère les infos du bon d'enlèvement
+                    var bonEnlevement = bonsEnlevementToDelete.Where(b => b.DateCreation == remoteBonEnlevement.DateCreation).FirstOrDefault();
+                    if (bonEnlevement == null)
+                    {
+                        bonEnlevement = BusinessServices.BonEnlevementService.CreateObject();
+                        // A new local voucher takes the loading site passed in, not the remote
+                        // voucher's site.
+                        bonEnlevement.IDSiteChargement = idSite;
+                    }
+                    else
+                    {
+                        bonsEnlevementToDelete.Remove(bonEnlevement);
+                    }
+
+                    bonsEnlevementToUpdate.Add(bonEnlevement);
+                }
+            }
+
+            return hasNewData;
         }
+
         #endregion
 
         #region Avertissements
@@ -1511,183 +1495,239 @@ namespace Demat.Business.BusinessService.Implementation
         #endregion
 
         #region Camions
-        async Task<Boolean> UpdateCamionsAsync(String idChauffeur, String password)
+        /// <summary>
+        /// Replaces the driver's trucks with those from the back office, keeping hand-added ones.
+        /// Returns false, changing nothing, when no list comes back. Throws before any truck is
+        /// saved or deleted if a truck to delete still has an unfinished tour.
+        /// </summary>
+        public async Task<bool> UpdateCamionsAsync(string idChauffeur, string password)
         {
-            Boolean resultat = false;
-            try
-            {
-                // A null answer leaves the current truck unchanged and still counts as success.
-                MXCamion remoteMxCamion = await new CamionProxy().FindFirstAffecteForChauffeurAsync(idChauffeur, password).ConfigureAwait(false);
+            Description = BusinessResources.MajCamions;
 
-                if (remoteMxCamion != null)
+            // Récupération de la liste des camions.
+            RemoteCamions remoteCamions = await ((CamionWebService)WebServices.CamionWebService).GetCamionsByChauffeurAsync(idChauffeur, password)
+                                                                .ConfigureAwait(false);
+
+            // A null result means nothing came back from the service. Local trucks and settings
+            // are then left untouched.
+            if (remoteCamions == null)
+            {
+                return false;
+            }
+
+            // Récupération du camion par défaut.
+            var camionsDefault = await BusinessServices.CamionService.FindByChauffeurAsync(idChauffeur)
+                                                       .ConfigureAwait(false);
+
+            // This list is parallel to camionsDefault, with the same order and count. The IndexOf
+            // lookup below relies on that to get back to the local truck.
+            IList<string> immats = camionsDefault.Select(l => { return BusinessServices.CamionService.FormaterImmatriculation(l.Immatriculation); }).ToList();
+
+            // Hand-added trucks are never candidates for deletion. Every other local truck is
+            // deleted unless a remote truck matches it below.
+            IList<ICamion> camionsDel = camionsDefault.Where(c => c.EstAjouteManuellement == false).ToList();
+
+            IList<ICamion> camionsSaved = new List<ICamion>();
+
+            // Supression des doublons éventuels du service (un camion peut être associé à un chauffeur et
+            // à l'agrément correspondant de l'un de ses groupements).
+            remoteCamions.Camions = remoteCamions.Camions.Distinct(new RemoteCamionEqualityComparer()).ToList();
+
+            foreach (RemoteCamion remoteCamion in remoteCamions.Camions)
+            {
+                string remoteImmatriculationFormatee =
+                    BusinessServices.CamionService.FormaterImmatriculation(remoteCamion.Immatriculation);
+
+                // Plates are compared after formatting and ignoring case, so differences in
+                // spacing or case still match. If two local trucks format to the same plate, only
+                // the first is used.
+                string value = immats.Where(immat => immat.Equals(remoteImmatriculationFormatee, StringComparison.CurrentCultureIgnoreCase))
+                                     .FirstOrDefault();
+
+                ICamion lobj = null;
+                if (value != null)
                 {
-                    if (ModelBusiness.Current != null)
+                    // IndexOf returns the first equal entry, the same one FirstOrDefault found, so
+                    // the index points to that local truck.
+                    int index = immats.IndexOf(value);
+                    lobj = camionsDefault[index];
+                }
+
+                if (lobj == null)
+                {
+                    // Nouveau camion distant transformé en objet local.
+                    lobj = BusinessServices.CamionService.CreateObject();
+                    lobj.IDChauffeur = idChauffeur;
+                }
+                else
+                {
+                    // Si le camion local existe et n'a pas été ajouté manuellement, il est conservé
+                    // et retiré de la liste des camions à supprimer.
+                    if (!lobj.EstAjouteManuellement)
                     {
-                        ModelBusiness.Current.LocalModel.Camion = remoteMxCamion.Camion;
+                        // A hand-added truck needs no removal here because it was never put in
+                        // camionsDel.
+                        camionsDel.Remove(lobj);
                     }
                 }
-                resultat = true;
-            }
-            catch (Exception)
-            {
-                resultat = false;
-            }
-            return resultat;
-        }
 
+                // camionsSaved gets exactly one entry per remote truck, in the order of
+                // remoteCamions.Camions, and is passed with that list to the converter.
+                camionsSaved.Add(lobj);
+            }
+
+            // Filling the local objects from the remote data updates existing and new trucks
+            // alike.
+            RemoteCamionConverter converter = new RemoteCamionConverter();
+            converter.UpdateLocalObjects(camionsSaved, remoteCamions.Camions);
+
+            // Enregistrement des informations communes à tous les camions.
+            BusinessServices.SettingsService.NumeroAgrement = remoteCamions.NumeroAgrement;
+            // These settings are written before the tour check below, so they stay updated even
+            // when that check throws.
+            BusinessServices.SettingsService.Transporteur = remoteCamions.Transporteur;
+
+            // An empty list here means no truck has to be deleted.
+            var lIDsCamions = camionsDel.Select(c => c.ID).ToList();
+
+            // Recherche des tournées non terminées associées aux camions à supprimer.
+            var tourneesAssociees = await BusinessServices.TourneeService.FindByCamionsTypeAndEtatsAsync(lIDsCamions,
+                                    TypeTournee.Realisee, new List<EtatTournee>
+                {
+                    EtatTournee.EnCours,
+                    EtatTournee.EnAttenteValidation,
+                    EtatTournee.EnAttenteEnvoi
+                });
+
+            // The check runs before any save, so one blocking tour stops both the save and the
+            // deletion. The message names the first truck to delete, which is not necessarily the
+            // one that has the tour.
+            if (tourneesAssociees.Count > 0)
+            {
+                throw new BusinessException(string.Format(
+                    BusinessResources.CamionASupprimerAvecTournee, camionsDel[0].Immatriculation), null, true);
+            }
+
+            // On sauvegarde la liste des camions remontés.
+            await BusinessServices.CamionService.SaveAsync(camionsSaved)
+                                     .ConfigureAwait(false);
+
+            // On supprime maintenant les camions qui n'ont plus lieu d'exister s'il n'appartienne plus
+            // au chauffeur.
+            await BusinessServices.CamionService.DeleteAsync(camionsDel)
+                                     .ConfigureAwait(false);
+
+            return true;
+        }
         #endregion
 
         #region Centres Rassemblement
-        async Task<Boolean> UpdateCentresRassemblementAsync(String utilisateur, String password)
+        /// <summary>
+        /// Returns false before deleting or saving when GetChangeAsync reports no usable update.
+        /// </summary>
+        public async Task<bool> UpdateCentresRassemblementAsync(string utilisateur, string password)
         {
-            Boolean resultat = false;
-            try
+            Description = BusinessResources.MajCentreRassemblement;
+
+            // Récupération de la liste des centres de rassemblement.
+            IList<RemoteCentreRassemblement> remoteList = await ((CentreRassemblementWebService)WebServices.CentreRassemblementWebService)
+                                                                .GetCentresRassemblementAsync(utilisateur, password)
+                                                                .ConfigureAwait(false);
+
+            // Vérification préalable que la liste des centres de rassemblement est cohérente
+            // avant toute opération (mise à jour et création).
+            List<ICentreRassemblement> added = new List<ICentreRassemblement>();
+            List<ICentreRassemblement> deleted = new List<ICentreRassemblement>();
+
+            // Transforme les données remote en entité, ajoute celles qui manquent côté client et supprime
+            // les autres.
+            bool areUpdated = await GetChangeAsync(remoteList,
+                BusinessResources.ErreurSynchronisationCentreRassemblement,
+                BusinessServices.CentreRassemblementService,
+                new RemoteCentreRassemblementConverter(), added, deleted);
+
+            // Nothing has been deleted or saved at this point, so returning false leaves the local
+            // centres as they were.
+            if (!areUpdated)
             {
-                IList<RemoteCentreRassemblement> remoteCentreRassemblements = await new ReferentielCentreRassemblementProxy().FindAllAsync(utilisateur, password).ConfigureAwait(false);
-
-                IList<ICentreRassemblement> localCentreRassemblements = await BusinessServices.CentreRassemblementService.GetAsync().ConfigureAwait(false);
-
-                List<ICentreRassemblement> objectsToDelete = new List<ICentreRassemblement>(localCentreRassemblements);
-                List<ICentreRassemblement> objectsToUpdate = new List<ICentreRassemblement>();
-
-                if (remoteCentreRassemblements != null)
-                {
-                    CentreRassemblementConverter converter = new CentreRassemblementConverter();
-                    foreach (RemoteCentreRassemblement remoteCentreRassemblement in remoteCentreRassemblements)
-                    {
-                        ICentreRassemblement localCentreRassemblement = localCentreRassemblements.Where(l => l.IDBdPorc == remoteCentreRassemblement.ID).FirstOrDefault();
-                        if (localCentreRassemblement == null)
-                        {
-                            localCentreRassemblement = BusinessServices.CentreRassemblementService.CreateObject();
-                        }
-                        else
-                        {
-                            objectsToDelete.Remove(localCentreRassemblement);
-                        }
-                        objectsToUpdate.Add(localCentreRassemblement);
-                    }
-
-                    converter.UpdateLocalObjects(objectsToUpdate, remoteCentreRassemblements);
-                }
-
-                resultat = true;
+                return false;
             }
-            catch (Exception)
-            {
-                resultat = false;
-            }
-            return resultat;
+
+            // Suppression des centres de rassemblement absents.
+            await BusinessServices.CentreRassemblementService.DeleteAsync(deleted)
+                                     .ConfigureAwait(false);
+
+            // Sauvegarde dans la base de données des nouvelles valeurs récupérées.
+            await BusinessServices.CentreRassemblementService.SaveAsync(added)
+                .ConfigureAwait(false);
+
+            return true;
         }
         #endregion
 
         #region TourneesPrevisionnelles 
-        async Task<Boolean> UpdateTourneesPrevisionnellesAsync(String idChauffeur, String password)
+        public async Task<bool> UpdateTourneesPrevisionnellesAsync(string idChauffeur, string password)
         {
-            Boolean resultat = false;
-            List<ITournee> tourneesToDelete = new List<ITournee>();
-            List<ITournee> tourneesToUpdate = new List<ITournee>();
+            Description = BusinessResources.MajTourneePrevisionnelle;
 
-            // The latest CreeLe for the login is read before the remote call. Routes created after
-            // that point are not compared against it.
-            var maxLogin = BusinessServices.TourneeService.GetMaxTourneeByLogin(idChauffeur);
-            try
+            // get all issued tournées from web
+            // -> params : chauffeur id, password
+            var remoteTourneesTask = WebServices.TourneeWebService.GetTourneesAsync(idChauffeur, password);
+
+            // get all existing local previsional tournées
+            var existingTournees = await BusinessServices.TourneeService.FindByChauffeurAndTypeAsync(idChauffeur,TypeTournee.Previsionnelle).ConfigureAwait(false);
+
+            var changedTournees = new List<ITournee>();
+            // Starts as a copy of every local planned round; whatever is still in this list after
+            // the comparison is deleted below.
+            var removedTournees = existingTournees.ToList();
+
+            // The remote fetch was started before the local lookup so both run concurrently; it is
+            // only awaited here.
+            var remoteTournees = await remoteTourneesTask.ConfigureAwait(false);
+
+            // set dataSynchro flags
+            if (remoteTournees != null)
             {
-                IList<RemoteTournee> remoteTournees = await new ChauffeurProxy().FindTourneesByIdAsync(idChauffeur, password).ConfigureAwait(false);
-                IList<RemoteTourneeCollecte> remoteTourneetCollectes = new List<RemoteTourneeCollecte>();
-                if (remoteTournees != null)
-                {
+                GetChangeTournees(idChauffeur, password, remoteTournees, changedTournees, removedTournees);
 
-                    foreach (RemoteTournee remoteTournee in remoteTournees)
+                // update local objects from web data
+                var converter = new RemoteTourneeConverter();
+                // Filled through the converter with steps that no longer belong to any round, then
+                // deleted.
+                var removedEtapes = new List<IEtape>();
+                await converter.UpdateLocalObjectsAsync(changedTournees, remoteTournees, removedEtapes);
+                // The save is not awaited yet, so the deletions run while it is in flight;
+                // awaiting it afterwards still surfaces its failure.
+                var t1 = BusinessServices.TourneeService.SaveWithChildDataAsync(changedTournees);
+                await BusinessServices.TourneeService.DeleteAsync(removedTournees).ConfigureAwait(false);
+                await BusinessServices.EtapeService.DeleteAsync(removedEtapes).ConfigureAwait(false);
+                await t1.ConfigureAwait(false);
+
+                await Task.FromResult(true);
+
+                var positions = new List<IBonEnlevement>();
+                foreach (var tournee in changedTournees)
+                {
+                    // update remote tournées
+                    foreach (var etape in tournee.Etapes)
                     {
-                        if (remoteTournee.TourneeCollectes != null)
+                        // Steps are sent one at a time; a null result means no voucher was
+                        // reported and the step is skipped.
+                        var posEtape = await UpdateBonEnlevement(idChauffeur, password, etape).ConfigureAwait(false);
+                        if (posEtape != null)
                         {
-                            foreach (RemoteTourneeCollecte remoteTourneetCollecte in remoteTournee.TourneeCollectes)
-                            {
-                                // Each collection inherits its parent route's creation date,
-                                // because the converter and the later comparisons work on CreeLe.
-                                remoteTourneetCollecte.CreeLe = remoteTournee.CreeLe;
-                                remoteTourneetCollectes.Add(remoteTourneetCollecte);
-                            }
-                        }
-                    }
-                    if (remoteTourneetCollectes.Count != 0)
-                    {
-                        RemoteConverter remoteConverter = new RemoteConverter();
-                        remoteConverter.UpdateLocalObjectsForRemoteTourneeCollecte(tourneesToUpdate, remoteTourneetCollectes);
-                    }
-                }
-
-                IList<ITournee> tourneesInDb = BusinessServices.TourneeService.GetTourneesFilteredByLogin(idChauffeur);
-                foreach (ITournee tournee in tourneesInDb)
-                {
-                    // A route is a delete candidate only when it was created offline and its
-                    // CreeLe differs from the latest value recorded for this login. The latest
-                    // route for the login is always kept.
-                    if ((tournee.CreeLe != maxLogin) && (tournee.OffLine == true))
-                    {
-                        tourneesToDelete.Add(tournee);
-                    }
-                }
- 
-                List<ITournee> finalListUpdate = new List<ITournee>();
-                List<ITournee> finalListDelete = new List<ITournee>();
-
-                foreach (ITournee tour in tourneesToUpdate)
-                {
-                    finalListUpdate.Add(tour);
-
-                    // A delete candidate is kept only when it shares an ID with a route being
-                    // updated.
-                    foreach (ITournee tour1 in tourneesToDelete)
-                    {
-                        if (tour.ID == tour1.ID)
-                        {
-                            finalListDelete.Add(tour1);
+                            // il y a eu une position envoyée, il faut updater l'étape
+                            posEtape.IDEtapeChargement = etape.ID;
+                            positions.Add(posEtape);
                         }
                     }
                 }
 
-                await BusinessServices.TourneeService.SaveObjectsAsync(finalListUpdate).ConfigureAwait(false);
-
-                List<ITournee> finalListDelete2 = new List<ITournee>();
-
-                foreach (ITournee i in finalListDelete)
-                {
-                    // A route that still has a first collection row is not deleted.
-                    ITourneeCollecte toDelete = BusinessServices.TourneeCollecteService.GetFirstByTourneeId(i.ID);
-
-                    if (toDelete == null)
-                    {
-                        finalListDelete2.Add(i);
-                    }
-                }
-
-                foreach (ITournee tour1 in finalListDelete2)
-                {
-                    IList<ILigneTourneeCollecte> toDelete = BusinessServices.LignetourneeCollecteService.GetByTourneeId(tour1.ID);
-
-                    if (toDelete == null)
-                    {
-                        finalListDelete2.Remove(tour1);
-                    }
-                }
-
-                await BusinessServices.TourneeService.DeleteObjectsAsync(finalListDelete2).ConfigureAwait(false);
-
-                resultat = true;
+                await BusinessServices.BonEnlevementService.SaveWithChildDataAsync(positions);
             }
-            catch (Exception)
-            {
-                // When any step fails, every candidate found so far is deleted, without the
-                // collection-row checks done on the normal path.
-                List<ITournee> finalListDelete = new List<ITournee>();
-                finalListDelete = tourneesToDelete;
-                await BusinessServices.TourneeService.DeleteObjectsAsync(finalListDelete).ConfigureAwait(false);
-
-
-                resultat = false;
-            }
-            return resultat;
+            // When the service returns no rounds, local data is left unchanged.
+            return true;
         }
 
         /// <summary>
@@ -1723,166 +1763,43 @@ namespace Demat.Business.BusinessService.Implementation
 
         #region Questionnaire Audit 
 
-        async Task<IBonEnlevement> UpdateBonEnlevement(string utilisateur, string password, IEtape etape)
+        /// <summary>
+        /// Récupère et synchronise le bon d'enlèvement ayant l'id passé en paramètre
+        /// </summary>
+        /// <param name="utilisateur">Utilisateur</param>
+        /// <param name="password">Mot de passe de l'utilisateur</param>
+        /// <param name="etape">Etape</param>
+        /// <param name="asyncTaskCaller">Asynctask caller</param>
+        /// <returns>Le bon d'enlèvement ou null s'il n'a pas pu être récupéré</returns>
+        public async Task<IBonEnlevement> UpdateBonEnlevement(string utilisateur, string password, IEtape etape, IAsyncTaskCaller asyncTaskCaller = null)
         {
-            IBonEnlevement result = null;
-            MobileLogAccessor.LogMetric("Synchronisation.AuditBE.Start", 0, new Dictionary<string, string> { { @"idSite", etape?.Idsite.ToString() ?? "NULL" }, { @"idBE", etape?.BonembarquementBe?.ID.ToString() ?? "NULL" } });
-            bool beFoundLocallyAndUpdated = false;
-            int beID = 0;
+            var idSite = etape.IDBdPorcSite;
+            var dateJour = etape.DateHeurePrevu;
 
-            try
+            Description = string.Format(BusinessResources.MajBonsEnlevement, idSite);
+
+            WebServices.BonEnlevementWebService.GetBySiteAndDateCreationAsync(utilisateur, password, idSite, dateJour);
+            IBonEnlevement ret;
+
+            var bonApresMaj = await BusinessServices.BonEnlevementService.FindBySiteAndDateCreationAsync(idSite, dateJour).ConfigureAwait(false);
+
+            // The local order is replaced by the server copy when it is missing, not tied to a
+            // loading step, or only announced; an order already linked to a step is kept as it is.
+            if (bonApresMaj == null || !bonApresMaj.IDEtapeChargement.HasValue || bonApresMaj.Etat == EtatBonEnlevement.Annonce)
             {
-                if (etape != null)
-                {
-                    if (etape.BonembarquementBe != null)
-                    {
-                        result = etape.BonembarquementBe;
+                // On peut écraser le bon
+                ret = await WebServices.BonEnlevementWebService.GetBySiteAndDateCreationAsync(utilisateur, password, idSite, dateJour);
 
-                        // beID stays 0 when the step or its order is missing, and 0 is then the ID
-                        // requested from the server below.
-                        beID = result?.BeId ?? 0;
-                        MobileLogAccessor.LogMetric("Synchronisation.AuditBE.ExistsLocally", 0, new Dictionary<string, string> { { @"idSite", etape?.Idsite.ToString() ?? "NULL" }, { @"idBE", beID.ToString() } });
-                        // On synchronise les bons d'enlèvement mais pas l'entièreté de ses informations car ici peu utile.
-                        IBonEnlevement beFound = await
-                            BusinessServices.BonEnlevementService.UpdateBonEnlevementNonTerminesAsync(etape.Idsite, beID,
-                                        utilisateur, password).ConfigureAwait(false);
-                        if (null != beFound)
-                        {
-                            beFoundLocallyAndUpdated = true;
-                            MobileLogAccessor.LogMetric("Synchronisation.AuditBE.ExistsLocallyUpdated", 0, new Dictionary<string, string> { { @"idSite", etape?.Idsite.ToString() ?? "NULL" }, { @"idBE", beID.ToString() } });
-                        }
-                    }
-                }
+                // The stale local copy is removed by ID only once the server copy has been
+                // fetched.
+                if (bonApresMaj != null)
+                    await BusinessServices.BonEnlevementService.DeleteByIDAsync(bonApresMaj.ID);
             }
-            catch (Exception e)
-            {
-                MobileLogAccessor.LogMessage("Synchronisation.AuditBE.UpdateLocalyKO");
-                MobileLogAccessor.LogException(e);
-            }
+            else
+                ret = bonApresMaj;
 
-            // This second block runs even when the local update above failed, because that failure
-            // is only logged.
-            try
-            {
-                // On va essayer de re-synchroniser le BE qu'il soit localement ou pas.
-                if (ModelBusiness.Current.LocalModel.SiteChargement != null)
-                {
-                    MobileLogAccessor.LogMetric("Synchronisation.AuditBE.Remote.Start", 0, new Dictionary<string, string> { { @"idBE", beID.ToString() } });
-                    RemoteBonEnlevement rbe = await new BonEnlevementProxy().FindByIdAsync(beID, utilisateur, password).ConfigureAwait(false);
-
-                    // When the server returns no order, only the loading site's refresh time is
-                    // stamped and saved, and the method returns null.
-                    if (rbe == null)
-                    {
-                        ModelBusiness.Current.LocalModel.SiteChargement.RafraichissementLe = DateTime.Now;
-                        await BusinessServices.SiteService.SaveAsync(ModelBusiness.Current.LocalModel.SiteChargement).ConfigureAwait(false);
-                        MobileLogAccessor.LogMetric("Synchronisation.AuditBE.Sauvegarde.BE", 0, new Dictionary<string, string> { { @"idBE", beID.ToString() } });
-                        return null;
-                    }
-                    BusinessObject.Interface.ISiteChargement site = BusinessServices.SiteService.GetSiteChargementByBonEnlevementId(rbe.IDBonEnlevement);
-                    // The rebuilt order reads numBonEnleve from etape.BonembarquementBe, so this
-                    // path expects the step and its order to be set.
-                    BonEnlevement be = new BonEnlevement { ID = rbe.IDBonEnlevement, RefresLe = rbe.RefresLe, ChangementLe = DateTime.Now, numBonEnleve = etape.BonembarquementBe.numBonEnleve, SiteChargement = ModelBusiness.Current.LocalModel.SiteChargement };
-
-                    var listeEtapes = new List<Etape>();
-
-                    List<RemoteEtape> validListRemoteEtape = new List<RemoteEtape>(rbe.Etapes);
-                    List<RemoteEtape> duplicateListRemoteEtape = new List<RemoteEtape>(rbe.Etapes);
-
-                    // The outer loop walks a copy of the list, so removing items from
-                    // duplicateListRemoteEtape does not change the list being enumerated.
-                    foreach (RemoteEtape etapeDistante in validListRemoteEtape)
-                    {
-                        foreach (RemoteEtape etapeDist in duplicateListRemoteEtape)
-                        {
-                            // When remote steps with different BonembarquementID share the same
-                            // status and type, only the most recently modified one is kept. For
-                            // example, two "loaded" steps modified at 10:00 and 11:00 leave only
-                            // the 11:00 one.
-                            if ((etapeDistante.BonembarquementID != etapeDist.BonembarquementID) && (etapeDistante.Statut == etapeDist.Statut) && (etapeDistante.Type == etapeDist.Type))
-                            {
-                                if (etapeDistante.ModifieLe > (etapeDist.ModifieLe))
-                                {
-                                    duplicateListRemoteEtape.Remove(etapeDist);
-                                }
-                            }
-                        }
-                    }
-
-                    foreach (RemoteEtape etapeDist in duplicateListRemoteEtape)
-                    {
-                        // The rebuilt steps are marked Sent, carry the current time as ModifieLe,
-                        // and are attached to the order rebuilt above.
-                        Etape etape1 = new Etape { IDBdPorc = etapeDist.ID, Idsite = ModelBusiness.Current.LocalModel.SiteChargement.IDBdPorc, ModifieLe = DateTime.Now, SendStatus = ESendStatus.Sent, Statut = EtapeConverter.UpdateIOEtapeStatut(etapeDist.Statut), TypeEtape = EtapeConverter.UpdateIOEtapeType(etapeDist.Type), BonembarquementBe = be };
-                        listeEtapes.Add(etape1);
-                    }
-
-                    // Défauts présents sur le BE
-                    var listeDefauts = new List<Defaut>();
-                    List<RemoteDefaut> validDefautList = new List<RemoteDefaut>(rbe.Defauts);
-                    List<RemoteDefaut> duplicateDefautList = new List<RemoteDefaut>(rbe.Defauts);
-
-                    foreach (RemoteDefaut defautDistant in validDefautList)
-                    {
-                        foreach (RemoteDefaut defautDist in duplicateDefautList)
-                        {
-                            if ((defautDistant.BonembarquementID != defautDist.BonembarquementID) && (defautDistant.Code == defautDist.Code) && (defautDistant.Designation == defautDist.Designation) && (defautDistant.Lettre == defautDist.Lettre))
-                            {
-                                // When two remote defects from different orders share the same
-                                // code, designation and letter, the copy flagged AFaireMaintenant
-                                // is dropped in favour of the one that is not.
-                                if (!defautDistant.AFaireMaintenant && defautDist.AFaireMaintenant)
-                                {
-                                    duplicateDefautList.Remove(defautDist);
-                                }
-                            }
-                        }
-                    }
-
-                    foreach (RemoteDefaut defaut in duplicateDefautList)
-                    {
-                        Defaut def = new Defaut { IDBdPorc = defaut.ID, Code = defaut.Code, Designation = defaut.Designation, Lettre = defaut.Lettre, RegleEtat = defaut.RegleEtat, AFaireMaintenant = defaut.AFaireMaintenant, BonembarquementBe = be };
-                        listeDefauts.Add(def);
-                    }
-
-                    MobileLogAccessor.LogMetric("Synchronisation.AuditBE.Remote.AddedEtapes", 0, new Dictionary<string, string> { { @"beToUpdate", rbe.BeToUpdate.ToString() }, { @"beKo", rbe.BeKO.ToString() }, { @"idSite", site?.IDBdPorc.ToString() ?? "NULL" }, { @"idBE", beID.ToString() } });
-                    // Sauvegarde des étapes du BE
-                    await BusinessServices.EtapeService.SaveObjectsAsync(listeEtapes).ConfigureAwait(false);
-                    MobileLogAccessor.LogMetric("Synchronisation.AuditBE.Remote.AddedDefauts", 0, new Dictionary<string, string> { { @"beToUpdate", rbe.BeToUpdate.ToString() }, { @"beKo", rbe.BeKO.ToString() }, { @"idSite", site?.IDBdPorc.ToString() ?? "NULL" }, { @"idBE", beID.ToString() } });
-                    await BusinessServices.DefautService.SaveObjectsAsync(listeDefauts).ConfigureAwait(false);
-
-                    ModelBusiness.Current.LocalModel.SiteChargement.RafraichissementLe = DateTime.Now;
-                    await BusinessServices.SiteService.SaveAsync(ModelBusiness.Current.LocalModel.SiteChargement).ConfigureAwait(false);
-                    // The site found through the order is stamped as well, in addition to the
-                    // current loading site. The two may be different records.
-                    if (site != null)
-                    {
-                        site.RafraichissementLe = DateTime.Now;
-                        await BusinessServices.SiteService.SaveAsync(site).ConfigureAwait(false);
-                    }
-                    MobileLogAccessor.LogMetric("Synchronisation.AuditBE.Success", 0, new Dictionary<string, string> { { @"BEUpdated", result?.ID.ToString() ?? "NULL" }, { @"idSite", site?.IDBdPorc.ToString() ?? "NULL" }, { @"beToUpdate", rbe.BeToUpdate.ToString() }, { @"beKo", rbe.BeKO.ToString() }, { @"idSiteInRemote", rbe.IDSiteChargement.ToString() }, { @"idBE", beID.ToString() } });
-                }
-                else
-                {
-                    if (beFoundLocallyAndUpdated)
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.AuditBE.UpdatedLocallyButNoSiteChargement", 0, new Dictionary<string, string> { { @"idSite", etape?.Idsite.ToString() ?? "NULL" }, { @"idBE", beID.ToString() } });
-                    }
-                    else
-                    {
-                        MobileLogAccessor.LogMetric("Synchronisation.AuditBE.KO.NoSiteChargementNOBeFound", 0, new Dictionary<string, string> { { @"idSite", etape?.Idsite.ToString() ?? "NULL" }, { @"idBE", beID.ToString() } });
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                MobileLogAccessor.LogMessage("Synchronisation.AuditBE.Remote.UpdateRemoteKO");
-                MobileLogAccessor.LogException(e);
-            }
-            return result;
+            return ret;
         }
-
-
 
         #endregion
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Valderel.Core.Dao;
 
-using Demat.Business.Resources;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessObject.Implementation;
 using Demat.Business.BusinessService.Interface;

@@ -7,8 +7,9 @@ namespace Demat.Business.BusinessService.Interface
     /// <summary>
     /// Contract for reading the counts of a transport round; each lookup returns a list, possibly
     /// empty, never filtered after the query.
+    /// Service for pig counts per slip.
     /// </summary>
-    internal interface INombreService : ITableService<INombre>
+    public interface INombreService : ITableService<INombre>
     {
         Task<IList<INombre>> FindByIdBonEnlevementAsync(int idBonEnlevement);
 
@@ -16,6 +17,9 @@ namespace Demat.Business.BusinessService.Interface
 
         Task<IList<INombre>> FindByIdsBonsEnlevementAsync(IList<int> idsBonEnlevement);
 
+        /// <summary>
+        /// A count is matched when it belongs to the route or to the given unloading stage.
+        /// </summary>
         Task<IList<INombre>> FindByIdTourneeOrIdEtapeDechargementAsync(int idTournee, int idEtape);
 
         /// <summary>
@@ -23,6 +27,9 @@ namespace Demat.Business.BusinessService.Interface
         /// </summary>
         Task<IList<INombre>> FindByIdTourneeAsync(int idTournee, bool? estDecharge = null);
 
+        /// <summary>
+        /// Deletes the stage counts of the given slip.
+        /// </summary>
         Task SupprimerNombresEtapeAsync(int idBonEnlevement);
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService;
@@ -6,9 +7,22 @@ using Demat.Business.WebService.Object.Audit;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Demat.Business.WebService.Service.Implementation;
 
 namespace Demat.Business.WebService.Converter
 {
+    /// <summary>
+    /// Converts server objects of type RT into local objects of type T.
+    /// </summary>
+    public interface IRemoteObjectConverter<RT, T>
+    {
+        /// <summary>
+        /// Updates the given local list in place from the remote list instead of returning a new
+        /// list.
+        /// </summary>
+        void UpdateLocalObjects(IList<T> localObjects, IList<RT> remoteObjects);
+    }
+
 	internal class RemoteAuditConverter
 	{
 		public async Task<IAudit> UpdateLocalObjectsAsync(RemoteAudit remoteObject)

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.WebService.Object.Audit;
 
 namespace Demat.Business.WebService.Converter

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.WebService.Object;
 
 namespace Demat.Business.WebService.Converter

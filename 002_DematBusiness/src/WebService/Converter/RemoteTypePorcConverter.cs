@@ -1,6 +1,6 @@
 using System;
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.WebService.Object;
 
 namespace Demat.Business.WebService.Converter

@@ -17,7 +17,7 @@ namespace Demat.Business.WebService.Object
     /// reading the XML.
     /// </summary>
     [DataContract(Namespace = "", Name = "abattoir")]
-    internal class RemoteAbattoir : IRemoteObjectBase
+    public class RemoteAbattoir : IRemoteObjectBase
     {
         [DataMember(Name = "identifiant", Order = 1)]
         public string ID { get; set; }

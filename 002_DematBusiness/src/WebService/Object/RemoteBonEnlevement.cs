@@ -9,7 +9,7 @@ using Demat.Business.Helpers;
 namespace Demat.Business.WebService.Object
 {
     [DataContract(Namespace = "", Name = "be")]
-    internal class RemoteBonEnlevement : RemoteBonEnlevementBase
+    public class RemoteBonEnlevement : RemoteBonEnlevementBase
     {
         protected const string _utilisateurXmlName = "qui";
         protected const string _lienXmlName = "lien";
@@ -144,7 +144,7 @@ namespace Demat.Business.WebService.Object
     /// The list of qualites is written as repeated qualite elements.
     /// </summary>
     [CollectionDataContract(Namespace = "", Name = "qualites", ItemName = "qualite")]
-    internal class RemoteDemarcheList : List<string>
+    public class RemoteDemarcheList : List<string>
 	{
 		public RemoteDemarcheList() { }
 
@@ -153,7 +153,7 @@ namespace Demat.Business.WebService.Object
     }
 
     [DataContract(Namespace = "", Name = "geolocalisationKML")]
-    internal class RemoteGeolocalisation
+    public class RemoteGeolocalisation
     {
         /// <summary>
         /// Public so the coordinate element name can be shared by other readers and writers.

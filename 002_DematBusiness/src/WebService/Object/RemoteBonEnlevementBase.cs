@@ -16,7 +16,7 @@ namespace Demat.Business.WebService.Object
     /// these names, after any base-class members.
     /// </summary>
     [DataContract(Namespace = "")]
-    abstract class RemoteBonEnlevementBase
+    public abstract class RemoteBonEnlevementBase
     {
         #region Variables
 

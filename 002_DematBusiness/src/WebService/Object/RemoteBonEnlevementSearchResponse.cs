@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.Constantes;
-using Demat.Business.Extensions;
-using Demat.Business.Global;
 using Demat.Business.Helpers;
 using System.Runtime.Serialization;
 
@@ -21,7 +18,7 @@ namespace Demat.Business.WebService.Object
     /// Résultat des recherches pour un BE.
     /// </summary>
     [DataContract(Name = "be", Namespace = "")]
-    internal class RemoteBonEnlevementSearched
+    public class RemoteBonEnlevementSearched
     {
         #region Proprietes publiques
 

@@ -1,5 +1,4 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.Constantes;
 using Demat.Business.Helpers;
 using Plugin.DeviceInfo;
 using System;
@@ -11,7 +10,7 @@ using System.Xml;
 namespace Demat.Business.WebService.Object
 {
     [DataContract(Name = "camions", Namespace = "")]
-    internal class RemoteCamions
+    public class RemoteCamions
     {
         /// <summary>
         /// Returns null when the root is empty, and an object with an empty truck list otherwise.
@@ -84,7 +83,7 @@ namespace Demat.Business.WebService.Object
     }
 
     [DataContract(Name = "camion", Namespace = "")]
-    internal class RemoteCamion
+    public class RemoteCamion
     {
         /// <summary>
         /// Immatriculation du camion.

@@ -17,7 +17,7 @@ namespace Demat.Business.WebService.Object
     /// Classe métier des centres de rassemblement pour la gestion du Webservice.
     /// </summary>
     [DataContract(Name = "centre", Namespace = "")]
-    internal class RemoteCentreRassemblement : IRemoteObjectBase
+    public class RemoteCentreRassemblement : IRemoteObjectBase
     {
         #region Proprietes publiques
 

@@ -69,7 +69,7 @@ namespace Demat.Business.WebService.Object
     /// Member names are sent as is, so Porcelets8 and Porcelets25 must keep their exact spelling.
     /// </summary>
     [DataContract(Namespace = "", Name = "RemoteTypePorcs")]
-    internal enum RemoteTypePorcs
+    public enum RemoteTypePorcs
     {
         [EnumMember]
         Porcs,
@@ -95,7 +95,7 @@ namespace Demat.Business.WebService.Object
     /// Reports the device platform to the server.
     /// </summary>
     [DataContract(Namespace = "", Name = "RemoteTypeTerminal")]
-    internal enum RemoteTypeTerminal
+    public enum RemoteTypeTerminal
     {
         [EnumMember]
         Android,
@@ -142,7 +142,7 @@ namespace Demat.Business.WebService.Object
         /// Member names A and T are the serialized values and must not be renamed.
         /// </summary>
         [DataContract(Namespace = "", Name = "RemoteTypeBonEnlevement")]
-        internal enum RemoteTypeBonEnlevement
+        public enum RemoteTypeBonEnlevement
         {
             [EnumMember]
             A,

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace Demat.Business.WebService.Object
 {
     [DataContract(Namespace = "", Name = "indicateur")]
-    class RemoteDemarcheQualite
+    public class RemoteDemarcheQualite
     {
         [DataMember(Name = "codeIndicateur", Order = 1)]
         public string Code { get; set; }
@@ -27,7 +27,7 @@ namespace Demat.Business.WebService.Object
     }
 
     [DataContract(Namespace="", Name = "descripteur")]
-    class RemoteDemarcheQualiteDescripteur
+    public class RemoteDemarcheQualiteDescripteur
     {
         [DataMember(Name = "codeDescripteur", Order = 1)]
         public string Code { get; set; }

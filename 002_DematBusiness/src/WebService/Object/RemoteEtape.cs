@@ -9,7 +9,7 @@ namespace Demat.Business.WebService.Object
     /// CLasse métier d'une étape de tournée pour la gestion du WebService.
     /// </summary>
     [DataContract(Name = "tournee", Namespace = "")]
-    internal class RemoteEtape
+    public class RemoteEtape
     {
         #region Constantes
 

@@ -13,7 +13,7 @@ namespace Demat.Business.WebService.Object
     /// against the service's values.
     /// </summary>
     [DataContract(Namespace = "", Name = "groupement")]
-    class RemoteGroupement : IRemoteObjectBase
+    public class RemoteGroupement : IRemoteObjectBase
     {
         [DataMember(Name = "identifiant", Order = 1)]
         public string ID { get; set; }

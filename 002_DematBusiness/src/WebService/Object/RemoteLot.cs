@@ -7,7 +7,7 @@ namespace Demat.Business.WebService.Object
     /// renumbering an Order changes the element order the service receives.
     /// </summary>
     [DataContract(Namespace = "", Name = "lot")]
-    class RemoteLot
+    public class RemoteLot
     {
         [DataMember(Name = TypePorcsXmlName, Order = 1)]
         public RemoteTypePorcs TypePorcs { get; set; }

@@ -8,7 +8,7 @@ namespace Demat.Business.WebService.Object
     /// Classe métier des lots pour la gestion du Webservice.
     /// </summary>
     [CollectionDataContract(Name = "lots", Namespace = "", ItemName = "lot")]
-    internal class RemoteLots : List<RemoteLot>
+    public class RemoteLots : List<RemoteLot>
     {
         /// <summary>
         /// Needed by the serializer, which fills the list after creating it empty.

@@ -8,7 +8,7 @@ namespace Demat.Business.WebService.Object
     /// unqualified.
     /// </summary>
     [CollectionDataContract(Name = "etapeNombres", Namespace = "", ItemName = "etapeNombre")]
-    internal class RemoteNombresEtape : List<RemoteNombreEtape>
+    public class RemoteNombresEtape : List<RemoteNombreEtape>
     {
         public RemoteNombresEtape()
         {
@@ -27,7 +27,7 @@ namespace Demat.Business.WebService.Object
     /// Classe métier des nombres pour une etape specificque pour la gestion du Webservice.
     /// </summary>
     [DataContract(Name = "etapeNombre", Namespace = "")]
-    internal class RemoteNombreEtape
+    public class RemoteNombreEtape
     {
         #region Constantes
 

@@ -8,7 +8,7 @@ namespace Demat.Business.WebService.Object
     /// Classe métier des nombres pour la gestion du Webservice.
     /// </summary>
     [CollectionDataContract(Name = "nombres", Namespace = "", ItemName = "nombre")]
-    internal class RemoteNombres : List<RemoteNombre>
+    public class RemoteNombres : List<RemoteNombre>
     {
         /// <summary>
         /// Needed by the data contract serializer, which creates the list empty and adds items one
@@ -31,7 +31,7 @@ namespace Demat.Business.WebService.Object
     /// Classe métier des nombres pour la gestion du Webservice.
     /// </summary>
     [DataContract(Name = "nombre", Namespace = "")]
-    internal class RemoteNombre
+    public class RemoteNombre
     {
         #region Constantes
 

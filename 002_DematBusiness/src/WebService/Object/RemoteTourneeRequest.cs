@@ -1,7 +1,5 @@
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
-using Demat.Business.Constantes;
-using Demat.Business.Global;
 using Demat.Business.Helpers;
 using System.Runtime.Serialization;
 

@@ -1,5 +1,5 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Valderel.Core.BusinessObject;
 using System;
 using System.Collections.Generic;

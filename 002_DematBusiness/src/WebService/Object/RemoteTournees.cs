@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Xml;
-using Demat.Business.Constantes;
 using Demat.Business.Helpers;
 
 namespace Demat.Business.WebService.Object
@@ -90,7 +89,7 @@ namespace Demat.Business.WebService.Object
     /// Classe métier de la tournée pour la gestion du Webservice.
     /// </summary>
     [DataContract(Name = "tournees", Namespace = "")]
-    internal class RemoteTournee
+    public class RemoteTournee
     {
         #region Constantes
 	

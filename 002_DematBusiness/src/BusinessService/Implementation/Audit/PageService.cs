@@ -1,26 +1,13 @@
 using BusinessContract = Demat.Business.BusinessService.Interface.Audit;
 using BusinessObjectEntity = Demat.Business.BusinessObject.Interface.Audit;
 using DataAccessImpl = Demat.Business.BusinessObject.Implementation.Audit;
-using Valderel.Core.CompositeKey.CSharp;
-using Valderel.Core.Dao.SQL;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Valderel.Core.Enumm.CSharp;
 
-using Valderel.Core.Dao.SQL;
-using Valderel.Core.General;
-using Valderel.Core.Framework;
-using Valderel.Core.Tools;
-using Valderel.Core.CompositeKey.CSharp;
-using Valderel.Core.Enumm.CSharp;
-using Valderel.Core.Security.CSharp;
 using Newtonsoft.Json;
 using Valderel.Core.BusinessObject;
-using Valderel.Core.Service.Exception;
-using Valderel.Core.Rules;
-using Valderel.Core.Service;
 
 namespace Demat.Business.BusinessService.Implementation.Audit
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Demat.Business.BusinessObject.Implementation.Audit;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessObject.Interface.Base;
 using Demat.Business.BusinessService.Interface.Audit;
 using Valderel.Core.Dao;
 

@@ -2,7 +2,6 @@ namespace Demat.Business.BusinessService.Implementation.Audit
 {
     using Valderel.Core;
     using Valderel.Core.BusinessObject;
-    using Valderel.Core.Model;
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -12,7 +11,6 @@ namespace Demat.Business.BusinessService.Implementation.Audit
     using Demat.Business.BusinessObject.Interface.Audit;
 
     using Demat.Business.BusinessObject.Implementation.Audit;
-    using BusinessObject.Implementation.Base;
     using BusinessService.Interface.Audit;
 
     /// <summary>

@@ -7,8 +7,6 @@ using Demat.Business.BusinessService.Interface.Audit;
 using Valderel.Core.Dao;
 using System.Linq;
 using Demat.Business.BusinessObject.Implementation.Audit;
-using Demat.Business.Exception;
-using Demat.Business.Resources;
 
 namespace Demat.Business.BusinessService.Implementation.Audit
 {

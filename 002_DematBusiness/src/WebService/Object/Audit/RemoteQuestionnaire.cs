@@ -18,7 +18,7 @@ namespace Demat.Business.WebService.Object.Audit
     /// Used both as a JSON contract and as a SQLite-net row. Members marked Ignore are filled from
     /// JSON but are not stored as columns.
     /// </summary>
-    class RemoteQuestionnaire : IRemoteObjectBase
+    public class RemoteQuestionnaire : IRemoteObjectBase
     {
         [JsonProperty("id")]
         public string IDBdPorc { get; set; }
@@ -69,7 +69,7 @@ namespace Demat.Business.WebService.Object.Audit
         public string ID { get; set; }
     }
 
-    class RemotePage : IRemoteObjectBase
+    public class RemotePage : IRemoteObjectBase
     {
         public string ID { get; set; }
 
@@ -104,7 +104,7 @@ namespace Demat.Business.WebService.Object.Audit
         public int QuestionnaireId { get; set; }
     }
 
-    class RemoteQuestion : IRemoteObjectBase
+    public class RemoteQuestion : IRemoteObjectBase
     {
         public string ID { get; set; }
 
@@ -183,7 +183,7 @@ namespace Demat.Business.WebService.Object.Audit
         public int PageId { get; set; }
     }
 
-    class RemoteReponse : IRemoteObjectBase
+    public class RemoteReponse : IRemoteObjectBase
     {
         public string ID { get; set; }
 

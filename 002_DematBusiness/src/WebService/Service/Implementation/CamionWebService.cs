@@ -1,6 +1,5 @@
 namespace Demat.Business.WebService.Service.Implementation
 {
-    using Demat.Business.Service.Response;
     using Demat.Business.WebService.Object;
     using Demat.Business.WebService.Service.Interface;
     using Valderel.Core;

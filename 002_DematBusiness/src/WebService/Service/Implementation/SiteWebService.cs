@@ -8,6 +8,7 @@ using Valderel.Core;
 using System.Threading.Tasks;
 using Demat.Business.Properties;
 using System.ComponentModel;
+using ISite = Demat.Business.BusinessObject.Interface.ISite;
 using Valderel.Core.Async;
 using System.Net.Http;
 using Demat.Business.Helpers;

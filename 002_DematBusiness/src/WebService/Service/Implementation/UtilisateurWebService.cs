@@ -7,7 +7,6 @@ using Valderel.Core.Async;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.WebService.Converter;
-using Demat.Business.WebService.Exceptions;
 using Demat.Business.WebService.Object;
 using Demat.Business.WebService.Service.Interface;
 using System.Collections.Generic;

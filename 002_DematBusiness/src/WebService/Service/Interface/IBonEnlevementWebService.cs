@@ -43,5 +43,9 @@ namespace Demat.Business.WebService.Service.Interface
         /// centre.
         /// </summary>
         Task<IBonEnlevement> GetBySiteAndDateCreationAsync(string utilisateur, string password, string IDMSite, DateTime dateCreation, string identifiantCentreRassemblement = null, string codePaysSite = null, IAsyncTaskCaller asyncTaskCaller = null);
+
+        Task<IList<RemoteBonEnlevementSearched>> FindBonsEnlevementBySiteAndEtatAsync(string utilisateur, string password, string IDMSite, string identifiantCentreRassemblement, RemoteEtatBonEnlevement etatBonEnlevement, string codePaysSite = null);
+
+        Task<RemoteBonEnlevement> GetBonEnlevement(string utilisateur, string password, string IDMSite, DateTime dateCreation, string identifiantCentreRassemblement = null, string codePaysSite = null);
     }
 }

@@ -2,6 +2,7 @@ using Demat.Business.BusinessObject.Interface;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using ISite = Demat.Business.BusinessObject.Interface.ISite;
 using System.Threading.Tasks;
 using Valderel.Core.Async;
 using System.Xml.Serialization;
@@ -33,5 +34,7 @@ namespace Demat.Business.WebService.Service.Interface
         /// <param name="latitude">Latitude</param>
         /// <param name="longitude">Longitude</param>
         Task<IList<ISite>> FindByCoordonneesGPS(String utilisateur, String password, double latitude, double longitude, IAsyncTaskCaller asyncTaskCaller = null);
+
+        Task<IList<RemoteDemarcheQualite>> GetDemarcheQualiteBySiteAsync(string utilisateur, string password, ISiteChargement site);
     }
 }

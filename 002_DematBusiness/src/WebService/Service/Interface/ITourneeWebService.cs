@@ -1,5 +1,6 @@
 using Demat.Business.BusinessObject.Interface;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Demat.Business.WebService.Object;
@@ -13,5 +14,7 @@ namespace Demat.Business.WebService.Service.Interface
         /// The password is optional, so a call may pass only the user name.
         /// </summary>
         Task<Boolean> EnregistrerAsync(ITournee tournee, string utilisateur, string password = null, IAsyncTaskCaller asyncTaskCaller = null);
+
+        Task<IList<RemoteTournee>> GetTourneesAsync(string utilisateur, string password);
     }
 }

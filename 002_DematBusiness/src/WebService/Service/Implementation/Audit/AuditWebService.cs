@@ -1,8 +1,7 @@
 using Demat.Business.BusinessObject.Implementation.Audit;
-using Demat.Business.BusinessObject.Implementation.Questionnaire;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Properties;
 using Demat.Business.WebService.Converter;
 using Demat.Business.WebService.Object.Audit;

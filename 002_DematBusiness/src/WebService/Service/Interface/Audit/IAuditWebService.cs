@@ -6,7 +6,6 @@ using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService.Implementation;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.WebService.Object;
-using Demat.Business.WebService.ObjectPOST;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
