@@ -209,7 +209,7 @@ namespace DematServer
                 var u = d.Authentifier(e["user"], e["password"]);
                 if (u == null || e.Json == null) { await Repondre(ctx, u == null ? Refus : "jsonEntree absent", "text/plain", u == null ? 403 : 400); return; }
                 var audit = JsonNode.Parse(e.Json).AsObject();
-                var id = (string)audit["IDBdPorc"];
+                var id = audit["IDBdPorc"]?.ToString();
                 if (string.IsNullOrEmpty(id) || id == "0") id = d.NouvelIdAudit();
                 var maintenant = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 audit["IDBdPorc"] = id;
@@ -225,7 +225,7 @@ namespace DematServer
                 {
                     JsonObject audit;
                     lock (d) audit = d.Audits.GetValueOrDefault(e["audit"] ?? "");
-                    return audit == null ? null : AuditDistant(audit, (string)audit["IDBdPorc"], e["newQuestionnaire"]);
+                    return audit == null ? null : AuditDistant(audit, audit["IDBdPorc"].ToString(), e["newQuestionnaire"]);
                 });
 
             // 20. Pré-audit : les réponses du dernier audit du même questionnaire pour ce site, sans identifiant.
@@ -261,7 +261,7 @@ namespace DematServer
                 JsonObject enCours;
                 lock (d) enCours = d.Audits.Values.Where(a => a["IdQuestionnaire"]?.ToString() == idQuestionnaire && (string)a["Status"] != "PUBLIE" && ParametrePrincipal(a) == valeurPrincipale).LastOrDefault();
                 if (enCours != null)
-                    reponse["histo"] = new JsonArray(new JsonObject { ["IdAudit"] = (string)enCours["IDBdPorc"], ["Date"] = (string)enCours["DateMaj"], ["IdUtilisateur"] = (string)enCours["Utilisateur"] });
+                    reponse["histo"] = new JsonArray(new JsonObject { ["IdAudit"] = enCours["IDBdPorc"].ToString(), ["Date"] = (string)enCours["DateMaj"], ["IdUtilisateur"] = (string)enCours["Utilisateur"] });
                 return reponse;
             });
         }
@@ -366,11 +366,14 @@ namespace DematServer
         static JsonObject AuditDistant(JsonObject audit, string id, string nouveauQuestionnaire)
         {
             int.TryParse(nouveauQuestionnaire ?? audit["IdQuestionnaire"]?.ToString(), out var idQuestionnaire);
-            var reponses = (audit["Reponses"]?.AsArray() ?? new JsonArray()).Select(r => (JsonNode)new JsonObject
+            var reponses = (audit["Reponses"]?.AsArray() ?? new JsonArray()).Select(r =>
             {
-                ["PageId"] = r["PageId"]?.DeepClone(), ["QuestionId"] = r["QuestionId"]?.DeepClone(), ["ReponseId"] = r["ReponseId"]?.DeepClone(),
-                ["Valeur"] = r["Valeur"]?.DeepClone(), ["Commentaire"] = r["Commentaire"]?.DeepClone(), ["PlanAction"] = r["PlanAction"]?.DeepClone(),
-                ["LockInCv"] = r["BloqueEnContreVisite"]?.DeepClone(), ["DateMaj"] = r["DateMaj"]?.DeepClone(),
+                // Seules les clés présentes sont reprises : l'application lit PageId, QuestionId et ReponseId en entiers.
+                var reponse = new JsonObject();
+                foreach (var (cle, source) in new[] { ("PageId", "PageId"), ("QuestionId", "QuestionId"), ("ReponseId", "ReponseId"), ("Valeur", "Valeur"), ("Commentaire", "Commentaire"),
+                                                      ("PlanAction", "PlanAction"), ("LockInCv", "BloqueEnContreVisite"), ("DateMaj", "DateMaj") })
+                    if (r[source] != null) reponse[cle] = r[source].DeepClone();
+                return (JsonNode)reponse;
             }).ToArray();
             return new JsonObject
             {
