@@ -67,7 +67,7 @@ namespace DematServer
                 var u = d.Authentifier(e["user"], e["password"]);
                 var json = u == null
                     ? new JsonObject { ["message"] = "Identifiant ou mot de passe incorrect", ["PROFIL"] = "" }
-                    : new JsonObject { ["PROFIL"] = u.Profil, ["NOM"] = u.Nom, ["RIGHTS"] = new JsonArray(u.Modules.Select(m => (JsonNode)new JsonObject { ["PERIMETRE_FONCTIONNEL"] = m }).ToArray()) };
+                    : new JsonObject { ["PROFIL"] = u.Profil, ["RIGHTS"] = new JsonArray(u.Modules.Select(m => (JsonNode)new JsonObject { ["PERIMETRE_FONCTIONNEL"] = m }).ToArray()) };
                 await Repondre(ctx, json.ToJsonString(), "application/json");
             });
 
