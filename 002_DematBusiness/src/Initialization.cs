@@ -93,6 +93,8 @@ namespace Demat.Business
 
                 SimpleIoc.Default.Register<ITourneeService, TourneeService>();
 
+                SimpleIoc.Default.Register<ITrajetService, TrajetService>();
+
                 SimpleIoc.Default.Register<IEtapeService, EtapeService>();
 
                 SimpleIoc.Default.Register<IOriginePorcService, OriginePorcService>();

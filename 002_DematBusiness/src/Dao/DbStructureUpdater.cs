@@ -411,12 +411,12 @@ namespace Demat.Business.Dao
             await DataService.ExecuteAsync(string.Format(@"
                             INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                             VALUES ({0}, '{1}', 'Réformes', {2}, 0, '{3}');",
-                    1, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    1, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             await DataService.ExecuteAsync(string.Format(@"
                             INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                             VALUES ({0}, '{1}', 'Porcs charcutiers', {2}, 0, '{3}');",
-                    2, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    2, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             // Only the two piglet categories (IDs 3 and 4) set PoidsObligatoire to 1. The value
             // appears to be the only thing in the seed that marks a category as needing a weight,
@@ -424,22 +424,22 @@ namespace Demat.Business.Dao
             await DataService.ExecuteAsync(string.Format(@"
                             INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                             VALUES ({0}, '{1}', 'Porcelets 8 kg', {2}, 1, '{3}');",
-                    3, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    3, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             await DataService.ExecuteAsync(string.Format(@"
                             INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                             VALUES ({0}, '{1}', 'Porcelets 25 kg', {2}, 1, '{3}');",
-                    4, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    4, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             await DataService.ExecuteAsync(string.Format(@"
                             INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                             VALUES ({0}, '{1}', 'Reproducteurs', {2}, 0, '{3}');",
-                    5, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    5, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             await DataService.ExecuteAsync(string.Format(@"
                             INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                             VALUES ({0}, '{1}', 'Sangliers', {2}, 0, '{3}');",
-                    6, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    6, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             // The IDs are not inserted in ascending order: Cochettes takes 8 and Coches takes 7.
             // Each value pairs with its label, so swapping one without the other would attach
@@ -447,17 +447,17 @@ namespace Demat.Business.Dao
             await DataService.ExecuteAsync(string.Format(@"
                              INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                              VALUES ({0}, '{1}', 'Cochettes', {2}, 0, '{3}');",
-                    8, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    8, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             await DataService.ExecuteAsync(string.Format(@"
                              INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                              VALUES ({0}, '{1}', 'Coches', {2}, 0, '{3}');",
-                    7, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    7, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
 
             await DataService.ExecuteAsync(string.Format(@"
                              INSERT INTO TypePorc (ID, GUID, Libelle, TypeMouvement, PoidsObligatoire, LastUpdateDate) 
                              VALUES ({0}, '{1}', 'Verrats', {2}, 0, '{3}');",
-                    9, Guid.NewGuid(), (int)TypeMouvementPorc.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
+                    9, Guid.NewGuid(), (int)TypeMouvementPorcs.ADepecer, DateTime.Now.ToString("yyyy/MM/dd")));
             #endregion
             #region Lot
             // A batch always belongs to one slip and disappears with it. The key to TypePorc has

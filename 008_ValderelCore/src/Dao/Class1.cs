@@ -254,7 +254,7 @@ namespace Valderel.Core.Dao
 
 	public static class SqlMethods
 	{
-		public static bool Like(string matchExpression, string pattern)
+		public static bool Like(this string matchExpression, string pattern)
 		{
 			return true;
 		}

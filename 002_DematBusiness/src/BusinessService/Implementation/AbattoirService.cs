@@ -37,13 +37,13 @@ namespace Demat.Business.BusinessService.Implementation
                     || a.Commune != null && SqlMethods.Like(a.Commune, critereRechercheContains);
             }
             // ConfigureAwait(false) avoids resuming on the caller's context.
-            var list = await DataService.Instance.GetItemsAsync<Abattoir, string>(predicate, null).ConfigureAwait(false);
+            var list = await DataService.Instance.GetItemsAsync<Abattoir, string>(predicate).ConfigureAwait(false);
             return list.Cast<IAbattoir>().ToList();
         }
 
         public async Task<IAbattoir> FindByIDBdPorcAsync(string idBdPorc)
         {
-            var list = await DataService.Instance.GetItemsAsync<Abattoir, string>(a => a.IDBdPorc == idBdPorc, null).ConfigureAwait(false);
+            var list = await DataService.Instance.GetItemsAsync<Abattoir, string>(a => a.IDBdPorc == idBdPorc).ConfigureAwait(false);
             // Null when no slaughterhouse has this registry id. If several share it, the first
             // returned is used.
             return list.FirstOrDefault();

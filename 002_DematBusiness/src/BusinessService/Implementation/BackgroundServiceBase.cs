@@ -121,7 +121,7 @@ namespace Demat.Business.BusinessService.Implementation
 				bonCourant = null;
 				//Synchro de la liste de bovins, donc on a besoin des bons en base !
 				if (bons.Count > 0 && tousLesBonsEnvoyes && BusinessServices.SettingsService.ProfilUtilisateur != BusinessService.Interface.ProfilUtilisateur.Chauffeur)
-					await BusinessServices.SyncService.SynchronizeEleveurAsync(sitesChargement, onlyChangeNationalId: false, blockWifi: true);
+					await BusinessServices.SyncService.SynchronizeEleveurAsync(sitesChargement, false, true);
 
 
 				resultat = new ResultatEnvoi
@@ -322,7 +322,7 @@ namespace Demat.Business.BusinessService.Implementation
 					}
 
 					//renvoi de la date de synchro parsée dans la réponse
-					if (reponseJsonObject["auditId"] != null && ((string)reponseJsonObject["auditId"]).Equals(((IZensaBexObject)a).IDZensaBex))
+					if (reponseJsonObject["auditId"] != null && ((string)reponseJsonObject["auditId"]).Equals(((IBdPorcObject)a).IDBdPorc))
 					{
 						if (!string.IsNullOrEmpty((string)reponseJsonObject["dateSynchro"]))
 						{
@@ -367,13 +367,13 @@ namespace Demat.Business.BusinessService.Implementation
 				foreach (IAudit a in audits)
 				{
 					// The server is called only for audits awaiting deletion. If it refuses, the
-					// IDZensaBex "0" check below still gets its turn.
+					// IDBdPorc "0" check below still gets its turn.
 					if (a.Etat == EtatAudit.EnAttenteSuppression && await AuditWebService.DeleteAuditAsync(identifiant, motDePasse, a))
 					{
 						await BusinessServices.AuditService.DeleteWithChildrenAsync(a);
 						nbAuditEnvoyes++;
 					}
-					else if (a.Etat == EtatAudit.EnAttenteSuppression && ((IZensaBexObject)a).IDZensaBex == "0")
+					else if (a.Etat == EtatAudit.EnAttenteSuppression && ((IBdPorcObject)a).IDBdPorc == "0")
 					{
 						// Deleted locally without a server call and not counted as sent.
 						await BusinessServices.AuditService.DeleteWithChildrenAsync(a);

@@ -30,7 +30,7 @@ namespace Demat.Business.BusinessService.Implementation
         /// </summary>
         public async Task<ICamion> FindByChauffeurAndImmatriculationAsync(string idChauffeur, string immatriculation)
         {
-            var camions = await DataService.Instance.GetItemsAsync<Camion, string>(c => c.IDChauffeur == idChauffeur && c.Immatriculation == immatriculation, null).ConfigureAwait(false);
+            var camions = await DataService.Instance.GetItemsAsync<Camion, string>(c => c.IDChauffeur == idChauffeur && c.Immatriculation == immatriculation).ConfigureAwait(false);
             return camions.FirstOrDefault();
         }
 

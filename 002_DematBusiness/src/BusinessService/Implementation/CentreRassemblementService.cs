@@ -14,7 +14,7 @@ namespace Demat.Business.BusinessService.Implementation
     {
         public async Task<ICentreRassemblement> FindByIDBdPorcAsync(string idBdPorc)
         {
-            var centreRassemblement = await DataService.Instance.GetItemsAsync<CentreRassemblement, string>(c => c.IDBdPorc == idBdPorc, null).ConfigureAwait(false);
+            var centreRassemblement = await DataService.Instance.GetItemsAsync<CentreRassemblement, string>(c => c.IDBdPorc == idBdPorc).ConfigureAwait(false);
             return centreRassemblement.FirstOrDefault();
         }
 
@@ -45,7 +45,7 @@ namespace Demat.Business.BusinessService.Implementation
                                         || (cr.Commune != null && SqlMethods.Like(cr.Commune, critereRechercheStartsWith));
             }
 
-            var r = await DataService.Instance.GetItemsAsync<CentreRassemblement, string>(condition, null).ConfigureAwait(false);
+            var r = await DataService.Instance.GetItemsAsync<CentreRassemblement, string>(condition).ConfigureAwait(false);
             return r.Cast<ICentreRassemblement>().ToList();
         }
     }

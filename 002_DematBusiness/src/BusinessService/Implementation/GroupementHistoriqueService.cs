@@ -19,7 +19,7 @@ namespace Demat.Business.BusinessService.Implementation
         {
             // Several rows may match; only the first is kept, and null is returned when none
             // match.
-            var results = await DataService.Instance.GetItemsAsync<GroupementHistorique, string>(g => g.IDGroupement == idGroupement, null).ConfigureAwait(false);
+            var results = await DataService.Instance.GetItemsAsync<GroupementHistorique, string>(g => g.IDGroupement == idGroupement).ConfigureAwait(false);
 
             return results.FirstOrDefault();
         }

@@ -58,7 +58,7 @@ namespace Demat.Business.BusinessService.Implementation
             var critereRechercheContains = "%" + critereRecherche + "%";
             var query =
                 await DataService.Instance.GetItemsAsync<Groupement, string>(
-                    predicate: g => (
+                    filter: g => (
                                                             (g.Nom != null && g.Nom.Like(critereRechercheContains))) 
                                     || (g.Commune != null && g.Commune.StartsWith(critereRecherche, StringComparison.CurrentCultureIgnoreCase)));
             return query.Cast<IGroupement>().ToList();
@@ -70,7 +70,7 @@ namespace Demat.Business.BusinessService.Implementation
             var query =
                        await DataService.Instance.GetItemsAsync<Groupement, string>
                        (
-                           predicate: g => g.IDBdPorc == idBdPorc);
+                           filter: g => g.IDBdPorc == idBdPorc);
 
             // Returns null when no group has this identifier.
             return query.FirstOrDefault();

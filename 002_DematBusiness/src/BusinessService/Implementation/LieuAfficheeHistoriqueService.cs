@@ -22,7 +22,7 @@ namespace Demat.Business.BusinessService.Implementation
             {
                 // ConfigureAwait(false) resumes off the caller's context; ToList materializes the
                 // rows before returning.
-                var result = (await DataService.Instance.GetItemsAsync<LieuAfficheeHistorique, string>(lieu => lieu.IDBdPorc == idBdPorc, null).ConfigureAwait(false)).ToList();
+                var result = (await DataService.Instance.GetItemsAsync<LieuAfficheeHistorique, string>(lieu => lieu.IDBdPorc == idBdPorc).ConfigureAwait(false)).ToList();
                 return result;
             }
 
@@ -35,7 +35,7 @@ namespace Demat.Business.BusinessService.Implementation
         {
             if (!string.IsNullOrWhiteSpace(username))
             {
-                var result = (await DataService.Instance.GetItemsAsync<LieuAfficheeHistorique, string>(lieu => lieu.IdUtilisateur == username, null).ConfigureAwait(false)).ToList();
+                var result = (await DataService.Instance.GetItemsAsync<LieuAfficheeHistorique, string>(lieu => lieu.IdUtilisateur == username).ConfigureAwait(false)).ToList();
                 return result;
             }
 

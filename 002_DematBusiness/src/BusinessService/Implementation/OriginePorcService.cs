@@ -17,14 +17,14 @@ namespace Demat.Business.BusinessService.Implementation
         public async Task<IList<INotification>> FindByIDEtapeAsync(int idEtape)
         {
             // Returns an empty list, never null, when no origin matches the step.
-            return (await DataService.Instance.GetItemsAsync<OriginePorc, string>(o => o.IDEtape == idEtape, null).ConfigureAwait(false)).Cast<INotification>().ToList();
+            return (await DataService.Instance.GetItemsAsync<OriginePorc, string>(o => o.IDEtape == idEtape).ConfigureAwait(false)).Cast<INotification>().ToList();
         }
 
         public async Task<IList<INotification>> FindByEtapeAndTypePorcAsync(int idEtape, int idTypePorc)
             {
             // Both the step and the pig type must match; an empty list comes back when nothing
             // does.
-            return (await DataService.Instance.GetItemsAsync<OriginePorc, string>(o => o.IDEtape == idEtape && o.IDTypePorc == idTypePorc, null).ConfigureAwait(false)).Cast<INotification>().ToList();
+            return (await DataService.Instance.GetItemsAsync<OriginePorc, string>(o => o.IDEtape == idEtape && o.IDTypePorc == idTypePorc).ConfigureAwait(false)).Cast<INotification>().ToList();
         }
     }
 }

@@ -80,7 +80,7 @@ namespace Demat.Business.BusinessService.Implementation
         {
             // Returns null when no setting has this code; if several match, the first one returned
             // wins.
-            return (await DataService.Instance.GetItemsAsync<Parametrage, string>(p => p.Code == code, null).ConfigureAwait(false)).FirstOrDefault();
+            return (await DataService.Instance.GetItemsAsync<Parametrage, string>(p => p.Code == code).ConfigureAwait(false)).FirstOrDefault();
         }
 
         #endregion

@@ -57,7 +57,7 @@ namespace Demat.Business.BusinessService.Implementation
             // The filter runs a nested query over bons for each answer, so the cost grows with
             // answers times slips.
             var reponse = await DataService.Instance.GetItemsAsync<ReponseQuestionICA, string>(r => (from b in bons
-                                                                                                    where b.IDBonEnlevement == r.IDBonEnlevement
+                                                                                                    where b.ID == r.IDBonEnlevement
                                                                                                     select true).Any()).ConfigureAwait(false);
           
             return reponse.Cast<IReponseQuestionICA>().ToList();

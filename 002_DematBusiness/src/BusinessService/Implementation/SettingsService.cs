@@ -21,9 +21,9 @@ namespace Demat.Business.BusinessService.Implementation
         /// <summary>
         /// A value never saved reads back as ProfilUtilisateur.Default rather than null.
         /// </summary>
-        public ProfilUtilisateur MainProfilUtilisateur { get { return DataService.Instance.LoadValue(() => MainProfilUtilisateur, ProfilUtilisateur.Default); } set { DataService.Instance.SaveValue(() => MainProfilUtilisateur, value); } }
+        public ProfilUtilisateur MainProfilUtilisateur { get { return DataService.Instance.LoadValue(() => MainProfilUtilisateur, ProfilUtilisateur.Default); } set { DataService.Instance.SaveValue<ProfilUtilisateur>(() => MainProfilUtilisateur, value); } }
 
-         public ProfilUtilisateur ProfilUtilisateur { get { return DataService.Instance.LoadValue(() => ProfilUtilisateur, ProfilUtilisateur.Default); } set { DataService.Instance.SaveValue(() => ProfilUtilisateur, value); } }
+         public ProfilUtilisateur ProfilUtilisateur { get { return DataService.Instance.LoadValue(() => ProfilUtilisateur, ProfilUtilisateur.Default); } set { DataService.Instance.SaveValue<ProfilUtilisateur>(() => ProfilUtilisateur, value); } }
         public string CodePays
         {
             // No default is passed here, unlike the profile and module properties, so an unsaved
@@ -39,7 +39,7 @@ namespace Demat.Business.BusinessService.Implementation
         {
             // default(DateTime) is DateTime.MinValue, which marks that no sync has happened yet.
             get { return DataService.Instance.LoadValue(() => DateHeureDerniereSynchronisation, default(DateTime)); }
-            set { DataService.Instance.SaveValue(() => DateHeureDerniereSynchronisation, value); }
+            set { DataService.Instance.SaveValue<DateTime>(() => DateHeureDerniereSynchronisation, value); }
         }
 
         public string Identifiant { get { return DataService.Instance.LoadValue(() => Identifiant); } set { DataService.Instance.SaveValue(() => Identifiant, value); } }
@@ -62,6 +62,6 @@ namespace Demat.Business.BusinessService.Implementation
         /// <summary>
         /// An unsaved module reads back as Module.Default.
         /// </summary>
-        public Module ModuleCourant { get { return DataService.Instance.LoadValue(() => ModuleCourant, Module.Default); } set { DataService.Instance.SaveValue(() => ModuleCourant, value); } }
+        public Module ModuleCourant { get { return DataService.Instance.LoadValue(() => ModuleCourant, Module.Default); } set { DataService.Instance.SaveValue<Module>(() => ModuleCourant, value); } }
     }
 }

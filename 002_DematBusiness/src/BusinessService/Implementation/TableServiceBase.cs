@@ -100,7 +100,7 @@ namespace Demat.Business.BusinessService.Implementation
 
         public async Task<IList<IT>> GetAsync()
         {
-            var catalog = await DataService.Instance.GetItemsAsync<RT, string>(null, null).ConfigureAwait(continueOnCapturedContext: false);
+            var catalog = await DataService.Instance.GetItemsAsync<RT, string>().ConfigureAwait(continueOnCapturedContext: false);
             IList<IT> result = new ReadOnlyList<IT, RT>(catalog);
             return result;
         }

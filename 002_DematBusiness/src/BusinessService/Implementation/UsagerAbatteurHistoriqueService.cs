@@ -23,13 +23,13 @@ namespace Demat.Business.BusinessService.Implementation
             if (!string.IsNullOrEmpty(idBdPorc))
             {
                 items = await DataService.Instance.GetItemsAsync<UsagerAbatteurHistorique, string>(u =>
-                                                                                u.IDBdPorc == idBdPorc, null).ConfigureAwait(false);
+                                                                                u.IDBdPorc == idBdPorc).ConfigureAwait(false);
             }
             else
             {
                 // Matching by name is limited to rows without an IDBdPorc, so a user who has an id
                 // is never found by name alone.
-                items = await DataService.Instance.GetItemsAsync<UsagerAbatteurHistorique, string>(u => u.IDBdPorc == null && u.Nom == nom, null).ConfigureAwait(false);
+                items = await DataService.Instance.GetItemsAsync<UsagerAbatteurHistorique, string>(u => u.IDBdPorc == null && u.Nom == nom).ConfigureAwait(false);
             }
 
             // Returns null when nothing matches; if several rows match, which one comes first is

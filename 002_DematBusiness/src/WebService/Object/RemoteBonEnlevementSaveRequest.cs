@@ -109,7 +109,7 @@ namespace Demat.Business.WebService.Object
                 {
                     // Only slaughterhouse slips look up the destination by ID. Transfer slips send
                     // the free-text destination fields stored on the slip itself.
-                    if (bonEnlevement.IDSiteDechargement.HasValue && bonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Abattoir)
+                    if (bonEnlevement.IDSiteDechargement.HasValue && bonEnlevement.TypeBonEnlevement == BusinessObject.Interface.TypeBonEnlevement.Abattoir)
                     {
                         var siteDechargement = await BusinessServices.AbattoirService.GetByIDAsync(bonEnlevement.IDSiteDechargement.Value);
                         if (siteDechargement != null)
@@ -118,7 +118,7 @@ namespace Demat.Business.WebService.Object
                             properties.Add("abattoir", siteDechargement.Nom);
                         }
                     }
-                    else if (bonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Transfert)
+                    else if (bonEnlevement.TypeBonEnlevement == BusinessObject.Interface.TypeBonEnlevement.Transfert)
                     {
                         properties.Add("paysSiteDestination", bonEnlevement.CodePaysSiteDechargement);
                         properties.Add("idmSiteDestination", bonEnlevement.IDBdPorcSiteDechargement);
@@ -535,9 +535,9 @@ namespace Demat.Business.WebService.Object
         {
             switch (profilUtilisateur)
             {
-                case ProfilUtilisateur.Eleveur:
+                case BusinessService.Interface.ProfilUtilisateur.Eleveur:
                     return RemoteProfilUtilisateurBonEnlevement.Eleveur;
-                case ProfilUtilisateur.Chauffeur:
+                case BusinessService.Interface.ProfilUtilisateur.Chauffeur:
                     return RemoteProfilUtilisateurBonEnlevement.Chauffeur;
                 default:
                     throw new NotSupportedException();

@@ -154,7 +154,7 @@ namespace Demat.Business.BusinessService.Implementation.Audit
                                 // Only shown questions count toward completion, so hidden branches
                                 // never lower the percentage.
                                 if (question.Affichee)
-                                    questionsAffichees.Add(question.IDZensaBex);
+                                    questionsAffichees.Add(question.IDBdPorc);
                             }
                         }
                     }
@@ -167,7 +167,7 @@ namespace Demat.Business.BusinessService.Implementation.Audit
                     foreach (var reponse in questionsAffichees)
                     {
                         // A question counts as answered if it has at least one saved answer,
-                        // whatever its value. IDZensaBex must be numeric to match QuestionId.
+                        // whatever its value. IDBdPorc must be numeric to match QuestionId.
                         if (reponseSave.Where(r => r.QuestionId == int.Parse(reponse)).Count() > 0)
                         {
                             nbReponses++;

@@ -170,7 +170,7 @@ namespace Demat.Business.WebService.Service.Implementation
                     // or link survive both the XML and the form layers. The password is decrypted
                     // just before sending, so callers pass the stored encrypted form. The profil
                     // value is inserted without escaping.
-                    IEnumerable<KeyValuePair<string, string>> postData = new[]
+                    IEnumerable<string> postData = new[]
                     {
                         new KeyValuePair<string, string>("xmlEntree", "<xmlEntree><user>" + EchapperXml(utilisateur) + "</user><password>" + EchapperXml(CryptographyUtils.Decrypt(password)) + "</password><lien>" + EchapperXml(lien) + "</lien>"+
                                                                     "<profil>" + BusinessServices.SettingsService.ProfilUtilisateur + "</profil></xmlEntree>")

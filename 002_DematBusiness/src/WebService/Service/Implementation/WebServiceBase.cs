@@ -95,13 +95,13 @@ namespace Demat.Business.WebService.Service.Implementation
             {
                 // Any transport failure, including the client timeout cancelling the request, is
                 // reported as a network error and the original exception is dropped.
-                throw new WebServiceException(TypeErreurWebService.Reseau, BusinessResources.ErreurReseau, throwException: true);
+                throw new WebServiceException(TypeErreurWebService.Reseau, BusinessResources.ErreurReseau, log: true);
             }
 
             // Reached when the 90 second delay finished first; this is reported as a network error
             // too.
             if (myResponse == null)
-                throw new WebServiceException(TypeErreurWebService.Reseau, BusinessResources.ErreurReseau, throwException: true);
+                throw new WebServiceException(TypeErreurWebService.Reseau, BusinessResources.ErreurReseau, log: true);
 
             return myResponse;
         }
@@ -121,16 +121,16 @@ namespace Demat.Business.WebService.Service.Implementation
                 {
 					var message = string.Format(BusinessResources.ErreurAuthentification, utilisateur);
 
-                    throw new WebServiceException(TypeErreurWebService.Authentification, message, throwException: true);
+                    throw new WebServiceException(TypeErreurWebService.Authentification, message, log: true);
                 }
 
                 else if (response.StatusCode == System.Net.HttpStatusCode.MethodNotAllowed)//405
                 {
-					throw new WebServiceException(TypeErreurWebService.ApplicationObsolete, BusinessResources.ApplicationObsolete, throwException: true);
+					throw new WebServiceException(TypeErreurWebService.ApplicationObsolete, BusinessResources.ApplicationObsolete, log: true);
                 }
                 if (response.StatusCode == System.Net.HttpStatusCode.InternalServerError)
                 {
-                    throw new WebServiceException(TypeErreurWebService.Autre, BusinessResources.ErreurServeur, throwException: true);
+                    throw new WebServiceException(TypeErreurWebService.Autre, BusinessResources.ErreurServeur, log: true);
                 }
 
                 var raisonExtension = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
@@ -138,13 +138,13 @@ namespace Demat.Business.WebService.Service.Implementation
 
                 if (string.IsNullOrWhiteSpace(raisonExtension))
                 {
-                    throw new WebServiceException(TypeErreurWebService.Reseau, BusinessResources.ErreurReseau, throwException: true);
+                    throw new WebServiceException(TypeErreurWebService.Reseau, BusinessResources.ErreurReseau, log: true);
                 }
                 else
 
                 {
                     // The server's body is shown as the message, with HTML line breaks removed.
-                    throw new WebServiceException(TypeErreurWebService.Autre, raisonExtension.Replace("<br>", string.Empty), throwException: true);
+                    throw new WebServiceException(TypeErreurWebService.Autre, raisonExtension.Replace("<br>", string.Empty), log: true);
                 }
 
 

@@ -78,7 +78,7 @@ namespace Demat.Business.WebService.Service.Interface.Audit
         /// <param name="auditToSend">l'audit à convertir</param>
         /// <param name="status">statut de l'audit</param>
         /// <returns>le json du pre audit</returns>
-        Task<String> ConvertAuditToJson(IAudit auditToSend, string status);
+        Task<String> ConvertAuditToJson(IAudit auditToSend, string status = null);
         
         /// <summary>
         /// Sends the audit values as JSON, together with a name and a questionnaire id, to mark the
