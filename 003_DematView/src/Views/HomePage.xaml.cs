@@ -3,7 +3,6 @@
 using System;
 using System.Threading.Tasks;
 using Demat.Business;
-using Demat.Business.Domains;
 using Demat.View.Controls;
 using Demat.View.Views.Audit;
 using Valderel.Core.Forms;
@@ -13,19 +12,22 @@ using Valderel.Core.Forms.Navigation;
 using Xamarin.Forms;
 using NavigationType = Valderel.Core.Forms.Navigation.NavigationType;
 using Rg.Plugins.Popup.Extensions;
-using Demat.Business.Helpers;
-using ModuleAudit = Demat.Business.Domains.Module;
-using Demat.Business.Services;
 using Demat.ViewModel;
 using Demat.ViewModel.ViewModels;
 using System.Linq;
+using Valderel.Core.Forms.Properties;
+using Demat.Business.WebService;
+using Demat.View.Helpers;
+using Rg.Plugins.Popup.Services;
+using Valderel.Core.Navigation;
+using Xamarin.Forms.Xaml;
 
 #endregion
 
 namespace Demat.View.Views
 {
-    [XamlFilePath("HomePage.xaml")]
-    [Navigation(NavigationType.Modal)]
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    [Navigation(NavigationType.Root)]
     public partial class HomePage : DematContentPage, IHomeView
     {
         DateTime? LastTap = null;
@@ -66,49 +68,6 @@ namespace Demat.View.Views
             frame_mod_lpf.GestureRecognizers.Add(normalTapGesture);
         }
 
-        protected override async void OnAppearing()
-        {
-            // HomeVisite limits the alert to the first display of the page. It is set only after
-            // the parameters load and the alert closes. If an exception occurs, the flag stays
-            // false and the check runs again on the next appearance.
-            if ((BindingContext as HomeViewModel).HomeVisite == false)
-            {
-                try
-                {
-
-                    var message = string.Empty;
-                    // Parameter 31 with the value "true" turns the alert module on. Any other
-                    // value, or no such parameter, shows no notice.
-                    var parameters = await ServiceManager.Resolve<IClientService>().GetParameters();
-
-                    //MODULE D'ALERTE
-                    if (parameters.Any(x => x.Id == 31 && x.Value == "true"))
-                    {
-                        if ((10 - 6) > 1)
-                        {
-                            message = "Il reste " + (10 - 6) + " visites client sans alertes.";
-                        }
-                        else
-                        {
-                            message = "C'est votre dernière visite sans alertes.";
-                        }
-
-
-                        await UserDialogs.AlertAsync(message, "Attention ! ", "Ok");
-
-
-                    }
-
-                    (BindingContext as HomeViewModel).HomeVisite = true;
-
-
-                }
-                catch (Exception)
-                {
-                    await UserDialogs.AlertAsync("Erreur");
-                }
-            }
-        }
         //Animation du lcik sur les frame tuiles
         private async Task AnimateFrame(Frame frame)
         {
@@ -117,161 +76,11 @@ namespace Demat.View.Views
             frame.BackgroundColor = Color.White;
         }
 
-        protected override bool OnBackButtonPressed()
-        {
-            // Only the root page asks before quitting. Deeper pages fall back to normal back
-            // navigation.
-            if (Navigation.NavigationStack.Count == 1)
-            {
-                // The dialog is started on the main thread and not awaited, because this override
-                // must return a bool at once.
-                Device.BeginInvokeOnMainThread(() =>
-                {
-                    UserDialogs.ConfirmAsync("Résilier l'utilisation de la tablette ?", "Fermeture de l'application", "Oui", "Non").ContinueWith(t =>
-                    {
-                        // The application closes only on "Oui". "Non" leaves the app as it is.
-                        if (t.Result == true)
-                        {
-                            DependencyService.Get<IExit>().CloseApplication();
-                        }
-                    });
-                });
-                // Returning true consumes the back press, so the app stays open while the question
-                // is shown.
-                return true;
-            }
-            else
-            {
-                return base.OnBackButtonPressed();
-            }
-        }
-
-        async void OpenPlayStore(object sender, EventArgs e)
-        {
-            var result = await UserDialogs.ConfirmAsync("Mettez vous a jour pour pouvoir utiliser la nouvelle version du solution nationale.", "Nouvelle mise a jour", "Mettre a jour").ConfigureAwait(true);
-
-            Device.OpenUri(new Uri("https://play.google.com/store/apps/details?id=com.example.audit"));
-        }
-
-        async void TapGestureRecognizer_OnTappedFrame(object sender, EventArgs e)
-        {
-            var audit = ServiceManager.Resolve<IAuditService>();
-            var contexte = ServiceManager.Resolve<IContexteService>();
-        }
-
         private void ViewModel_ConnexionReussieEvent(object sender, EventArgs e)
         {
 
         }
 
-        //EVENT UNE DES FRAME EST CLIQUEE !
-        async void TapGestureRecognizer_OnTapped(object sender, EventArgs e)
-        {
-            var connexionService = ServiceManager.Resolve<IConnexionService>();
-            var contexte = ServiceManager.Resolve<IContexteService>();
-            var clientService = ServiceManager.Resolve<IClientService>();
-            var typeFormulaireService = ServiceManager.Resolve<ITypeFormulaireService>();
-
-            // Defaults that the tile checks below overwrite. A tile not matched by any check ends
-            // at the filter further down.
-            ModuleAudit mod_select = new ModuleAudit();
-            Demat.Business.Domains.TypeFormulaire type_select = new Demat.Business.Domains.TypeFormulaire();
-
-            // When a sync is needed, the server pop-up content is prepared before any module is
-            // handled.
-            if (clientService.IsSyncNecessary())
-            {
-                //ON REMPLIE DES VALEURS DES PARAMETERS PAR RAPPORT A LA VALEUR SELECTIONNE
-                Picker picker_select = new Picker();
-                var model = typeFormulaireService.GetModuleAuditSelectable();
-                picker_select.ItemsSource = model;
-                var prod = new ValderelRadioButton { GroupName = "Serveur", Text = "Production", Value = "PROD", Checked = true };
-                var pre = new ValderelRadioButton { GroupName = "Serveur", Text = "Reco", Value = "RECO" };
-                var dev = new ValderelRadioButton { GroupName = "Serveur", Text = "Dev", Value = "DEV" };
-                var radioButtonGroup = new ValderelRadioButtonGroup { Orientation = StackOrientation.Vertical, Children = { prod, pre, dev } };
-
-                // Application.Properties is a dictionary, so Add would throw on an existing key;
-                // hence the ContainsKey check. The flag stays "true" until a server is confirmed
-                // in the pop-up.
-                if (!((Application)ValderelApplication.Current).Properties.ContainsKey("RUNNING_IN_DEV_MODE"))
-                    ((Application)ValderelApplication.Current).Properties.Add("RUNNING_IN_DEV_MODE", "true");
-                else
-                    ((Application)ValderelApplication.Current).Properties["RUNNING_IN_DEV_MODE"] = "true";
-
-                // This only builds the pop-up content. The server is applied only when its button
-                // is clicked, not when a radio button is checked.
-                AddComment(radioButtonGroup, new PopupView(), dev, pre, prod);
-            }
-
-
-            // The breeding tile goes straight to the breeder search and skips the mode-change
-            // dialogs.
-            if (sender == frame_mod_elevage)
-            {
-                mod_select = ModuleAudit.Elevage;
-
-                await Navigation.PushAsync<RechercherEleveurView>();
-
-                return;
-            }
-
-            // Only the biosecurity tile also sets a form type. The other modules pass the default
-            // TypeFormulaire to the signature page.
-            if (sender == frame_mod_biosec)
-            {
-                mod_select = ModuleAudit.Biosecurite;
-                type_select = Demat.Business.Domains.TypeFormulaire.Biosecurite;
-            }
-
-            if (sender == frame_mod_chauffeur)
-            {
-                mod_select = ModuleAudit.Chauffeur;
-            }
-
-            if (sender == frame_mod_lpf)
-            {
-                mod_select = ModuleAudit.LPF;
-            }
-
-            // The DA tile also navigates directly, with no context change.
-            if (sender == frame_mod_da)
-            {
-                await Navigation.PushAsync<RechercherDaView>();
-                return;
-            }
-
-            // Only biosecurity, driver and LPF go on to the mode switch. Any other sender ends
-            // here.
-            if (mod_select != ModuleAudit.Biosecurite && mod_select != ModuleAudit.Chauffeur && mod_select != ModuleAudit.LPF)
-            {
-                return;
-            }
-
-
-
-            // The module description is shown before the context changes, so the user reads it
-            // before the switch.
-            await UserDialogs.AlertAsync(
-                contexte.GetModuleAudit(mod_select).DescriptionProfilTitulaire,
-                contexte.GetModuleAudit(mod_select).DescriptionModeAudit,
-                "OK!").ConfigureAwait(true);
-
-            // The context switch is awaited before the confirmation and the signature push, so the
-            // signature page sees the new module.
-            if (sender == frame_mod_chauffeur)
-                await contexte.Change(mod_select).ConfigureAwait(true);
-            if (sender == frame_mod_lpf)
-                await contexte.Change(mod_select).ConfigureAwait(true);
-            if (sender == frame_mod_biosec)
-                await contexte.Change(mod_select).ConfigureAwait(true);
-
-            await UserDialogs.AlertAsync("OK Mode Audit " + mod_select.GetDescription() + " sélectionné !", "OK", "OK!").ConfigureAwait(true);
-            // The chosen module and form type are passed to the signature page. For driver and LPF
-            // the form type keeps its default.
-            PageNavigationHelper.PushSignatureForAudit(mod_select, type_select, true);
-
-
-        }
 
         /// <summary>
         /// Builds the server-choice layout (title, radio group, select button) and sets it as the
@@ -308,37 +117,10 @@ namespace Demat.View.Views
                     }
             };
 
-            // The three radio buttons share the "Serveur" group, and "Production" starts checked.
-            // Normally exactly one branch below runs, switching the client server and the sync
-            // service's app id and login together so they match.
+            // The checked radio button chooses the server that MenuLogoTap_Tapped switches to.
             selectButton.Clicked += (sender, e) =>
             {
-                var ClientService = ServiceManager.Resolve<IClientService>();
-                var SynchroService = ServiceManager.Resolve<ISynchroService>();
-                if (prod.Checked == true)
-                {
-                    ClientService.changeServer("PROD");
-                    SynchroService.UrlService.IdApp = "<APP_ID_PROD>";
-                    SynchroService.UrlService.LoginService = "Demat.WebApi.Service";
-                    SynchroService.UrlService.PasswordService = "<PASSWORD_PROD>";
-
-                }
-                if (dev.Checked == true)
-                {
-                    ClientService.changeServer("DEV");
-                    SynchroService.UrlService.IdApp = "<APP_ID_DEV>";
-                    SynchroService.UrlService.LoginService = "Demat.WebApi.Service";
-                    SynchroService.UrlService.PasswordService = "<PASSWORD>";
-
-                }
-                if (preprod.Checked == true)
-                {
-                    ClientService.changeServer("RECO");
-                    SynchroService.UrlService.IdApp = "<APP_ID_RECO>";
-                    SynchroService.UrlService.LoginService = "Demat.WebApi.Service";
-                    SynchroService.UrlService.PasswordService = "<PASSWORD>";
-
-                }
+                MenuLogoTap_Tapped(prod, preprod, dev);
 
                 // Clearing the flag marks the end of server selection. It mirrors the "true" set
                 // before the pop-up was built, using the same guard against a duplicate key.
@@ -358,6 +140,200 @@ namespace Demat.View.Views
         void TapGestureRecognizer_Tapped(object sender, EventArgs e)
         {
 
+        }
+
+        Task IView.EndEditAsync()
+        {
+            return base.EndEditAsync();
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The flag is consumed here, so the menu colours are reset once per request rather
+            // than on every appearance.
+            if (VMLocator.ResetAppVM._resetApp)
+            {
+                ChangerCouleurMenuAsync();
+                VMLocator.ResetAppVM._resetApp = false;
+            }
+        }
+
+        protected override async Task AnimeMenuAsync(Frame frame)
+        {
+            // The frame starts transparent before it becomes visible, so it never flashes at full
+            // opacity before the fade.
+            frame.Opacity = 0;
+            frame.IsVisible = true;
+            // The one-millisecond move puts the frame at its offset at once, and only the fade is
+            // seen.
+            await frame.TranslateTo(0, 10, 1);
+            await frame.FadeTo(1, 50);
+        }
+
+        private async void ChangerCouleurMenuAsync()
+        {
+            frame_mod_elevage.BackgroundColor = Color.White;
+            frame_mod_biosec.BackgroundColor = Color.White;
+            frame_mod_chauffeur.BackgroundColor = Color.White;
+            frame_mod_da.BackgroundColor = Color.White;
+            frame_mod_lpf.BackgroundColor = Color.White;
+        }
+
+        private async void MenuElevageFrame_Tapped(object sender, EventArgs e)
+        {
+            await PopupNavigation.Instance.PopAsync();
+        }
+
+        private async void MenuExitFrame_Tapped(object sender, EventArgs args)
+        {
+            QuestionResult result = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo,
+                                            FormsResources.ConfirmationFermeture);
+            if (result == QuestionResult.Yes)
+            {
+                NavigationService.Instance.Close();
+            }
+        }
+
+        private async void MenuLogoTap_Tapped(ValderelRadioButton prod, ValderelRadioButton preprod, ValderelRadioButton dev)
+        {
+            // The admin popup is closed first so the alert below is not shown behind it.
+            await PopupNavigation.Instance.PopAsync();
+
+            // These defaults apply when no button is checked, so the server falls back to
+            // production rather than staying unchanged.
+            string url = "https://www.server.example/bdporcprod/";
+            string serveur = "Production";
+
+            if (prod.Checked)
+            {
+                url = "https://www.server.example/bdporcprod/";
+                serveur = "Production";
+            }
+            else if (preprod.Checked)
+            {
+                url = "https://www.server.example/bdporcpreprod_v4/";
+                serveur = "Préproduction";
+            }
+            else if (dev.Checked)
+            {
+                url = "https://dev.server.example/WebService/";
+                serveur = "Développement";
+            }
+
+            // The new URL is set before the alert, so it is already in use while the message is on
+            // screen.
+            WebServiceBaseResource.UrlServeur = url;
+            await ValderelApplication.Current.MainPage.DisplayAlert("Avertissement", "Passage sur le serveur de " + serveur, "Ok");
+        }
+
+        private async void RefreshDemat_Tapped(object sender, EventArgs e)
+        {
+            // Only Android and iOS open a store page. On other platforms the tap does nothing.
+            switch (Device.RuntimePlatform)
+            {
+                case Device.Android:
+                    Device.OpenUri(new Uri("market://details?id=com.example.demat"));
+                    break;
+                case Device.iOS:
+                    Device.OpenUri(new Uri("itms-apps://itunes.apple.com/app/com.example.demat"));
+                    break;
+            }
+        }
+
+        //Admin parameter url
+        private async void MenuLogo_Tapped(object sender, EventArgs e)
+        {
+            // A gap of one second or more restarts the count at 1, so only a run of taps each
+            // under a second apart can reach the popup. The first tap ever has no LastTap and
+            // falls through to the increment below.
+            if (LastTap != null && !((DateTime.Now - (DateTime)LastTap).TotalMilliseconds < 1000))
+            {
+                NumberOfTaps = 1;
+                LastTap = DateTime.Now;
+            }
+            else if (NumberOfTaps == 9)
+            {
+                string dev = "Développement";
+                string preprod = "Préproduction";
+                string prod = "Production";
+
+                ValderelRadioButton _prod = new ValderelRadioButton { Text = dev, Checked = false };
+                ValderelRadioButton _preprod = new ValderelRadioButton { Text = preprod, Checked = false };
+                ValderelRadioButton _dev = new ValderelRadioButton { Text = prod, Checked = false };
+
+                // Exactly one button is pre-checked from the current URL. Any URL other than these
+                // two matches goes to the final branch.
+                if (WebServiceBaseResource.UrlServeur == "https://dev.server.example/WebService/")
+                {
+                    _prod.Checked = true;
+                }
+                else if (WebServiceBaseResource.UrlServeur == "https://www.server.example/bdporcpreprod_v4/")
+                {
+                    _preprod.Checked = true;
+                }
+                else
+                {
+                    _dev.Checked = true;
+                }
+
+                PopupView popupPage = new PopupView();
+
+                ValderelRadioButtonGroup test = new ValderelRadioButtonGroup
+                {
+                    Children =
+                    {
+                        _prod,
+                        _preprod,
+                        _dev
+                    }
+                };
+
+                AddComment(test, popupPage, _prod, _preprod, _dev);
+
+                await PopupNavigation.Instance.PushAsync(popupPage);
+
+                NumberOfTaps = 0;
+                LastTap = null;
+            }
+            else
+            {
+                NumberOfTaps += 1;
+                LastTap = DateTime.Now;
+            }
+        }
+
+        private async void Label_Tapped(object sender, EventArgs e)
+        {
+            // The profile popup needs the home view model, and nothing is shown when the binding
+            // context is of another type or null.
+            HomeViewModel viewmodel = BindingContext as HomeViewModel;
+
+            if (viewmodel != null)
+            {
+                if (viewmodel.IsPopupVisible)
+                {
+
+                    try
+                    {
+
+                        // The same view model is passed to the constructor and set as the binding
+                        // context, so the commands and the bindings share one instance.
+                        PopupProfilPage popupPage = new PopupProfilPage(viewmodel.SelectionnerSiteCommand, viewmodel.ValiderNouvelleConnexionCommand, viewmodel)
+                        {
+                            BindingContext = viewmodel
+
+                        };
+
+                        await this.Navigation.PushPopupAsync(popupPage);
+                    }
+                    catch (Exception ex)
+                    {
+
+                    }
+
+                }
+            }
         }
     }
 }

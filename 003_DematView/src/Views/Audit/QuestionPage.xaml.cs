@@ -9,7 +9,6 @@ using Demat.View.Properties;
 
 namespace Demat.View.Views.Audit
 {
-    [XamlFilePath("Views/Audit/QuestionPage.xaml")]
     public partial class QuestionPage : DematContentPage, IQuestionView
     {
         private IAudit Audit;
