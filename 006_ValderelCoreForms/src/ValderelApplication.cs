@@ -2,6 +2,7 @@ using Xamarin.Forms;
 
 namespace Valderel.Core.Forms
 {
+    using System.Collections.Generic;
     using System.Globalization;
     using System.Resources;
     using GalaSoft.MvvmLight.Ioc;
@@ -116,6 +117,37 @@ namespace Valderel.Core.Forms
             // Insights logger; resolving the logger before the app object exists fails or yields
             // another registration.
             SimpleIoc.Default.Register<IExceptionLoggerService, InsightsExceptionLoggerService>();
+
+            // Les styles que lisent les contrôles de Valderel.Core.Forms sont ajoutés à chaque
+            // dictionnaire de ressources posé, s'il ne les a pas déjà.
+            this.AddValderelStyles();
+            this.PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Resources))
+                    this.AddValderelStyles();
+            };
+        }
+
+        /// <summary>
+        /// Ajoute aux ressources les styles de Valderel.Core.Forms qui y manquent.
+        /// </summary>
+        private void AddValderelStyles()
+        {
+            var styles = new Dictionary<string, Style>
+            {
+                { "ValderelTitleStyle", new Style(typeof(Label)) { Setters = { new Setter { Property = Label.FontSizeProperty, Value = 20d }, new Setter { Property = Label.FontAttributesProperty, Value = FontAttributes.Bold }, new Setter { Property = Label.TextColorProperty, Value = SystemColors.ValderelBlue } } } },
+                { "ValderelSubtitleStyle", new Style(typeof(Label)) { Setters = { new Setter { Property = Label.FontSizeProperty, Value = 16d }, new Setter { Property = Label.FontAttributesProperty, Value = FontAttributes.Bold } } } },
+                { "HorizontalSeparatorLevel1Style", new Style(typeof(BoxView)) { Setters = { new Setter { Property = VisualElement.HeightRequestProperty, Value = 2d }, new Setter { Property = BoxView.ColorProperty, Value = SystemColors.ValderelBlue }, new Setter { Property = View.MarginProperty, Value = new Thickness(0, 5) } } } },
+                { "HorizontalSeparatorLevel3StyleWithoutMargin", new Style(typeof(BoxView)) { Setters = { new Setter { Property = VisualElement.HeightRequestProperty, Value = 1d }, new Setter { Property = BoxView.ColorProperty, Value = SystemColors.ValderelGray } } } },
+                { "VerticalSeparatorStyle", new Style(typeof(BoxView)) { Setters = { new Setter { Property = VisualElement.WidthRequestProperty, Value = 1d }, new Setter { Property = BoxView.ColorProperty, Value = SystemColors.ValderelGray } } } },
+                { "MultiPanelBackButtonStyle", new Style(typeof(Button)) { Setters = { new Setter { Property = Button.TextProperty, Value = "<" }, new Setter { Property = Button.TextColorProperty, Value = SystemColors.ValderelBlue }, new Setter { Property = View.HorizontalOptionsProperty, Value = LayoutOptions.Start } } } },
+            };
+
+            foreach (var style in styles)
+            {
+                if (!this.Resources.TryGetValue(style.Key, out _))
+                    this.Resources.Add(style.Key, style.Value);
+            }
         }
 
         /// <summary>

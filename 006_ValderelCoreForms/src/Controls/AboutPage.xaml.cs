@@ -55,18 +55,18 @@ namespace Valderel.Core.Forms.Controls
 
         private async void OnBtnTestLogErreur(object sender, EventArgs e)
         {
-            var result = await MessageService.Instance.AskQuestionAsync(QuestionType.OkCancel, FormsResources.AvertissementTestLogErreur);
+            var result = await MessageService.Instance.AskQuestionAsync(QuestionType.OKCancel, FormsResources.AvertissementTestLogErreur);
             // The exception leaves an async void handler, so no caller can catch it and it goes to
             // the app's unhandled-error handling, which is what the test needs.
-            if (result == QuestionResult.Ok)
+            if (result == QuestionResult.OK)
                 throw new Exception(FormsResources.TexteExceptionTest);
         }
 
         private async void OnEnvoiDonneesEnAttenteClicked(object sender, EventArgs e)
         {
-            var envoi = await MessageService.Instance.AskQuestionAsync(QuestionType.OkCancel, FormsResources.AvertissementEnvoiDonneesEnAttente);
+            var envoi = await MessageService.Instance.AskQuestionAsync(QuestionType.OKCancel, FormsResources.AvertissementEnvoiDonneesEnAttente);
             // Any answer other than Ok sends nothing.
-            if (envoi != QuestionResult.Ok)
+            if (envoi != QuestionResult.OK)
                 return;
 
             // This catch also sees failures from registering and sending. The inner finally runs
@@ -76,7 +76,7 @@ namespace Valderel.Core.Forms.Controls
                 // On rend le bouton "Back" non cliquable afin d'éviter les comportements trop anormaux si l'utilisateur quitte la page.
                 NavigationPage.SetHasBackButton(this, false);
 
-                var asyncTask = new GenericAsyncTask(GenericAsyncTaskType.Unique, true);
+                var asyncTask = new GenericAsyncTask(GenericAsyncTaskType.Task, true);
                 try
                 {
                     AsyncTaskCaller.RegisterAsyncTask(asyncTask);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Valderel.Core.Collections;
-using Valderel.Core.Controllers;
 using Valderel.Core.Forms.Controls;
 using Valderel.Core.Forms.Converters;
 using Valderel.Core.Forms.Extensions;

@@ -2,13 +2,10 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Valderel.Core.Async;
-using Valderel.Core.Debugging;
-using Valderel.Core.Diagnostics;
 using Valderel.Core.Forms.Interfaces;
 using Valderel.Core.Navigation;
 using Valderel.Core.Utils;
 using Valderel.Core.ViewModel;
-using Plugin.Media.Abstractions;
 using Xamarin.Forms;
 using XLabs.Ioc;
 using ICommand = System.Windows.Input.ICommand;
@@ -132,7 +129,7 @@ namespace Valderel.Core.Forms.Controls
 
 		protected override void LayoutChildren(double x, double y, double width, double height)
 		{
-			bool landscape = Utils.ElementExtensions.IsInLandscape();
+			bool landscape = ElementExtensions.IsInLandscape();
 			// Landscape starts null, so the first layout pass always counts as a change; after
 			// that the handler runs only when the orientation flips, not on every layout.
 			if (!Landscape.HasValue || landscape != Landscape.Value)
@@ -151,8 +148,8 @@ namespace Valderel.Core.Forms.Controls
 			{
 				// Centers the content in landscape: with width 1000 and ScreenWidth 600 the side
 				// margins are (1000 - 600) / 2 + 10 = 210, with 10 top and bottom.
-				PageContent.Margin = Utils.ElementExtensions.IsInLandscape()
-					? new Thickness((width - Valderel.Core.Forms.Utils.ElementExtensions.ScreenWidth) / 2 + 10, 10) 
+				PageContent.Margin = ElementExtensions.IsInLandscape()
+					? new Thickness((width - ElementExtensions.ScreenWidth) / 2 + 10, 10) 
 					: new Thickness(10);
 			}
 		}

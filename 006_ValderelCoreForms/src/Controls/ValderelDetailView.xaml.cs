@@ -37,7 +37,7 @@ namespace Valderel.Core.Forms.Controls
 
             // Binds Item to the whole binding context, so a null context shows the "no item" label
             // and hides the detail.
-            SetBinding(ItemProperty, ".");
+            this.SetBinding(ItemProperty, ".");
         }
 
         #endregion

@@ -46,9 +46,9 @@ namespace Valderel.Core.Forms.Controls
         async void OnClicked(object sender, EventArgs e)
         {
             // In any other state the click does nothing.
-            if (Document.State == DocumentState.NotAvailableLocally)
+            if (Document.State == DocumentState.NotDownloaded)
                 await DocumentService.Instance.DownloadDocumentAsync(Document);
-            else if (Document.State == DocumentState.AvailableLocally)
+            else if (Document.State == DocumentState.Downloaded)
                 await DocumentService.Instance.OpenDocumentAsync(Document);
 
         }
@@ -66,16 +66,16 @@ namespace Valderel.Core.Forms.Controls
             // States outside these three leave IsEnabled and TextColor as they were.
             switch (Document.State)
             {
-                case DocumentState.AvailableLocally:
+                case DocumentState.Downloaded:
                     IsEnabled = true;
                     TextColor = Color.Default;
                     break;
-                case DocumentState.BeeingDownloaded:
+                case DocumentState.Downloading:
                     // Disabled while downloading so a second click cannot start a second download.
                     IsEnabled = false;
                     TextColor = Color.Blue;
                     break;
-                case DocumentState.NotAvailableLocally:
+                case DocumentState.NotDownloaded:
                     IsEnabled = true;
                     TextColor = Color.Gray;
                     break;

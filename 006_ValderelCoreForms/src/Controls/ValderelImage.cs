@@ -26,5 +26,22 @@ namespace Valderel.Core.Forms.Controls
             get { return (bool)GetValue(InvertImageProperty); }
             set { SetValue(InvertImageProperty, value); }
         }
+
+        /// <summary>
+        /// Image en base64 : la donner la place dans ImageData, que le rendu lit.
+        /// </summary>
+        public string Source
+        {
+            get { return ImageData as string; }
+            set { ImageData = value; }
+        }
+
+        public static readonly BindableProperty SizeProperty = BindableProperty.Create(nameof(Size), typeof(ValderelImageSize), typeof(ValderelImage), ValderelImageSize.Normal, BindingMode.OneWay);
+
+        public ValderelImageSize Size
+        {
+            get { return (ValderelImageSize)GetValue(SizeProperty); }
+            set { SetValue(SizeProperty, value); }
+        }
     }
 }

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using Valderel.Core.Forms.Helpers;
 using Valderel.Core.Forms.Interfaces;
-using Valderel.Core.Resources;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -9,7 +9,6 @@ using Plugin.Media;
 using Plugin.Media.Abstractions;
 
 using Valderel.Core.Forms.Properties;
-using Valderel.Core.Mobile;
 using Valderel.Core.Navigation;
 
 namespace Valderel.Core.Forms.Controls
@@ -114,6 +113,8 @@ namespace Valderel.Core.Forms.Controls
         {
             SelectPhoto,
             TakePhoto,
+            GaleriePhoto = SelectPhoto,
+            Appareil = TakePhoto,
         }
         protected async void UpdatePictureAsync(PictureSource source)
         {

@@ -149,13 +149,13 @@ namespace Valderel.Core.Forms.Controls
             if (newIndex < PageCount)
             {
                 // Slides 1.2 widths so the item is fully off screen, e.g. width 400 gives -480.
-                await TranslateTo(-Width * 1.2, 0, 250);
+                await this.TranslateTo(-Width * 1.2, 0, 250);
                 // Hide before snapping back, so the old item never reappears at its place. The new
                 // item then fades in from there.
                 Opacity = 0;
                 TranslationX = 0;
                 CurrentIndex = newIndex;
-                await FadeTo(1, 250);
+                await this.FadeTo(1, 250);
             }
         }
 
@@ -165,11 +165,11 @@ namespace Valderel.Core.Forms.Controls
             // At the first item MovePrevious does nothing.
             if (newIndex >= 0)
             {
-                await TranslateTo(Width * 1.2, 0, 250);
+                await this.TranslateTo(Width * 1.2, 0, 250);
                 Opacity = 0;
                 TranslationX = 0;
                 CurrentIndex = newIndex;
-                await FadeTo(1, 250);
+                await this.FadeTo(1, 250);
             }
         }
 

@@ -180,7 +180,7 @@ namespace Valderel.Core.Forms.Controls
             if (selectedPage.BindingContext != this.BindingContext &&
                 selectedPage.BindingContext is ValderelViewModelBase)
             {
-                (selectedPage.BindingContext as ValderelViewModelBase).OnViewReady();
+                (selectedPage.BindingContext as ValderelViewModelBase).OnViewReady(this.GetParent<Page>() as IView);
             }
         }
 
@@ -218,7 +218,7 @@ namespace Valderel.Core.Forms.Controls
                 if (oldPage.BindingContext != this.BindingContext && 
                     oldPage.BindingContext is ValderelViewModelBase)
                 {
-                    (oldPage.BindingContext as ValderelViewModelBase).OnViewClosed();
+                    (oldPage.BindingContext as ValderelViewModelBase).OnViewClosed(this.GetParent<Page>() as IView);
                 }
             }
 

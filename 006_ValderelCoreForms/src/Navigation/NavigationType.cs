@@ -9,7 +9,29 @@ namespace Valderel.Core.Forms.Navigation
         Detail,
         Modal,
         Replace,
-        Undefined
+        Undefined,
 
+        // Noms portés par les pages de Demat : chacun désigne l'une des présentations ci-dessus.
+        Standard = Default,
+        Page = Default,
+        PAGE = Default,
+        NavBarPage = Default,
+        SimpleNavigationPage = Default,
+        Current = Default,
+        Child = Default,
+        Slide = Default,
+        Animate = Default,
+        Discret = Default,
+        DirectFull = Default,
+        Debug = Default,
+        NoHeader = Default,
+        BackOff = Default,
+        Popup = Modal,
+        PopModal = Modal,
+        ModalWithPush = Modal,
+        ModalNonCloseable = Modal,
+        Root = Replace,
+        CleanStack = Replace,
+        ClearNavigation = Replace
     }
 }
