@@ -9,6 +9,7 @@ using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -308,7 +309,14 @@ namespace DematServer
                     else if (paire.StartsWith("jsonEntree=", StringComparison.Ordinal)) entree.Json = valeur;
                 }
             if (!string.IsNullOrWhiteSpace(xml))
-                entree.Xml = XElement.Parse(xml);
+            {
+                // Le sérialiseur de l'application retire la déclaration xmlns:i mais laisse i:nil sur les valeurs nulles :
+                // le préfixe est déclaré ici.
+                var espaces = new XmlNamespaceManager(new NameTable());
+                espaces.AddNamespace("i", "http://www.w3.org/2001/XMLSchema-instance");
+                using (var lecteur = XmlReader.Create(new StringReader(xml), null, new XmlParserContext(null, espaces, null, XmlSpace.None)))
+                    entree.Xml = XElement.Load(lecteur);
+            }
             return entree;
         }
 
