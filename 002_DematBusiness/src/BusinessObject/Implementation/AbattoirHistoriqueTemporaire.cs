@@ -2,10 +2,9 @@ using System;
 namespace Demat.Business.BusinessObject.Implementation
 {
     /// <summary>
-    /// Flat value type holding the history key, sync fields and slaughterhouse details in one
-    /// place; being a struct, it is copied on assignment.
+    /// Flat row holding the history key, sync fields and slaughterhouse details in one place.
     /// </summary>
-    struct AbattoirHistoriqueTemporaire
+    class AbattoirHistoriqueTemporaire
     {
         public int ID { get; set; }
         public Guid GUID { get; set; }

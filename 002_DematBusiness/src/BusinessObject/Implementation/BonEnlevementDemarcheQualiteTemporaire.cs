@@ -7,7 +7,7 @@ namespace Demat.Business.BusinessObject.Implementation
     /// Flat copy of a quality-scheme link that carries the scheme's code and label inline instead
     /// of a site object.
     /// </summary>
-    struct BonEnlevementDemarcheQualiteTemporaire
+    class BonEnlevementDemarcheQualiteTemporaire
     {
         public int ID { get; set; }
         /// <summary>

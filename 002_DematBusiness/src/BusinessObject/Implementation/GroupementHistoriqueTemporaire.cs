@@ -4,9 +4,9 @@ using System;
 namespace Demat.Business.BusinessObject.Implementation
 {
     /// <summary>
-    /// Flat row for a joined history-plus-group query; a value type, so copies are independent.
+    /// Flat row for a joined history-plus-group query.
     /// </summary>
-    struct GroupementHistoriqueTemporaire
+    class GroupementHistoriqueTemporaire
     {
         public int ID { get; set; }
         public Guid GUID { get; set; }

@@ -6,7 +6,7 @@ namespace Demat.Business.BusinessObject.Implementation
     /// Flat row for a batch joined with its animal type, carrying the label and weight-required
     /// flag before mapping to Lot.
     /// </summary>
-    struct LotTemporaire
+    class LotTemporaire
     {
         public int ID { get; set; }
         public Guid GUID { get; set; }
