@@ -99,6 +99,7 @@ namespace Demat.ViewModel
             // registration has no effect on resolution.
             SimpleIoc.Default.Register<BeepHomeViewModel>();
             SimpleIoc.Default.Register<PwaViewModel>();
+            SimpleIoc.Default.Register<ConnexionAuditeurViewModel>();
         }
 
         /// <summary>
@@ -114,6 +115,11 @@ namespace Demat.ViewModel
         public HomeViewModel Home
         {
             get { return SimpleIoc.Default.GetInstance<HomeViewModel>(); }
+        }
+
+        public ConnexionAuditeurViewModel ConnexionAuditeur
+        {
+            get { return SimpleIoc.Default.GetInstance<ConnexionAuditeurViewModel>(); }
         }
 
         public NotificationViewModel Notification

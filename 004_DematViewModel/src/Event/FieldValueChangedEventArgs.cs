@@ -1,5 +1,4 @@
 using Valderel.Core.Expressions.Provider;
-using Valderel.Core.ViewModel.Event;
 
 namespace Demat.ViewModel.Event
 {

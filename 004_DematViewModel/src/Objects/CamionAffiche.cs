@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Input;
-using Valderel.Core.ListesValeurs;
 
 namespace Demat.ViewModel.Objects
 {

@@ -1,5 +1,5 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.ViewModel.Properties;
 using GalaSoft.MvvmLight.Command;
 using Valderel.Core.Navigation;

@@ -1,5 +1,5 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.ViewModel.Properties;
 using Valderel.Core.BusinessObject;
 using Valderel.Core.Exceptions;
@@ -89,7 +89,7 @@ namespace Demat.ViewModel.Objects
         /// <summary>
         /// Constructeur pour les sites
         /// </summary>
-        public LieuAffiche(ISite site, bool modifiable, ICommand modifierCommand)
+        public LieuAffiche(ISite site, bool modifiable, ICommand modifierCommand = null)
             : base(site.ID, null, null, modifiable, modifierCommand)
         {
             // Sites are always treated as farms; the type must be set before the colour and the
@@ -111,7 +111,7 @@ namespace Demat.ViewModel.Objects
         /// <summary>
         /// Constructeur pour les centres de rassemblement
         /// </summary>
-        public LieuAffiche(ICentreRassemblement centreRassemblement, bool modifiable, ICommand modifierCommand)
+        public LieuAffiche(ICentreRassemblement centreRassemblement, bool modifiable, ICommand modifierCommand = null)
             : base(centreRassemblement.ID, null, null, modifiable, modifierCommand)
         {
             TypeSite = TypeSite.CentreRassemblement;
@@ -130,7 +130,7 @@ namespace Demat.ViewModel.Objects
         /// <summary>
         /// Constructeur pour les abattoirs
         /// </summary>
-        public LieuAffiche(IAbattoir abattoir, bool modifiable, ICommand modifierCommand)
+        public LieuAffiche(IAbattoir abattoir, bool modifiable, ICommand modifierCommand = null)
             : base(abattoir.ID, null, null, modifiable, modifierCommand)
         {
             TypeSite = TypeSite.Abattoir;
@@ -147,7 +147,7 @@ namespace Demat.ViewModel.Objects
         /// <summary>
         /// Constructeur pour les sites saisis en champ libre
         /// </summary>
-        public LieuAffiche(string nom, TypeSite typeSite, bool modifiable, ICommand modifierCommand)
+        public LieuAffiche(string nom, TypeSite typeSite, bool modifiable, ICommand modifierCommand = null)
             : base(0, null, null, modifiable, modifierCommand)
         {
             TypeSite = typeSite;
@@ -161,7 +161,7 @@ namespace Demat.ViewModel.Objects
         /// <summary>
         /// Constructeur pour DataBinding en mode DesignTime
         /// </summary>
-        public LieuAffiche(string idBdPorc, string nom, string codePays, string civilite, string adresse, string codePostal, string commune, bool modifiable, ICommand modifierCommand, TypeSite? typeSite = null)
+        public LieuAffiche(string idBdPorc, string nom, string codePays, string civilite, string adresse, string codePostal, string commune, bool modifiable = false, ICommand modifierCommand = null, TypeSite? typeSite = null)
             : base(0, nom, null, modifiable, modifierCommand)
         {
             // An explicit type wins; otherwise it is inferred and may throw when neither

@@ -5,7 +5,6 @@ using GalaSoft.MvvmLight;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using Valderel.Core.ListesValeurs;
 
 namespace Demat.ViewModel.Objects
 {

@@ -1,5 +1,5 @@
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Valderel.Core.BusinessObject;
 using Newtonsoft.Json;
 using Valderel.Core.Expressions;

@@ -1,6 +1,5 @@
 namespace Demat.ViewModel.Objects
 {
-    using Demat.Infra;
     using System;
     using System.ComponentModel;
     using System.Windows.Input;

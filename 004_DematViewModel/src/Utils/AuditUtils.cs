@@ -3,7 +3,6 @@ using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.Helpers;
-using Demat.Business.Model;
 using Demat.Business.WebService;
 using Demat.ViewModel.Properties;
 using Demat.ViewModel.ViewModels.Audit;
@@ -276,7 +275,7 @@ namespace Demat.ViewModel.Utils
                 try
                 {
                     string message = Resources.MessageAvantPublication;
-                    if (BusinessServices.SettingsService.ModuleCourant == Module.StationLavage)
+                    if (BusinessServices.SettingsService.ModuleCourant == Module.MOD_BIOSEC_LAV)
                     {
                         message = Resources.MessageAvantPublicationStationLavage;
                     }
@@ -395,7 +394,7 @@ namespace Demat.ViewModel.Utils
                 catch (WebServiceException ex)
                 {
                     // Si l'erreur est une erreur fonctionnelle, remettre à jour l'envoyé
-                    if (ex.TypeErreur == TypeErreurWebService.Fonctionnelle)
+                    if (ex.TypeErreur == TypeErreurWebService.Autre)
                     {
                         viewModel.Envoye = false;
                     }

@@ -1,9 +1,10 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using Demat.Business.BusinessService;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Helpers;
 using Demat.Business.WebService.Object;
-using Demat.Business.WebService.Service.Implementation;
-using Demat.Business.WebService.WebServices;
+using CleBon = Demat.Business.WebService.Service.Implementation.CleBon;
+using static Demat.Business.WebService.WebServices;
 using Valderel.Core.Async;
 using Valderel.Core.Navigation;
 using System;
@@ -302,7 +303,7 @@ namespace Demat.ViewModel.Utils
 			IList<IBonEnlevement> bonsEnlevement = await BusinessServices.BonEnlevementService.FindByEtapeAsync(etape);
 
 			// Récupération des bons d'enlèvement sur le site
-			IList<IBonEnlevement> bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementAsync(etape.IDBdPorcSite, RemoteEtatBonEnlevement.Envoye);
+			IList<IBonEnlevement> bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementAsync(etape.IDBdPorcSite, RemoteEtatBonEnlevement.SaisieEleveur);
 
 			// Ajout à la liste locale
 			if (bonsEnlevementSite != null)

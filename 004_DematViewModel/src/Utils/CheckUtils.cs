@@ -1,6 +1,6 @@
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Helpers;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Valderel.Core.Async;
 using Valderel.Core.Utils;
 using Newtonsoft.Json;
@@ -23,7 +23,7 @@ namespace Demat.ViewModel.Utils
             string parametresJSON = JsonConvert.SerializeObject(parameters,Newtonsoft.Json.Formatting.Indented);
 
             // The returned string is whatever the service answers.
-            return await CheckParametersWebService.CheckParameters(idmPratic, password.Decrypt(), parametresJSON, SettingsService.CodePays, asyncTaskCaller);
+            return await CheckParametersWebService.CheckParameters(idmPratic, CryptographyUtils.Decrypt(password), parametresJSON, SettingsService.CodePays, asyncTaskCaller);
         }
     }
 }

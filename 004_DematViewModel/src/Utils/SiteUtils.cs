@@ -1,7 +1,7 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Helpers;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Valderel.Core.Async;
 using Valderel.Core.Utils;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ namespace Demat.ViewModel.Utils
             }
 
             // The stored password is decrypted only at the point of the call.
-            return await SiteWebService.FindByIDM(idmPratic, password.Decrypt(), IDM, codeOrganisme, asyncTaskCaller);
+            return await SiteWebService.FindByIDM(idmPratic, CryptographyUtils.Decrypt(password), IDM, codeOrganisme, asyncTaskCaller);
         }
     }
 }

@@ -1,12 +1,10 @@
 using Demat.Business.BusinessObject;
-using Demat.Business.BusinessObject.Audit;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface.Audit;
 using Demat.Business.Helpers;
 using Demat.Business.WebService;
 using Demat.ViewModel.Objects;
-using Demat.ViewModel.Observable;
 using Demat.ViewModel.Properties;
 using GalaSoft.MvvmLight.Messaging;
 using Valderel.Core.Async;
@@ -122,12 +120,12 @@ namespace Demat.ViewModel.Utils
                     var date = (string)o2["encours"][0]["Date"];
                     var iduser = (string)o2["encours"][0]["IdUtilisateur"];
 
-                    var resultQuestion = await MessageService.Instance.AskQuestionAsync(QuestionType.Ok, string.Format(ViewModel.Properties.Resources.InfoAuditSimultane, date, iduser));
+                    var resultQuestion = await MessageService.Instance.AskQuestionAsync(QuestionType.OKCancel, string.Format(ViewModel.Properties.Resources.InfoAuditSimultane, date, iduser));
 
                     // Both Ok and Cancel set IsReprise. Another user's audit on the same
                     // parameters therefore skips the audit-in-progress step and stops a new audit
                     // from being created.
-                    if (resultQuestion == QuestionResult.Ok || resultQuestion == QuestionResult.Cancel)
+                    if (resultQuestion == QuestionResult.OK || resultQuestion == QuestionResult.Cancel)
                     {
                         IsReprise = true;
                     }
@@ -150,11 +148,11 @@ namespace Demat.ViewModel.Utils
                     }
 
 
-                    var resultQuestion = await MessageService.Instance.AskQuestionAsync(QuestionType.Ok, string.Format(Resources.InfoAccesCv, date));
+                    var resultQuestion = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, string.Format(Resources.InfoAccesCv, date));
                     // Oui fetches the follow-up visit and Non moves on. Any other answer sets
                     // IsReprise, which skips the in-progress step and blocks creation without
                     // saving anything.
-                    if (resultQuestion == QuestionResult.Oui)
+                    if (resultQuestion == QuestionResult.Yes)
                     {
                         IsResponse = true;
                         var result = await GetCvAudit(QuestionnaireItem, idm: json, idQuestionnaire: QuestionnaireItem.IDBdPorc, parametres: jsonString, idBdPorcAudit: idAudit_degre_interdit, IdAuditToRecup: idAuditToRecup, nom: libelle_degre, asyncTaskCaller: asyncTaskCaller);
@@ -162,7 +160,7 @@ namespace Demat.ViewModel.Utils
                         // whole method return false even if a later step works.
                         if (!result) success = false;
                     }
-                    else if (resultQuestion != QuestionResult.Non)
+                    else if (resultQuestion != QuestionResult.No)
                     {
                         IsReprise = true;
                     }
@@ -174,21 +172,21 @@ namespace Demat.ViewModel.Utils
                 if (!IsResponse && o2["acces_preaudit"] != null && (bool)o2["acces_preaudit"])
                 {
 
-                    var resultQuestion = QuestionResult.Oui;
+                    var resultQuestion = QuestionResult.Yes;
                     // With escape_popup no question is asked and the pre-audit is taken as
                     // accepted.
                     if (!escape_popup)
                     {
-                        resultQuestion = await MessageService.Instance.AskQuestionAsync(QuestionType.Ok, String.Format(Resources.InfoAccesPreAudit));
+                        resultQuestion = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, String.Format(Resources.InfoAccesPreAudit));
                     }
 
-                    if (resultQuestion == QuestionResult.Oui || escape_popup)
+                    if (resultQuestion == QuestionResult.Yes || escape_popup)
                     {
                         IsPreAudit = true;
                         var result = await GetPreAudit(QuestionnaireItem, idm: json, idQuestionnaire: QuestionnaireItem.IDBdPorc, parametres: jsonString, idBdPorcAudit: idAudit_degre_interdit, nom: libelle_degre, asyncTaskCaller: null);
                         if (!result) success = false;
                     }
-                    else if (resultQuestion != QuestionResult.Non)
+                    else if (resultQuestion != QuestionResult.No)
                     {
                         IsReprise = true;
                     }
@@ -215,9 +213,9 @@ namespace Demat.ViewModel.Utils
                     }
 
 
-                    var reprendreAudit = await MessageService.Instance.AskQuestionAsync(QuestionType.Ok, messageConfirmationRep);
+                    var reprendreAudit = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, messageConfirmationRep);
 
-                    if (reprendreAudit == QuestionResult.Oui)
+                    if (reprendreAudit == QuestionResult.Yes)
                     {
                         IsReprise = true;
                         var idBdPorc = (string)null;

@@ -1,7 +1,7 @@
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Helpers;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Valderel.Core.Async;
 using System.Threading.Tasks;
 
@@ -15,7 +15,7 @@ namespace Demat.ViewModel.Utils
         public static async Task<string> RechercherInfoAsync(IAudit audit, int idQuestion, string url, IAsyncTaskCaller asyncTaskCaller = null)
         {
             string idmPratic = SettingsService.Identifiant;
-            string password = SettingsService.Password.Decrypt();
+            string password = CryptographyUtils.Decrypt(SettingsService.Password);
 
             // The audit's own stored parameters are forwarded unchanged as the JSON payload; a
             // null audit throws here.

@@ -1,6 +1,4 @@
-using Valderel.Core.Extensions;
 using Demat.ViewModel.Properties;
-using Demat.Business.Referentiel;
 
 namespace Demat.ViewModel.ValidationSaisie
 {

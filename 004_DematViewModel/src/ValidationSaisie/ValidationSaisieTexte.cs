@@ -1,7 +1,5 @@
 using System;
-using Valderel.Core.Extensions;
 using Demat.ViewModel.Properties;
-using Demat.Business.Referentiel;
 
 namespace Demat.ViewModel.ValidationSaisie
 {

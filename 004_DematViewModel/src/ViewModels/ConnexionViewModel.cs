@@ -1,12 +1,12 @@
 using Demat.Business.Async;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.Helpers;
 using Demat.Business.Properties;
 using Demat.Business.WebService;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Demat.ViewModel.Properties;
 using Demat.ViewModel.ValidationSaisie;
 using GalaSoft.MvvmLight;
@@ -278,13 +278,11 @@ namespace Demat.ViewModel.ViewModels
                     }
                     else
                         await SyncService.SynchronizeSiteAsync(site,this);
-
-                    this.NavigationService.Navigate<IHomeView>(false);
                 }
 
                 #endregion
 
-                this.NavigationService.Navigate<IHomeView>(false);
+                this.NavigationService.Navigate(typeof(IHomeView), false);
             }
             catch (WebServiceException wse)
             {
@@ -319,7 +317,7 @@ namespace Demat.ViewModel.ViewModels
                 case "CHAUFFEUR":
                     return ProfilUtilisateur.Chauffeur;
                 case "AUDITEUR":
-                    return ProfilUtilisateur.Auditeur;
+                    return ProfilUtilisateur.Technicien;
                 case "DEFAULT":
                     return ProfilUtilisateur.Default;
                 case "STANDARD":

@@ -19,9 +19,7 @@ using Demat.Business.Helpers;
 using Demat.ViewModel.ValidationSaisie;
 using Demat.Business.Properties;
 using Demat.ViewModel.Properties;
-using Demat.Business.WebService.DTO;
 using Valderel.Core;
-using Demat.Business.BusinessObject.Impl;
 
 namespace Demat.ViewModel.ViewModels
 {
@@ -230,60 +228,60 @@ namespace Demat.ViewModel.ViewModels
             {
                 // BEEP, DA and LPF keep a breeder as ELEVEUR and switch any other profile to
                 // AUDITEUR. BIOSEC and BIOSEC_LAV always switch to AUDITEUR.
-                if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.ELEVEUR)
+                if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.Eleveur)
                 {
                     //Connexion as Auditeur, if menu exister he is no longer Eleveur
-                    SettingsService.ProfilUtilisateur = ProfilUtilisateur.AUDITEUR;
+                    SettingsService.ProfilUtilisateur = ProfilUtilisateur.Technicien;
                 }
-                SettingsService.ModuleCourant = Module.BEEP;
+                SettingsService.ModuleCourant = Module.MOD_BEEP;
                 this.NavigationService.Navigate(typeof(IBeepHomeView), false);
             });
 
             // Uses the BEEP module but leaves the profile unchanged.
             this.NavigationPwaCommand = new RelayCommand(() =>
             {
-                SettingsService.ModuleCourant = Module.BEEP;
+                SettingsService.ModuleCourant = Module.MOD_BEEP;
                 this.NavigationService.Navigate(typeof(IPwaView), false);
             });
             this.NavigationDaCommand = new RelayCommand(() =>
             {
-                if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.ELEVEUR)
+                if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.Eleveur)
                 {
                     //Connexion as Auditeur, if menu exister he is no longer Eleveur
-                    SettingsService.ProfilUtilisateur = ProfilUtilisateur.AUDITEUR;
+                    SettingsService.ProfilUtilisateur = ProfilUtilisateur.Technicien;
                 }
-                SettingsService.ModuleCourant = Module.DA;
+                SettingsService.ModuleCourant = Module.MOD_DA;
                 this.NavigationService.Navigate(typeof(IAuditListView), false);
             });
 
             this.NavigationLPFCommand = new RelayCommand(() =>
             {
-                if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.ELEVEUR)
+                if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.Eleveur)
                 {
                     //Connexion as Auditeur, if menu exister he is no longer Eleveur
-                    SettingsService.ProfilUtilisateur = ProfilUtilisateur.AUDITEUR;
+                    SettingsService.ProfilUtilisateur = ProfilUtilisateur.Technicien;
                 }
-                SettingsService.ModuleCourant = Module.LPF;
+                SettingsService.ModuleCourant = Module.MOD_LPF;
                 this.NavigationService.Navigate(typeof(IAuditListView), false);
             });
 
             NavigationBiosecCommand = new RelayCommand(() =>
             {
-                SettingsService.ProfilUtilisateur = ProfilUtilisateur.AUDITEUR;
-                SettingsService.ModuleCourant = Module.BIOSEC;
+                SettingsService.ProfilUtilisateur = ProfilUtilisateur.Technicien;
+                SettingsService.ModuleCourant = Module.MOD_BIOSEC;
                 this.NavigationService.Navigate(typeof(IAuditListView), false);
             });
             NavigationBiosecLavCommand = new RelayCommand(() =>
             {
-                SettingsService.ProfilUtilisateur = ProfilUtilisateur.AUDITEUR;
-                SettingsService.ModuleCourant = Module.BIOSEC_LAV;
+                SettingsService.ProfilUtilisateur = ProfilUtilisateur.Technicien;
+                SettingsService.ModuleCourant = Module.MOD_BIOSEC_LAV;
                 this.NavigationService.Navigate(typeof(IAuditListView), false);
             });
 
             this.NavigationEleveurCommand = new RelayCommand(() =>
             {
-                SettingsService.ModuleCourant = Module.ELEVAGE;
-                SettingsService.ProfilUtilisateur = ProfilUtilisateur.ELEVEUR;
+                SettingsService.ModuleCourant = Module.MOD_ELEVAGE;
+                SettingsService.ProfilUtilisateur = ProfilUtilisateur.Eleveur;
 
                 // Opens the breeder home for the site whose IDM matches the signed-in identifier.
                 // If no site matches, nothing happens.
@@ -297,8 +295,8 @@ namespace Demat.ViewModel.ViewModels
 
             this.NavigationChauffeurCommand = new RelayCommand(() =>
             {
-                SettingsService.ModuleCourant = Module.TRASNPORTEUR;
-                SettingsService.ProfilUtilisateur = ProfilUtilisateur.TRANSPORTEUR;
+                SettingsService.ModuleCourant = Module.MOD_CHAUFFEUR;
+                SettingsService.ProfilUtilisateur = ProfilUtilisateur.Chauffeur;
 
                 // The view receives true as its navigation parameter.
                 this.NavigationService.Navigate(typeof(IHomeChauffeurView), false, true);
@@ -313,8 +311,8 @@ namespace Demat.ViewModel.ViewModels
             // Logs out only on an explicit YES. Any other answer leaves the session intact.
             this.DeconnecterCommand = new RelayCommand(async () =>
             {
-                QuestionResult result = await MessageService.Instance.AskQuestionAsync(QuestionType.YESNO, Resources.QuestionDeconnexion, Resources.Avertissement);
-                if (result == QuestionResult.YES)
+                QuestionResult result = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionDeconnexion, Resources.Avertissement);
+                if (result == QuestionResult.Yes)
                 {
                     await this.ClearSessionAsync();
                 }
@@ -483,7 +481,7 @@ namespace Demat.ViewModel.ViewModels
 
                 // For a breeder, the stored name and details are refreshed from the matching site
                 // row. Informations gets the address on its own line above postcode and commune.
-                if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.ELEVEUR)
+                if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
                 {
                     await this.UpdateSiteAffichee();
                     ISiteChargement site = this.Sites.Where(s => s.IDM == SettingsService.Identifiant).FirstOrDefault();
@@ -505,7 +503,7 @@ namespace Demat.ViewModel.ViewModels
                 // The first argument is true only when the profile is ELEVEUR.
                 if (this.NeedSyncAudit)
                 {
-                    if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.ELEVEUR)
+                    if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
                     {
                         await BusinessServices.SyncService.SynchronizeAuditeurAsync(true, this, false);
                     }
@@ -576,7 +574,7 @@ namespace Demat.ViewModel.ViewModels
             catch (WebServiceException ex)
             {
                 await MessageService.Instance.DisplayInfoMessageAsync(ex.Message, Demat.ViewModel.Properties.Resources.Erreur);
-                if (ex.TypeErreur == TypeErreurWebService.APPLI_OBSOLETE)
+                if (ex.TypeErreur == TypeErreurWebService.ApplicationObsolete)
                 {
                     this.IsObsolete = true;
                 }
@@ -704,7 +702,7 @@ namespace Demat.ViewModel.ViewModels
             SettingsService.Transporteur = null;
             SettingsService.Nom = null;
             SettingsService.Informations = null;
-            SettingsService.ModuleCourant = Module.NONE;
+            SettingsService.ModuleCourant = Module.Default;
             this.NavigationService.Navigate(typeof(IConnexionView), false);
         }
     }

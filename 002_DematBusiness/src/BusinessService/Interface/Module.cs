@@ -15,6 +15,11 @@ namespace Demat.Business.BusinessService.Interface
         MOD_BIOSEC_LAV = 4,
         MOD_LPF = 5,
         MOD_BEEP = 6,
-        MOD_DA = 7
+        MOD_DA = 7,
+        DematVerrat = 8,
+        Corbeille = 9,
+        Qualite = 10,
+        Recherche = 11,
+        ImportAudit = 12
     }
 }

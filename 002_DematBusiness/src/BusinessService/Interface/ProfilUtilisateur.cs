@@ -11,6 +11,10 @@ namespace Demat.Business.BusinessService.Interface
         Default = 0,
         Eleveur = 1,
         Chauffeur = 2,
-        Technicien = 3
+        Technicien = 3,
+        Inspecteur = 4,
+        Declarant = 5,
+        EleveurLocal = 6,
+        Ixnezo = 7
     }
 }

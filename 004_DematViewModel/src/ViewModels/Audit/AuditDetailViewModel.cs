@@ -456,7 +456,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                 {
                     // Only a loss of internet access marks the send as failed; other web service
                     // errors leave Envoye as it was.
-                    if (exc.TypeErreur == TypeErreurWebService.AccesInternet)
+                    if (exc.TypeErreur == TypeErreurWebService.Reseau)
                     {
                         Envoye = false;
                     }

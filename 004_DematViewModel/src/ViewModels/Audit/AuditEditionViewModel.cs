@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.WebService;
 using Demat.ViewModel.Objects;
@@ -303,26 +303,26 @@ namespace Demat.ViewModel.ViewModels.Audit
                 // type tied to the current module is kept: Audit takes BIOSEC, AuditLAV takes
                 // BIOSEC_LAV, Qualiaudit takes LPF and IAA takes DA. Any other module leaves the
                 // list empty.
-                if (SettingsService.ModuleCourant != Module.None)
+                if (SettingsService.ModuleCourant != Module.Default)
                 {
-                    if (SettingsService.ModuleCourant == Module.Audit)
+                    if (SettingsService.ModuleCourant == Module.MOD_BIOSEC)
                     {
                         // InsertIfNotExist returns the collection to use afterwards, so its result
                         // is assigned back on every call.
                         if (itemQuestionnaireFromListQuestionnaire.TypeQuestionnaire == "BIOSEC")
                             ListeQuestionnaireUnique = StartAuditUtils.InsertIfNotExist(itemQuestionnaireFromListQuestionnaire, ListeQuestionnaireUnique);
                     }
-                    else if (SettingsService.ModuleCourant == Module.AuditLAV)
+                    else if (SettingsService.ModuleCourant == Module.MOD_BIOSEC_LAV)
                     {
                         if (itemQuestionnaireFromListQuestionnaire.TypeQuestionnaire == "BIOSEC_LAV")
                             ListeQuestionnaireUnique = StartAuditUtils.InsertIfNotExist(itemQuestionnaireFromListQuestionnaire, ListeQuestionnaireUnique);
                     }
-                    else if (SettingsService.ModuleCourant == Module.Qualiaudit)
+                    else if (SettingsService.ModuleCourant == Module.MOD_LPF)
                     {
                         if (itemQuestionnaireFromListQuestionnaire.TypeQuestionnaire == "LPF")
                             ListeQuestionnaireUnique = StartAuditUtils.InsertIfNotExist(itemQuestionnaireFromListQuestionnaire, ListeQuestionnaireUnique);
                     }
-                    else if (SettingsService.ModuleCourant == Module.IAA)
+                    else if (SettingsService.ModuleCourant == Module.MOD_DA)
                     {
                         if (itemQuestionnaireFromListQuestionnaire.TypeQuestionnaire == "DA")
                             ListeQuestionnaireUnique = StartAuditUtils.InsertIfNotExist(itemQuestionnaireFromListQuestionnaire, ListeQuestionnaireUnique);

@@ -1,10 +1,8 @@
-using Demat.Business.Api;
 using Demat.Business.BusinessObject.Implementation.Audit;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface;
-using Demat.Business.Exceptions;
-using Demat.Business.Extensions;
+using Demat.Business.Helpers;
 using Demat.Business.Properties;
 using Demat.Business.WebService;
 using Demat.ViewModel.Objects;
@@ -109,7 +107,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                     }
                     // Only AUDIT_DA creates and saves the entry directly from here. Every other
                     // module opens the edition view instead.
-                    if (BusinessServices.SettingsService.ModuleCourant == Module.AUDIT_DA)
+                    if (BusinessServices.SettingsService.ModuleCourant == Module.MOD_DA)
                     {
                         ListeParameters = new ObservableCollection<Parameter>();
                         ListeQuestionnaireUnique = new ObservableCollection<IQuestionnaire>();
@@ -174,7 +172,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                                 catch (WebServiceException ex)
                                 {
                                     await MessageService.Instance.DisplayInfoMessageAsync(ex.Message, Properties.Resources.Erreur);
-                                    if (ex.TypeErreur == TypeErreurWebService.VERSION_ANCIENNE)
+                                    if (ex.TypeErreur == TypeErreurWebService.ApplicationObsolete)
                                     {
                                         IsObsolete = true;
                                     }
@@ -283,16 +281,16 @@ namespace Demat.ViewModel.ViewModels.Audit
             // filtered with that older value.
             switch (BusinessServices.SettingsService.ModuleCourant)
             {
-                case Module.BIOSS:
+                case Module.MOD_BIOSEC:
                     CurrentModule = "BIOSEC";
                     break;
-                case Module.BIOLAV:
+                case Module.MOD_BIOSEC_LAV:
                     CurrentModule = "BIOSEC_LAV";
                     break;
-                case Module.LPF:
+                case Module.MOD_LPF:
                     CurrentModule = "LPF";
                     break;
-                case Module.AUDIT_DA:
+                case Module.MOD_DA:
                     CurrentModule = "DA";
                     break;
             }
@@ -354,7 +352,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                         {
                             if (!string.IsNullOrEmpty(question.Webhook))
                             {
-                                string result = await WebServices.WebhookWebService.GetWebresultAsync(BusinessServices.SettingsService.Identifiant, BusinessServices.SettingsService.Password, question.Webhook, question.ID);
+                                string result = await WebServices.WebhookWebService.GetWebresultAsync(BusinessServices.SettingsService.Identifiant, CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password), question.Webhook, question.ID, null);
                                 if (!string.IsNullOrEmpty(result))
                                 {
                                     Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Parse(result);

@@ -436,7 +436,7 @@ namespace Demat.ViewModel.ViewModels.Audit
             // starts at step 1. The other answers stay stored.
             DeleteCommand = new RelayCommand(async () =>
             {
-                var result = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNoWarning, "Etes-vous sur de vouloir supprimer l'engagement du contrôle en cours ?");
+                var result = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, "Etes-vous sur de vouloir supprimer l'engagement du contrôle en cours ?");
                 if (result == QuestionResult.Yes)
                 {
                     var issetanswer = await BusinessServices.UtilisateurReponseService.FindByQuestionCode(this.Audit.ID, "FE5-3");
@@ -671,7 +671,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                     // Starts with the value stored on the user answer. It is then replaced by the
                     // value of the referenced response when that response is found.
                     valeurReponseRaceReponseCoches = reponseRaceReponseCoches.First().Valeur;
-                    var responseCoches = await BusinessServices.ReponseService.FindByID(reponseRaceReponseCoches?.First()?.ReponseId.Value);
+                    var responseCoches = await BusinessServices.ReponseService.FindByID(reponseRaceReponseCoches.First().ReponseId);
                     if (responseCoches != null)
                     {
                         valeurReponseRaceReponseCoches = responseCoches.Valeur;
@@ -680,7 +680,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                 if (conformes.Contains("V") && reponseRaceReponseUpremium != null && reponseRaceReponseUpremium?.First()?.ReponseId != null)
                 {
                     valeurReponseRaceReponseUpremium = reponseRaceReponseUpremium.First().Valeur;
-                    var responseUpremium = await BusinessServices.ReponseService.FindByID(reponseRaceReponseUpremium?.First()?.ReponseId.Value);
+                    var responseUpremium = await BusinessServices.ReponseService.FindByID(reponseRaceReponseUpremium.First().ReponseId);
                     if (responseUpremium != null)
                     {
                         valeurReponseRaceReponseUpremium = responseUpremium.Valeur;

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.ViewModel.Objects;
 using GalaSoft.MvvmLight.Command;
 

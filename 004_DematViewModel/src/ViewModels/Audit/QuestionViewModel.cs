@@ -9,7 +9,6 @@ using Valderel.Core.Navigation;
 using System.Runtime.InteropServices;
 using Newtonsoft.Json;
 using Demat.Business.BusinessService.Interface;
-using Valderel.Core.Helpers;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
 using Demat.Business.BusinessObject.Implementation.Audit;
@@ -473,7 +472,7 @@ namespace Demat.ViewModel.ViewModels.Audit
 
 								if (!data)
 								{
-									var questionR = await MessageService.Instance.AskQuestionAsync(QuestionType.Simple, (string)jsonObj["MESSAGE"] + "\nSouhaitez vous conserver cette valeur ?", Resources.Informations);
+									var questionR = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, (string)jsonObj["MESSAGE"] + "\nSouhaitez vous conserver cette valeur ?", Resources.Informations);
 									if (questionR == QuestionResult.Yes)
 									{
 										List<IReponse> _selectedAnswer = new List<IReponse>();
@@ -533,7 +532,7 @@ namespace Demat.ViewModel.ViewModels.Audit
 		private void UpdateWebhookButtonViewVisibility()
 		{
             IsPAVisible = false;
-            if (this.Audit.IsPlanActionByQuestion > 0 && Demat.Business.BusinessService.BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.DECLARANT)
+            if (this.Audit.IsPlanActionByQuestion > 0 && Demat.Business.BusinessService.BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Declarant)
             {
                 IsPAVisible = true;
             }
@@ -578,7 +577,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                         this.Commentaire = "";
                     }
 
-                    if (SettingsService.ModuleCourant == Module.RECHERCHE)
+                    if (SettingsService.ModuleCourant == Module.Recherche)
                     {
                         var verifReponses = await AuditUtils.VerificationReponses(Audit);
                         if (string.IsNullOrEmpty(verifReponses))
@@ -1324,7 +1323,7 @@ namespace Demat.ViewModel.ViewModels.Audit
 				// later questions before moving on.
 				await UpdateListQuestionAsync();
 
-                if (SettingsService.ModuleCourant == Module.IMPORT_AUDIT)
+                if (SettingsService.ModuleCourant == Module.ImportAudit)
                 {
                     // The result update runs in the background and is not awaited, so navigation
                     // does not wait for it and its errors are not reported here.
@@ -1386,7 +1385,7 @@ namespace Demat.ViewModel.ViewModels.Audit
 				await UtilisateurReponseService.UpsertReponse(urep);
 				await UtilisateurReponseService.FindAll();
 
-                if (SettingsService.ModuleCourant == Module.IMPORT_AUDIT)
+                if (SettingsService.ModuleCourant == Module.ImportAudit)
                 {
                     Task.Run(async () =>
                     {

@@ -5,14 +5,12 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using Demat.Business.BusinessService;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.BusinessService.Interface;
 using Valderel.Core.Navigation;
-using Valderel.Core.ObjectLibrary.ViewModel;
-using Demat.ViewModel.Messages;
 using Demat.ViewModel.Objects;
 using Demat.ViewModel.Interfaces;
-using Demat.Business.BusinessService.Parts;
 using Demat.ViewModel.Properties;
 
 namespace Demat.ViewModel.ViewModels.Eleveur
@@ -270,7 +268,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         {
             // A carrier returns to the loading step of the round that holds this slip; other
             // profiles return to the owner's site.
-            if (BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Transporteur)
+            if (BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Chauffeur)
             {
                 IEtape etape = await BusinessServices.EtapeService.FindEtapeChargementByBonEnlevementAsync(BonEnlevement.ID);
                 ITournee tournee = await ((ITourneeService) BusinessServices.TourneeService).GetByIDAsync(etape.IDTournee);

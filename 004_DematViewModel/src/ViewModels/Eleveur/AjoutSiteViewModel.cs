@@ -1,4 +1,4 @@
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.Helpers;
@@ -10,7 +10,7 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight.Command;
 using System.Threading.Tasks;
 using Valderel.Core.Navigation;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Demat.ViewModel.Properties;
 
 namespace Demat.ViewModel.ViewModels.Eleveur

@@ -1,6 +1,5 @@
 using Valderel.Core.BusinessObject;
 using Valderel.Core.Navigation;
-using Valderel.Core.Sqlite.Objects;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
 using Demat.ViewModel.Objects;
@@ -81,7 +80,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             BonsEnlevementHistoriqueAffiches = new List<DetailBonEnlevement>();
             _bonsEnlevementHistorique = await BusinessServices.BonEnlevementService.GetRecentsBonsEnlevementAsync(SiteChargement.ID, TypeBonEnlevement.Abattoir);
 
-            BonsEnlevementHistoriqueAffiches = await DetailBonEnlevement.CreerListeAsync(_bonsEnlevementHistorique, SiteChargement, estBonsEnlevementHistorique: true);
+            BonsEnlevementHistoriqueAffiches = await DetailBonEnlevement.CreerListeAsync(_bonsEnlevementHistorique, SiteChargement, detailBonHistorique: true);
         }
 
         #endregion

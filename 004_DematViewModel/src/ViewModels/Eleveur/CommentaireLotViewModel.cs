@@ -1,5 +1,5 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.ViewModel.Interfaces;
 using Demat.ViewModel.Properties;
 using Demat.ViewModel.ValidationSaisie;
@@ -52,7 +52,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 			// A loading site whose ID starts with "99" switches the slip to transfer step
 			// numbering before the comment limit is computed.
 			if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
-				UpdateNumeroEtape(TypeBonEnlevement.Transfert, updateViewMessage: true);
+				UpdateNumeroEtape(TypeBonEnlevement.Transfert, hasCert: true);
 
 			// The comment shares a 200-character budget with the tag data. With any tags, 16
 			// characters are reserved, plus each tag's count digits, tattoo length and 2 more. For

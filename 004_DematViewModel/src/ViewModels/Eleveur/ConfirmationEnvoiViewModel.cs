@@ -1,8 +1,8 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Helpers;
 using Demat.Business.WebService;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Demat.ViewModel.Properties;
 using GalaSoft.MvvmLight.Command;
 using Valderel.Core.Navigation;
@@ -63,7 +63,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 				catch (WebServiceException ex)
 				{
 					// Pour ce type d'erreur, on indique l'échec de l'envoi.
-					if (ex.TypeErreur == TypeErreurWebService.CARACTERESSPEC)
+					if (ex.TypeErreur == TypeErreurWebService.ContenuInvalide)
 						Envoye = false;
 
 					// On affiche ensuite un message d'erreur.

@@ -7,9 +7,7 @@ using Valderel.Core.Navigation;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
 using Demat.ViewModel.Interfaces;
-using Demat.ViewModel.Messages;
 using Valderel.Core.Localization;
-using Valderel.Core.Tools;
 using Demat.ViewModel.Properties;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessObject.Interface;
@@ -192,8 +190,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             {
                 return true;
             }
-            QuestionResult reponse = await MessageService.Instance.AskQuestionAsync(QuestionType.OuiNonAnnuler, Resources.ConfirmationEnregistrement, Resources.DemandeConfirmation);
-            if (reponse == QuestionResult.Oui)
+            QuestionResult reponse = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNoCancel, Resources.ConfirmationEnregistrement, Resources.DemandeConfirmation);
+            if (reponse == QuestionResult.Yes)
             {
                 // Answering yes does not save invalid entries. It shows the grid so the user can
                 // correct them, and navigation stops.
@@ -207,7 +205,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             else
             {
                 // No leaves without saving, and Cancel stays on the page.
-                return reponse != QuestionResult.Annuler;
+                return reponse != QuestionResult.Cancel;
             }
         }
 
@@ -234,8 +232,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 }
                 if (contremarqueSaisie)
                 {
-                    if ((await MessageService.Instance.AskQuestionAsync(QuestionType.OuiNon, Resources.ConfirmationSuppressionToutesLesContemarques, Resources.ConfirmationSuppression))
-                        == QuestionResult.Oui)
+                    if ((await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.ConfirmationSuppressionToutesLesContemarques, Resources.ConfirmationSuppression))
+                        == QuestionResult.Yes)
                     {
                         // On supprime les contremarques déjà saisies.
                         IList<int> itemsASupprimer = (from c in ContremarquesAffichees where c.ID > 0 select c.ID).ToList();
@@ -300,8 +298,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         /// <param name="contremarque"></param>
         private async Task SupprimerContremarqueAsync(ContremarqueAffichee contremarque)
         {
-            if ((await MessageService.Instance.AskQuestionAsync(QuestionType.OuiNon, Resources.ConfirmationSuppressionContemarque, Resources.ConfirmationSuppression))
-                == QuestionResult.Oui)
+            if ((await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.ConfirmationSuppressionContemarque, Resources.ConfirmationSuppression))
+                == QuestionResult.Yes)
             {
                 ContremarquesAffichees.Remove(contremarque);
                 MajSuppressionContremarquePossible();

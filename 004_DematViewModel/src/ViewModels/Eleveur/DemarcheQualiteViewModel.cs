@@ -1,15 +1,8 @@
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
-using Demat.Service.DataTransform;
 using Demat.ViewModel;
-using Demat.ViewModel.Common;
-using Demat.ViewModel.Enums;
-using Demat.ViewModel.Extensions;
 using Demat.ViewModel.Interfaces;
 using Demat.ViewModel.Objects;
-using Demat.ViewModel.Services;
-using Demat.ViewModel.Validation;
-using Demat.ViewModel.ViewModels.BonEnlevementEnCours;
 using GalaSoft.MvvmLight.Command;
 using Valderel.Core.ViewModel;
 using System;

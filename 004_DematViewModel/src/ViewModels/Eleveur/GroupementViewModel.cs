@@ -2,22 +2,15 @@ using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface;
 using Demat.ViewModel.Objects;
-using Demat.ViewModel.Platform;
-using Demat.ViewModel.Platform.Interfaces;
-using Demat.ViewModel.Providers.Geolocalisation;
-using Demat.ViewModel.ViewModels.Eleveur.Base;
 using GalaSoft.MvvmLight.Command;
-using Valderel.Core.ViewModelCommon;
 using Demat.ViewModel.Properties;
 using System.Windows.Input;
-using Plugin.Geolocator.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Valderel.Core.Navigation;
 using GalaSoft.MvvmLight.Views;
-using Demat.ViewModel.ViewModels.Eleveur.Outil;
 
 namespace Demat.ViewModel.ViewModels.Eleveur
 {
@@ -306,7 +299,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         {
             // Abattoir slips and the other slip types follow different step sequences. This step
             // is number 3 in both.
-            if (this.BonEnlevement.TypeBonEnlevement == Business.BusinessObject.Interface.TypeBonEnlevement.Abattoir)
+            if (this.BonEnlevement.TypeBonEnlevement != Business.BusinessObject.Interface.TypeBonEnlevement.Abattoir)
             {
                 base.NavigationService.Navigate(typeof(IInformationsDechargementView), false, SiteChargement, this.BonEnlevement);
             }
@@ -318,7 +311,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
         protected override void AllerPageSuivanteAsync()
         {
-            if (this.BonEnlevement.TypeBonEnlevement == Business.BusinessObject.Interface.TypeBonEnlevement.Abattoir)
+            if (this.BonEnlevement.TypeBonEnlevement != Business.BusinessObject.Interface.TypeBonEnlevement.Abattoir)
             {
                 base.NavigationService.Navigate(typeof(INombreAnimauxView), false, SiteChargement, this.BonEnlevement);
             }

@@ -1,6 +1,6 @@
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Properties;
 using Demat.Business.WebService;
 using Demat.ViewModel.Objects;
@@ -87,9 +87,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     }
                     else
                     {
-                        // Sites is the list passed to and used by the sync. If no site matches the
-                        // displayed ID, the tap is ignored. Sites being null before any sync has
-                        // filled it would make this lookup throw.
+                        // Sites is the list loaded when the view is ready and passed to the sync. If
+                        // no site matches the displayed ID, the tap is ignored.
                         var site = this.Sites.Where(s => s.ID == siteAffiche.ID).FirstOrDefault();
                         if (site != null)
                         {
@@ -137,7 +136,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             (
                 async () => 
                 {
-                    string message = await SyncService.SynchronizeEleveurAsync(this.Sites, showPopupEtat: true, majBonEnlevement: true, callerSynchro: this, showPopupError: true);
+                    string message = await SyncService.SynchronizeEleveurAsync(this.Sites, true, true, this, true);
 
                     if (!string.IsNullOrEmpty(message)) 
                     {
@@ -213,7 +212,10 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 IsObsolete = false;
                 InInitialize = true;
 
-                await SyncService.SynchronizeEleveurAsync(this.Sites, showPopupEtat: false, majBonEnlevement: this.MajBonEnlevementForcee, callerSynchro: this, showPopupError: false);
+                this.Sites = await SiteChargementService.GetAsync();
+                this.SitesAffiches = SiteElevageAffiche.CreerListe(this.Sites.Cast<ISite>().ToList(), true, this.ModifierSiteCommand);
+
+                await SyncService.SynchronizeEleveurAsync(this.Sites, false, this.MajBonEnlevementForcee, this, false);
 
                 // The forced pickup-slip update is consumed by a single successful sync. If the
                 // call throws, the flag stays set and the next view-ready event retries it.

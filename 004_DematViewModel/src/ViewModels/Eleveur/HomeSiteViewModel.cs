@@ -1,11 +1,8 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
-using Demat.Business.Enum;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.WebService;
-using Demat.ViewModel.Data.Settings.Defaut;
 using Demat.ViewModel.Properties;
 using GalaSoft.MvvmLight.Command;
-using Valderel.Core.Data;
 using Valderel.Core.Exceptions;
 using Valderel.Core.Navigation;
 using System;
@@ -326,7 +323,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
                     // Only an InvalidApp error marks the view obsolete. Every other web-service
                     // error is just shown to the user.
-                    if (businessEx.TypeErreur == TypeErreurWebService.InvalidApp)
+                    if (businessEx.TypeErreur == TypeErreurWebService.ApplicationObsolete)
                         IsObsolete = true;
                 }
                 catch (BusinessException businessEx)

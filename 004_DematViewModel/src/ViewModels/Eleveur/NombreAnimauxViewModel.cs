@@ -16,7 +16,6 @@ using GalaSoft.MvvmLight.Command;
 using Valderel.Core.Exceptions;
 using Valderel.Core.Navigation;
 using INombre = Demat.Business.BusinessObject.Interface.INombre;
-using Demat.ViewModel.Common;
 
 namespace Demat.ViewModel.ViewModels.Eleveur
 {

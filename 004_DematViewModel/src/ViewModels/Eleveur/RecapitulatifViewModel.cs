@@ -2,7 +2,7 @@ using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.WebService;
-using Demat.Business.WebService.WebServices;
+using static Demat.Business.WebService.WebServices;
 using Demat.ViewModel.Interfaces;
 using Demat.ViewModel.Objects;
 using Demat.ViewModel.Properties;
@@ -164,7 +164,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     {
                         // On Gone the slip is not deleted locally here. The finally block saves it
                         // as Supprimee and queues it instead.
-                        if (ex.TypeErreur == TypeErreurWebService.Gone)
+                        if (ex.TypeErreur == TypeErreurWebService.Autre)
                         {
                             suppressionDistant = false;
                         }

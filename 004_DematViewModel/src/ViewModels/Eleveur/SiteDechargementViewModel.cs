@@ -13,7 +13,6 @@ using GalaSoft.MvvmLight.Command;
 using Valderel.Core.Navigation;
 using Demat.ViewModel.Interfaces;
 using Demat.ViewModel.Properties;
-using Demat.ViewModel.Utils.Navigation;
 using Demat.ViewModel.Utils;
 
 namespace Demat.ViewModel.ViewModels.Eleveur

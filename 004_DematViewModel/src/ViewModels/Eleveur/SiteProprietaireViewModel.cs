@@ -8,7 +8,6 @@ using Demat.Business.BusinessObject.Interface;
 using System.Linq;
 using Demat.ViewModel.Objects;
 using Demat.ViewModel.Utils;
-using Valderel.Core.GalaSoftCustom;
 using System;
 using System.Windows.Input;
 using Demat.Business.WebService;
@@ -331,13 +330,13 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             if (this._modifie)
             {
                 var result = await Valderel.Core.Navigation.MessageService.Instance.AskQuestionAsync(
-                    QuestionType.OuiAnnuler, Properties.Resources.ConfirmationEnregistrement, Properties.Resources.DemandeConfirmation);
-                if (result == QuestionResult.Annuler)
+                    QuestionType.OKCancel, Properties.Resources.ConfirmationEnregistrement, Properties.Resources.DemandeConfirmation);
+                if (result == QuestionResult.Cancel)
                 {
                     return false;
                 }
 
-                if (result == QuestionResult.Oui)
+                if (result == QuestionResult.OK)
                 {
                     if (!this.SaisieValide || this.SiteAfficheSelectionne == null)
                     {

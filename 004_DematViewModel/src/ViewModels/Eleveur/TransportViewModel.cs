@@ -356,10 +356,10 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 // the user confirms; declining still saves with the carrier choice.
                 if (BonEnlevement.EleveurTransportLuiMeme ?? false)
                 {
-                    var question = await MessageService.Instance.AskQuestionAsync(QuestionType.OuiNon,
+                    var question = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo,
                         Resources.ConfirmationSuppressionEleveurTransportLuiMeme,
                         Resources.ConfirmationSuppression);
-                    if (question == QuestionResult.Oui)
+                    if (question == QuestionResult.Yes)
                     {
                         BonEnlevement.EleveurTransportLuiMeme = false;
                         // Switching to a carrier marks the notification as delegated; choices "1"
@@ -385,9 +385,9 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 var estTransporteurLuiMeme = BonEnlevement.EleveurTransportLuiMeme ?? true;
                 if (!estTransporteurLuiMeme)
                 {
-                    var question = await MessageService.Instance.AskQuestionAsync(QuestionType.OuiNon, message,
+                    var question = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, message,
                         Resources.ConfirmationSuppression);
-                    if (question == QuestionResult.Oui)
+                    if (question == QuestionResult.Yes)
                     {
                         BonEnlevement.EleveurTransportLuiMeme = true;
                         BonEnlevement.NotificationEstDeleguee = false;
@@ -409,9 +409,9 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 var estTransporteurLuiMeme = BonEnlevement.EleveurTransportLuiMeme ?? true;
                 if (!estTransporteurLuiMeme)
                 {
-                    var question = await MessageService.Instance.AskQuestionAsync(QuestionType.OuiNon, message,
+                    var question = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, message,
                         Resources.ConfirmationSuppression);
-                    if (question == QuestionResult.Oui)
+                    if (question == QuestionResult.Yes)
                     {
                         BonEnlevement.EleveurTransportLuiMeme = true;
                         BonEnlevement.NotificationEstDeleguee = false;
@@ -509,9 +509,9 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             if (_modifie)
             {
                 var reponse = await MessageService.Instance.AskQuestionAsync(
-                    QuestionType.OuiNonAnnuler, Resources.ConfirmationEnregistrement, 
+                    QuestionType.YesNoCancel, Resources.ConfirmationEnregistrement, 
                     Resources.DemandeConfirmation);
-                if (reponse == QuestionResult.Oui)
+                if (reponse == QuestionResult.Yes)
                 {
                     if (!SaisieValide || ((EleveurTransportLuiMeme || EleveurTransportDestination) && !ControlerTransportSaisi()))
                     {
@@ -522,7 +522,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     return resultat;
 
                 }
-                if (reponse == QuestionResult.Non)
+                if (reponse == QuestionResult.No)
                 {
                     return false;
                 }
@@ -565,7 +565,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     if (HeureDechargement.ValeurSaisie is TimeSpan)
                     {
                         var timeOfDay = (TimeSpan)HeureDechargement.ValeurSaisie;
-                        dateDeChargement = dateChargement;
+                        dateDeChargement = dateTempo;
                         heureDechargement = timeOfDay;
                     }
             }

@@ -6,7 +6,6 @@ using Demat.ViewModel.Properties;
 using GalaSoft.MvvmLight.Command;
 using Valderel.Core;
 using Valderel.Core.Navigation;
-using Valderel.Core.Utilities;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Demat.Business.Async;
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.BusinessService.BusinessServices;
+using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.Helpers;
 using Demat.Business.WebService;
 using Demat.Business.WebService.Object;
@@ -152,18 +152,18 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
                     // Récupération des BE disponibles sur le site de chargement (élevage)
                     bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementAsync(
                         Etape.IDBdPorcSite,
-                        RemoteEtatBonEnlevement.ATransporter,
+                        RemoteEtatBonEnlevement.SaisieEleveur,
                         Etape.CodePaysSite);
                 }
                 else if (Etape.TypeSite == TypeSite.CentreRassemblement)
                 {
                     // Récupération des BE disponibles au point de rassemblement
-                    bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementParCentreRassemblementAsync(Etape.IDBdPorcSite, RemoteEtatBonEnlevement.ATransporter);
+                    bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementParCentreRassemblementAsync(Etape.IDBdPorcSite, RemoteEtatBonEnlevement.SaisieEleveur);
                 }
                 else if (Etape.TypeSite == TypeSite.Camion)
                 {
                     // Récupération des BE disponibles au point de rassemblement
-                    bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementParCentreRassemblementAsync(Etape.NomImmatriculationSite, RemoteEtatBonEnlevement.ATransporter);
+                    bonsEnlevementSite = await BonEnlevementUtils.ObtenirBonsEnlevementParCentreRassemblementAsync(Etape.NomImmatriculationSite, RemoteEtatBonEnlevement.SaisieEleveur);
                 }
 
                 // Ajout des nouveaux BE à la liste des BE de l'étape
@@ -637,7 +637,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             {
                 // A single matching order is linked directly; several ask the driver to choose,
                 // and none leaves the lot unlinked.
-                IList<IBonEnlevement> bonsEnlevement = await BonEnlevementUtils.ObtenirBonsEnlevementAsync((string)lot.IDM.ValeurSaisie, RemoteEtatBonEnlevement.ATransporter, null);
+                IList<IBonEnlevement> bonsEnlevement = await BonEnlevementUtils.ObtenirBonsEnlevementAsync((string)lot.IDM.ValeurSaisie, RemoteEtatBonEnlevement.SaisieEleveur, null);
 
                 if (bonsEnlevement.Count == 1)
                 {

@@ -112,7 +112,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
         {
             RechercherOperateurTransportCommand = new RelayCommand(() => RechercherOperateurTransportAsync());
             // The next page opens only when EnregistrerAsync returns true.
-            SelectionnerOperateurTransportCommand = new RelayCommand(async () => { if (await EnregistrerAsync()) { AllerPageSuivante(); } });
+            SelectionnerOperateurTransportCommand = new RelayCommand(async () => { if (await EnregistrerAsync()) { AllerPageSuivanteAsync(); } });
         }
 
         async public override void OnViewOpened(IView view)
@@ -250,7 +250,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             }
         }
 
-        protected void AllerPageSuivante()
+        protected override void AllerPageSuivanteAsync()
         {
             NavigationService.Navigate(typeof(IAnimauxChargementView), false, Tournee, Etape);
         }

@@ -103,7 +103,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 				{
 					// Only a missing certificate counts as a definite failure; other web service
 					// errors leave Envoye null, so states are not changed.
-					if (ex.TypeErreur == TypeErreurWebService.CertificatInexistant)
+					if (ex.TypeErreur == TypeErreurWebService.Autre)
 						Envoye = false;
 
 					await MessageService.Instance.DisplayInfoMessageAsync(ex.Message, Resources.Erreur);

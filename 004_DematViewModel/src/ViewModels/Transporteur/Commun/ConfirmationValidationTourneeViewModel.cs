@@ -6,7 +6,6 @@ using Demat.Business.BusinessService;
 using Demat.Business.BusinessService.Interface;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.WebService;
-using Demat.Business.WebService.Interface;
 using Demat.ViewModel.Properties;
 using GalaSoft.MvvmLight.Command;
 using Demat.Business.Helpers;
@@ -116,7 +115,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     // Dans le cas d'une erreur renvoyée par le service, le message sera affiché avec un message d'information
                     // L'utilisateur pourra réessayer, mais avec un message et une icone d'information au lieu d'erreur
 
-                    if (webEx.TypeErreur == TypeErreurWebService.NonAutorise)
+                    if (webEx.TypeErreur == TypeErreurWebService.Authentification)
                         Envoye = false;
 
                     // Shown as an information message rather than an error, because the driver can

@@ -1,6 +1,5 @@
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessService;
-using Demat.Business.Singleton;
 using Demat.ViewModel.Objects;
 using GalaSoft.MvvmLight.Command;
 using System;
@@ -30,7 +29,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 // opens the driver's home screen rather than a stop.
                 if (DetailTourneeSelectionne.IDEtape != null)
                 {
-                    IEtape etape = Demat.Business.BusinessService.BusinessServices.EtapeService.GetByID((Guid)DetailTourneeSelectionne.IDEtape);
+                    IEtape etape = Demat.Business.BusinessService.BusinessServices.EtapeService.GetByID(DetailTourneeSelectionne.IDEtape.Value);
 
                     
                     if(etape != null)
@@ -58,7 +57,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             DeleteTourneeCommand = new RelayCommand(async () =>
             {
                 // Only an explicit Yes deletes; No and Cancel both leave the round untouched.
-                if (await MessageService.Instance.AskQuestionAsync(QuestionType.YES_NO_CANCEL, Properties.Resources.SuppressionTourneeEnCours) == QuestionResult.Yes)
+                if (await MessageService.Instance.AskQuestionAsync(QuestionType.YesNoCancel, Properties.Resources.SuppressionTourneeEnCours) == QuestionResult.Yes)
                 {
                     List<ITournee> tournees = new List<ITournee>();
 
@@ -145,7 +144,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 
             string nomCamion;
             if (this.Tournee.IDCamion != null)
-                nomCamion = (await Demat.Business.BusinessService.BusinessServices.CamionService.GetByIDAsync((Guid)this.Tournee.IDCamion)).Immatriculation;
+                nomCamion = (await Demat.Business.BusinessService.BusinessServices.CamionService.GetByIDAsync(this.Tournee.IDCamion.Value)).Immatriculation;
             else
                 nomCamion = Properties.Resources.CamionInconnu;
 
@@ -202,7 +201,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     e2 = e2 + bonsEnAttenteEnvoi.ToString() + " bons d'enlèvements sont en attente d'envoi vers le serveur, voulez-vous tenter de les envoyer ?";
                 }
 
-                if(await MessageService.Instance.AskQuestionAsync(QuestionType.YES_NO, e2) == QuestionResult.Yes)
+                if(await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, e2) == QuestionResult.Yes)
                 {
                     // The code after this await may run off the UI thread because of
                     // ConfigureAwait(false), and EstValidable is raised from there.

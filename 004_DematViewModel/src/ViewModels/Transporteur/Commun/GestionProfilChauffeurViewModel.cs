@@ -102,7 +102,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 {
                     // Trimmed before storing, so surrounding spaces are never part of the saved
                     // password.
-                    var nouveauMotPasse = this.MotPasse.ValeurSaisie.Trim();
+                    var nouveauMotPasse = ((string)this.MotPasse.ValeurSaisie).Trim();
 
                         // Only the local setting is changed, stored in encrypted form.
                         SettingsService.Password = CryptographyUtils.Encrypt(nouveauMotPasse);

@@ -1,4 +1,3 @@
-using Demat.Business.BusinessObject.Bucket;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.Properties;
 using static Demat.Business.BusinessService.BusinessServices;
@@ -285,7 +284,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     SettingsService.Password = null;
                     SettingsService.NumeroAgrement = null;
                     SettingsService.Transporteur = null;
-                    SettingsService.MainProfilUtilisateur = ProfilUtilisateur.Transporteur;
+                    SettingsService.MainProfilUtilisateur = ProfilUtilisateur.Chauffeur;
                     NavigationService.Navigate(typeof(IConnexionChauffeurView), false);
                 }
             }, false);

@@ -609,7 +609,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                             // The first lookup is by site alone, whatever the tour. The second, by
                             // tour, step, planned time and site, runs only if the first returns
                             // null.
-                            bonEnlevement = await BonEnlevementUtils.ObtenirBonEnlevementAsync(Etape.IDBdPorcSite, RemoteEtatBonEnlevement.PublieAffecte);
+                            bonEnlevement = await BonEnlevementUtils.ObtenirBonEnlevementAsync(Etape.IDBdPorcSite, RemoteEtatBonEnlevement.SaisieEleveur);
                         }
                         // Sinon, si l'on a pas trouvé de bon, on escamote et on recherche simplement le premier BE affecté à ce chauffeur via le site d'appel
                         if (bonEnlevement == null)

@@ -3,9 +3,7 @@ using Demat.ViewModel.Event;
 using Demat.ViewModel.Properties;
 using Demat.ViewModel.ValidationSaisie;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
-using Valderel.Core.Mobile.Attribute;
 using Valderel.Core.Navigation;
-using Demat.ViewModel.ValidationSaisie.Exceptions;
 
 namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 {

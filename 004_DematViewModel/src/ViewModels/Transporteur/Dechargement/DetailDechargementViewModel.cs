@@ -11,7 +11,6 @@ using Demat.ViewModel.ValidationSaisie;
 using Demat.ViewModel.Event;
 using Demat.ViewModel.Interfaces;
 using Demat.ViewModel.Properties;
-using Demat.ViewModel.Transporteur;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
 
 namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
