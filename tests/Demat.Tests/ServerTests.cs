@@ -1,16 +1,20 @@
+using System;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Text;
 using System.Threading.Tasks;
+using Demat.Business;
+using Demat.Business.WebService;
 using DematServer;
+using GalaSoft.MvvmLight.Ioc;
 using Newtonsoft.Json.Linq;
+using Valderel.Core;
+using Valderel.Core.Async;
+using Valderel.Core.Ioc;
 using Xunit;
 
 namespace Demat.Tests
 {
     /// <summary>
-    /// Le remplaçant du back office, démarré sur un port libre de 127.0.0.1, interrogé comme l'application l'interroge.
+    /// Le remplaçant du back office, démarré sur un port libre de 127.0.0.1, interrogé par les clients web de l'application.
     /// </summary>
     public class ServerTests
     {
@@ -21,25 +25,39 @@ namespace Demat.Tests
             await serveur.StartAsync();
             try
             {
-                using var client = new HttpClient { BaseAddress = new System.Uri(serveur.Urls.First() + "/") };
-                // Corps "xmlEntree=<XML>" non encodé, comme WebServiceBase.CreateHttpContent.
-                async Task<HttpResponseMessage> Poster(string adresse, string motDePasse) => await client.PostAsync(adresse,
-                    new StringContent($"xmlEntree=<xmlEntree><user>AB123</user><password>{motDePasse}</password><profil>Standard</profil><version>1.0</version></xmlEntree>",
-                                      Encoding.UTF8, "application/x-www-form-urlencoded"));
+                SimpleIocContainer.Register();
+                if (!SimpleIoc.Default.IsRegistered<IAppUpdateService>())
+                    SimpleIoc.Default.Register<IAppUpdateService>(() => new VersionApplication());
+                Initialization.Execute();
+                WebServiceBaseResource.UrlServeur = serveur.Urls.First() + "/";
 
-                var accepte = JObject.Parse(await (await Poster("authentification.php?type=get_modules", "eleveur")).Content.ReadAsStringAsync());
+                var accepte = JObject.Parse(await WebServices.UtilisateurWebService.AuthentifierAsync("AB123", "eleveur", true));
                 Assert.Equal("ELEVEUR", (string)accepte["PROFIL"]);
                 Assert.Contains("MOD_ELEVAGE", accepte["RIGHTS"].Select(r => (string)r["PERIMETRE_FONCTIONNEL"]));
 
-                // La connexion refusée garde un PROFIL vide (ConnexionViewModel : identifiants invalides) ; les autres appels répondent 403.
-                var refuse = JObject.Parse(await (await Poster("authentification.php?type=get_modules", "faux")).Content.ReadAsStringAsync());
+                // Connexion refusée : PROFIL vide (ConnexionViewModel affiche alors ses identifiants invalides) ; ailleurs, 403 devient l'erreur d'authentification.
+                var refuse = JObject.Parse(await WebServices.UtilisateurWebService.AuthentifierAsync("AB123", "faux", true));
                 Assert.True(string.IsNullOrEmpty((string)refuse["PROFIL"]));
-                Assert.Equal(HttpStatusCode.Forbidden, (await Poster("liste_abattoir.php", "faux")).StatusCode);
+                var erreur = await Assert.ThrowsAsync<WebServiceException>(() => WebServices.AbattoirWebService.GetAbattoirsAsync("AB123", "faux"));
+                Assert.Equal(TypeErreurWebService.Authentification, erreur.TypeErreur);
             }
             finally
             {
                 await serveur.StopAsync();
             }
+        }
+
+        /// <summary>Version de l'application que les clients web envoient (rôle tenu sur le téléphone par la tête Android).</summary>
+        class VersionApplication : IAppUpdateService
+        {
+            public string ApplicationName => "Demat";
+            public string DeviceIdentifier => "test";
+            public string DeviceDescription => "test";
+            public Version CurrentVersion => new Version(1, 0);
+            public Version MaxVersion { get; set; }
+            public bool IncludePrelease { get; set; }
+            public Task CheckForUpdateAsync(IAsyncTaskCaller caller) => Task.CompletedTask;
+            public Task<Version> GetLastAvailableVersionAsync() => Task.FromResult(CurrentVersion);
         }
     }
 }
