@@ -29,9 +29,9 @@ namespace Valderel.Core.Forms.Controls
         /// Unsubscribing mirrors OnChildAdded so a removed button no longer unchecks its former
         /// siblings.
         /// </summary>
-        protected override void OnChildRemoved(Element child)
+        protected override void OnChildRemoved(Element child, int oldLogicalIndex)
         {
-            base.OnChildRemoved(child);
+            base.OnChildRemoved(child, oldLogicalIndex);
 
 			ValderelRadioButton button;
             if ((button = child as ValderelRadioButton) != null)
