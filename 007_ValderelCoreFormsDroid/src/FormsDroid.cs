@@ -27,6 +27,7 @@ using Valderel.Core.Networking;
 using NGraphics;
 using Plugin.DeviceInfo;
 using Xamarin.Forms;
+using Activity = Android.App.Activity;
 
 namespace Valderel.Core.Forms.Droid
 {

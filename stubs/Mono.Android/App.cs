@@ -290,8 +290,47 @@ namespace Android.App
         }
     }
 
+    /// <summary>Dialogue de choix d'une heure : l'heure proposée est choisie par le bouton positif.</summary>
     public class TimePickerDialog : Dialog
     {
+        private readonly EventHandler<TimeSetEventArgs> _handler;
+        private readonly int _hourOfDay;
+        private readonly int _minute;
+
+        public TimePickerDialog(Context context, EventHandler<TimeSetEventArgs> callBack, int hourOfDay, int minute, bool is24HourView)
+        {
+            _handler = callBack;
+            _hourOfDay = hourOfDay;
+            _minute = minute;
+        }
+
+        public override void Show()
+        {
+            Console.WriteLine($"[Android] TimePickerDialog: {_hourOfDay:00}:{_minute:00}");
+            if (AlertDialog.NextAnswer() == (int)DialogButtonType.Positive)
+            {
+                _handler?.Invoke(this, new TimeSetEventArgs(_hourOfDay, _minute));
+                Dismiss();
+            }
+            else
+            {
+                Cancel();
+            }
+        }
+
+        public class TimeSetEventArgs : EventArgs
+        {
+            public TimeSetEventArgs(int hourOfDay, int minute)
+            {
+                HourOfDay = hourOfDay;
+                Minute = minute;
+            }
+
+            public int HourOfDay { get; }
+
+            public int Minute { get; }
+        }
+
         public interface IOnTimeSetListener
         {
             void OnTimeSet(Widget.TimePicker view, int hourOfDay, int minute);

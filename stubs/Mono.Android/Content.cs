@@ -21,6 +21,7 @@ namespace Android.Content
         public const string InputMethodService = "input_method";
         public const string WindowService = "window";
         public const string AudioService = "audio";
+        public const string ClipboardService = "clipboard";
 
         private static readonly Dictionary<string, Java.Lang.Object> Services = new Dictionary<string, Java.Lang.Object>();
 
@@ -59,6 +60,7 @@ namespace Android.Content
                         case InputMethodService: service = new Views.InputMethods.InputMethodManager(); break;
                         case WindowService: service = new Views.WindowManager(Resources.DisplayMetrics); break;
                         case AudioService: service = new Media.AudioManager(); break;
+                        case ClipboardService: service = new ClipboardManager(); break;
                         default: return null;
                     }
                     Services[name] = service;
@@ -103,6 +105,28 @@ namespace Android.Content
             Directory.CreateDirectory(path);
             return new Java.IO.File(path);
         }
+    }
+
+    /// <summary>Presse-papiers de l'appareil.</summary>
+    public class ClipboardManager : Java.Lang.Object
+    {
+        public ClipData PrimaryClip { get; set; }
+    }
+
+    /// <summary>Contenu du presse-papiers.</summary>
+    public class ClipData : Java.Lang.Object
+    {
+        private ClipData(string label, string text)
+        {
+            Label = label;
+            Text = text;
+        }
+
+        public string Label { get; }
+
+        public string Text { get; }
+
+        public static ClipData NewPlainText(string label, string text) => new ClipData(label, text);
     }
 
     /// <summary>Aucune activité ne traite l'intention.</summary>
@@ -343,7 +367,7 @@ namespace Android.Content.Res
                     {
                         var value = XDocument.Load(stream).Root.Elements(element).FirstOrDefault(e => (string)e.Attribute("name") == field.Name);
                         if (value != null)
-                            return value.Value;
+                            return value.Value.Replace("\\'", "'").Replace("\\\"", "\"").Replace("\\n", "\n");
                     }
                 }
             }

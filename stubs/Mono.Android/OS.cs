@@ -161,6 +161,19 @@ namespace Android.Util
         public int HeightPixels { get; } = 1920;
     }
 
+    public sealed class Size : Java.Lang.Object
+    {
+        public Size(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+    }
+
     public static class TypedValue
     {
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => unit == ComplexUnitType.Dip ? value * metrics.Density : value;

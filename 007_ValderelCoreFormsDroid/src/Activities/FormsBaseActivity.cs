@@ -5,7 +5,6 @@ using Android.Views;
 using Xamarin.Forms.Platform.Android;
 
 using XLabs.Ioc;
-using XLabs.Platform.Service;
 using XLabs.Platform.Device;
 
 namespace Valderel.Core.Forms.Droid.Activities
@@ -16,6 +15,7 @@ namespace Valderel.Core.Forms.Droid.Activities
         {
             // XLabs must be set up before base.OnCreate, because the Forms startup that
             // base.OnCreate triggers may resolve its services.
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Init(this, bundle);
             InitXLabs();
             base.OnCreate(bundle);
         }

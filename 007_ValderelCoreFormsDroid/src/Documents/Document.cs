@@ -5,7 +5,6 @@ using Android.Webkit;
 using Microsoft.WindowsAzure.MobileServices;
 using Java.IO;
 using Valderel.Core.Forms.Properties;
-using Valderel.Core.Rest;
 using Valderel.Core.Utils;
 using System.ComponentModel;
 using System.IO;
@@ -98,7 +97,7 @@ namespace Valderel.Core.Forms.Droid.Documents
             using (Java.IO.File localFile = new Java.IO.File(LocalPath))
                 if (localFile.Exists())
                 {
-                    State = Valderel.Core.Documents.DocumentState.Available;
+                    State = Valderel.Core.Documents.DocumentState.Downloaded;
                 }
         }
 
@@ -107,11 +106,11 @@ namespace Valderel.Core.Forms.Droid.Documents
         /// </summary>
         public void UpdateStateDescription(long bytes = 0, long totalBytes = -1)
         {
-            if (State == Valderel.Core.Documents.DocumentState.Downloadable)
+            if (State == Valderel.Core.Documents.DocumentState.NotDownloaded)
             {
                 StateDescription = FormsResources.DocumentNonTelecharge;
             }
-            else if (State == Valderel.Core.Documents.DocumentState.Available)
+            else if (State == Valderel.Core.Documents.DocumentState.Downloaded)
             {
                 StateDescription = FormsResources.DocumentTelecharge;
             }
@@ -125,7 +124,7 @@ namespace Valderel.Core.Forms.Droid.Documents
                 }
                 else
                 {
-                    StateDescription = string.Format(FormsResources.DocumentEnTelechargement, bytes.FormatFileSize(), totalBytes.FormatFileSize());
+                    StateDescription = string.Format(FormsResources.DocumentEnTelechargement, StringUtils.FormatFileSize(bytes), StringUtils.FormatFileSize(totalBytes));
                 }
             }
         }

@@ -7,11 +7,8 @@ using Java.IO;
 using Valderel.Core.Documents;
 using Valderel.Core.Exceptions;
 using Valderel.Core.Forms.Droid.Networking;
-using Valderel.Core.Forms.Network;
 using Valderel.Core.Forms.Properties;
 using Valderel.Core.Navigation;
-using Valderel.Core.Network;
-using Valderel.Core.Rest;
 using Valderel.Core.Utils;
 using System;
 using System.Collections.Generic;
@@ -122,7 +119,7 @@ namespace Valderel.Core.Forms.Droid.Documents
                 await downloadTask.ExecuterAsync();
 
                 // Document téléchargé
-                document.State = DocumentState.Available;
+                document.State = DocumentState.Downloaded;
                 // The true flag marks a completed download, as opposed to the false sent on
                 // failure.
                 DownloadProgressChanged?.Invoke(this, new Valderel.Core.Documents.DownloadProgressChangedEventArgs(iDocument, 0, 0, true));
@@ -138,7 +135,7 @@ namespace Valderel.Core.Forms.Droid.Documents
                 }
 
                 // Téléchargement annulé ou en erreur
-                document.State = DocumentState.Downloadable;
+                document.State = DocumentState.NotDownloaded;
                 DownloadProgressChanged?.Invoke(this, new Valderel.Core.Documents.DownloadProgressChangedEventArgs(iDocument, 0, 0, false));
                 return false;
             }

@@ -8,7 +8,6 @@ using Valderel.Core.Properties;
 using Plugin.CurrentActivity;
 using Android.App;
 using Android.Content;
-using Android.OS;
 using System.Linq;
 using System.Collections;
 using Valderel.Core.Collections;
@@ -58,7 +57,7 @@ namespace Valderel.Core.Forms.Droid.Navigation
         {
             var context = CurrentContext;
             if (context == null)
-                return Task.FromResult(QuestionResult.NoButton);
+                return Task.FromResult(QuestionResult.None);
 
             // Every button uses TrySetResult, so only the first completion counts and later
             // callbacks are ignored.
@@ -70,14 +69,14 @@ namespace Valderel.Core.Forms.Droid.Navigation
             // A type not listed here gets a dialog with no buttons.
             switch (type)
             {
-                case QuestionType.AbortIgnoreRetry:
+                case QuestionType.AbortRetryIgnore:
                     builder.SetPositiveButton(Resources.Abort, (e, args) => tcs.TrySetResult(QuestionResult.Abort));
                     builder.SetNegativeButton(Resources.Ignore, (e, args) => tcs.TrySetResult(QuestionResult.Ignore));
                     builder.SetNeutralButton(Resources.Retry, (e, args) => tcs.TrySetResult(QuestionResult.Retry));
                     break;
 
-                case QuestionType.OkCancel:
-                    builder.SetPositiveButton(Resources.Ok, (e, args) => tcs.TrySetResult(QuestionResult.Ok));
+                case QuestionType.OKCancel:
+                    builder.SetPositiveButton(Resources.Ok, (e, args) => tcs.TrySetResult(QuestionResult.OK));
                     builder.SetNegativeButton(Resources.Cancel, (e, args) => tcs.TrySetResult(QuestionResult.Cancel));
                     break;
 
@@ -170,6 +169,23 @@ namespace Valderel.Core.Forms.Droid.Navigation
             (s, args) => tcs.TrySetResult(null));
             fragment.Show(currentActivity.FragmentManager, null);
             return tcs.Task;
+        }
+
+        /// <summary>
+        /// Returns the chosen time on the given day, or null when the dialog is cancelled.
+        /// </summary>
+        public Task<DateTime?> SelectTimeAsync(DateTime date)
+        {
+            var tcs = new TaskCompletionSource<DateTime?>();
+            var dialog = new TimePickerDialog(CurrentContext, (s, args) => tcs.TrySetResult(date.Date.AddHours(args.HourOfDay).AddMinutes(args.Minute)), date.Hour, date.Minute, true);
+            dialog.CancelEvent += (s, e) => tcs.TrySetResult(null);
+            dialog.Show();
+            return tcs.Task;
+        }
+
+        public async Task<TimeSpan?> SelectTimeSpanAsync(TimeSpan timeSpan)
+        {
+            return (await SelectTimeAsync(DateTime.Today.Add(timeSpan)))?.TimeOfDay;
         }
 
         /// <summary>

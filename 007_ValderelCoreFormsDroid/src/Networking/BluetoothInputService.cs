@@ -127,7 +127,7 @@ namespace Valderel.Core.Forms.Droid.Networking
                                     var input = this.ReadLine(socket);
                                     if (input != null)
                                     {
-                                        this.PlaySound(Tone.PropBeep);
+                                        PlaySound(Tone.PropBeep);
 
                                         input = input.Replace(Convert.ToChar(29), '=');
                                         input = new String(input.ToCharArray()

@@ -6,6 +6,7 @@ using Valderel.Core.Forms.Droid.Renderers;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(ValderelContentPage), typeof(ValderelContentPageRenderer))]
 namespace Valderel.Core.Forms.Droid.Renderers
 {
     /// <summary>

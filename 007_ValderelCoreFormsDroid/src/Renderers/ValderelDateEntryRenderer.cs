@@ -12,7 +12,9 @@ using Xamarin.Forms.Platform.Android;
 using RelativeLayout = Android.Widget.RelativeLayout;
 using ImageButton = Android.Widget.ImageButton;
 using View = Android.Views.View;
+using Valderel.Core.Forms.Droid.Renderers;
 
+[assembly: ExportRenderer(typeof(ValderelDateEntry), typeof(ValderelDateEntryRenderer))]
 namespace Valderel.Core.Forms.Droid.Renderers
 {
     /// <summary>
@@ -121,7 +123,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
 #pragma warning restore CS4014 
                     await Element.DisplayDateSelectorAsync();
                 };
-                Button.Background = AndroidUtils.GetSelectableItemBackground(Context);
+                Button.Background = AndroidUtils.GetSelectableItemBackground(Context, true);
                 container.AddView(Button);
 
                 // Contrôle : Actions du clavier

@@ -96,7 +96,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
                 // DisplayHelpAsync is awaited here so the InHelp flag covers the whole help
                 // display.
                 Button.Click += async (s, e) => await DisplayHelpAsync();
-                Button.Background = AndroidUtils.GetSelectableItemBackground(Context);
+                Button.Background = AndroidUtils.GetSelectableItemBackground(Context, true);
                 container.AddView(Button);
 
                 UpdateButtonVisibility();

@@ -5,10 +5,12 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 using Valderel.Core.Forms.Controls;
 using GalaSoft.MvvmLight.Ioc;
-using Valderel.Core.Network;
 using Valderel.Core.Forms.Properties;
 using Valderel.Core.Forms.Droid.Networking;
 using XLabs.Platform.Device;
+using Valderel.Core.Forms.Droid.Renderers;
+
+[assembly: ExportRenderer(typeof(ValderelEntry), typeof(ValderelEntryRenderer))]
 
 namespace Valderel.Core.Forms.Droid.Renderers
 {
@@ -21,16 +23,16 @@ namespace Valderel.Core.Forms.Droid.Renderers
         private FieldInfo _handleKeyboardOnFocusField;
         protected bool HandleKeyboardOnFocus
         {
-            get => (bool)_handleKeyboardOnFocusField.GetValue(this);
-            set => _handleKeyboardOnFocusField.SetValue(this, value);
+            get => (bool)(_handleKeyboardOnFocusField?.GetValue(this) ?? false);
+            set => _handleKeyboardOnFocusField?.SetValue(this, value);
         }
 
         #region Constructeurs
 
         public ValderelEntryRenderer(Context context) : base(context)
         {
-            // The field is looked up by name with reflection; this reflection lookup will throw or
-            // return null if the member is missing.
+            // The field is looked up by name with reflection; Xamarin.Forms 5 no longer has it, the
+            // lookup then gives null and HandleKeyboardOnFocus does nothing.
             _handleKeyboardOnFocusField = typeof(ValderelEntryRenderer).GetField("HandleKeyboardOnFocus", BindingFlags.NonPublic | BindingFlags.Instance);
         }
 

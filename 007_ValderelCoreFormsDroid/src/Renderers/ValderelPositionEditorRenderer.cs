@@ -13,6 +13,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
 using ValderelPositionEditor = Valderel.Core.Forms.Controls.ValderelPositionEditor;
+using RelativeLayout = Android.Widget.RelativeLayout;
+using ImageButton = Android.Widget.ImageButton;
 using static Android.Widget.RelativeLayout;
 
 [assembly: ExportRenderer(typeof(ValderelPositionEditor), typeof(ValderelPositionEditorRenderer))]

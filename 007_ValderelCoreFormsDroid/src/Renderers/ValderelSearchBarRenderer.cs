@@ -49,7 +49,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
                     }
                     else //Older
                     {
-                        backgroundView.Background.SetColorFilter(color, Graphics.PorterDuff.Mode.SrcAtop);
+                        backgroundView.Background.SetColorFilter(color, global::Android.Graphics.PorterDuff.Mode.SrcAtop);
                     }
 
                     //Image
@@ -59,7 +59,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
 
                     // The icon is tinted only when the view and its drawable exist.
                     if(imageView != null && imageView.Drawable != null)
-                        imageView.Drawable.SetColorFilter(color, Graphics.PorterDuff.Mode.SrcIn);
+                        imageView.Drawable.SetColorFilter(color, global::Android.Graphics.PorterDuff.Mode.SrcIn);
                 }
             }
         }
