@@ -60,16 +60,16 @@ namespace DematServer
     {
         public static void Declarer(WebApplication app, Donnees d)
         {
-            // 1. Connexion : 200 dans tous les cas (l'application prend un refus HTTP pour une absence de réseau) ;
-            // un PROFIL vide dit que les identifiants sont faux.
+            // 1. Connexion : identifiants faux, réponse 200 vide (ConnexionViewModel y lit des identifiants invalides, alors
+            // qu'un refus HTTP lui donne null, lu comme une absence de réseau) ; sinon le profil et les modules.
             app.MapPost("/authentification.php", async ctx =>
             {
                 var e = await LireEntree(ctx.Request);
                 var u = d.Authentifier(e["user"], e["password"]);
-                var json = u == null
-                    ? new JsonObject { ["message"] = "Identifiant ou mot de passe incorrect", ["PROFIL"] = "" }
-                    : new JsonObject { ["PROFIL"] = u.Profil, ["RIGHTS"] = new JsonArray(u.Modules.Select(m => (JsonNode)new JsonObject { ["PERIMETRE_FONCTIONNEL"] = m }).ToArray()) };
-                await Repondre(ctx, json.ToJsonString(), "application/json");
+                await Repondre(ctx, u == null ? "" : new JsonObject
+                {
+                    ["PROFIL"] = u.Profil, ["RIGHTS"] = new JsonArray(u.Modules.Select(m => (JsonNode)new JsonObject { ["PERIMETRE_FONCTIONNEL"] = m }).ToArray())
+                }.ToJsonString(), "application/json");
             });
 
             Poste(app, "/liste_abattoir.php", (e, u) => Liste("abattoirs", "abattoir", d.Abattoirs, "identifiant", "libelle", "adresse", "codePostal", "ville"));

@@ -35,9 +35,8 @@ namespace Demat.Tests
                 Assert.Equal("ELEVEUR", (string)accepte["PROFIL"]);
                 Assert.Contains("MOD_ELEVAGE", accepte["RIGHTS"].Select(r => (string)r["PERIMETRE_FONCTIONNEL"]));
 
-                // Connexion refusée : PROFIL vide (ConnexionViewModel affiche alors ses identifiants invalides) ; ailleurs, 403 devient l'erreur d'authentification.
-                var refuse = JObject.Parse(await WebServices.UtilisateurWebService.AuthentifierAsync("AB123", "faux", true));
-                Assert.True(string.IsNullOrEmpty((string)refuse["PROFIL"]));
+                // Connexion refusée : réponse vide (ConnexionViewModel affiche alors ses identifiants invalides) ; ailleurs, 403 devient l'erreur d'authentification.
+                Assert.Equal("", await WebServices.UtilisateurWebService.AuthentifierAsync("AB123", "faux", true));
                 var erreur = await Assert.ThrowsAsync<WebServiceException>(() => WebServices.AbattoirWebService.GetAbattoirsAsync("AB123", "faux"));
                 Assert.Equal(TypeErreurWebService.Authentification, erreur.TypeErreur);
             }
