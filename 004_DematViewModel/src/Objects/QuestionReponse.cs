@@ -27,8 +27,9 @@ namespace Demat.ViewModel.Objects
             if (Reponse != null)
             {
                 // Aucune réponse n'est obligatoire d'emblée : la catégorie décide selon ses totaux.
+                // La valeur par défaut n'est jamais nulle : la catégorie lit le texte de chaque saisie.
                 Reponse.EstObligatoire = false;
-                Reponse.ValeurParDefaut = question.Type == TypeQuestion.Booleen ? (object)false : null;
+                Reponse.ValeurParDefaut = question.Type == TypeQuestion.Booleen ? (object)false : string.Empty;
                 Reponse.ValeurSaisie = reponse != null ? LireValeur(question.Type, reponse.ValeurReponse) : Reponse.ValeurParDefaut;
                 Reponse.FieldValueChanged += (s, e) => categorieParent.OnQuestionReponseChanged();
             }
@@ -75,7 +76,7 @@ namespace Demat.ViewModel.Objects
                 return booleen;
             }
 
-            return valeur;
+            return valeur ?? string.Empty;
         }
     }
 }
