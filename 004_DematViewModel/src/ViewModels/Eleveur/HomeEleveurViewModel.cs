@@ -188,10 +188,6 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 this.ImageSyncName = "sync.png";
             }
 
-            // Whatever the branches above set, the text is rebuilt here as the count plus the
-            // plural wording, so with one slip it reads "1 bons d'enlèvement en attente". Only the
-            // choice of sync icon survives from the branches.
-            this.ImageSyncText = nbBonsEnlevement + " bons d'enlèvement en attente ";
 
         }
 

@@ -877,7 +877,6 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             {
                 ImageSyncName = "sync.png";
             }
-            ImageSyncText = nbTourneeEnAttenteSync.ToString() + " tournée en attente, " + nbBeEnAttenteSync.ToString() + " bons d'enlèvement en attente ";
 
             #endregion
         }

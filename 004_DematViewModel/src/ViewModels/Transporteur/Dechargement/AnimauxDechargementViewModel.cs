@@ -129,13 +129,13 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
                             AllerPagePrecedente();
                             return;
                         }
-                        if (bon.TypeBonEnlevement == TypeBonEnlevement.Transfert && Etape.TypeSite == TypeSite.Elevage)
+                        if (bon.TypeBonEnlevement == TypeBonEnlevement.Abattoir && Etape.TypeSite == TypeSite.Elevage)
                         {
                             await MessageService.Instance.DisplayInfoMessageAsync("Vous avez récupérer un bon de type abattoir et avez sélectionner une destination de type élevage", "Erreur");
                             AllerPagePrecedente();
                             return;
                         }
-                        if (bon.TypeBonEnlevement == TypeBonEnlevement.Abattoir && Etape.TypeSite == TypeSite.Abattoir)
+                        if (bon.TypeBonEnlevement == TypeBonEnlevement.Transfert && Etape.TypeSite == TypeSite.Abattoir)
                         {
                             await MessageService.Instance.DisplayInfoMessageAsync("Vous avez récupérer un bon de type élevage et avez sélectionner une destination de type abattoir", "Erreur");
                             AllerPagePrecedente();
