@@ -10,8 +10,6 @@ using Demat.Business;
 using Microsoft.Azure.Mobile.Analytics;
 using Microsoft.Azure.Mobile.Crashes;
 using Valderel.Core.Navigation;
-using Demat.ViewModel.Global;
-using Demat.ViewModel.Auditeur;
 using Demat.View.Views.Audit;
 using Demat.View.Views.Eleveur;
 using Demat.View.Views.Transporteur.Chargement;

@@ -1,10 +1,6 @@
 using Xamarin.Forms;
-using Demat.Business.BusinessObject.Implementation.Question;
 using System.Collections.Generic;
-using Demat.Business.BusinessObject.Implementation.Reponse;
 using Demat.ViewModel.Utils;
-using Demat.Business.BusinessObject.Interface.Question;
-using Demat.View.Interface;
 using Newtonsoft.Json.Linq;
 using System;
 

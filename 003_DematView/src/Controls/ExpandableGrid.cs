@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Demat.Business.BusinessObject.Implementation.Question;
-using Demat.Business.BusinessObject.Implementation.Reponse;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.BusinessObject.Interface.Question;
-using Demat.Business.BusinessCommon;
 using Demat.Business.BusinessObject.Implementation.Audit;
-using Demat.View.Interface;
 using Demat.View.Views;
 using Demat.ViewModel.Objects;
 using Demat.ViewModel.Utils;

@@ -251,7 +251,7 @@ namespace Demat.View.Controls
         }
 
 
-        private View CreateQuestionReponseView(QuestionReponse questionReponse, bool estSousQuestion)
+        private Xamarin.Forms.View CreateQuestionReponseView(QuestionReponse questionReponse, bool estSousQuestion)
         {
             if (questionReponse.Question.Type == TypeQuestion.Titre)
             {
@@ -293,7 +293,7 @@ namespace Demat.View.Controls
                 return border;
             }
 
-            View element;
+            Xamarin.Forms.View element;
             if (questionReponse.Question.Type == TypeQuestion.Texte)
             {
                 element = new Entry();
@@ -342,7 +342,7 @@ namespace Demat.View.Controls
             }
             element.Effects.Add(new Effects.EntryEffect());
             // The entry effect shows the error state whenever ValeurInvalide is true.
-            element.SetBinding(Effects.EntryEffectHelper.HasErrorProperty, new Binding("ValeurInvalide"));
+            element.SetBinding(Demat.View.Effects.EntryEffectHelper.HasErrorProperty, new Binding("ValeurInvalide"));
             element.VerticalOptions = LayoutOptions.Center;
             // All bindings on the element resolve against the Reponse, not the QuestionReponse.
             element.BindingContext = questionReponse.Reponse;

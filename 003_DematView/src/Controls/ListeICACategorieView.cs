@@ -3,9 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Demat.ViewModel.Objects;
 using Demat.View.Extensions;
-using Demat.View.Pages;
 using Xamarin.Forms;
-using Demat.ViewModel.Dtos;
 using System.Collections.Generic;
 using Valderel.Core.Forms.Controls;
 

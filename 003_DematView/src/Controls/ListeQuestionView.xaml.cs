@@ -7,11 +7,11 @@ using System;
 using System.Collections.Generic;
 
 using Xamarin.Forms;
+using Demat.ViewModel.ValidationSaisie;
 using Xamarin.Forms.Xaml;
 
 namespace Demat.View.Controls
 {
-    [XamlFilePath("Controls/ListeQuestionView.xaml")]
     public partial class ListeQuestionView : StackLayout
     {
         public static readonly BindableProperty IsFilledProperty = BindableProperty.Create(
@@ -94,9 +94,9 @@ namespace Demat.View.Controls
             BindingContext = categorie;
 
             // Binding paths resolve against the category set as BindingContext just above.
-            SetBinding(ListeQuestionView.IsFilledProperty, nameof(CategorieICA.EstRenseigne));
+            this.SetBinding(ListeQuestionView.IsFilledProperty, nameof(CategorieICA.EstRenseigne));
 
-            SetBinding(ErrorImageIsVisibleProperty, nameof(CategorieICA.AErreur));
+            this.SetBinding(ErrorImageIsVisibleProperty, nameof(CategorieICA.AErreur));
 
             // A false value equals the property's default, so binding it raises no change
             // callback. The arrow images are therefore set here explicitly.
@@ -277,7 +277,7 @@ namespace Demat.View.Controls
             return nbColumn;
         }
 
-        View CreateQuestionReponseView(QuestionReponse questionReponse, bool estSousQuestion)
+        Xamarin.Forms.View CreateQuestionReponseView(QuestionReponse questionReponse, bool estSousQuestion)
         {
             // Titles and alerts are read-only. They get no binding and no error effect, and
             // AddErrorMessage also skips them, so they take no error row.
@@ -313,7 +313,7 @@ namespace Demat.View.Controls
                 };
             }
 
-            View questionReponseView;
+            Xamarin.Forms.View questionReponseView;
 
             if (questionReponse.Question.Type == TypeQuestion.Texte)
             {
@@ -322,41 +322,41 @@ namespace Demat.View.Controls
                 {
                     ((Entry)questionReponseView).Placeholder = questionReponse.Question.Libelle;
                 }
-                questionReponseView.SetBinding(Entry.TextProperty, nameof(QuestionReponse.ValeurSaisie));
+                questionReponseView.SetBinding(Entry.TextProperty, nameof(ValidationSaisieBase.ValeurSaisie));
             }
             else if (questionReponse.Question.Type == TypeQuestion.Commentaire)
             {
                 questionReponseView = new DematEditor();
-                questionReponseView.SetBinding(Editor.TextProperty, nameof(QuestionReponse.ValeurSaisie));
+                questionReponseView.SetBinding(Editor.TextProperty, nameof(ValidationSaisieBase.ValeurSaisie));
             }
             else if (questionReponse.Question.Type == TypeQuestion.Date)
             {
                 questionReponseView = new ValderelDateEntry { WidthRequest = _dateEntryWidthRequest, HorizontalOptions = LayoutOptions.Center };
-                questionReponseView.SetBinding(ValderelDateEntry.TextProperty, nameof(QuestionReponse.ValeurSaisie));
+                questionReponseView.SetBinding(ValderelDateEntry.TextProperty, nameof(ValidationSaisieBase.ValeurSaisie));
             }
             else if (questionReponse.Question.Type == TypeQuestion.Booleen)
             {
                 questionReponseView = new Switch { HorizontalOptions = estSousQuestion ? LayoutOptions.Center : LayoutOptions.End };
-                questionReponseView.SetBinding(Switch.IsToggledProperty, nameof(QuestionReponse.ValeurSaisie));
+                questionReponseView.SetBinding(Switch.IsToggledProperty, nameof(ValidationSaisieBase.ValeurSaisie));
             }
             else if (questionReponse.Question.Type == TypeQuestion.Photo)
             {
                 questionReponseView = new DematPictureEditor { Margin = new Thickness(0, 5, 0, 0), HorizontalOptions = estSousQuestion ? LayoutOptions.Center : LayoutOptions.End };
-                questionReponseView.SetBinding(DematPictureEditor.ImageDataProperty, nameof(QuestionReponse.ValeurSaisie));
+                questionReponseView.SetBinding(DematPictureEditor.ImageDataProperty, nameof(ValidationSaisieBase.ValeurSaisie));
             }
             else
             {
                 questionReponseView = new ValderelNumericEntry { Integer = true, WidthRequest = _entryWidthRequest, HorizontalOptions = estSousQuestion ? LayoutOptions.Center : LayoutOptions.End };
-                questionReponseView.SetBinding(ValderelNumericEntry.NumericTextProperty, nameof(QuestionReponse.ValeurSaisie));
+                questionReponseView.SetBinding(ValderelNumericEntry.NumericTextProperty, nameof(ValidationSaisieBase.ValeurSaisie));
             }
 
             questionReponseView.Effects.Add(new EntryEffect());
-            questionReponseView.SetBinding(EntryEffectHelper.HasErrorProperty, nameof(QuestionReponse.ValeurInvalide));
+            questionReponseView.SetBinding(EntryEffectHelper.HasErrorProperty, nameof(ValidationSaisieBase.ValeurInvalide));
 
             questionReponseView.VerticalOptions = LayoutOptions.Center;
 
-            // Every binding path on this control names a QuestionReponse member but resolves
-            // against Reponse. Reponse must therefore expose properties with the same names.
+            // Every binding path on this control names a member of Reponse, which the bindings
+            // resolve against.
             questionReponseView.BindingContext = questionReponse.Reponse;
 
             return questionReponseView;
@@ -396,7 +396,7 @@ namespace Demat.View.Controls
 
             messageErreur.BindingContext = questionReponse.Reponse;
             messageErreur.SetBinding(Label.TextProperty, "MessageErreur");
-            messageErreur.SetBinding(IsVisibleProperty, nameof(QuestionReponse.ValeurInvalide));
+            messageErreur.SetBinding(IsVisibleProperty, nameof(ValidationSaisieBase.ValeurInvalide));
 
             // Grid.Children.Add(view, left, right, top, bottom) treats right and bottom as
             // exclusive. A span of 2 from column 0 covers both columns.

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using Xamarin.Forms;
-using Demat.Common.Enums;
+using Demat.View.Properties;
 
 namespace Demat.View.Converters
 {
@@ -11,19 +11,11 @@ namespace Demat.View.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            Choix parameterChoix = Choix.Non;
-            if (parameter != null)
-            {
-                // A parameter that is not a number leaves choix at 0; a null parameter keeps
-                // Choix.Non, which is treated as "compare with Oui".
-                int.TryParse((string)parameter, out int choix);
-                parameterChoix = (Choix)choix;
-            }
-            // Null, a non-Choix value or Neutre always gives false, whatever the parameter.
-            if (value == null || (!(value is Choix)) || ((Choix)value == Choix.Neutre ))
-                return false;
-
-            return (Choix)value == (parameterChoix != Choix.Non ? parameterChoix : Choix.Oui);
+            // A date other than today or yesterday is shown after its label; otherwise the plain label.
+            DateTime? date = value as DateTime?;
+            if (date == null || date.Value.Date == DateTime.Today || date.Value.Date == DateTime.Today.AddDays(-1))
+                return AppResources.AutreDate;
+            return AppResources.AutreDateSelectionnee + date.Value.ToString("dd/MM/yyyy");
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -3,13 +3,13 @@ using System.Globalization;
 using Xamarin.Forms;
 using Demat.Business;
 using Valderel.Core.Forms;
-using Demat.Common.Enums;
+using Demat.View.Properties;
 
 namespace Demat.View.Converters
 {
     /// <summary>
-    /// Converter permettant de transformer l'identifiant d'un ICA (se trouvant dans Chargement.Exploitant)
-    /// en nom d'ICA ( bind avec cejeu de donnée)
+    /// Converter donnant le libellé d'un choix ICA (paramètre negatif ou positif) selon que le bon
+    /// d'enlèvement va à l'abattoir (valeur vraie) ou à l'élevage
     /// </summary>
     public class ICATextConverter : IValueConverter
     {
@@ -17,31 +17,13 @@ namespace Demat.View.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value != null)
+            // negatif : pas d'informations à transmettre ; positif : informations à transmettre.
+            bool abattoir = value as bool? == true;
+            if ((string)parameter == "positif")
             {
-                // int.Parse throws on a non-numeric value; only the ICA lookup below is guarded.
-                int ica = int.Parse(value.ToString());
-                // An ICA number of 0 means no ICA has been set, so the "not filled" text is shown.
-                if (ica == 0)
-                {
-                    return Field.NonRenseigne;
-                }
-                else
-                {
-                    IcaManagement manag = new IcaManagement();
-                    // A failed lookup or a missing ICA gives an empty string rather than an error
-                    // in the binding.
-                    try
-                    {
-                        return manag.FindByNumIca(ica).Nom;
-                    }
-                    catch
-                    {
-                        return "";
-                    }
-                }
+                return abattoir ? AppResources.InformationATransmettreAbattoir : AppResources.InformationATransmettre;
             }
-            return Field.NonRenseigne;
+            return abattoir ? AppResources.PasInformationATransmettreAbattoir : AppResources.PasInformationATransmettre;
         }
 
         #endregion

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace Demat.View.Converters
 {
     /// <summary>
-    /// Permet de transformer la valeur 1 en Vrai sinon Faux sur tout les autres valeurs.
+    /// Permet de transformer un nombre supérieur à 0 en Vrai, sinon Faux.
     /// </summary>
     public class IntToBoolConverter : IValueConverter
     {
@@ -13,9 +13,8 @@ namespace Demat.View.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Throws if the value is null or is not a boxed int; 1 gives true and any other number
-            // gives false.
-            return (int)value == 1;
+            // Throws if the value is null or is not a boxed int; a count above 0 gives true.
+            return (int)value > 0;
         }
 
         #endregion

@@ -1,9 +1,7 @@
 using System;
 using Xamarin.Forms;
 using System.Globalization;
-using Demat.Common.Enums;
 using Valderel.Core.Forms;
-using Valderel.Core.Forms.DependencyServices.InterfaceDependency;
 
 namespace Demat.View.Converters
 {   
@@ -15,6 +13,11 @@ namespace Demat.View.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
+            // Bound to a bool property (IsVisible, Checked), the value itself is given, null as false.
+            if (targetType == typeof(bool))
+            {
+                return (value as bool?) == true;
+            }
             // Null is shown as "Non", the same as false.
             if (value == null || (value as bool?) == false)
             {

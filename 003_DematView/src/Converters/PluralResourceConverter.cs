@@ -15,23 +15,23 @@ namespace Demat.View.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The cast throws when the bound value is not a string, for example an int count.
-            string number = (string)value;
+            // The bound count may be an int or a string.
+            string number = System.Convert.ToString(value, CultureInfo.InvariantCulture);
             string resource = (string)parameter;
             //Il y a plusieurs parties la string 
-            string[] parts = resource.Split(new string[] { "$s" }, 2, StringSplitOptions.None);
+            string[] parts = resource.Split(new string[] { "$s" }, StringSplitOptions.None);
             try
             {
                 // With parameter "Ligne$s", "1" gives "Ligne" and any other count gives "Lignes".
                 if (number == "1")
                 {
                     //cas de resource = Ligne$s
-                    return string.Concat(parts[0], parts[1]);//Doit renvoyer Ligne
+                    return Traduire(string.Concat(parts));//Doit renvoyer Ligne
                 }
 
-                // A parameter without "$s" leaves a single part, so parts[1] throws above; for
-                // counts other than "1" the single part is returned unchanged.
-                return string.Join("s", parts);
+                // A parameter without "$s" leaves a single part, returned unchanged whatever the
+                // count.
+                return Traduire(string.Join("s", parts));
             }
             catch (Exception)
             {
@@ -39,6 +39,14 @@ namespace Demat.View.Converters
                 // In case of exception we return an empty string.
                 return string.Empty;
             }
+        }
+
+        /// <summary>
+        /// Le texte obtenu est le nom d'une ressource (ex. Bon$sEnvoye$s : BonEnvoye / BonsEnvoyes) : son libellé est donné, sinon le texte.
+        /// </summary>
+        private static string Traduire(string texte)
+        {
+            return Properties.AppResources.ResourceManager.GetString(texte, Properties.AppResources.Culture) ?? texte;
         }
 
         #endregion

@@ -1,12 +1,7 @@
 using System;
 using System.Windows.Input;
-using Demat.Business.Messages;
-using Demat.Business.Pages;
-using Demat.ViewModel.Events;
 using Demat.ViewModel.ViewModels;
-using Demat.View.Services;
 using Valderel.Core.Forms.Controls;
-using Plugin.InputKit.Shared.Controls;
 using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using Xamarin.Forms;

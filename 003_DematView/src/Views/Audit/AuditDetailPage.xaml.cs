@@ -1,12 +1,9 @@
-using static Valderel.Core.Forms.AppResources;
 using System;
 using Xamarin.Forms;
 using Valderel.Core.Navigation;
 using Demat.ViewModel.ViewModels.Audit;
 using Demat.Business.BusinessService;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.View.Resources.Localization;
-using Demat.View.Models.Generic;
 using Plugin.Connectivity;
 using Rg.Plugins.Popup.Services;
 using SignaturePad.Forms;

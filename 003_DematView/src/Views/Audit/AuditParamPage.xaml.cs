@@ -1,8 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Demat.Business.BusinessObject.Interface.Audit;
-using Demat.Business.Model;
-using Demat.Business.Services;
 using Demat.View.Controls;
 using Demat.ViewModel;
 using Demat.ViewModel.ViewModels.Audit;

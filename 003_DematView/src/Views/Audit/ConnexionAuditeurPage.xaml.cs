@@ -11,7 +11,6 @@ namespace Demat.View.Views.Audit
     ///  Page de connexion de l'auditeur à l'application
     /// </summary>
     [NavigationAttribute(NavigationType.SimpleNavigationPage)]
-    [XamlFilePath("Views/Audit/ConnexionAuditeurPage.xaml")]
     public partial class ConnexionAuditeurPage : ValderelContentPage, IConnexionAuditeurView
     {
         #region Constructeur

@@ -120,7 +120,7 @@ namespace Demat.View.Views.Audit
             {
                 // The image and stored signature change only if the user confirms. Cancelling
                 // leaves both as they are.
-                bool canDelete = await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOKCancel("Validation", "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Confirmer", "Annuler");
+                bool canDelete = await Valderel.Core.Navigation.MessageService.Instance.AskQuestionAsync(Valderel.Core.Navigation.QuestionType.OKCancel, "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Validation") == Valderel.Core.Navigation.QuestionResult.OK;
                 if (canDelete)
                 {
                     ImgSignature.Source = "";
@@ -133,7 +133,7 @@ namespace Demat.View.Views.Audit
             var fpclient = BindingContext as FeuilleEngagementViewModel;
             if (fpclient != null)
             {
-                bool canDelete = await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOKCancel("Validation", "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Confirmer", "Annuler");
+                bool canDelete = await Valderel.Core.Navigation.MessageService.Instance.AskQuestionAsync(Valderel.Core.Navigation.QuestionType.OKCancel, "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Validation") == Valderel.Core.Navigation.QuestionResult.OK;
                 if (canDelete)
                 {
                     ImgSignature2.Source = "";
@@ -169,13 +169,13 @@ namespace Demat.View.Views.Audit
                 }
                 else
                 {
-                    await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+                    await Valderel.Core.Navigation.MessageService.Instance.DisplayMessageAsync("La signature doit contenir plus de 10 mots", "Validation");
                 }
 
             }
             catch (Exception ex)
             {
-                await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+                await Valderel.Core.Navigation.MessageService.Instance.DisplayMessageAsync("La signature doit contenir plus de 10 mots", "Validation");
             }
 
         }
@@ -201,13 +201,13 @@ namespace Demat.View.Views.Audit
                 }
                 else
                 {
-                    await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+                    await Valderel.Core.Navigation.MessageService.Instance.DisplayMessageAsync("La signature doit contenir plus de 10 mots", "Validation");
                 }
 
             }
             catch (Exception ex)
             {
-                await Valderel.Core.Extensions.MessageBoxExtension.ShowMessageOK("Validation", "La signature doit contenir plus de 10 mots", "OK");
+                await Valderel.Core.Navigation.MessageService.Instance.DisplayMessageAsync("La signature doit contenir plus de 10 mots", "Validation");
             }
 
         }

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using ConnectionState = Demat.Business.Mobile.ConnectionState;
 using System;
 
 using Xamarin.Forms;
@@ -11,7 +10,6 @@ using Demat.View.Converters;
 using Demat.View.Controls;
 using Demat.ViewModel;
 using Demat.ViewModel.ViewModels.Audit;
-using Demat.View.Views.Saisie;
 using Demat.ViewModel.Objects;
 using Demat.Business.BusinessObject.Interface.Audit;
 

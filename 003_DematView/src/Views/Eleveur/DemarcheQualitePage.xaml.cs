@@ -1,4 +1,3 @@
-using Demat.ViewModel.Controls.Eleveur.Menu;
 using System.Diagnostics;
 using Demat.ViewModel.ViewModels.Eleveur;
 using Demat.Business.BusinessObject.Interface;

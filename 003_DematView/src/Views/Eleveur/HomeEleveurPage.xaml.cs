@@ -1,12 +1,10 @@
 using Demat.ViewModel.ViewModels.Eleveur;
 using Valderel.Core.Forms.Controls;
 using Valderel.Core.Forms.Navigation;
-using Valderel.Core.Forms.Services;
 using Valderel.Core.Navigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Demat.View.Resources;
 
 namespace Demat.View.Views.Eleveur
 {

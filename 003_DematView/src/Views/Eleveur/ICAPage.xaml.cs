@@ -13,7 +13,6 @@ using Demat.Business.BusinessObject.Interface;
 namespace Demat.View.Views.Eleveur
 {
 	[Navigation(NavigationType.Modal)]
-	[XamlFilePath("Views/Eleveur/ICAPage.xaml")]
 	public partial class ICAPage : DematEleveurContentPage, IICAView
 	{
 		/// <summary>

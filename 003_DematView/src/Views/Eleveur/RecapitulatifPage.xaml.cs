@@ -3,13 +3,10 @@ using Demat.ViewModel;
 using Demat.ViewModel.ViewModels;
 
 using Xamarin.Forms;
-using Demat.Business.BusinessObject.Base;
 using Demat.Business.BusinessObject;
 using Demat.ViewModel.ViewModels.Eleveur;
 using Demat.Business.BusinessObject.Interface;
-using Demat.Business.Exception.Notification;
 using Valderel.Core;
-using Demat.ViewModel.Modals;
 using Valderel.Core.Forms;
 using Demat.View.Controls;
 

@@ -20,7 +20,6 @@ using SignaturePad.Forms;
 
 namespace Demat.View.Views.Eleveur
 {
-    [XamlFilePath("Views/Eleveur/TransportPage.xaml")]
     [Navigation(NavigationType.Modal)]
     public partial class TransportPage : DematEleveurContentPage, ITransportView, IView
     {

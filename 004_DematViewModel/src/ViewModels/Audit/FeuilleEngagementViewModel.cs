@@ -218,6 +218,20 @@ namespace Demat.ViewModel.ViewModels.Audit
             set { Set(ref _isRecapVisible, value); }
         }
         /// <summary>
+        /// Signature du client (image PNG) et champs de la demande de signature, vidés à chaque nouvelle saisie.
+        /// </summary>
+        public byte[] ClientSignature { get; set; }
+        public byte[] DemandeSignature { get; set; }
+        public byte[] FaitSignature { get; set; }
+        public byte[] FaitAccordSignature { get; set; }
+        /// <summary>
+        /// Flux de l'image de la signature du client, null s'il n'y en a pas.
+        /// </summary>
+        public System.IO.Stream GetSignature()
+        {
+            return ClientSignature == null ? null : new System.IO.MemoryStream(ClientSignature);
+        }
+        /// <summary>
         ///  Identitifiant de l’utilsateur qui fait courrent le contrôle
         /// </summary>
         protected string _idUtilisateur;

@@ -9,7 +9,6 @@ using Demat.ViewModel.ViewModels.Transporteur.Chargement;
 using Demat.Business.BusinessObject;
 using Demat.Business.BusinessObject.Interface;
 using Valderel.Core.Forms.Navigation;
-using Demat.ViewModel.Messages;
 
 namespace Demat.View.Views.Transporteur.Chargement
 {

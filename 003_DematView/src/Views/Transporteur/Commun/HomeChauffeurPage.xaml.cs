@@ -1,11 +1,8 @@
 using Demat.Business.BusinessObject.Interface;
-using Demat.View.Localization;
-using Demat.View.Services.Synchronisation;
 using Demat.ViewModel;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
 using Valderel.Core.Forms.Controls;
 using Valderel.Core.Forms.Navigation;
-using Valderel.Core.Log;
 using Valderel.Core.Navigation;
 using Valderel.Core.Utils;
 using System;

@@ -9,7 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Demat.View.Views.Transporteur.Commun {
-    [XamlFilePath("Views/Transporteur/Commun/MenuPrincipalChauffeurPage.xaml")]
     [Navigation(Valderel.Core.Forms.Navigation.NavigationType.ModalNonCloseable)]
     public partial class MenuPrincipalChauffeurPage : ValderelContentPage, IMenuPrincipalChauffeurView {
         public MenuPrincipalChauffeurPage(ITournee tournee)

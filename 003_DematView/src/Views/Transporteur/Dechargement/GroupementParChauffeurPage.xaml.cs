@@ -1,4 +1,3 @@
-using Demat.View.Configure;
 using Demat.ViewModel;
 using Demat.Business.BusinessObject.Interface;
 using Valderel.Core.Forms.Navigation;
@@ -7,7 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Valderel.Core.Navigation;
 using Demat.ViewModel.ViewModels.Transporteur.Dechargement;
-using Valderel.Core.Forms.Controls.EventArgsControls;
 using Plugin.Connectivity;
 
 namespace Demat.View.Views.Transporteur.Dechargement
