@@ -41,6 +41,7 @@ namespace Xamarin.Forms
             if (IsInitialized)
                 return;
             Device.PlatformServices = new AndroidPlatformServices();
+            ExpressionSearch.Default = new AndroidExpressionSearch();
             Device.Info = new AndroidDeviceInfo(activity);
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, ResourcesProvider>();
@@ -52,6 +53,42 @@ namespace Xamarin.Forms
 
 namespace Xamarin.Forms.Platform.Android
 {
+    /// <summary>
+    /// Trouve les objets d'un type donné que nomme une expression (constantes, champs capturés) : les vues
+    /// dont dépend une contrainte de RelativeLayout.
+    /// </summary>
+    internal sealed class AndroidExpressionSearch : System.Linq.Expressions.ExpressionVisitor, IExpressionSearch
+    {
+        private readonly List<object> _found = new List<object>();
+        private Type _type;
+
+        public List<T> FindObjects<T>(System.Linq.Expressions.Expression expression) where T : class
+        {
+            _found.Clear();
+            _type = typeof(T);
+            Visit(expression);
+            return _found.OfType<T>().Distinct().ToList();
+        }
+
+        protected override System.Linq.Expressions.Expression VisitConstant(System.Linq.Expressions.ConstantExpression node)
+        {
+            if (_type.IsInstanceOfType(node.Value))
+                _found.Add(node.Value);
+            return base.VisitConstant(node);
+        }
+
+        protected override System.Linq.Expressions.Expression VisitMember(System.Linq.Expressions.MemberExpression node)
+        {
+            if (node.Expression is System.Linq.Expressions.ConstantExpression constant && node.Member is FieldInfo field)
+            {
+                object value = field.GetValue(constant.Value);
+                if (_type.IsInstanceOfType(value))
+                    _found.Add(value);
+            }
+            return base.VisitMember(node);
+        }
+    }
+
     /// <summary>Services de plateforme sans écran : fil principal de l'appareil, minuteries, stockage dans le dossier des données.</summary>
     internal sealed class AndroidPlatformServices : IPlatformServices
     {
