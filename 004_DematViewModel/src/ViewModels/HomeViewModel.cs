@@ -226,8 +226,8 @@ namespace Demat.ViewModel.ViewModels
 
             this.NavigationBeepCommand = new RelayCommand(() =>
             {
-                // BEEP, DA and LPF keep a breeder as ELEVEUR and switch any other profile to
-                // AUDITEUR. BIOSEC and BIOSEC_LAV always switch to AUDITEUR.
+                // BEEP, DA and LPF keep a breeder as Eleveur and switch any other profile to
+                // Technicien (auditor). BIOSEC and BIOSEC_LAV always switch to Technicien.
                 if (SettingsService.ProfilUtilisateur != ProfilUtilisateur.Eleveur)
                 {
                     //Connexion as Auditeur, if menu exister he is no longer Eleveur

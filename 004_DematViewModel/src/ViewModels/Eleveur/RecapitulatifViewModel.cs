@@ -162,7 +162,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     }
                     catch (WebServiceException ex)
                     {
-                        // On Gone the slip is not deleted locally here. The finally block saves it
+                        // On an error reported by the server (e.g. the slip is gone) the slip is not deleted locally here. The finally block saves it
                         // as Supprimee and queues it instead.
                         if (ex.TypeErreur == TypeErreurWebService.Autre)
                         {

@@ -101,7 +101,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 				}
 				catch (WebServiceException ex)
 				{
-					// Only a missing certificate counts as a definite failure; other web service
+					// Only an error reported by the server (e.g. a missing certificate) counts as a definite failure; other web service
 					// errors leave Envoye null, so states are not changed.
 					if (ex.TypeErreur == TypeErreurWebService.Autre)
 						Envoye = false;
