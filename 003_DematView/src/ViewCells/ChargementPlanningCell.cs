@@ -10,7 +10,7 @@ namespace Demat.View.ViewCells
         {
             var grid = new Grid
             {
-                BackgroundColor = LocalResources.DematBlue,
+                BackgroundColor = (Color)Application.Current.Resources["DematBlue"],
                 Padding = new Thickness(10),
                 Margin = new Thickness(5),
                 HeightRequest = 95,
@@ -63,7 +63,7 @@ namespace Demat.View.ViewCells
 
             grid.Children.Add(image, 3, 4, 0, 2);
 
-            View = new Frame() { CornerRadius = 10, BackgroundColor = LocalResources.DematBlue, Margin = new Thickness(0, 5, 0, 5), Padding = new Thickness(0), Content = grid };
+            View = new Frame() { CornerRadius = 10, BackgroundColor = (Color)Application.Current.Resources["DematBlue"], Margin = new Thickness(0, 5, 0, 5), Padding = new Thickness(0), Content = grid };
         }
     }
 }
