@@ -359,7 +359,7 @@ namespace Demat.Business.BusinessService.Implementation
             string identifiant = BusinessServices.SettingsService.Identifiant;
             string motDePasse = CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password);
 
-            IList<BusinessObject.Implementation.Audit.Audit> audits = await Valderel.Core.Dao.DataService.Instance.GetItemsAsync<BusinessObject.Implementation.Audit.Audit, string>(a => (int)a.Etat == (int)EtatAudit.EnAttenteModification).ConfigureAwait(false);
+            IList<BusinessObject.Implementation.Audit.Audit> audits = await Valderel.Core.Dao.DataService.Instance.GetItemsAsync<BusinessObject.Implementation.Audit.Audit, string>(a => (int)a.Etat == (int)EtatAudit.EnAttenteSuppression).ConfigureAwait(false);
 			bool audisOk = true;
 			int nbAuditEnvoyes = 0;
 			try
