@@ -9,11 +9,12 @@ using System.Linq;
 using Android.Widget;
 using Android.Graphics;
 using Android.Content.Res;
-using Demat.View.Forms;
 using Android.OS;
 using Xamarin.Forms.Internals;
 using Valderel.Core.Forms;
 
+[assembly: ResolutionGroupName("Demat")]
+[assembly: ExportEffect(typeof(Demat.Droid.Effects.EntryEffect), "EntryEffect")]
 namespace Demat.Droid.Effects
 {
     public class EntryEffect : PlatformEffect

@@ -6,6 +6,7 @@ using Demat.Business.BusinessService;
 using Demat.Droid.Service;
 using System.Threading.Tasks;
 using Valderel.Core.Forms.Droid;
+using Valderel.Core.Ioc;
 
 namespace Demat.Droid.Service
 {
@@ -29,6 +30,7 @@ namespace Demat.Droid.Service
                 wakeLock.Acquire();
                 // Initialization runs on every broadcast, before the background service is read
                 // from BusinessServices.
+                SimpleIocContainer.Register();
                 FormsDroid.InitCore();
                 Initialization.Execute();
                 InitializationDroid.Execute();

@@ -116,7 +116,7 @@ namespace Demat.Droid.Service
             {
                 // With no connection, a retry is scheduled silently. Other web-service errors are
                 // shown to the user, and no retry is scheduled here.
-                if (e.TypeErreur == TypeErreurWebService.ConnexionInternetIndisponible)
+                if (e.TypeErreur == TypeErreurWebService.Reseau)
                 {
                     SetAlarm(context);
                     return;
