@@ -58,7 +58,7 @@ namespace Demat.Business.BusinessService.Implementation
             // Unlike the single-truck variant, an empty or null state list is not handled here,
             // the stops are not loaded and no order is applied.
             var lst = await DataService.Instance.GetItemsAsync<Tournee, string>(t =>
-                t.IDCamion != null && idsCamions.Contains(t.IDCamion.Value) &&
+                t.IDCamion != null && idsCamions.Contains((int)t.IDCamion) &&
                 t.Type == typeTournee &&
                 etatsTournee.Contains(t.Etat)).ConfigureAwait(false);
 
