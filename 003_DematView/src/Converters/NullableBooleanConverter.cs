@@ -33,7 +33,8 @@ namespace Demat.View.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            throw new NotSupportedException();
+            // Bound both ways (radio button Checked), the value is given back; a text gives null.
+            return value is bool b ? (bool?)b : null;
         }
 
         #endregion

@@ -32,8 +32,8 @@ namespace Demat.View.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Binding back to the source is not supported; null is returned instead of throwing.
-            return null;
+            // Bound both ways (radio button Checked), the negation is given back; anything else gives null.
+            return value is bool b ? (bool?)!b : null;
         }
 
         #endregion
