@@ -141,7 +141,7 @@ namespace Android.App
         public override void Show()
         {
             var b = _builder;
-            Console.WriteLine($"[Android] AlertDialog: {b.Title}{(b.Title != null ? " - " : "")}{b.Message}"
+            Console.WriteLine("[Android] AlertDialog: " + string.Join(" - ", new[] { b.Title, b.Message }.Where(t => t != null))
                 + (b.Items != null ? " [" + string.Join(" | ", b.Items.Select((item, i) => $"{i}:{item}")) + "]" : "")
                 + string.Concat(b.Buttons.Select(button => $" ({button.Value.Text})")));
             var answer = NextAnswer();

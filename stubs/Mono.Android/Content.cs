@@ -78,8 +78,8 @@ namespace Android.Content
             throw new ActivityNotFoundException($"No Activity found to handle {intent}");
         }
 
-        /// <summary>Les attributs du thème ne sont pas résolus ici : chaque lecture rend sa valeur par défaut.</summary>
-        public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(attrs.Length);
+        /// <summary>Valeurs des attributs dans le thème posé par SetTheme.</summary>
+        public TypedArray ObtainStyledAttributes(int[] attrs) => new TypedArray(Resources, Theme, attrs);
 
         public Java.IO.File GetDatabasePath(string name) => new Java.IO.File(Path.Combine(Folder("databases").AbsolutePath, name));
 
@@ -348,14 +348,51 @@ namespace Android.Content.Res
         /// le texte des fichiers Resources/values/*.xml incorporés à l'assembly de cette classe.</summary>
         public string GetString(int id) => Value("String", "string", id);
 
-        /// <summary>Couleur d'une ressource Resource.Color ("#RRGGBB" ou "#AARRGGBB").</summary>
-        public int GetColor(int id)
+        /// <summary>Couleur d'une ressource Resource.Color.</summary>
+        public int GetColor(int id) => ColorValue(Value("Color", "color", id)).Value;
+
+        /// <summary>Couleur d'une valeur : "#RRGGBB", "#AARRGGBB", "@color/nom" ou "@android:color/nom" ; null sinon.</summary>
+        internal int? ColorValue(string value)
         {
-            var text = Value("Color", "color", id).TrimStart('#');
-            return (int)Convert.ToUInt32(text.Length == 6 ? "FF" + text : text, 16);
+            if (value == null)
+                return null;
+            if (value.StartsWith("#"))
+                return (int)Convert.ToUInt32(value.Length == 7 ? "FF" + value.Substring(1) : value.Substring(1), 16);
+            var parts = value.Split('/');
+            var framework = parts[0] == "@android:color";
+            var field = Fields("Color").FirstOrDefault(f => string.Equals(f.Field.Name, parts[parts.Length - 1].Replace("_", ""), StringComparison.OrdinalIgnoreCase)
+                && (parts[0] == "@color" || framework) && (f.Assembly == typeof(Resources).Assembly) == framework).Field;
+            return field == null ? (int?)null : GetColor((int)field.GetValue(null));
+        }
+
+        /// <summary>Valeur d'un attribut dans un thème : item du style (ou de ses parents dans le même fichier), null sinon.</summary>
+        internal string ThemeValue(int theme, int attr)
+        {
+            var field = Fields("Attribute").FirstOrDefault(f => (int)f.Field.GetValue(null) == attr).Field;
+            if (field == null || theme == 0)
+                return null;
+            var name = (field.DeclaringType.Assembly == typeof(Resources).Assembly ? "android:" : "") + char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
+            var style = Find("Style", "style", theme);
+            while (style != null)
+            {
+                var item = style.Elements("item").FirstOrDefault(e => (string)e.Attribute("name") == name);
+                if (item != null)
+                    return item.Value.Trim();
+                var parent = (string)style.Attribute("parent");
+                style = style.Parent.Elements("style").FirstOrDefault(e => parent != null && (string)e.Attribute("name") == parent);
+            }
+            return null;
         }
 
         private static string Value(string kind, string element, int id)
+        {
+            var value = Find(kind, element, id);
+            if (value == null)
+                throw new NotFoundException($"{kind} resource ID #0x{id:x}");
+            return value.Value.Replace("\\'", "'").Replace("\\\"", "\"").Replace("\\n", "\n");
+        }
+
+        private static XElement Find(string kind, string element, int id)
         {
             foreach (var (assembly, field) in Fields(kind))
             {
@@ -367,11 +404,11 @@ namespace Android.Content.Res
                     {
                         var value = XDocument.Load(stream).Root.Elements(element).FirstOrDefault(e => (string)e.Attribute("name") == field.Name);
                         if (value != null)
-                            return value.Value.Replace("\\'", "'").Replace("\\\"", "\"").Replace("\\n", "\n");
+                            return value;
                     }
                 }
             }
-            throw new NotFoundException($"{kind} resource ID #0x{id:x}");
+            return null;
         }
 
         /// <summary>Identifiant d'une ressource "paquet:type/nom", ou 0.</summary>
@@ -399,19 +436,27 @@ namespace Android.Content.Res
         }
     }
 
-    /// <summary>Valeurs d'attributs de style lues du thème ; le stand-in n'a pas de thème : valeurs par défaut.</summary>
+    /// <summary>Valeurs d'attributs lues dans un thème.</summary>
     public class TypedArray : Java.Lang.Object
     {
-        private readonly int _length;
+        private readonly Resources _resources;
+        private readonly string[] _values;
 
-        internal TypedArray(int length)
+        internal TypedArray(Resources resources, int theme, int[] attrs)
         {
-            _length = length;
+            _resources = resources;
+            _values = attrs.Select(a => resources.ThemeValue(theme, a)).ToArray();
         }
 
-        public Graphics.Color GetColor(int index, int defValue) => new Graphics.Color(defValue);
+        public Graphics.Color GetColor(int index, int defValue) => new Graphics.Color(_resources.ColorValue(_values[index]) ?? defValue);
 
-        public Graphics.Drawables.Drawable GetDrawable(int index) => null;
+        public Graphics.Drawables.Drawable GetDrawable(int index)
+        {
+            if (_values[index] == null)
+                return null;
+            var color = _resources.ColorValue(_values[index]);
+            return color == null ? new Graphics.Drawables.Drawable() : new Graphics.Drawables.ColorDrawable(new Graphics.Color(color.Value));
+        }
     }
 
     /// <summary>Couleurs par état.</summary>

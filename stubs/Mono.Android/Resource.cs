@@ -14,6 +14,8 @@ namespace Android
 
         public sealed class Color
         {
+            public const int White = 0x0106000b;
+            public const int Black = 0x0106000c;
             public const int Transparent = 0x0106000d;
         }
 
