@@ -1,0 +1,33 @@
+using AndroidHost;
+using Demat.Business.BusinessService;
+using Demat.View.Views;
+using Xunit;
+
+namespace Demat.Tests
+{
+    /// <summary>
+    /// Démarrage sur l'appareil stand-in, comme le lanceur : MainActivity créée, OnCreate appelé.
+    /// </summary>
+    [Collection("Appli")]
+    public class DroidTests
+    {
+        [Fact]
+        public void LaPageDeDemarrageSuitLIdentifiantEnregistre()
+        {
+            Launcher.Start();
+            var identifiant = BusinessServices.SettingsService.Identifiant;
+            try
+            {
+                BusinessServices.SettingsService.Identifiant = null;
+                Assert.IsType<ConnexionPage>(Launcher.Start().PageOnScreen);
+
+                BusinessServices.SettingsService.Identifiant = "AB123";
+                Assert.IsType<HomePage>(Launcher.Start().PageOnScreen);
+            }
+            finally
+            {
+                BusinessServices.SettingsService.Identifiant = identifiant;
+            }
+        }
+    }
+}
