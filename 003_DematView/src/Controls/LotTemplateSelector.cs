@@ -4,7 +4,8 @@ using Xamarin.Forms;
 namespace Demat.View.Controls
 {
     /// <summary>
-    /// Choisit le modèle d'un lot chargé : lot venu d'un bon d'enlèvement, ou autre lot saisi par le chauffeur (IDM à saisir).
+    /// Choisit le modèle d'un lot chargé : lot venu d'un bon d'enlèvement (nombre annoncé), ou autre lot ajouté par le
+    /// chauffeur (IDM et type à saisir).
     /// </summary>
     public class LotTemplateSelector : DataTemplateSelector
     {
@@ -14,7 +15,7 @@ namespace Demat.View.Controls
 
         protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
         {
-            return ((LotSaisiChauffeur)item).IDM == null ? TemplateLot : TemplateAutreLot;
+            return ((LotSaisiChauffeur)item).NombreInitial != null ? TemplateLot : TemplateAutreLot;
         }
     }
 }
