@@ -18,7 +18,7 @@ namespace Demat.Tests
     /// <summary>
     /// Base SQLite dans un fichier temporaire, réglages en mémoire (l'appareil n'est pas là).
     /// </summary>
-    public class BaseDeTest : DataServiceBase
+    public class BaseDeTest : DataServiceBase, IDisposable
     {
         private readonly string _chemin = Path.Combine(Path.GetTempPath(), "demat-" + Guid.NewGuid().ToString("N") + ".db");
         private readonly Dictionary<string, object> _valeurs = new Dictionary<string, object>();
@@ -32,25 +32,31 @@ namespace Demat.Tests
         public override void SaveValue<T>(string key, T? value) { if (value.HasValue) _valeurs[key] = value.Value; else _valeurs.Remove(key); }
         public override void SaveValue(string key, string value) { if (value != null) _valeurs[key] = value; else _valeurs.Remove(key); }
 
-        private static readonly object Verrou = new object();
+        private readonly bool _enregistree;
 
-        /// <summary>Une seule base pour toutes les classes de tests, créée par la première instance.</summary>
+        /// <summary>Base neuve pour la classe de tests, retirée du conteneur à la fin (les tests de l'application lancent leur propre DataService).</summary>
         public BaseDeTest()
         {
-            lock (Verrou)
+            if (!SimpleIoc.Default.IsRegistered<IDataService>())
             {
-                if (!SimpleIoc.Default.IsRegistered<IDataService>())
-                    SimpleIoc.Default.Register<IDataService>(() => this);
-                Initialization.Execute();
-                new DbStructureUpdater().CheckDatabaseAsync().GetAwaiter().GetResult();
+                SimpleIoc.Default.Register<IDataService>(() => this);
+                _enregistree = true;
             }
+            Initialization.Execute();
+            new DbStructureUpdater().CheckDatabaseAsync().GetAwaiter().GetResult();
+        }
+
+        public void Dispose()
+        {
+            if (_enregistree)
+                SimpleIoc.Default.Unregister<IDataService>();
         }
     }
 
     /// <summary>
     /// Règles de Demat.Business sur lesquelles reposent les saisies, la synchronisation et les envois.
     /// </summary>
-    [Collection("Services partagés")]
+    [Collection("Appli")]
     public class BusinessTests : IClassFixture<BaseDeTest>
     {
         [Fact]
