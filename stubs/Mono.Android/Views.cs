@@ -126,6 +126,12 @@ namespace Android.Views
 
         public void SetBackgroundDrawable(Drawable drawable) => Background = drawable;
 
+        /// <summary>La vue entre dans la fenêtre (l'hôte l'appelle quand il l'affiche).</summary>
+        public void DispatchAttachedToWindow() => OnAttachedToWindow();
+
+        /// <summary>La vue sort de la fenêtre (l'hôte l'appelle quand il la retire).</summary>
+        public void DispatchDetachedFromWindow() => OnDetachedFromWindow();
+
         protected virtual void OnAttachedToWindow()
         {
         }
