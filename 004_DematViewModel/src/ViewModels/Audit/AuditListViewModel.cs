@@ -421,7 +421,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                 // view so the new sync state is shown.
                 if (message != "- Aucun envoi n'a été effectué")
                 {
-                    NavigationService.Navigate(typeof(IAuditListView), true, true);
+                    NavigationService.Navigate(typeof(IAuditListView), true);
                 }
             }
         }

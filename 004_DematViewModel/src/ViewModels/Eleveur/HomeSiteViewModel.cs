@@ -226,7 +226,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                         // counters reflect what the sync changed. Changing the wording of that
                         // message on the sync side would change this behaviour.
                         if (messageErreur != "- Aucun envoi n'a été effectué")
-                            NavigationService.Navigate(typeof(IHomeSiteView), true, true);
+                            NavigationService.Navigate(typeof(IHomeSiteView), true, SiteChargement, true);
                     }
 
                 }
