@@ -1,6 +1,5 @@
 using System;
 using Demat.Business.BusinessObject.Interface;
-using static Demat.Business.BusinessService.BusinessServices;
 using Demat.Business.WebService.Object;
 
 namespace Demat.Business.WebService.Converter
