@@ -199,6 +199,13 @@ namespace Valderel.Core.Forms.Navigation
                 if (navigationAttribute != null)
                     navigationType = navigationAttribute.NavigationType;
             }
+            // A page shown outside the modals would land under them and stay hidden, so the open
+            // modals are closed first.
+            if (navigationType != NavigationType.Modal)
+            {
+                while (NavigationPage.Navigation.ModalStack.Count > 0)
+                    await NavigationPage.Navigation.PopModalAsync(false);
+            }
             if (navigationType == NavigationType.Undefined || navigationType == NavigationType.Default)
             {
                 await NavigationPage.PushAsync(page);
