@@ -39,6 +39,8 @@ namespace Android.OS
         {
             _thread = new Thread(() =>
             {
+                // Comme sur Android : les suites des await du fil principal y reviennent, leurs exceptions aussi.
+                SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(this));
                 foreach (var action in _queue.GetConsumingEnumerable())
                 {
                     try
@@ -60,6 +62,35 @@ namespace Android.OS
         public bool IsCurrentThread => Thread.CurrentThread == _thread;
 
         internal void Post(Action action) => _queue.Add(action);
+
+        /// <summary>Contexte de synchronisation du fil d'une boucle : ce qu'on lui poste passe par la boucle.</summary>
+        private sealed class LooperSynchronizationContext : SynchronizationContext
+        {
+            private readonly Looper _looper;
+
+            public LooperSynchronizationContext(Looper looper)
+            {
+                _looper = looper;
+            }
+
+            public override void Post(SendOrPostCallback d, object state) => _looper.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (_looper.IsCurrentThread)
+                {
+                    d(state);
+                    return;
+                }
+                using (var done = new ManualResetEventSlim())
+                {
+                    _looper.Post(() => { try { d(state); } finally { done.Set(); } });
+                    done.Wait();
+                }
+            }
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
     }
 
     /// <summary>Poste des actions sur la boucle d'un fil.</summary>

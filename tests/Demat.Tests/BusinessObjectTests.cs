@@ -10,7 +10,7 @@ namespace Demat.Tests
     /// <summary>
     /// Objets métier lus et écrits dans les tables créées par DbStructureUpdater.
     /// </summary>
-    [Collection("Services partagés")]
+    [Collection("Appli")]
     public class BusinessObjectTests : IClassFixture<BaseDeTest>
     {
         [Fact]

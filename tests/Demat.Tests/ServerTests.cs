@@ -16,7 +16,7 @@ namespace Demat.Tests
     /// <summary>
     /// Le remplaçant du back office, démarré sur un port libre de 127.0.0.1, interrogé par les clients web de l'application.
     /// </summary>
-    [Collection("Services partagés")]
+    [Collection("Appli")]
     public class ServerTests
     {
         [Fact]

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using System.Windows.Input;
+using Android.App;
+using Android.Content;
+using Android.OS;
+using Environment = System.Environment;
+using AndroidHost;
+using Demat.Business.BusinessService;
+using Demat.Business.Dao;
+using Demat.Droid;
+using DematServer;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.Extensions.DependencyInjection;
+using Rg.Plugins.Popup.Services;
+using Valderel.Core.Async;
+using Valderel.Core.Dao;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Demat.Tests
+{
+    /// <summary>
+    /// L'application démarrée comme par le lanceur, face au serveur démarré par les tests : pages pilotées comme au doigt.
+    /// </summary>
+    public static class Appli
+    {
+        private static WebApplication _serveur;
+        private static MainActivity _activite;
+
+        /// <summary>Données de l'appareil dans un dossier propre au processus (sauf DEMAT_DATA déjà posé).</summary>
+        [ModuleInitializer]
+        internal static void DossierDeDonnees()
+        {
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DEMAT_DATA")))
+                Environment.SetEnvironmentVariable("DEMAT_DATA", Path.Combine(Path.GetTempPath(), "demat-tests-" + Environment.ProcessId));
+        }
+
+        /// <summary>Démarre le serveur une fois par processus et y pointe l'application (DEMAT_SERVER).</summary>
+        public static async Task<WebApplication> ServeurAsync()
+        {
+            if (_serveur == null)
+            {
+                var serveur = ServeurDemat.Creer(new[] { "--urls", "http://127.0.0.1:0" });
+                await serveur.StartAsync();
+                _serveur = serveur;
+            }
+            Environment.SetEnvironmentVariable("DEMAT_SERVER", _serveur.Urls.First());
+            Demat.Business.WebService.WebServiceBaseResource.UrlServeur = _serveur.Urls.First() + "/";
+            return _serveur;
+        }
+
+        /// <summary>État du serveur (verrouiller dessus pour le lire).</summary>
+        public static Donnees Serveur => _serveur.Services.GetRequiredService<Donnees>();
+
+        /// <summary>
+        /// Nouveau démarrage sur un appareil vidé (réglages et base) ; avec des identifiants, connexion par ConnexionPage
+        /// jusqu'à HomePage. Rend la page à l'écran.
+        /// </summary>
+        public static async Task<Page> DemarrerAsync(string identifiant = null, string motDePasse = null)
+        {
+            await ServeurAsync();
+            if (_activite == null)
+                _activite = Launcher.Start();
+            // Le travail du démarrage précédent (création de la base, synchronisation) se termine avant qu'on vide l'appareil.
+            var sync = (IAsyncTask)BusinessServices.SyncService;
+            await AttendreAsync(() => !sync.IsBusy, 20000, "la fin de la synchronisation en cours");
+            await SurUiAsync(() => PopupNavigation.Instance.PopAllAsync(false));
+            AlertDialog.Answers.Clear();
+            DataService.Instance.DropDatabase();
+            await new DbStructureUpdater().CheckDatabaseAsync();
+            _activite = Launcher.Start();
+            var page = await SurUiAsync(() => PageAffichee);
+            if (identifiant == null)
+                return page;
+            await SaisirAsync(page, "entry_identifiant", identifiant);
+            await SaisirAsync(page, "entry_motPasse", motDePasse);
+            await CliquerAsync(page, "button_connexion");
+            return await AttendrePageAsync<Demat.View.Views.HomePage>();
+        }
+
+        /// <summary>Page du dessus : popup, sinon modale, sinon haut de la navigation.</summary>
+        public static Page PageAffichee => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? _activite?.PageOnScreen;
+
+        /// <summary>Attend que la page du dessus soit de type T.</summary>
+        public static async Task<T> AttendrePageAsync<T>(int ms = 15000) where T : Page
+        {
+            T page = null;
+            await AttendreAsync(() => (page = PageAffichee as T) != null, ms, "page " + typeof(T).Name);
+            return page;
+        }
+
+        /// <summary>Attend qu'une condition, lue sur le fil principal, devienne vraie.</summary>
+        public static async Task AttendreAsync(Func<bool> condition, int ms = 15000, string quoi = "la condition")
+        {
+            var fin = DateTime.UtcNow.AddMilliseconds(ms);
+            while (!await SurUiAsync(condition))
+            {
+                if (DateTime.UtcNow > fin)
+                    throw new TimeoutException($"Attente de {quoi} ; à l'écran : {PageAffichee?.GetType().Name}");
+                await Task.Delay(50);
+            }
+        }
+
+        public static Task SurUiAsync(Action a) => SurUiAsync<object>(() => { a(); return null; });
+
+        public static Task SurUiAsync(Func<Task> f) => SurUiAsync<Task>(f).Unwrap();
+
+        /// <summary>Exécute sur la boucle du fil principal et rend le résultat.</summary>
+        public static Task<T> SurUiAsync<T>(Func<T> f)
+        {
+            var fait = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+            new Handler(Looper.MainLooper).Post(() =>
+            {
+                try { fait.SetResult(f()); }
+                catch (Exception e) { fait.SetException(e); }
+            });
+            return fait.Task;
+        }
+
+        /// <summary>Tape un texte dans l'Entry (ou Editor) nommé (x:Name, AutomationId ou Placeholder).</summary>
+        public static Task SaisirAsync(Page p, string nomEntry, string texte) =>
+            SurUiAsync(() => { Trouver<InputView>(p, nomEntry).Text = texte; });
+
+        /// <summary>Appuie sur le bouton nommé (x:Name, AutomationId ou texte), ou tape sur la vue nommée.</summary>
+        public static Task CliquerAsync(Page p, string nomBouton) => SurUiAsync(() =>
+        {
+            var vue = Trouver<Xamarin.Forms.View>(p, nomBouton);
+            if (vue is Button bouton)
+                bouton.SendClicked();
+            else
+                foreach (var tap in vue.GestureRecognizers.OfType<TapGestureRecognizer>())
+                    tap.SendTapped(vue);
+        });
+
+        /// <summary>Exécute une commande liée sur le fil principal.</summary>
+        public static Task ExecuterAsync(ICommand commande, object parametre = null) => SurUiAsync(() => commande.Execute(parametre));
+
+        /// <summary>Réponses aux prochains dialogues d'alerte (vrai : bouton positif, faux : négatif).</summary>
+        public static void Repondre(params bool[] positifs)
+        {
+            foreach (var positif in positifs)
+                AlertDialog.Answers.Enqueue((int)(positif ? DialogButtonType.Positive : DialogButtonType.Negative));
+        }
+
+        private static T Trouver<T>(Element racine, string nom) where T : Element
+        {
+            var trouve = Descendants(racine).OfType<T>().FirstOrDefault(e =>
+                ReferenceEquals(racine.FindByName(nom), e) || e.StyleId == nom || e.AutomationId == nom
+                || (e as Entry)?.Placeholder == nom || (e as Button)?.Text == nom);
+            return trouve ?? throw new InvalidOperationException($"{typeof(T).Name} « {nom} » absent de {racine.GetType().Name}");
+        }
+
+        private static IEnumerable<Element> Descendants(Element e)
+        {
+            yield return e;
+            foreach (var enfant in ((IElementController)e).LogicalChildren)
+                foreach (var d in Descendants(enfant))
+                    yield return d;
+        }
+    }
+
+    /// <summary>Démarre l'application avant tout test de la collection : ses services sont enregistrés comme sur l'appareil.</summary>
+    public sealed class AppliDemarree
+    {
+        public AppliDemarree() => Appli.DemarrerAsync().GetAwaiter().GetResult();
+    }
+
+    /// <summary>Tests qui partagent l'application, son serveur et leurs états statiques.</summary>
+    [CollectionDefinition("Appli")]
+    public sealed class CollectionAppli : ICollectionFixture<AppliDemarree>
+    {
+    }
+}
