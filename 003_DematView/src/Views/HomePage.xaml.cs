@@ -59,6 +59,7 @@ namespace Demat.View.Views
             normalTapGesture.Tapped += (sender, e) =>
             {
                 ((Frame)sender).BackgroundColor = Color.FromHex("#F3F3F3");
+                AnimateFrame((Frame)sender);
             };
 
             frame_mod_elevage.GestureRecognizers.Add(normalTapGesture);
