@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Demat.View;
 using Valderel.Core.Navigation;
 using Xunit;
 
@@ -11,15 +10,14 @@ namespace Demat.Tests
     /// <summary>
     /// Écrans de Demat.View : chaque page enregistrée par App s'ouvre avec son view model.
     /// </summary>
+    [Collection("Appli")]
     public class ViewTests
     {
         [Fact]
         public void ChaquePageEnregistreeSOuvreAvecSonViewModel()
         {
-            Valderel.Core.Ioc.SimpleIocContainer.Register();
-            Xamarin.Forms.Forms.Init(Android.App.Application.Context, null);
-            Valderel.Core.Forms.Droid.FormsDroid.InitCore();
-            var app = new App();
+            // L'application démarrée comme par le lanceur : Xamarin.Forms initialisé sans écran, App chargée.
+            AndroidHost.Launcher.Start();
 
             var vues = (Dictionary<Type, Type>)NavigationService.Instance.GetType().BaseType
                 .GetProperty("ViewTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(NavigationService.Instance);
