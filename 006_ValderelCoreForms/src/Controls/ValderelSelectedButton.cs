@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace Valderel.Core.Forms.Controls
 {
     /// <summary>
-    /// Bouton fait d'une image et d'un texte sur un cadre, qui exécute Command au toucher. Quand
+    /// Bouton fait d'une image et d'un texte sur un cadre : au toucher il devient le choix retenu (IsSelected, lié dans les deux sens) et exécute Command. Quand
     /// IsSelected vaut true, le contour prend AroundButtonColor.
     /// </summary>
     public class ValderelSelectedButton : Frame
@@ -28,7 +28,7 @@ namespace Valderel.Core.Forms.Controls
         /// Null (rien de choisi) se lit comme false.
         /// </summary>
         public static readonly BindableProperty IsSelectedProperty =
-            BindableProperty.Create(nameof(IsSelected), typeof(bool?), typeof(ValderelSelectedButton), null, propertyChanged: (b, o, n) => ((ValderelSelectedButton)b).UpdateSelection());
+            BindableProperty.Create(nameof(IsSelected), typeof(bool?), typeof(ValderelSelectedButton), null, BindingMode.TwoWay, propertyChanged: (b, o, n) => ((ValderelSelectedButton)b).UpdateSelection());
 
         public static readonly BindableProperty AroundButtonColorProperty =
             BindableProperty.Create(nameof(AroundButtonColor), typeof(Color), typeof(ValderelSelectedButton), Color.Accent, propertyChanged: (b, o, n) => ((ValderelSelectedButton)b).UpdateSelection());
@@ -55,6 +55,8 @@ namespace Valderel.Core.Forms.Controls
             {
                 if (IsEnabled && Command != null && Command.CanExecute(CommandParameter))
                 {
+                    // Le bouton touché devient le choix retenu, rendu au view model par la liaison.
+                    IsSelected = true;
                     Command.Execute(CommandParameter);
                 }
             };
