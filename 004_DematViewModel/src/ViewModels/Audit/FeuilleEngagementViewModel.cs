@@ -514,7 +514,7 @@ namespace Demat.ViewModel.ViewModels.Audit
             IsSignatureVisible = false;
             IsRecapVisible = false;
             var issetage = await BusinessServices.ParametrageAuditService.GetAllByAuditIdAsync(this.Audit.ID);
-            var ficheValidated = issetage.First(p => p.Cle == "FicheValidated");
+            var ficheValidated = issetage.FirstOrDefault(p => p.Cle == "FicheValidated");
             IsFicheAssociated = false;
             if (ficheValidated != null && ficheValidated.Valeur.ToUpper() == "TRUE")
             {

@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Demat.Business.BusinessObject.Interface.Audit;
+using Demat.Business.BusinessService;
+using Demat.View.Views;
+using Demat.View.Views.Audit;
+using Demat.View.Views.BEEP;
+using Demat.ViewModel.ViewModels;
+using Demat.ViewModel.ViewModels.Audit;
+using Demat.ViewModel.ViewModels.BEEP;
+using SignaturePad.Forms;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Demat.Tests
+{
+    /// <summary>Audit (liste, démarrage, questions, feuille d'engagement, envoi, suppression), BEEP/PWA et notifications.</summary>
+    [Collection("Appli")]
+    public class AuditJobTests
+    {
+        /// <summary>Auditeur connecté : tuile BIOSEC, nouvel audit sur l'IDM AB123, puis sa fiche ouverte depuis la liste.</summary>
+        private static async Task<AuditDetailPage> DemarrerAuditAsync()
+        {
+            var accueil = await Appli.DemarrerAsync("auditeur1", "auditeur");
+            await Appli.CliquerAsync(accueil, "frame_mod_biosec");
+            var liste = await Appli.AttendrePageAsync<AuditListPage>();
+            await Appli.ExecuterAsync(((AuditListViewModel)liste.BindingContext).AddNewItemCommand);
+            var edition = await Appli.AttendrePageAsync<AuditEditionPage>();
+            var vmEdition = (AuditEditionViewModel)edition.BindingContext;
+            await Appli.AttendreAsync(() => vmEdition.IsViewVisible);
+            await Appli.SurUiAsync(() => Trouver<Picker>(edition).SelectedIndex = 0);
+            await Appli.SurUiAsync(() => vmEdition.ListeParameters.Single().Value = "AB123");
+            await Appli.ExecuterAsync(vmEdition.SaveCommand);
+            // La page d'édition remplace la liste (NavigationType.Root) : le retour mène à l'accueil.
+            accueil = await Appli.AttendrePageAsync<HomePage>();
+            await Appli.CliquerAsync(accueil, "frame_mod_biosec");
+            liste = await Appli.AttendrePageAsync<AuditListPage>();
+            var vmListe = (AuditListViewModel)liste.BindingContext;
+            await Appli.AttendreAsync(() => vmListe.Items.Count == 1);
+            Assert.Equal("AB123 - EARL du Bois", vmListe.Items[0].Nom);
+            await Appli.ExecuterAsync(vmListe.SelectedCommand, vmListe.Items[0]);
+            return await Appli.AttendrePageAsync<AuditDetailPage>();
+        }
+
+        [Fact]
+        public async Task AuditRempliEnvoyeAuServeurPuisSupprime()
+        {
+            var detail = await DemarrerAuditAsync();
+            var vmDetail = (AuditDetailViewModel)detail.BindingContext;
+            await Appli.ExecuterAsync(vmDetail.SaisieQuestionnaireCommand);
+            var vmQuestion = (QuestionViewModel)(await Appli.AttendrePageAsync<QuestionPage>()).BindingContext;
+            foreach (var valeur in new[] { "", "Sas avec pédiluve" })
+            {
+                await Appli.AttendreAsync(() => vmQuestion.IsQuestionViewVisible);
+                var etape = vmQuestion.Etape;
+                await Appli.SurUiAsync(() =>
+                {
+                    vmQuestion.Value = valeur;
+                    vmQuestion.SelectedAnswer = new List<IReponse> { vmQuestion.CurrentQuestion.Value.ListeReponses.First() };
+                    vmQuestion.SaveCommand.Execute(null);
+                });
+                await Appli.AttendreAsync(() => vmQuestion.Etape > etape);
+            }
+            await Appli.AttendreAsync(() => vmQuestion.IsEndFamilleViewVisible);
+            await Appli.ExecuterAsync(vmQuestion.NextFamilleCommand);
+            await Appli.AttendreAsync(() => vmQuestion.IsEndQuestionnaireViewVisible);
+            await Appli.ExecuterAsync(vmQuestion.ValiderQuestionnaireCommand);
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+
+            await Appli.ExecuterAsync(vmDetail.SyncCommand);
+            await Appli.AttendreAsync(() => vmDetail.Audit.IDBdPorc != "0");
+            string envoye;
+            lock (Appli.Serveur) envoye = Appli.Serveur.Audits[vmDetail.Audit.IDBdPorc].ToJsonString();
+            Assert.Contains("1111", envoye);
+            Assert.Contains("Sas avec p", envoye);
+
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(vmDetail.DeleteAuditCommand);
+            await Appli.AttendrePageAsync<AuditListPage>();
+            lock (Appli.Serveur) Assert.Empty(Appli.Serveur.Audits);
+            Assert.Empty(await BusinessServices.AuditService.GetAll(null, -1));
+        }
+
+        [Fact]
+        public async Task SignatureDeLEleveurGardeeSurLAuditEtRemontreALaReouverture()
+        {
+            var detail = await DemarrerAuditAsync();
+            var vmDetail = (AuditDetailViewModel)detail.BindingContext;
+            await Appli.ExecuterAsync(vmDetail.FeuilleEngagementCommand);
+            var feuille = await Appli.AttendrePageAsync<FeuilleEngagementPage>();
+            var vm = (FeuilleEngagementViewModel)feuille.BindingContext;
+            await Appli.ExecuterAsync(vm.FaitACommand);
+            await Appli.SurUiAsync(() => Trouver<SignaturePadView>(feuille).Points = Enumerable.Range(0, 20).Select(i => new SignaturePoint(5 + i * 5, 20 + i % 7 * 10)));
+            await Appli.CliquerAsync(feuille, "Signer");
+            await Appli.AttendreAsync(() => vm.IsSignatureImageVisible);
+            var audit = (await BusinessServices.AuditService.GetAll(null, -1)).Single();
+            Assert.NotEmpty(audit.Signature1);
+
+            // Annuler remontre le pad sans effacer la signature : rouverte, la feuille montre l'image gardée.
+            await Appli.CliquerAsync(feuille, "Annuler");
+            await Appli.ExecuterAsync(vm.AccueilCommand);
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.ExecuterAsync(vmDetail.FeuilleEngagementCommand);
+            await Appli.AttendrePageAsync<FeuilleEngagementPage>();
+            await Appli.AttendreAsync(() => vm.IsSignatureImageVisible && !vm.IsSignaturePadVisible);
+        }
+
+        [Fact]
+        public async Task BeepPwaEtNotificationsDepuisLAccueil()
+        {
+            var accueil = await Appli.DemarrerAsync("AB123", "eleveur");
+            var vm = (HomeViewModel)accueil.BindingContext;
+            await Appli.AttendreAsync(() => vm.IsModBeepVisible);
+            await Appli.ExecuterAsync(vm.NavigationBeepCommand);
+            var beep = await Appli.AttendrePageAsync<BeepHomePage>();
+            await Appli.ExecuterAsync(((BeepHomeViewModel)beep.BindingContext).AccueilCommand);
+            await Appli.AttendrePageAsync<HomePage>();
+            await Appli.ExecuterAsync(vm.NavigationPwaCommand);
+            var pwa = await Appli.AttendrePageAsync<PwaPage>();
+            await Appli.ExecuterAsync(((PwaViewModel)pwa.BindingContext).AccueilCommand);
+            await Appli.AttendrePageAsync<HomePage>();
+            await Appli.ExecuterAsync(vm.ConsultNotifCommand);
+            await Appli.AttendrePageAsync<NotificationPage>();
+        }
+
+        private static T Trouver<T>(Element e) where T : Element =>
+            e as T ?? ((IElementController)e).LogicalChildren.Select(Trouver<T>).FirstOrDefault(t => t != null);
+    }
+}
