@@ -10,6 +10,9 @@ namespace AndroidHost
     /// <summary>Démarre l'application comme Android le fait.</summary>
     public static class Launcher
     {
+        /// <summary>Page à l'écran quand OnCreate s'est terminé, avant ce que la boucle principale fait ensuite.</summary>
+        public static Xamarin.Forms.Page StartPage { get; private set; }
+
         /// <summary>
         /// Pointe le client vers DEMAT_SERVER s'il est posé, crée MainActivity et appelle OnCreate sur le fil principal.
         /// </summary>
@@ -26,6 +29,7 @@ namespace AndroidHost
                 {
                     var activity = new MainActivity();
                     activity.PerformCreate(null);
+                    StartPage = activity.PageOnScreen;
                     created.SetResult(activity);
                 }
                 catch (Exception e)

@@ -416,7 +416,8 @@ namespace Android.Content.Res
         {
             var parts = name.Split(':', '/');
             var type = parts.Length == 3 ? parts[1] : defType;
-            var field = Fields(char.ToUpperInvariant(type[0]) + type.Substring(1)).FirstOrDefault(f => f.Field.Name == parts[parts.Length - 1]).Field;
+            var field = Fields(char.ToUpperInvariant(type[0]) + type.Substring(1))
+                .FirstOrDefault(f => string.Equals(f.Field.Name, parts[parts.Length - 1].Replace("_", ""), StringComparison.OrdinalIgnoreCase)).Field;
             return field == null ? 0 : (int)field.GetValue(null);
         }
 

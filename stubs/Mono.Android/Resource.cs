@@ -24,6 +24,13 @@ namespace Android
             public const int IcDialogAlert = 0x01080027;
         }
 
+        /// <summary>Identifiants internes des vues du système (trouvés par GetIdentifier).</summary>
+        internal sealed class Id
+        {
+            public const int SearchMagIcon = 0x01020370;
+            public const int SearchPlate = 0x01020372;
+        }
+
         public sealed class Layout
         {
             public const int SimpleListItem1 = 0x01090003;

@@ -41,7 +41,7 @@ namespace Android.Views
 
         public Resources Resources => Context.Resources;
 
-        public int Id { get; set; }
+        public int Id { get; set; } = -1;
 
         public OS.IBinder WindowToken => null;
 
@@ -628,8 +628,13 @@ namespace Android.Widget
 
     public class SearchView : LinearLayout
     {
+        /// <summary>Comme sur Android : la loupe et la plaque de saisie (search_mag_icon, search_plate).</summary>
         public SearchView(Context context) : base(context)
         {
+            var icon = new ImageView(context) { Id = Resource.Id.SearchMagIcon };
+            icon.SetImageResource(Resource.Id.SearchMagIcon);
+            AddView(icon);
+            AddView(new LinearLayout(context) { Id = Resource.Id.SearchPlate, Background = new Drawable() });
         }
 
         public InputTypes InputType { get; private set; }

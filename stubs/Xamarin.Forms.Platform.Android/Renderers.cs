@@ -1,8 +1,11 @@
-// Stand-in de Xamarin.Forms.Platform.Android : bases des renderers (une vue Android par élément, sans dessin), effets ;
-// membres appelés seulement.
+// Stand-in de Xamarin.Forms.Platform.Android : bases des renderers (une vue Android par élément, sans dessin ; chaque
+// enfant d'un élément reçoit le renderer exporté pour son type), effets ; membres appelés seulement.
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using Android.Content;
+using Xamarin.Forms.Internals;
 using AView = Android.Views.View;
 using AViewGroup = Android.Views.ViewGroup;
 
@@ -22,9 +25,32 @@ namespace Xamarin.Forms.Platform.Android
         public TElement OldElement { get; }
     }
 
-    /// <summary>Renderer d'un élément visuel : une vue Android qui suit l'élément.</summary>
-    public abstract class VisualElementRenderer<TElement> : AViewGroup where TElement : VisualElement
+    /// <summary>Renderer d'un élément visuel.</summary>
+    public interface IVisualElementRenderer
     {
+        void SetElement(VisualElement element);
+    }
+
+    /// <summary>Création des renderers.</summary>
+    public static class Platform
+    {
+        /// <summary>Renderer exporté pour le type de l'élément (ou un de ses types de base), sinon DefaultRenderer.</summary>
+        public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
+        {
+            var type = Registrar.Registered.GetHandlerType(element.GetType()) ?? typeof(DefaultRenderer);
+            var ctor = type.GetConstructor(new[] { typeof(Context) });
+            var renderer = (IVisualElementRenderer)(ctor != null ? ctor.Invoke(new object[] { context }) : Activator.CreateInstance(type));
+            renderer.SetElement(element);
+            return renderer;
+        }
+    }
+
+    /// <summary>Renderer d'un élément visuel : une vue Android qui suit l'élément ; ses enfants (hors pages) reçoivent
+    /// leur renderer quand AutoPackage est vrai.</summary>
+    public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
+    {
+        private readonly Dictionary<Element, AView> _children = new Dictionary<Element, AView>();
+
         protected VisualElementRenderer(Context context) : base(context)
         {
         }
@@ -38,11 +64,36 @@ namespace Xamarin.Forms.Platform.Android
         {
             var oldElement = Element;
             if (oldElement != null)
+            {
                 oldElement.PropertyChanged -= OnElementPropertyChanged;
+                oldElement.ChildAdded -= OnChildAdded;
+                oldElement.ChildRemoved -= OnChildRemoved;
+            }
             Element = (TElement)element;
             if (Element != null)
                 Element.PropertyChanged += OnElementPropertyChanged;
             OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, Element));
+            if (AutoPackage && Element != null)
+            {
+                Element.ChildAdded += OnChildAdded;
+                Element.ChildRemoved += OnChildRemoved;
+                foreach (var child in ((IElementController)Element).LogicalChildren.ToList())
+                    AddChild(child);
+            }
+        }
+
+        private void OnChildAdded(object sender, ElementEventArgs e) => AddChild(e.Element);
+
+        private void OnChildRemoved(object sender, ElementEventArgs e) => _children.Remove(e.Element);
+
+        private void AddChild(Element child)
+        {
+            if (child is VisualElement visual && !(child is Page) && !_children.ContainsKey(child))
+            {
+                var renderer = (AView)Platform.CreateRendererWithContext(visual, Context);
+                _children[child] = renderer;
+                AddView(renderer);
+            }
         }
 
         protected virtual void OnElementChanged(ElementChangedEventArgs<TElement> e)
@@ -279,6 +330,14 @@ namespace Xamarin.Forms.Platform.Android
                 position -= section.Count;
             }
             return null;
+        }
+    }
+
+    /// <summary>Renderer des éléments sans renderer exporté (mises en page, images...).</summary>
+    public class DefaultRenderer : VisualElementRenderer<VisualElement>
+    {
+        public DefaultRenderer(Context context) : base(context)
+        {
         }
     }
 

@@ -19,10 +19,12 @@ namespace Demat.Tests
             try
             {
                 BusinessServices.SettingsService.Identifiant = null;
-                Assert.IsType<ConnexionPage>(Launcher.Start().PageOnScreen);
+                Launcher.Start();
+                Assert.IsType<ConnexionPage>(Launcher.StartPage);
 
                 BusinessServices.SettingsService.Identifiant = "AB123";
-                Assert.IsType<HomePage>(Launcher.Start().PageOnScreen);
+                Launcher.Start();
+                Assert.IsType<HomePage>(Launcher.StartPage);
             }
             finally
             {

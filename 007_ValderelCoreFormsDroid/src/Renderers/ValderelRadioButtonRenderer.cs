@@ -21,6 +21,19 @@ namespace Valderel.Core.Forms.Droid.Renderers
         public ValderelRadioButtonRenderer(Context context) : base(context)
         { }
 
+        protected override void OnElementChanged(ElementChangedEventArgs<RadioButton> e)
+        {
+            base.OnElementChanged(e);
+
+            // The native radio button is created once and reports its checks to the element.
+            if (Control == null && e.NewElement != null)
+            {
+                var radioButton = new global::Android.Widget.RadioButton(Context) { Checked = e.NewElement.Checked, Text = e.NewElement.Text };
+                radioButton.CheckedChange += OnRadButtonCheckedChange;
+                SetNativeControl(radioButton);
+            }
+        }
+
         private void OnRadButtonCheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             // The comparison stops the echo when a Checked change pushed from the element comes
