@@ -34,6 +34,13 @@ namespace Xamarin.Forms.Platform.Android
     /// <summary>Création des renderers.</summary>
     public static class Platform
     {
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer> Renderers = new System.Runtime.CompilerServices.ConditionalWeakTable<VisualElement, IVisualElementRenderer>();
+
+        /// <summary>Renderer qui suit l'élément, ou null.</summary>
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => Renderers.TryGetValue(bindable, out var renderer) ? renderer : null;
+
+        internal static void SetRenderer(VisualElement bindable, IVisualElementRenderer renderer) => Renderers.AddOrUpdate(bindable, renderer);
+
         /// <summary>Renderer exporté pour le type de l'élément (ou un de ses types de base), sinon DefaultRenderer.</summary>
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
@@ -71,7 +78,10 @@ namespace Xamarin.Forms.Platform.Android
             }
             Element = (TElement)element;
             if (Element != null)
+            {
                 Element.PropertyChanged += OnElementPropertyChanged;
+                Platform.SetRenderer(Element, this);
+            }
             OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, Element));
             if (AutoPackage && Element != null)
             {
