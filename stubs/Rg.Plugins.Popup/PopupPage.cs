@@ -10,5 +10,7 @@ namespace Rg.Plugins.Popup.Pages
         /// <summary>Animation d'ouverture et de fermeture.</summary>
         public IPopupAnimation Animation { get; set; } = new ScaleAnimation();
 
+        /// <summary>Touche retour : faux ferme la popup (vrai la garde ouverte).</summary>
+        protected override bool OnBackButtonPressed() => false;
     }
 }

@@ -9,6 +9,7 @@ using Android.App;
 using Android.Content;
 using Android.OS;
 using Environment = System.Environment;
+using Application = Xamarin.Forms.Application;
 using AndroidHost;
 using Demat.Business.BusinessService;
 using Demat.Business.Dao;
@@ -86,7 +87,25 @@ namespace Demat.Tests
         }
 
         /// <summary>Page du dessus : popup, sinon modale, sinon haut de la navigation.</summary>
-        public static Page PageAffichee => (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? _activite?.PageOnScreen;
+        public static Page PageAffichee
+        {
+            get
+            {
+                var principale = Application.Current?.MainPage;
+                return (Page)PopupNavigation.Instance.PopupStack.LastOrDefault() ?? principale?.Navigation.ModalStack.LastOrDefault()
+                    ?? (principale as NavigationPage)?.CurrentPage ?? principale;
+            }
+        }
+
+        /// <summary>Vrai si un Label visible (et tous ses parents visibles) montre ce texte.</summary>
+        public static bool Affiche(Element racine, string texte) => Descendants(racine).OfType<Label>().Any(l => l.Text == texte
+            && Enumerable.Repeat<Element>(l, 1).Concat(Parents(l)).OfType<VisualElement>().All(v => v.IsVisible));
+
+        private static IEnumerable<Element> Parents(Element e)
+        {
+            for (var p = e.Parent; p != null; p = p.Parent)
+                yield return p;
+        }
 
         /// <summary>Attend que la page du dessus soit de type T.</summary>
         public static async Task<T> AttendrePageAsync<T>(int ms = 15000) where T : Page
@@ -139,6 +158,25 @@ namespace Demat.Tests
                     tap.SendTapped(vue);
         });
 
+        /// <summary>Touche retour d'Android : la popup, sinon la modale du dessus, sinon MainPage la traite ; non traitée, la page se ferme.</summary>
+        public static Task RetourAsync() => SurUiAsync(async () =>
+        {
+            var navigation = Application.Current.MainPage.Navigation;
+            var popup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+            if (popup != null)
+            {
+                if (!popup.SendBackButtonPressed())
+                    await PopupNavigation.Instance.PopAsync();
+            }
+            else if (navigation.ModalStack.Count > 0)
+            {
+                if (!navigation.ModalStack.Last().SendBackButtonPressed())
+                    await navigation.PopModalAsync();
+            }
+            else
+                Application.Current.MainPage.SendBackButtonPressed();
+        });
+
         /// <summary>Exécute une commande liée sur le fil principal.</summary>
         public static Task ExecuterAsync(ICommand commande, object parametre = null) => SurUiAsync(() => commande.Execute(parametre));
 
@@ -149,11 +187,12 @@ namespace Demat.Tests
                 AlertDialog.Answers.Enqueue((int)(positif ? DialogButtonType.Positive : DialogButtonType.Negative));
         }
 
-        private static T Trouver<T>(Element racine, string nom) where T : Element
+        /// <summary>Contrôle de la page par son nom (x:Name, AutomationId), son Placeholder ou son texte.</summary>
+        public static T Trouver<T>(Element racine, string nom) where T : Element
         {
             var trouve = Descendants(racine).OfType<T>().FirstOrDefault(e =>
                 ReferenceEquals(racine.FindByName(nom), e) || e.StyleId == nom || e.AutomationId == nom
-                || (e as Entry)?.Placeholder == nom || (e as Button)?.Text == nom);
+                || (e as Entry)?.Placeholder == nom || e.GetType().GetProperty("Text")?.GetValue(e) as string == nom);
             return trouve ?? throw new InvalidOperationException($"{typeof(T).Name} « {nom} » absent de {racine.GetType().Name}");
         }
 

@@ -1,5 +1,16 @@
+using System.Linq;
 using System.Threading.Tasks;
+using Demat.Business.BusinessService;
+using Demat.Business.BusinessService.Interface;
+using Demat.Business.WebService;
 using Demat.View.Views;
+using Demat.View.Views.Audit;
+using Demat.View.Views.BEEP;
+using Demat.View.Views.Eleveur;
+using Demat.View.Views.Transporteur.Commun;
+using Demat.ViewModel.ViewModels;
+using Valderel.Core.Forms.Controls;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Demat.Tests
@@ -9,9 +20,100 @@ namespace Demat.Tests
     public class ConnexionJobTests
     {
         [Fact]
-        public async Task DemarrageSansIdentifiantOuvreLaConnexion()
+        public async Task ConnexionDepuisLeDemarrageEnregistreLeProfilSynchroniseEtOuvreLAccueil()
         {
-            Assert.IsType<ConnexionPage>(await Appli.DemarrerAsync());
+            var connexion = Assert.IsType<ConnexionPage>(await Appli.DemarrerAsync());
+            await Appli.SaisirAsync(connexion, "entry_identifiant", "AB123");
+            await Appli.SaisirAsync(connexion, "entry_motPasse", "eleveur");
+            await Appli.CliquerAsync(connexion, "button_connexion");
+
+            var accueil = await Appli.AttendrePageAsync<HomePage>();
+            var vm = (HomeViewModel)accueil.BindingContext;
+            await Appli.AttendreAsync(() => vm.IsViewVisible);
+            var reglages = BusinessServices.SettingsService;
+            Assert.Equal("AB123", reglages.Identifiant);
+            Assert.Equal(ProfilUtilisateur.Eleveur, reglages.MainProfilUtilisateur);
+            var modules = await BusinessServices.ParametrageAppliService.GetModulesAsync();
+            Assert.Equal(new[] { "MOD_BEEP", "MOD_ELEVAGE" }, modules.Select(m => m.Valeur).OrderBy(m => m));
+            var site = Assert.Single(await BusinessServices.SiteChargementService.GetAsync());
+            Assert.Equal("EARL du Bois", site.Nom);
+            Assert.True(await Appli.SurUiAsync(() => Appli.Affiche(accueil, "AB123 -  EARL du Bois")));
+            Assert.True(accueil.FindByName<Frame>("frame_mod_elevage").IsVisible);
+            Assert.False(accueil.FindByName<Frame>("frame_mod_chauffeur").IsVisible);
+        }
+
+        private const string Refus = "Authentification impossible, vérifiez votre identifiant et votre mot de passe.";
+
+        [Fact]
+        public async Task MauvaisMotDePasseEtChampVideDonnentLeurMessage()
+        {
+            var connexion = await Appli.DemarrerAsync();
+            await Appli.SaisirAsync(connexion, "entry_identifiant", "AB123");
+            await Appli.SaisirAsync(connexion, "entry_motPasse", "faux");
+            await Appli.CliquerAsync(connexion, "button_connexion");
+            await Appli.AttendreAsync(() => Appli.Affiche(connexion, Refus));
+            Assert.Null(BusinessServices.SettingsService.Identifiant);
+
+            // Champ vide : son message, et rien n'est envoyé (le message du serveur s'efface sans revenir).
+            await Appli.SaisirAsync(connexion, "entry_motPasse", "");
+            await Appli.CliquerAsync(connexion, "button_connexion");
+            await Appli.AttendreAsync(() => Appli.Affiche(connexion, "Champ obligatoire"));
+            await Task.Delay(500);
+            Assert.False(await Appli.SurUiAsync(() => Appli.Affiche(connexion, Refus)));
+            Assert.IsType<ConnexionPage>(Appli.PageAffichee);
+        }
+
+        [Fact]
+        public async Task AccueilMeneAuxModulesAuProfilAuChoixDuServeurEtDeconnecte()
+        {
+            var accueil = await Appli.DemarrerAsync("AB123", "eleveur");
+            var vm = (HomeViewModel)accueil.BindingContext;
+            await Appli.AttendreAsync(() => vm.IsViewVisible);
+
+            await Appli.CliquerAsync(accueil, "frame_mod_elevage");
+            await Appli.AttendrePageAsync<HomeSitePage>();
+            await Appli.RetourAsync();
+            await Appli.AttendrePageAsync<HomePage>();
+            foreach (var (commande, page) in new[] { (vm.NavigationBeepCommand, typeof(BeepHomePage)), (vm.NavigationPwaCommand, typeof(PwaPage)), (vm.ConsultNotifCommand, typeof(NotificationPage)) })
+            {
+                await Appli.ExecuterAsync(commande);
+                await Appli.AttendreAsync(() => Appli.PageAffichee.GetType() == page);
+                await Appli.SurUiAsync(() => accueil.Navigation.PopToRootAsync());
+            }
+
+            // Profil : la popup des sites de l'éleveur.
+            var profil = (Frame)accueil.FindByName<Label>("libelle_nom").Parent.Parent.Parent;
+            await Appli.SurUiAsync(() => profil.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(profil));
+            await Appli.AttendrePageAsync<PopupProfilPage>();
+            await Appli.RetourAsync();
+            await Appli.AttendrePageAsync<HomePage>();
+
+            // Dix touches sur le logo : choix du serveur.
+            var logo = (Image)NavigationPage.GetTitleView(accueil);
+            for (var i = 0; i < 10; i++)
+                await Appli.SurUiAsync(() => logo.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(logo));
+            var choix = await Appli.AttendrePageAsync<PopupView>();
+            await Appli.SurUiAsync(() => Appli.Trouver<ValderelRadioButton>(choix, "Développement").Checked = true);
+            Appli.Repondre(false);
+            await Appli.CliquerAsync(choix, "Sélectionner");
+            await Appli.AttendreAsync(() => WebServiceBaseResource.UrlServeur == "https://dev.server.example/WebService/");
+            await Appli.ServeurAsync();
+
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(vm.DeconnecterCommand);
+            await Appli.AttendrePageAsync<ConnexionPage>();
+            Assert.Null(BusinessServices.SettingsService.Identifiant);
+            Assert.Empty(await BusinessServices.SiteChargementService.GetAsync());
+
+            // Les tuiles des autres profils.
+            foreach (var (identifiant, motDePasse, tuile, page) in new[] { ("chauffeur1", "chauffeur", "frame_mod_chauffeur", typeof(HomeChauffeurPage)), ("auditeur1", "auditeur", "frame_mod_biosec", typeof(AuditListPage)) })
+            {
+                accueil = await Appli.DemarrerAsync(identifiant, motDePasse);
+                vm = (HomeViewModel)accueil.BindingContext;
+                await Appli.AttendreAsync(() => vm.IsViewVisible);
+                await Appli.CliquerAsync(accueil, tuile);
+                await Appli.AttendreAsync(() => Appli.PageAffichee.GetType() == page);
+            }
         }
     }
 }
