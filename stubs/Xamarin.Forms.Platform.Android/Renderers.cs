@@ -54,7 +54,7 @@ namespace Xamarin.Forms.Platform.Android
 
     /// <summary>Renderer d'un élément visuel : une vue Android qui suit l'élément ; ses enfants (hors pages) reçoivent
     /// leur renderer quand AutoPackage est vrai.</summary>
-    public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer where TElement : VisualElement
+    public abstract class VisualElementRenderer<TElement> : AViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
     {
         private readonly Dictionary<Element, AView> _children = new Dictionary<Element, AView>();
 
@@ -83,12 +83,26 @@ namespace Xamarin.Forms.Platform.Android
                 Platform.SetRenderer(Element, this);
             }
             OnElementChanged(new ElementChangedEventArgs<TElement>(oldElement, Element));
+            EffectUtilities.RegisterEffectControlProvider(this, oldElement, Element);
             if (AutoPackage && Element != null)
             {
                 Element.ChildAdded += OnChildAdded;
                 Element.ChildRemoved += OnChildRemoved;
                 foreach (var child in ((IElementController)Element).LogicalChildren.ToList())
                     AddChild(child);
+            }
+        }
+
+        /// <summary>Vue native de l'élément : le contrôle s'il y en a un, sinon le renderer.</summary>
+        internal virtual AView NativeView => this;
+
+        /// <summary>Un effet de la plateforme reçoit le renderer et le contrôle.</summary>
+        void IEffectControlProvider.RegisterEffect(Effect effect)
+        {
+            if (effect is PlatformEffect platformEffect)
+            {
+                platformEffect.SetContainer(this);
+                platformEffect.SetControl(NativeView);
             }
         }
 
@@ -130,6 +144,8 @@ namespace Xamarin.Forms.Platform.Android
         }
 
         public TNativeView Control { get; private set; }
+
+        internal override AView NativeView => (AView)Control ?? this;
 
         protected void SetNativeControl(TNativeView control)
         {
