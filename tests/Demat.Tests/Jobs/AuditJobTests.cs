@@ -32,12 +32,15 @@ namespace Demat.Tests
             await Appli.SurUiAsync(() => Trouver<Picker>(edition).SelectedIndex = 0);
             await Appli.SurUiAsync(() => vmEdition.ListeParameters.Single().Value = "AB123");
             await Appli.ExecuterAsync(vmEdition.SaveCommand);
+            IAudit cree = null;
+            await Appli.AttendreAsync(() => (cree = BusinessServices.AuditService.GetAll(null, -1).Result.SingleOrDefault()) != null);
             // La page d'édition remplace la liste (NavigationType.Root) : le retour mène à l'accueil.
             accueil = await Appli.AttendrePageAsync<HomePage>();
             await Appli.CliquerAsync(accueil, "frame_mod_biosec");
             liste = await Appli.AttendrePageAsync<AuditListPage>();
             var vmListe = (AuditListViewModel)liste.BindingContext;
-            await Appli.AttendreAsync(() => vmListe.Items.Count == 1);
+            // La liste (vue-modèle unique) montre l'audit créé, non celui d'un démarrage précédent.
+            await Appli.AttendreAsync(() => vmListe.Items.Count == 1 && vmListe.Items[0].DateCreation == cree.DateCreation);
             Assert.Equal("AB123 - EARL du Bois", vmListe.Items[0].Nom);
             await Appli.ExecuterAsync(vmListe.SelectedCommand, vmListe.Items[0]);
             return await Appli.AttendrePageAsync<AuditDetailPage>();
@@ -78,8 +81,39 @@ namespace Demat.Tests
             Appli.Repondre(true);
             await Appli.ExecuterAsync(vmDetail.DeleteAuditCommand);
             await Appli.AttendrePageAsync<AuditListPage>();
-            lock (Appli.Serveur) Assert.Empty(Appli.Serveur.Audits);
+            lock (Appli.Serveur) Assert.False(Appli.Serveur.Audits.ContainsKey(vmDetail.Audit.IDBdPorc));
             Assert.Empty(await BusinessServices.AuditService.GetAll(null, -1));
+        }
+
+        [Fact]
+        public async Task AuditEnvoyeReprisDepuisLeServeurSurUnAppareilVide()
+        {
+            var vmDetail = (AuditDetailViewModel)(await DemarrerAuditAsync()).BindingContext;
+            await Appli.ExecuterAsync(vmDetail.SaisieQuestionnaireCommand);
+            var vmQuestion = (QuestionViewModel)(await Appli.AttendrePageAsync<QuestionPage>()).BindingContext;
+            await Appli.AttendreAsync(() => vmQuestion.IsQuestionViewVisible);
+            await Appli.SurUiAsync(() =>
+            {
+                vmQuestion.SelectedAnswer = new List<IReponse> { vmQuestion.CurrentQuestion.Value.ListeReponses.Last() };
+                vmQuestion.SaveCommand.Execute(null);
+            });
+            await Appli.AttendreAsync(() => vmQuestion.Etape == 2);
+            await Appli.ExecuterAsync(vmQuestion.AccueilCommand);
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.ExecuterAsync(vmDetail.SyncCommand);
+            await Appli.AttendreAsync(() => vmDetail.Audit.IDBdPorc != "0");
+            var id = vmDetail.Audit.IDBdPorc;
+
+            // Appareil vidé : le contrôle des paramètres signale l'audit en cours, repris (Oui) avec ses réponses.
+            Appli.Repondre(true);
+            var detail = await DemarrerAuditAsync();
+            var audit = ((AuditDetailViewModel)detail.BindingContext).Audit;
+            Assert.Equal(id, audit.IDBdPorc);
+            Assert.Contains(await BusinessServices.UtilisateurReponseService.FindByAudit(audit.ID), r => r.ReponseId == 1112);
+
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(((AuditDetailViewModel)detail.BindingContext).DeleteAuditCommand);
+            await Appli.AttendrePageAsync<AuditListPage>();
         }
 
         [Fact]
