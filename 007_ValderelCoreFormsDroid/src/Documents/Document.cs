@@ -86,7 +86,7 @@ namespace Valderel.Core.Forms.Droid.Documents
         #endregion
 
         /// <summary>
-        /// A file already present in the cache makes the document Available at once, with no
+        /// A file already present in the cache makes the document Downloaded at once, with no
         /// download.
         /// </summary>
         public Document(string identifier)

@@ -81,7 +81,7 @@ namespace Valderel.Core.Forms.Droid.Documents
         }
 
         /// <summary>
-        /// Returns false instead of throwing; on any failure the document goes back to Downloadable
+        /// Returns false instead of throwing; on any failure the document goes back to NotDownloaded
         /// and listeners get a final event with false.
         /// </summary>
         public async Task<bool> DownloadDocumentAsync(IDocument iDocument)
@@ -114,7 +114,7 @@ namespace Valderel.Core.Forms.Droid.Documents
                     document.UpdateStateDescription(e.TotalBytes, e.TotalBytesExpected);
                     DownloadProgressChanged?.Invoke(this, new DownloadProgressChangedEventArgs(iDocument, e.TotalBytes, e.TotalBytesExpected));
                 };
-                // The document is marked Available only after this completes; an exception here
+                // The document is marked Downloaded only after this completes; an exception here
                 // skips straight to the catch.
                 await downloadTask.ExecuterAsync();
 

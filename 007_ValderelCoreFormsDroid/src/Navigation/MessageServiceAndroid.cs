@@ -51,7 +51,7 @@ namespace Valderel.Core.Forms.Droid.Navigation
 
         /// <summary>
         /// With no usable context the question is never shown and the task completes at once with
-        /// NoButton.
+        /// None.
         /// </summary>
         public Task<QuestionResult> AskQuestionAsync(QuestionType type, string text, string caption = null)
         {
