@@ -476,13 +476,17 @@ namespace Android.App
             {
                 if (_alarms.TryGetValue(key, out var previous))
                     previous.Dispose();
-                _alarms[key] = new Timer(_ =>
+                Timer timer = null;
+                timer = new Timer(_ =>
                 {
                     lock (_alarms)
-                        _alarms.Remove(key);
+                        if (_alarms.TryGetValue(key, out var current) && current == timer)
+                            _alarms.Remove(key);
                     Console.WriteLine($"[Android] Alarm: {operation.Intent}");
                     operation.Send();
-                }, null, delay, Timeout.Infinite);
+                }, null, Timeout.Infinite, Timeout.Infinite);
+                _alarms[key] = timer;
+                timer.Change(delay, Timeout.Infinite);
             }
         }
     }
