@@ -52,17 +52,19 @@ namespace Demat.Tests
             var detail = await DemarrerAuditAsync();
             var vmDetail = (AuditDetailViewModel)detail.BindingContext;
             await Appli.ExecuterAsync(vmDetail.SaisieQuestionnaireCommand);
-            var vmQuestion = (QuestionViewModel)(await Appli.AttendrePageAsync<QuestionPage>()).BindingContext;
+            var question = await Appli.AttendrePageAsync<QuestionPage>();
+            var vmQuestion = (QuestionViewModel)question.BindingContext;
             foreach (var valeur in new[] { "", "Sas avec pédiluve" })
             {
                 await Appli.AttendreAsync(() => vmQuestion.IsQuestionViewVisible);
                 var etape = vmQuestion.Etape;
                 await Appli.SurUiAsync(() =>
                 {
-                    vmQuestion.Value = valeur;
-                    vmQuestion.SelectedAnswer = new List<IReponse> { vmQuestion.CurrentQuestion.Value.ListeReponses.First() };
-                    vmQuestion.SaveCommand.Execute(null);
+                    var reponses = Trouver<ListView>(question);
+                    reponses.SelectedItem = reponses.ItemsSource.Cast<IReponse>().First();
+                    Trouver<Entry>(question).Text = valeur;
                 });
+                await Appli.CliquerAsync(question, "button_enregistrer");
                 await Appli.AttendreAsync(() => vmQuestion.Etape > etape);
             }
             await Appli.AttendreAsync(() => vmQuestion.IsEndFamilleViewVisible);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Demat.View.Controls;
@@ -98,6 +99,16 @@ namespace Demat.View.Views.Audit
             // Returning true marks the back press as handled, so the platform does not pop the
             // page itself; leaving is left to the home command.
             return true;
+        }
+
+        /// <summary>
+        /// La réponse touchée devient la réponse choisie de la question
+        /// </summary>
+        private void OnReponseSelectionnee(object sender, SelectedItemChangedEventArgs e)
+        {
+            QuestionViewModel vm = this.BindingContext as QuestionViewModel;
+            if (null != vm && e.SelectedItem is IReponse reponse)
+                vm.SelectedAnswer = new List<IReponse> { reponse };
         }
 
         private void OnBackMenuToolbarItemClicked(object sender, EventArgs e)
