@@ -257,9 +257,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 						await MessageService.Instance.DisplayMessageAsync("Impossible d'insérer une date de déchargement inférieure à la date de chargement");
 						return false;
 					}
-					// If DateHeureEnlevement is null, the comparison above is false and .Value
-					// here throws.
-					if (DateHeureChauffeur > bon.DateHeureEnlevement.Value.AddDays(7))
+					// A slip without a pickup time (entered by the driver alone) passes both checks.
+					if (DateHeureChauffeur > bon.DateHeureEnlevement?.AddDays(7))
 					{
 						await MessageService.Instance.DisplayMessageAsync("Impossible d'insérer une date de déchargement supérieure d'une semaine à la date de chargement" + "\nDate de chargement : " + bon.DateHeureEnlevement + "\nDate de déchargement : " + DateHeureChauffeur);
 						return false;
