@@ -9,6 +9,7 @@ using Demat.View.Views.Audit;
 using Demat.View.Views.Eleveur;
 using Demat.View.Views.Transporteur.Commun;
 using Demat.ViewModel.ViewModels;
+using Valderel.Core.Async;
 using Xunit;
 
 namespace Demat.Tests
@@ -48,6 +49,7 @@ namespace Demat.Tests
             await OuvrirModuleAsync(h => h.NavigationChauffeurCommand);
             await Appli.AttendrePageAsync<HomeChauffeurPage>();
             await AttendreAsync(async () => await BusinessServices.CamionService.GetCountAsync() > 0);
+            await Appli.AttendreAsync(() => !((IAsyncTask)BusinessServices.SyncService).IsBusy);
             // Tournée et bon restés en attente d'envoi, comme les écrans du chauffeur les laissent sans réseau.
             var tournee = BusinessServices.TourneeService.CreateObject();
             tournee.IDChauffeur = "chauffeur1";

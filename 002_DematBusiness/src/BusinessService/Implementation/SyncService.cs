@@ -1390,10 +1390,9 @@ namespace Demat.Business.BusinessService.Implementation
                 };
                 await webServiceConverter.UpdateLocalObjectsAsync(bonsTraites, modifiedRemoteBons,childrenToDelete);
 
-                // The save is started without awaiting so it runs while the deletions proceed; it
-                // is awaited at the end so its failure still surfaces before returning.
-                var saveTask =
-                    BusinessServices.BonEnlevementService.SaveWithChildDataAsync(bonsTraites);
+                // The save ends before the deletions: both go through the same services, whose
+                // change lists a concurrent call would reset under it.
+                await BusinessServices.BonEnlevementService.SaveWithChildDataAsync(bonsTraites).ConfigureAwait(false);
 
                 // Whatever is still in bonsNonTraites after all three merges is deleted locally.
                 await BusinessServices.BonEnlevementService.DeleteAsync(bonsNonTraites).ConfigureAwait(false);
@@ -1403,8 +1402,6 @@ namespace Demat.Business.BusinessService.Implementation
                 await BusinessServices.ReponseQuestionICAService.DeleteAsync(childrenToDelete.ReponseQuestionICAToDelete).ConfigureAwait(false);
                 await BusinessServices.BonEnlevementDemarcheQualiteService.DeleteAsync(childrenToDelete.DemarchesQualiteToDelete).ConfigureAwait(false);
                 await BusinessServices.ContremarqueService.DeleteAsync(childrenToDelete.ContremarquesToDelete).ConfigureAwait(false);
-
-                await saveTask.ConfigureAwait(false);
             }
 
             return success;
@@ -1697,12 +1694,11 @@ namespace Demat.Business.BusinessService.Implementation
                 // deleted.
                 var removedEtapes = new List<IEtape>();
                 await converter.UpdateLocalObjectsAsync(changedTournees, remoteTournees, removedEtapes);
-                // The save is not awaited yet, so the deletions run while it is in flight;
-                // awaiting it afterwards still surfaces its failure.
-                var t1 = BusinessServices.TourneeService.SaveWithChildDataAsync(changedTournees);
+                // The save ends before the deletions: both go through the same services, whose
+                // change lists a concurrent call would reset under it.
+                await BusinessServices.TourneeService.SaveWithChildDataAsync(changedTournees).ConfigureAwait(false);
                 await BusinessServices.TourneeService.DeleteAsync(removedTournees).ConfigureAwait(false);
                 await BusinessServices.EtapeService.DeleteAsync(removedEtapes).ConfigureAwait(false);
-                await t1.ConfigureAwait(false);
 
                 await Task.FromResult(true);
 
