@@ -78,6 +78,14 @@ namespace Demat.Tests
                 Assert.Equal("chauffeur1", Appli.Serveur.TourneesValidees.Skip(tourneesRecues).Single().Chauffeur);
                 Assert.Contains(Appli.Serveur.Bons, b => b.Lien == lien);
             }
+            // Bon envoyé puis supprimé hors réseau : l'alarme le retire du serveur puis de la base.
+            bon = await BusinessServices.BonEnlevementService.GetByIDAsync(bon.ID);
+            bon.Etat = EtatBonEnlevement.EnAttenteSuppression;
+            await BusinessServices.BonEnlevementService.SaveAsync(bon);
+            Alarme();
+            await AttendreAsync(async () => await BusinessServices.BonEnlevementService.GetByIDAsync(bon.ID) == null);
+            lock (Appli.Serveur)
+                Assert.DoesNotContain(Appli.Serveur.Bons, b => b.Lien == lien);
 
             await Appli.DemarrerAsync("auditeur1", "auditeur");
             await AttendreAsync(async () => await BusinessServices.QuestionnaireService.GetCountAsync() > 0);
