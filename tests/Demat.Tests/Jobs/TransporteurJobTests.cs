@@ -8,6 +8,7 @@ using Demat.View.Views.Transporteur.Commun;
 using Demat.ViewModel.ViewModels.Transporteur.Chargement;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
 using Demat.Business.Helpers;
+using System.Xml.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -58,28 +59,41 @@ namespace Demat.Tests
             Assert.Equal("AB-123-CD", Vm<MenuPrincipalChauffeurViewModel>(menu).Camion.Immatriculation);
         }
 
-        [Fact]
-        public async Task ChargementAuSiteDeLaTourneePrevueEnvoieLeBonSigneDuChauffeur()
+        /// <summary>
+        /// Fait l'action puis attend que la valeur lue soit un nouvel objet : les view models sont uniques et gardent
+        /// l'état d'un passage précédent jusqu'à ce que la page rouverte les recharge.
+        /// </summary>
+        private static async Task<T> ApresAsync<T>(Func<T> lire, Func<Task> action) where T : class
         {
-            // Ouverture du menu : l'étape prévue AB123 est reprise (réponse par défaut : oui).
-            var lieu = await CamionAsync<LieuEtapePage>(await AccueilChauffeurAsync());
-            var vmLieu = Vm<LieuEtapeViewModel>(lieu);
-            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches?.Any(l => l.IDBdPorc == "AB123") == true);
+            var avant = await Appli.SurUiAsync(lire);
+            await action();
+            T apres = null;
+            await Appli.AttendreAsync(() => (apres = lire()) != null && apres != avant);
+            return apres;
+        }
+
+        /// <summary>
+        /// Chargement à l'étape prévue AB123 (reprise proposée à l'ouverture du menu, réponse par défaut : oui), 30 coches
+        /// ajoutées par le chauffeur, envoi ; rend la page de confirmation.
+        /// </summary>
+        private static async Task<ConfirmationEnvoiEtapePage> ChargerAsync()
+        {
+            var accueil = await AccueilChauffeurAsync();
+            var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
+            await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => CamionAsync<LieuEtapePage>(accueil));
+            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == "AB123"));
             await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == "AB123"));
-            await Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand);
 
-            var operateur = await Appli.AttendrePageAsync<OperateurTransportPage>();
-            var vmOperateur = Vm<OperateurTransportViewModel>(operateur);
+            var vmOperateur = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<OperateurTransportViewModel>();
+            await ApresAsync(() => vmOperateur.OperateursTransportRecherches, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
             await Appli.SurUiAsync(() => vmOperateur.CritereRecherche = "Ouest");
-            await Appli.ExecuterAsync(vmOperateur.RechercherOperateurTransportCommand);
-            await Appli.AttendreAsync(() => vmOperateur.OperateursTransportRecherches.Count == 1);
-            await Appli.SurUiAsync(() => vmOperateur.OperateurTransportSelectionne = vmOperateur.OperateursTransportRecherches[0]);
-            await Appli.ExecuterAsync(vmOperateur.SelectionnerOperateurTransportCommand);
+            var operateurs = await ApresAsync(() => vmOperateur.OperateursTransportRecherches, () => Appli.ExecuterAsync(vmOperateur.RechercherOperateurTransportCommand));
+            await Appli.SurUiAsync(() => vmOperateur.OperateurTransportSelectionne = operateurs.Single());
 
-            var animaux = await Appli.AttendrePageAsync<AnimauxChargementPage>();
-            var vmAnimaux = Vm<AnimauxChargementViewModel>(animaux);
-            await Appli.AttendreAsync(() => vmAnimaux.TypesPorc != null && vmAnimaux.LotsSaisisChauffeur != null);
+            var vmAnimaux = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<AnimauxChargementViewModel>();
+            await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmOperateur.SelectionnerOperateurTransportCommand));
             await Appli.ExecuterAsync(vmAnimaux.AjouterLotCommand);
+            await Appli.AttendreAsync(() => vmAnimaux.LotsSaisisChauffeur.Count == 1);
             await Appli.SurUiAsync(() =>
             {
                 var lot = vmAnimaux.LotsSaisisChauffeur.Single();
@@ -88,24 +102,32 @@ namespace Demat.Tests
             });
             Assert.True(vmAnimaux.SaisieValide);
             Appli.Repondre(true, false); // bon abattoir ; pas complété avec l'éleveur
-            await Appli.ExecuterAsync(vmAnimaux.NextButtonCommand);
 
-            var detail = await Appli.AttendrePageAsync<DetailChargementPage>();
-            var vmDetail = Vm<DetailChargementViewModel>(detail);
-            await Appli.AttendreAsync(() => vmDetail.DureeChargement != null);
-            await Appli.SurUiAsync(() => vmDetail.DureeChargement.ValeurSaisie = TimeSpan.FromMinutes(30));
+            var vmDetail = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<DetailChargementViewModel>();
+            var duree = await ApresAsync(() => vmDetail.DureeChargement, () => Appli.ExecuterAsync(vmAnimaux.NextButtonCommand));
+            await Appli.SurUiAsync(() => duree.ValeurSaisie = TimeSpan.FromMinutes(30));
             await Appli.ExecuterAsync(vmDetail.NextButtonCommand);
+            return await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
+        }
 
-            var confirmation = await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
-            await Appli.AttendreAsync(() => { lock (Appli.Serveur) return Appli.Serveur.Bons.Any(b => b.Be.Element("signatureChauffeur") != null && b.Idm == "AB123"); }, 15000, "le bon envoyé");
+        /// <summary>Bon de chauffeur1 reçu par le serveur pour AB123 (le dernier), ou null.</summary>
+        private static XElement BonEnvoye()
+        {
             lock (Appli.Serveur)
-            {
-                var be = Appli.Serveur.Bons.Last(b => b.Be.Element("signatureChauffeur") != null);
-                Assert.Equal("30", (string)be.Be.Element("nombres").Element("nombre").Element("chauffeurNombre"));
-                Assert.Equal("AB-123-CD", (string)be.Be.Element("immatriculation"));
-            }
+                return Appli.Serveur.Bons.LastOrDefault(b => b.Be.Element("signatureChauffeur") != null && b.Idm == "AB123")?.Be;
+        }
+
+        [Fact]
+        public async Task ChargementAuSiteDeLaTourneePrevueEnvoieLeBonSigneDuChauffeur()
+        {
+            var avant = BonEnvoye();
+            var confirmation = await ChargerAsync();
+            await Appli.AttendreAsync(() => BonEnvoye() != avant, 15000, "le bon envoyé");
+            Assert.Equal("30", (string)BonEnvoye().Element("nombres").Element("nombre").Element("chauffeurNombre"));
+            Assert.Equal("AB-123-CD", (string)BonEnvoye().Element("immatriculation"));
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(confirmation).ContinuerCommand);
-            await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>();
+            var menu = await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>();
+            await Appli.AttendreAsync(() => Vm<MenuPrincipalChauffeurViewModel>(menu).SaisieDechargementAutorisee);
         }
     }
 }
