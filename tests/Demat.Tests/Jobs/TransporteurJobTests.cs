@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Demat.Business.BusinessService;
 using Demat.View.Views;
 using Demat.View.Views.Transporteur.Chargement;
 using Demat.View.Views.Transporteur.Commun;
+using Demat.ViewModel.ViewModels.Transporteur.Dechargement;
 using Demat.ViewModel.ViewModels.Transporteur.Chargement;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
 using Demat.Business.Helpers;
@@ -128,6 +130,77 @@ namespace Demat.Tests
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(confirmation).ContinuerCommand);
             var menu = await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>();
             await Appli.AttendreAsync(() => Vm<MenuPrincipalChauffeurViewModel>(menu).SaisieDechargementAutorisee);
+        }
+    
+        [Fact]
+        public async Task DechargementALAbattoirCamionVideEnvoieLeBonPuisOuvreLaValidationDeLaTournee()
+        {
+            await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(await ChargerAsync()).ContinuerCommand);
+            var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>());
+            await Appli.AttendreAsync(() => vmMenu.SaisieDechargementAutorisee);
+            var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
+            await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => Appli.ExecuterAsync(vmMenu.SaisirDechargementCommand));
+            await Appli.SurUiAsync(() => vmLieu.CritereRecherche = "ABT01");
+            await Appli.ExecuterAsync(vmLieu.RechercherLieuCommand);
+            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == "ABT01"));
+            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == "ABT01"));
+
+            var vmAnimaux = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<AnimauxDechargementViewModel>();
+            var lots = await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
+            await Appli.SurUiAsync(() => lots.Single().NombreChauffeur.ValeurSaisie = "30");
+            Assert.True(vmAnimaux.SaisieValide);
+            await Appli.ExecuterAsync(vmAnimaux.NextButtonCommand);
+
+            // Acceptation envoyée, puis détail : camion vide, envoi final et validation de la tournée.
+            var acceptation = await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
+            var vmDetail = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<DetailDechargementViewModel>();
+            await ApresAsync(() => vmDetail.Commentaire, () => Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(acceptation).ContinuerCommand));
+            await Appli.SurUiAsync(() => vmDetail.CamionVide = true);
+            await Appli.ExecuterAsync(vmDetail.NextButtonCommand);
+            await Appli.AttendreAsync(() => (string)BonEnvoye()?.Element("camionVideApresChargement") == "1", 15000, "le bon déchargé");
+            Assert.Equal("ABT01", (string)BonEnvoye().Element("idmSiteProprietaire"));
+            Assert.NotNull(BonEnvoye().Element("dechargement"));
+            var fin = await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
+            await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(fin).ContinuerCommand);
+            await Appli.AttendrePageAsync<ConsultationValidationTourneePage>();
+        }
+
+        [Fact]
+        public async Task TourneeEnCoursConsulteeValideeEtEnvoyee()
+        {
+            List<System.Text.Json.Nodes.JsonObject> prevues;
+            lock (Appli.Serveur)
+                prevues = Appli.Serveur.TourneesPrevues.ToList();
+            try
+            {
+                await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(await ChargerAsync()).ContinuerCommand);
+                var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>());
+                await Appli.ExecuterAsync(vmMenu.ConsulterTourneeEnCoursCommand);
+                var consultation = await Appli.AttendrePageAsync<ConsultationValidationTourneePage>();
+                var vmConsultation = Vm<ConsultationValidationTourneeViewModel>(consultation);
+                await Appli.AttendreAsync(() => vmConsultation.DetailsTournee?.Count > 0);
+                await Appli.ExecuterAsync(vmConsultation.NextButtonCommand);
+
+                var confirmation = await Appli.AttendrePageAsync<ConfirmationValidationTourneePage>();
+                await Appli.AttendreAsync(() => { lock (Appli.Serveur) return Appli.Serveur.TourneesPrevues.Count == 0; }, 15000, "la tournée validée");
+                lock (Appli.Serveur)
+                {
+                    var (chauffeur, tournee) = Appli.Serveur.TourneesValidees.Last();
+                    Assert.Equal("chauffeur1", chauffeur);
+                    Assert.Equal("GRP01", (string)tournee.Element("qui"));
+                    Assert.Equal("AB123", (string)tournee.Element("tournee").Element("idmSite"));
+                }
+                await Appli.ExecuterAsync(Vm<ConfirmationValidationTourneeViewModel>(confirmation).AccueilCommand);
+                await Appli.AttendrePageAsync<HomeChauffeurPage>();
+            }
+            finally
+            {
+                lock (Appli.Serveur)
+                {
+                    Appli.Serveur.TourneesPrevues.Clear();
+                    Appli.Serveur.TourneesPrevues.AddRange(prevues);
+                }
+            }
         }
     }
 }
