@@ -132,24 +132,38 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => Vm<MenuPrincipalChauffeurViewModel>(menu).SaisieDechargementAutorisee);
         }
     
-        [Fact]
-        public async Task DechargementALAbattoirCamionVideEnvoieLeBonPuisOuvreLaValidationDeLaTournee()
+        /// <summary>Après le chargement, déchargement au lieu cherché : 30 animaux comptés, bouton suivant.</summary>
+        private static async Task DechargerAsync(string lieu)
         {
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(await ChargerAsync()).ContinuerCommand);
             var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>());
             await Appli.AttendreAsync(() => vmMenu.SaisieDechargementAutorisee);
             var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
             await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => Appli.ExecuterAsync(vmMenu.SaisirDechargementCommand));
-            await Appli.SurUiAsync(() => vmLieu.CritereRecherche = "ABT01");
+            await Appli.SurUiAsync(() => vmLieu.CritereRecherche = lieu);
             await Appli.ExecuterAsync(vmLieu.RechercherLieuCommand);
-            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == "ABT01"));
-            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == "ABT01"));
+            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == lieu));
+            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == lieu));
 
             var vmAnimaux = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<AnimauxDechargementViewModel>();
             var lots = await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
             await Appli.SurUiAsync(() => lots.Single().NombreChauffeur.ValeurSaisie = "30");
             Assert.True(vmAnimaux.SaisieValide);
             await Appli.ExecuterAsync(vmAnimaux.NextButtonCommand);
+        }
+
+        [Fact]
+        public async Task DechargementAuSiteDeChargementRefuseRetourAuLieu()
+        {
+            await DechargerAsync("AB123");
+            await Appli.AttendrePageAsync<LieuEtapePage>();
+            Assert.Null(BonEnvoye().Element("dechargement"));
+        }
+
+        [Fact]
+        public async Task DechargementALAbattoirCamionVideEnvoieLeBonPuisOuvreLaValidationDeLaTournee()
+        {
+            await DechargerAsync("ABT01");
 
             // Acceptation envoyée, puis détail : camion vide, envoi final et validation de la tournée.
             var acceptation = await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
