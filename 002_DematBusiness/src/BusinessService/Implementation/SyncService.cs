@@ -1046,9 +1046,9 @@ namespace Demat.Business.BusinessService.Implementation
             if (!(await GetChangeAsync(abs, BusinessResources.ErreurSynchronisationAbattoir, BusinessServices.AbattoirService, new RemoteAbattoirConverter(), abModifs, abCreats)))
                 return false;
 
-            // The save runs alongside the order cleanup and is awaited only at the end, so its
-            // errors surface after the deletions.
-            var creationTask = BusinessServices.AbattoirService.SaveAsync(abModifs);
+            // The save ends before the deletions below, which go through the same service and
+            // would reset its change lists under it.
+            await BusinessServices.AbattoirService.SaveAsync(abModifs).ConfigureAwait(false);
             var abattoirsSync = abCreats.Select(a => a.ID).ToList();
 
             // Only orders still pointing at a synced slaughterhouse ID in one of these four states
@@ -1101,8 +1101,6 @@ namespace Demat.Business.BusinessService.Implementation
 
             // D'abord je supprime les abattoirs
             await BusinessServices.AbattoirService.DeleteAsync(abCreats).ConfigureAwait(false);
-
-            await creationTask.ConfigureAwait(false);
 
             return true;
         }
@@ -1283,10 +1281,9 @@ namespace Demat.Business.BusinessService.Implementation
             RemoteSiteDemarcheQualiteConverter convertor = new RemoteSiteDemarcheQualiteConverter();
             convertor.UpdateLocalObjects(objectsToSave, remoteDemarchesQualite);
 
-            // The save is started without awaiting, so it runs while the pickup slips are reset
-            // and the stale rows are deleted. It is awaited at the end so that its errors still
-            // surface.
-            Task saveTask = BusinessServices.SiteDemarcheQualiteService.SaveAsync(objectsToSave);
+            // The save ends before the stale rows are deleted through the same service, which
+            // would reset its change lists under it.
+            await BusinessServices.SiteDemarcheQualiteService.SaveAsync(objectsToSave).ConfigureAwait(false);
 
             if (BusinessServices.SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
             {
@@ -1314,7 +1311,6 @@ namespace Demat.Business.BusinessService.Implementation
             }
             // Removes the local schemes the server no longer lists, for every profile.
             await BusinessServices.SiteDemarcheQualiteService.DeleteAsync(localDemarchesQualite).ConfigureAwait(false);
-            await saveTask.ConfigureAwait(false);
 
             return true;
         }
