@@ -77,6 +77,17 @@ namespace Demat.Tests
             Assert.Equal("GRP01", (string)recu.Be.Element("idBdporcGroupement"));
             Assert.Equal("AB123", (string)recu.Be.Element("idmSiteProprietaire"));
             Assert.Equal("12", (string)recu.Be.Element("lots").Element("lot").Element("lotNombre"));
+
+            // Nouveau bon repris de l'historique : ses lots reviennent avec leur type, l'étape est valide.
+            await Appli.ExecuterAsync(((ConfirmationEnvoiViewModel)Appli.PageAffichee.BindingContext).AccueilCommand);
+            await Appli.AttendrePageAsync<HomeSitePage>();
+            await Appli.ExecuterAsync(site.SaisirBonAbattoirCommand);
+            var historique = (ChoixModeSaisieViewModel)(await Appli.AttendrePageAsync<ChoixModeSaisiePage>()).BindingContext;
+            await Appli.AttendreAsync(() => historique.BonsEnlevementHistoriqueAffiches?.Count > 0);
+            await Appli.ExecuterAsync(historique.SelectionnerBonEnlevementHistoriqueCommand, historique.BonsEnlevementHistoriqueAffiches[0]);
+            var lots = (NombreAnimauxViewModel)(await Appli.AttendrePageAsync<NombreAnimauxPage>()).BindingContext;
+            await Appli.AttendreAsync(() => lots.SaisieValide, 15000, "les lots repris valides");
+            Assert.Equal("Porcs charcutiers", ((ITypePorc)lots.LotsAffiches.Single().TypePorc.ValeurSaisie).Libelle);
         }
 
         [Fact]
@@ -122,8 +133,9 @@ namespace Demat.Tests
         /// <summary>Connexion d'AB123 et accueil de son site (tuile élevage).</summary>
         private static async Task<HomeSiteViewModel> OuvrirSiteAsync()
         {
-            var accueil = await Appli.DemarrerAsync("AB123", "eleveur");
-            await Appli.ExecuterAsync(((HomeViewModel)accueil.BindingContext).NavigationEleveurCommand);
+            var accueil = (HomeViewModel)(await Appli.DemarrerAsync("AB123", "eleveur")).BindingContext;
+            await Appli.AttendreAsync(() => accueil.IsViewVisible);
+            await Appli.ExecuterAsync(accueil.NavigationEleveurCommand);
             return (HomeSiteViewModel)(await Appli.AttendrePageAsync<HomeSitePage>()).BindingContext;
         }
 

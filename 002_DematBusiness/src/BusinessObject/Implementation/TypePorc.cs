@@ -29,5 +29,19 @@ namespace Demat.Business.BusinessObject.Implementation
             get { return _poidsObligatoire; }
             set { Set(ref _poidsObligatoire, value); }
         }
+
+        /// <summary>
+        /// Deux lectures de la même ligne sont le même type de porc : le type d'un lot relu est ainsi retrouvé dans la liste
+        /// des types proposés (sélection des listes déroulantes).
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is TypePorc autre && autre.ID == ID;
+        }
+
+        public override int GetHashCode()
+        {
+            return ID;
+        }
     }
 }

@@ -101,14 +101,16 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0,2) == "99")
                 UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
 
-            // The pig-type query is started here and awaited only at the end, so it runs while the
-            // lots are loading.
+            // The pig-type query is started here and runs while the lots are loading; the types are
+            // set before the lots are shown, so each lot's type is found in the list offered.
             var typesPorcTask = BusinessServices.TypePorcService.GetByTypeBonEnlevementAsync(TypeMouvementPorcs.ADepecer);
             SaisieValide = false;
             _listeIdASupprimer = new List<int>();
             bool estBonEnlevementAbattoir = BonEnlevement.TypeBonEnlevement == TypeBonEnlevement.Abattoir;
             LibelleColonne3 = estBonEnlevementAbattoir ? Resources.Tatouage : Resources.PoidsTotal;
             IList<ILot> lots = await BusinessServices.LotService.FindWithTypePorcByBonEnlevementAsync(BonEnlevement.ID);
+            IList<ITypePorc> typesPorc = await typesPorcTask;
+            TypesPorc = typesPorc;
             LotsAffiches = new ObservableCollection<LotAffiche>(LotAffiche.CreerListe(lots, BonEnlevement.TypeBonEnlevement));
             // When the slip has no lots yet, the lots are pre-filled from the Nombre table, one
             // lot per type and head count; if that is empty too, one blank lot is added so the
@@ -139,9 +141,6 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             MajAjoutLotPossible();
             MajSuppressionLotPossible();
             MajTotal();
-
-            IList<ITypePorc> typesPorc = await typesPorcTask;
-            TypesPorc = typesPorc;
             // Filling the screen raised the change handlers, which set _modifie; it is cleared so
             // that opening the screen alone does not count as a change.
             _modifie = false;
