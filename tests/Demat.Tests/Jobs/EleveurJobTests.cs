@@ -96,15 +96,21 @@ namespace Demat.Tests
             var site = await OuvrirSiteAsync();
             await Appli.ExecuterAsync(site.SaisirBonTransfertCommand);
             var dechargement = (SiteDechargementViewModel)(await Appli.AttendrePageAsync<SiteDechargementPage>()).BindingContext;
-            await ChoisirAsync(() => dechargement.CritereRecherche = "CD456", dechargement.RechercherSiteCommand, () => dechargement.SitesAffichesRecherches,
+            await ChoisirAsync(() => dechargement.CritereRecherche = "99ALL", dechargement.RechercherSiteCommand, () => dechargement.SitesAffichesRecherches,
                 s => dechargement.SiteAfficheSelectionne = s, dechargement.SelectionnerSiteCommand);
-            await Appli.AttendrePageAsync<InformationsDechargementPage>();
+            // Site étranger (IDM en 99) : certificat TRACES, puis le type de commercialisation.
+            var certificat = await Appli.AttendrePageAsync<CertificatTracesPage>();
+            await Appli.SaisirAsync(certificat, "entry_num_cert", "INTRA.EU.DE.2026.0001234");
+            await Appli.ExecuterAsync(((CertificatTracesViewModel)certificat.BindingContext).ValiderCertificatCommand);
+            var informations = await Appli.AttendrePageAsync<InformationsDechargementPage>();
+            await Appli.SurUiAsync(() => Appli.Trouver<ValderelRadioButton>(informations, "Transfert").Checked = true);
 
             var bon = await SaisirEtEnvoyerAsync();
             var recu = BonRecu(bon);
             Assert.Equal("T", (string)recu.Be.Element("typeBon"));
-            Assert.Equal("CD456", (string)recu.Be.Element("idmSiteDestination"));
+            Assert.Equal("99ALL", (string)recu.Be.Element("idmSiteDestination"));
             Assert.Equal("Transfert", (string)recu.Be.Element("commercialisation"));
+            Assert.Equal("INTRA.EU.DE.2026.0001234", (string)recu.Be.Element("complements").Element("numeroCertificatTraces"));
         }
 
         [Fact]
