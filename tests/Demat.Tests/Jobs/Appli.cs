@@ -144,19 +144,32 @@ namespace Demat.Tests
         }
 
         /// <summary>Tape un texte dans l'Entry (ou Editor) nommé (x:Name, AutomationId ou Placeholder).</summary>
-        public static Task SaisirAsync(Page p, string nomEntry, string texte) =>
-            SurUiAsync(() => { Trouver<InputView>(p, nomEntry).Text = texte; });
-
-        /// <summary>Appuie sur le bouton nommé (x:Name, AutomationId ou texte), ou tape sur la vue nommée.</summary>
-        public static Task CliquerAsync(Page p, string nomBouton) => SurUiAsync(() =>
+        public static async Task SaisirAsync(Page p, string nomEntry, string texte)
         {
-            var vue = Trouver<Xamarin.Forms.View>(p, nomBouton);
+            var entree = await TrouverAsync<InputView>(p, nomEntry);
+            await SurUiAsync(() => { entree.Text = texte; });
+        }
+
+        /// <summary>Appuie sur le bouton nommé (x:Name, AutomationId ou texte), ou touche la vue nommée.</summary>
+        public static async Task CliquerAsync(Page p, string nomBouton)
+        {
+            var vue = await TrouverAsync<Xamarin.Forms.View>(p, nomBouton);
+            await SurUiAsync(() => Toucher(vue));
+        }
+
+        private static void Toucher(Xamarin.Forms.View vue)
+        {
             if (vue is Button bouton)
                 bouton.SendClicked();
             else
-                foreach (var tap in vue.GestureRecognizers.OfType<TapGestureRecognizer>())
+            {
+                // La touche va à la première vue, elle ou un parent, qui a une reconnaissance de touche.
+                while (!vue.GestureRecognizers.OfType<TapGestureRecognizer>().Any() && vue.Parent is Xamarin.Forms.View parent)
+                    vue = parent;
+                foreach (var tap in vue.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
                     tap.SendTapped(vue);
-        });
+            }
+        }
 
         /// <summary>Touche retour d'Android : la popup, sinon la modale du dessus, sinon MainPage la traite ; non traitée, la page se ferme.</summary>
         public static Task RetourAsync() => SurUiAsync(async () =>
@@ -188,13 +201,20 @@ namespace Demat.Tests
         }
 
         /// <summary>Contrôle de la page par son nom (x:Name, AutomationId), son Placeholder ou son texte.</summary>
-        public static T Trouver<T>(Element racine, string nom) where T : Element
+        public static T Trouver<T>(Element racine, string nom) where T : Element =>
+            Chercher<T>(racine, nom) ?? throw new InvalidOperationException($"{typeof(T).Name} « {nom} » absent de {racine.GetType().Name}");
+
+        /// <summary>Attend que le contrôle paraisse (une page peut le construire après une animation).</summary>
+        private static async Task<T> TrouverAsync<T>(Element racine, string nom) where T : Element
         {
-            var trouve = Descendants(racine).OfType<T>().FirstOrDefault(e =>
-                ReferenceEquals(racine.FindByName(nom), e) || e.StyleId == nom || e.AutomationId == nom
-                || (e as Entry)?.Placeholder == nom || e.GetType().GetProperty("Text")?.GetValue(e) as string == nom);
-            return trouve ?? throw new InvalidOperationException($"{typeof(T).Name} « {nom} » absent de {racine.GetType().Name}");
+            T trouve = null;
+            await AttendreAsync(() => (trouve = Chercher<T>(racine, nom)) != null, 15000, $"{typeof(T).Name} « {nom} » dans {racine.GetType().Name}");
+            return trouve;
         }
+
+        private static T Chercher<T>(Element racine, string nom) where T : Element => Descendants(racine).OfType<T>().FirstOrDefault(e =>
+            ReferenceEquals(racine.FindByName(nom), e) || e.StyleId == nom || e.AutomationId == nom
+            || (e as Entry)?.Placeholder == nom || e.GetType().GetProperty("Text")?.GetValue(e) as string == nom);
 
         private static IEnumerable<Element> Descendants(Element e)
         {

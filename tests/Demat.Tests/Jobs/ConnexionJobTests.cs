@@ -81,12 +81,18 @@ namespace Demat.Tests
                 await Appli.SurUiAsync(() => accueil.Navigation.PopToRootAsync());
             }
 
-            // Profil : la popup des sites de l'éleveur.
-            var profil = (Frame)accueil.FindByName<Label>("libelle_nom").Parent.Parent.Parent;
-            await Appli.SurUiAsync(() => profil.GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(profil));
-            await Appli.AttendrePageAsync<PopupProfilPage>();
-            await Appli.RetourAsync();
-            await Appli.AttendrePageAsync<HomePage>();
+            // Profil : un site ajouté par la popup, puis choisi.
+            await Appli.CliquerAsync(accueil, "libelle_nom");
+            var popup = await Appli.AttendrePageAsync<PopupProfilPage>();
+            await Appli.CliquerAsync(popup, "AJOUTER UN SITE");
+            await Appli.SaisirAsync(popup, "Identifiant (Indicatif de marquage)", "CD456");
+            await Appli.SaisirAsync(popup, "Mot de passe", "site2");
+            await Appli.CliquerAsync(popup, "Se connecter");
+            await Appli.AttendreAsync(() => vm.SitesAffiches?.Count == 2);
+            await Appli.CliquerAsync(accueil, "libelle_nom");
+            await Appli.CliquerAsync(await Appli.AttendrePageAsync<PopupProfilPage>(), "CD456");
+            await Appli.AttendreAsync(() => Appli.Affiche(accueil, "CD456 -  GAEC des Landes"));
+            Assert.Equal("CD456", BusinessServices.SettingsService.Identifiant);
 
             // Dix touches sur le logo : choix du serveur.
             var logo = (Image)NavigationPage.GetTitleView(accueil);
