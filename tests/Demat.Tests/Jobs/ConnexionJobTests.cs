@@ -37,6 +37,10 @@ namespace Demat.Tests
             Assert.Equal(new[] { "MOD_BEEP", "MOD_ELEVAGE" }, modules.Select(m => m.Valeur).OrderBy(m => m));
             var site = Assert.Single(await BusinessServices.SiteChargementService.GetAsync());
             Assert.Equal("EARL du Bois", site.Nom);
+            int abattoirs;
+            lock (Appli.Serveur)
+                abattoirs = Appli.Serveur.Abattoirs.Count;
+            Assert.Equal(abattoirs, (await BusinessServices.AbattoirService.GetAsync()).Count);
             Assert.True(await Appli.SurUiAsync(() => Appli.Affiche(accueil, "AB123 -  EARL du Bois")));
             Assert.True(accueil.FindByName<Frame>("frame_mod_elevage").IsVisible);
             Assert.False(accueil.FindByName<Frame>("frame_mod_chauffeur").IsVisible);
