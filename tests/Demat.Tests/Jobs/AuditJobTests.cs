@@ -23,12 +23,13 @@ namespace Demat.Tests
         private static async Task<AuditDetailPage> DemarrerAuditAsync()
         {
             var accueil = await Appli.DemarrerAsync("auditeur1", "auditeur");
+            await QuestionnairesSynchronisesAsync();
             await Appli.CliquerAsync(accueil, "frame_mod_biosec");
             var liste = await Appli.AttendrePageAsync<AuditListPage>();
             await Appli.ExecuterAsync(((AuditListViewModel)liste.BindingContext).AddNewItemCommand);
             var edition = await Appli.AttendrePageAsync<AuditEditionPage>();
             var vmEdition = (AuditEditionViewModel)edition.BindingContext;
-            await Appli.AttendreAsync(() => vmEdition.IsViewVisible);
+            await Appli.AttendreAsync(() => vmEdition.IsViewVisible && Trouver<Picker>(edition).ItemsSource?.Count > 0);
             await Appli.SurUiAsync(() => Trouver<Picker>(edition).SelectedIndex = 0);
             await Appli.SurUiAsync(() => vmEdition.ListeParameters.Single().Value = "AB123");
             await Appli.ExecuterAsync(vmEdition.SaveCommand);
@@ -143,6 +144,51 @@ namespace Demat.Tests
         }
 
         [Fact]
+        public async Task AuditLpfPublieSeulementAvecLaSignatureDeLEleveur()
+        {
+            var accueil = await Appli.DemarrerAsync("auditeur1", "auditeur");
+            await QuestionnairesSynchronisesAsync();
+            await Appli.CliquerAsync(accueil, "frame_mod_lpf");
+            await Appli.ExecuterAsync(((AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext).AddNewItemCommand);
+            var edition = await Appli.AttendrePageAsync<AuditEditionPage>();
+            var vmEdition = (AuditEditionViewModel)edition.BindingContext;
+            await Appli.AttendreAsync(() => vmEdition.IsViewVisible && Trouver<Picker>(edition).ItemsSource?.Count > 0);
+            await Appli.SurUiAsync(() => { Trouver<Picker>(edition).SelectedIndex = 0; vmEdition.CritereRecherche = "AB123"; });
+            await Appli.ExecuterAsync(vmEdition.SearchCommand);
+            await Appli.AttendreAsync(() => vmEdition.SitesAffichesRecherches.Count == 1);
+            await Appli.SurUiAsync(() => vmEdition.SiteAfficheSelectionne = vmEdition.SitesAffichesRecherches[0]);
+            await Appli.ExecuterAsync(vmEdition.SelectionnerSiteCommand);
+            await Appli.CliquerAsync(await Appli.AttendrePageAsync<HomePage>(), "frame_mod_lpf");
+            var vmListe = (AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext;
+            await Appli.AttendreAsync(() => vmListe.Items.Count == 1 && vmListe.Items[0].Questionnaire.TypeQuestionnaire == "LPF");
+            await Appli.ExecuterAsync(vmListe.SelectedCommand, vmListe.Items[0]);
+            var detail = await Appli.AttendrePageAsync<AuditDetailPage>();
+            var vm = (AuditDetailViewModel)detail.BindingContext;
+
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(vm.PublishCommand);
+            await Appli.AttendreAsync(() => !vm.EnvoiEnCours);
+            lock (Appli.Serveur) Assert.DoesNotContain(Appli.Serveur.Audits.Values, a => (string)a["Status"] == "PUBLIE");
+
+            await Appli.SurUiAsync(() => ((IMenuItemController)detail.ToolbarItems.Last()).Activate());
+            var popup = await Appli.AttendrePageAsync<PopupView>();
+            await Appli.SurUiAsync(() => Trouver<SignaturePadView>(popup).Points = Enumerable.Range(0, 20).Select(i => new SignaturePoint(10 + i * 10, 50 + i % 5 * 20)));
+            await Appli.CliquerAsync(popup, "Confirmer");
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.ExecuterAsync(vm.SaisieQuestionnaireCommand);
+            var vmQuestion = (QuestionViewModel)(await Appli.AttendrePageAsync<QuestionPage>()).BindingContext;
+            await Appli.AttendreAsync(() => vmQuestion.IsQuestionViewVisible);
+            await Appli.SurUiAsync(() => { vmQuestion.SelectedAnswer = vmQuestion.CurrentQuestion.Value.ListeReponses.Take(1).ToList(); vmQuestion.SaveCommand.Execute(null); });
+            await Appli.AttendreAsync(() => vmQuestion.IsEndFamilleViewVisible);
+            await Appli.ExecuterAsync(vmQuestion.AccueilCommand);
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(vm.PublishCommand);
+            await Appli.AttendreAsync(() => { lock (Appli.Serveur) return Appli.Serveur.Audits.Values.Any(a => (string)a["Status"] == "PUBLIE" && a["Signature"] != null); });
+        }
+
+        [Fact]
         public async Task BeepPwaEtNotificationsDepuisLAccueil()
         {
             var accueil = await Appli.DemarrerAsync("AB123", "eleveur");
@@ -159,6 +205,10 @@ namespace Demat.Tests
             await Appli.ExecuterAsync(vm.ConsultNotifCommand);
             await Appli.AttendrePageAsync<NotificationPage>();
         }
+
+        /// <summary>Les questionnaires arrivent par la synchronisation lancée à l'ouverture de l'accueil.</summary>
+        private static Task QuestionnairesSynchronisesAsync() =>
+            Appli.AttendreAsync(() => BusinessServices.QuestionnaireService.GetAllWithChildren().Result.Count == 2);
 
         private static T Trouver<T>(Element e) where T : Element =>
             e as T ?? ((IElementController)e).LogicalChildren.Select(Trouver<T>).FirstOrDefault(t => t != null);
