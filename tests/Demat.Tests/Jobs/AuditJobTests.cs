@@ -203,7 +203,16 @@ namespace Demat.Tests
             await Appli.ExecuterAsync(((PwaViewModel)pwa.BindingContext).AccueilCommand);
             await Appli.AttendrePageAsync<HomePage>();
             await Appli.ExecuterAsync(vm.ConsultNotifCommand);
-            await Appli.AttendrePageAsync<NotificationPage>();
+            Assert.Equal("Notifications ", (await Appli.AttendrePageAsync<NotificationPage>()).FindByName<Label>("libelle_1").Text);
+            await Appli.RetourAsync();
+
+            // Déconnexion depuis BEEP : identifiants effacés, connexion auditeur à l'écran.
+            await Appli.ExecuterAsync(vm.NavigationBeepCommand);
+            beep = await Appli.AttendrePageAsync<BeepHomePage>();
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(((BeepHomeViewModel)beep.BindingContext).DeconnecterCommand);
+            await Appli.AttendrePageAsync<ConnexionAuditeurPage>();
+            Assert.Null(BusinessServices.SettingsService.Identifiant);
         }
 
         /// <summary>Les questionnaires arrivent par la synchronisation lancée à l'ouverture de l'accueil.</summary>
