@@ -14,7 +14,8 @@ namespace Demat.Tests
         [Fact]
         public void LaPageDeDemarrageSuitLIdentifiantEnregistre()
         {
-            Launcher.Start();
+            // Appareil vidé, une fois fini le travail laissé par les tests précédents (une synchronisation refusée oublie l'Identifiant).
+            Appli.DemarrerAsync().GetAwaiter().GetResult();
             var identifiant = BusinessServices.SettingsService.Identifiant;
             try
             {
