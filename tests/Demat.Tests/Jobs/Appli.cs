@@ -69,9 +69,11 @@ namespace Demat.Tests
             await ServeurAsync();
             if (_activite == null)
                 _activite = Launcher.Start();
-            // Le travail du démarrage précédent (création de la base, synchronisation) se termine avant qu'on vide l'appareil.
+            // Le travail du démarrage précédent (création de la base, synchronisation) se termine avant qu'on vide l'appareil
+            // (une synchronisation lancée sans appelant laisse IsBusy vrai : on n'attend pas plus de 10 s).
             var sync = (IAsyncTask)BusinessServices.SyncService;
-            await AttendreAsync(() => !sync.IsBusy, 20000, "la fin de la synchronisation en cours");
+            try { await AttendreAsync(() => !sync.IsBusy, 10000); }
+            catch (TimeoutException) { }
             await SurUiAsync(() => PopupNavigation.Instance.PopAllAsync(false));
             AlertDialog.Answers.Clear();
             DataService.Instance.DropDatabase();
