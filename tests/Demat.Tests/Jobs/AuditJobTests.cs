@@ -73,6 +73,14 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => vmQuestion.IsEndQuestionnaireViewVisible);
             await Appli.ExecuterAsync(vmQuestion.ValiderQuestionnaireCommand);
             await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.ExecuterAsync(vmDetail.VisualiserQuestionnaireCommand);
+            await Appli.ExecuterAsync(((ListeFamilleViewModel)(await Appli.AttendrePageAsync<ListeFamillePage>()).BindingContext).BackCommand);
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.ExecuterAsync(vmDetail.ParamCommand);
+            var vmParam = (AuditParamViewModel)(await Appli.AttendrePageAsync<AuditParamPage>()).BindingContext;
+            await Appli.SurUiAsync(() => { vmParam.HideBackgroundRecap = true; vmParam.SaveCommand.Execute(null); });
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+            Assert.Equal(1, (await BusinessServices.AuditService.GetAll(null, -1)).Single().HideBackgroundRecap);
 
             await Appli.ExecuterAsync(vmDetail.SyncCommand);
             await Appli.AttendreAsync(() => vmDetail.Audit.IDBdPorc != "0");
