@@ -17,7 +17,6 @@ namespace Valderel.Core.Forms.Navigation
         PAGE = Default,
         NavBarPage = Default,
         SimpleNavigationPage = Default,
-        Current = Default,
         Child = Default,
         Slide = Default,
         Animate = Default,
@@ -31,6 +30,7 @@ namespace Valderel.Core.Forms.Navigation
         ModalWithPush = Modal,
         ModalNonCloseable = Modal,
         Root = Replace,
+        Current = Replace,
         CleanStack = Replace,
         ClearNavigation = Replace
     }

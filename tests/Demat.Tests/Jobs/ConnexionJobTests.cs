@@ -112,6 +112,7 @@ namespace Demat.Tests
             Appli.Repondre(true);
             await Appli.ExecuterAsync(vm.DeconnecterCommand);
             await Appli.AttendrePageAsync<ConnexionPage>();
+            Assert.Single(Application.Current.MainPage.Navigation.NavigationStack);
             Assert.Null(BusinessServices.SettingsService.Identifiant);
             Assert.Empty(await BusinessServices.SiteChargementService.GetAsync());
 
