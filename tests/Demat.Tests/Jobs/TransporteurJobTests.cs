@@ -29,7 +29,7 @@ namespace Demat.Tests
             var avant = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<HomeChauffeurViewModel>().CamionsAffiches; // view model unique : liste d'un test précédent
             await Appli.CliquerAsync(accueil, "frame_mod_chauffeur");
             var page = await Appli.AttendrePageAsync<HomeChauffeurPage>();
-            await Appli.AttendreAsync(() => Vm<HomeChauffeurViewModel>(page).CamionsAffiches is var c && c != null && c != avant);
+            await Appli.AttendreAsync(() => Vm<HomeChauffeurViewModel>(page).CamionsAffiches is var c && c?.Count > 0 && c != avant);
             return page;
         }
 
@@ -74,6 +74,16 @@ namespace Demat.Tests
             return apres;
         }
 
+        /// <summary>Fait l'action qui ouvre la confirmation d'envoi de l'étape et attend la fin de l'envoi, réussi.</summary>
+        private static async Task<ConfirmationEnvoiEtapePage> EnvoyerAsync(Func<Task> action)
+        {
+            var vm = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<ConfirmationEnvoiEtapeViewModel>();
+            await ApresAsync(() => vm.BonsEnlevementAEnvoyer, action);
+            await Appli.AttendreAsync(() => !vm.EnvoiEnCours);
+            Assert.True(vm.Envoye);
+            return await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
+        }
+
         /// <summary>
         /// Chargement à l'étape prévue AB123 (reprise proposée à l'ouverture du menu, réponse par défaut : oui), 30 coches
         /// ajoutées par le chauffeur, envoi ; rend la page de confirmation.
@@ -108,8 +118,7 @@ namespace Demat.Tests
             var vmDetail = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<DetailChargementViewModel>();
             var duree = await ApresAsync(() => vmDetail.DureeChargement, () => Appli.ExecuterAsync(vmAnimaux.NextButtonCommand));
             await Appli.SurUiAsync(() => duree.ValeurSaisie = TimeSpan.FromMinutes(30));
-            await Appli.ExecuterAsync(vmDetail.NextButtonCommand);
-            return await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
+            return await EnvoyerAsync(() => Appli.ExecuterAsync(vmDetail.NextButtonCommand));
         }
 
         /// <summary>Bon de chauffeur1 reçu par le serveur pour AB123 (le dernier), ou null.</summary>
@@ -132,8 +141,8 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => Vm<MenuPrincipalChauffeurViewModel>(menu).SaisieDechargementAutorisee);
         }
     
-        /// <summary>Après le chargement, déchargement au lieu cherché : 30 animaux comptés, bouton suivant.</summary>
-        private static async Task DechargerAsync(string lieu)
+        /// <summary>Après le chargement, déchargement au lieu cherché : 30 animaux comptés.</summary>
+        private static async Task<AnimauxDechargementViewModel> DechargerAsync(string lieu)
         {
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(await ChargerAsync()).ContinuerCommand);
             var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>());
@@ -149,13 +158,13 @@ namespace Demat.Tests
             var lots = await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
             await Appli.SurUiAsync(() => lots.Single().NombreChauffeur.ValeurSaisie = "30");
             Assert.True(vmAnimaux.SaisieValide);
-            await Appli.ExecuterAsync(vmAnimaux.NextButtonCommand);
+            return vmAnimaux;
         }
 
         [Fact]
         public async Task DechargementAuSiteDeChargementRefuseRetourAuLieu()
         {
-            await DechargerAsync("AB123");
+            await Appli.ExecuterAsync((await DechargerAsync("AB123")).NextButtonCommand);
             await Appli.AttendrePageAsync<LieuEtapePage>();
             Assert.Null(BonEnvoye().Element("dechargement"));
         }
@@ -163,18 +172,17 @@ namespace Demat.Tests
         [Fact]
         public async Task DechargementALAbattoirCamionVideEnvoieLeBonPuisOuvreLaValidationDeLaTournee()
         {
-            await DechargerAsync("ABT01");
+            var vmAnimaux = await DechargerAsync("ABT01");
+            var acceptation = await EnvoyerAsync(() => Appli.ExecuterAsync(vmAnimaux.NextButtonCommand));
 
             // Acceptation envoyée, puis détail : camion vide, envoi final et validation de la tournée.
-            var acceptation = await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
             var vmDetail = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<DetailDechargementViewModel>();
             await ApresAsync(() => vmDetail.Commentaire, () => Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(acceptation).ContinuerCommand));
             await Appli.SurUiAsync(() => vmDetail.CamionVide = true);
-            await Appli.ExecuterAsync(vmDetail.NextButtonCommand);
-            await Appli.AttendreAsync(() => (string)BonEnvoye()?.Element("camionVideApresChargement") == "1", 15000, "le bon déchargé");
+            var fin = await EnvoyerAsync(() => Appli.ExecuterAsync(vmDetail.NextButtonCommand));
+            Assert.Equal("1", (string)BonEnvoye().Element("camionVideApresChargement"));
             Assert.Equal("ABT01", (string)BonEnvoye().Element("idmSiteProprietaire"));
             Assert.NotNull(BonEnvoye().Element("dechargement"));
-            var fin = await Appli.AttendrePageAsync<ConfirmationEnvoiEtapePage>();
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(fin).ContinuerCommand);
             await Appli.AttendrePageAsync<ConsultationValidationTourneePage>();
         }
@@ -204,8 +212,10 @@ namespace Demat.Tests
                     Assert.Equal("GRP01", (string)tournee.Element("qui"));
                     Assert.Equal("AB123", (string)tournee.Element("tournee").Element("idmSite"));
                 }
-                await Appli.ExecuterAsync(Vm<ConfirmationValidationTourneeViewModel>(confirmation).AccueilCommand);
-                await Appli.AttendrePageAsync<HomeChauffeurPage>();
+                // Retour à l'accueil, attendu jusqu'à ses camions rechargés (le test suivant redémarre l'application).
+                var vmAccueil = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<HomeChauffeurViewModel>();
+                await ApresAsync(() => vmAccueil.CamionsAffiches, () => Appli.ExecuterAsync(Vm<ConfirmationValidationTourneeViewModel>(confirmation).AccueilCommand));
+                Assert.IsType<HomeChauffeurPage>(Appli.PageAffichee);
             }
             finally
             {
