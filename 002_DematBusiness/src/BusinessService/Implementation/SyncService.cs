@@ -1386,10 +1386,6 @@ namespace Demat.Business.BusinessService.Implementation
                 };
                 await webServiceConverter.UpdateLocalObjectsAsync(bonsTraites, modifiedRemoteBons,childrenToDelete);
 
-                // The save ends before the deletions: both go through the same services, whose
-                // change lists a concurrent call would reset under it.
-                await BusinessServices.BonEnlevementService.SaveWithChildDataAsync(bonsTraites).ConfigureAwait(false);
-
                 // Whatever is still in bonsNonTraites after all three merges is deleted locally.
                 await BusinessServices.BonEnlevementService.DeleteAsync(bonsNonTraites).ConfigureAwait(false);
                 await BusinessServices.LotService.DeleteAsync(childrenToDelete.LotsToDelete).ConfigureAwait(false);
@@ -1398,6 +1394,10 @@ namespace Demat.Business.BusinessService.Implementation
                 await BusinessServices.ReponseQuestionICAService.DeleteAsync(childrenToDelete.ReponseQuestionICAToDelete).ConfigureAwait(false);
                 await BusinessServices.BonEnlevementDemarcheQualiteService.DeleteAsync(childrenToDelete.DemarchesQualiteToDelete).ConfigureAwait(false);
                 await BusinessServices.ContremarqueService.DeleteAsync(childrenToDelete.ContremarquesToDelete).ConfigureAwait(false);
+
+                // The save comes after the deletions, not alongside them: both go through the same
+                // services, whose change lists a concurrent call would reset under it.
+                await BusinessServices.BonEnlevementService.SaveWithChildDataAsync(bonsTraites).ConfigureAwait(false);
             }
 
             return success;
