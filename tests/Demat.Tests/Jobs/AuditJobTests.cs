@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
@@ -34,7 +35,7 @@ namespace Demat.Tests
             await Appli.SurUiAsync(() => vmEdition.ListeParameters.Single().Value = "AB123");
             await Appli.ExecuterAsync(vmEdition.SaveCommand);
             IAudit cree = null;
-            await Appli.AttendreAsync(() => (cree = BusinessServices.AuditService.GetAll(null, -1).Result.SingleOrDefault()) != null);
+            await AttendreBaseAsync(async () => (cree = (await BusinessServices.AuditService.GetAll(null, -1)).SingleOrDefault()) != null);
             // La page d'édition remplace la liste (NavigationType.Root) : le retour mène à l'accueil.
             accueil = await Appli.AttendrePageAsync<HomePage>();
             await Appli.CliquerAsync(accueil, "frame_mod_biosec");
@@ -225,7 +226,14 @@ namespace Demat.Tests
 
         /// <summary>Les questionnaires arrivent par la synchronisation lancée à l'ouverture de l'accueil.</summary>
         private static Task QuestionnairesSynchronisesAsync() =>
-            Appli.AttendreAsync(() => BusinessServices.QuestionnaireService.GetAllWithChildren().Result.Count == 2);
+            AttendreBaseAsync(async () => (await BusinessServices.QuestionnaireService.GetAllWithChildren()).Count == 2);
+
+        /// <summary>Attend hors du fil principal (qu'un .Result bloquerait) qu'une lecture de la base rende vrai.</summary>
+        private static async Task AttendreBaseAsync(Func<Task<bool>> condition)
+        {
+            for (var fin = DateTime.UtcNow.AddSeconds(15); !await condition(); await Task.Delay(50))
+                if (DateTime.UtcNow > fin) throw new TimeoutException("Attente de la base");
+        }
 
         private static T Trouver<T>(Element e) where T : Element =>
             e as T ?? ((IElementController)e).LogicalChildren.Select(Trouver<T>).FirstOrDefault(t => t != null);
