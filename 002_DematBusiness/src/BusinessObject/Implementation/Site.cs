@@ -4,7 +4,7 @@ using Valderel.Core.BusinessObject;
 namespace Demat.Business.BusinessObject.Implementation
 {
     /// <summary>
-    /// Site d'élevage (non enregistré en base).
+    /// Site d'élevage (non enregistré en base) ; SiteChargement et SiteHistorique en dérivent.
     /// </summary>
     class Site : BusinessObjectBase, ISite
     {

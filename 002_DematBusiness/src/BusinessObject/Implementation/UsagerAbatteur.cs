@@ -4,7 +4,7 @@ using Valderel.Core.BusinessObject;
 namespace Demat.Business.BusinessObject.Implementation
 {
     /// <summary>
-    /// Usager de l'abattoir (non enregistré en base).
+    /// Usager de l'abattoir (non enregistré en base) ; UsagerAbatteurHistorique en dérive.
     /// </summary>
     class UsagerAbatteur : BusinessObjectBase, IUsagerAbatteur
     {

@@ -1,15 +1,13 @@
 using Demat.Business.BusinessObject.Interface;
-using Valderel.Core.BusinessObject;
 
 namespace Demat.Business.BusinessObject.Implementation
 {
     /// <summary>
     /// Usager de l'abattoir saisi récemment (table UsagerAbatteurHistorique).
     /// </summary>
-    class UsagerAbatteurHistorique : BusinessObjectBase, IUsagerAbatteurHistorique
+    class UsagerAbatteurHistorique : UsagerAbatteur, IUsagerAbatteurHistorique
     {
         private string _idBdPorc;
-        private string _nom;
         private string _adresse;
         private string _codePostal;
         private string _commune;
@@ -18,12 +16,6 @@ namespace Demat.Business.BusinessObject.Implementation
         {
             get { return _idBdPorc; }
             set { Set(ref _idBdPorc, value); }
-        }
-
-        public string Nom
-        {
-            get { return _nom; }
-            set { Set(ref _nom, value); }
         }
 
         public string Adresse
