@@ -39,19 +39,11 @@ namespace Android.OS
         {
             _thread = new Thread(() =>
             {
-                // Comme sur Android : les suites des await du fil principal y reviennent, leurs exceptions aussi.
+                // Comme sur Android : les suites des await du fil principal y reviennent, leurs exceptions aussi ; une
+                // exception qui s'échappe de la boucle n'est pas rattrapée : elle est écrite et le processus se termine en échec.
                 SynchronizationContext.SetSynchronizationContext(new LooperSynchronizationContext(this));
                 foreach (var action in _queue.GetConsumingEnumerable())
-                {
-                    try
-                    {
-                        action();
-                    }
-                    catch (Exception e)
-                    {
-                        Console.WriteLine($"[Android] main thread: {e}");
-                    }
-                }
+                    action();
             }) { IsBackground = true, Name = "main" };
             _thread.Start();
         }

@@ -76,7 +76,10 @@ namespace Demat.Tests
             catch (TimeoutException) { }
             await SurUiAsync(() => PopupNavigation.Instance.PopAllAsync(false));
             AlertDialog.Answers.Clear();
-            DataService.Instance.DropDatabase();
+            // Les pages du démarrage précédent finissent leurs lectures avant que la base soit effacée sous elles
+            // (l'appareil ne l'efface pas pendant qu'elles tournent).
+            using ((await AttendreReposAsync()).Lock())
+                DataService.Instance.DropDatabase();
             await new DbStructureUpdater().CheckDatabaseAsync();
             _activite = Launcher.Start();
             var page = await SurUiAsync(() => PageAffichee);
@@ -86,6 +89,18 @@ namespace Demat.Tests
             await SaisirAsync(page, "entry_motPasse", motDePasse);
             await CliquerAsync(page, "button_connexion");
             return await AttendrePageAsync<Demat.View.Views.HomePage>();
+        }
+
+        /// <summary>Attend l'application au repos : aucune requête SQLite depuis une demi-seconde ; rend la connexion.</summary>
+        public static async Task<SQLite.SQLiteConnectionWithLock> AttendreReposAsync()
+        {
+            var connexion = new SQLite.SQLiteAsyncConnection(Android.App.Application.Context.GetDatabasePath("ApplicationDb").AbsolutePath, false).GetConnection();
+            var derniere = DateTime.UtcNow;
+            connexion.Tracer = _ => derniere = DateTime.UtcNow;
+            connexion.Trace = true;
+            while (DateTime.UtcNow - derniere < TimeSpan.FromMilliseconds(500))
+                await Task.Delay(100);
+            return connexion;
         }
 
         /// <summary>Page du dessus : popup, sinon modale, sinon haut de la navigation.</summary>

@@ -63,7 +63,7 @@ namespace Demat.Tests
                 await Appli.SurUiAsync(() =>
                 {
                     var reponses = Trouver<ListView>(question);
-                    reponses.SelectedItem = reponses.ItemsSource.Cast<IReponse>().First();
+                    reponses.SelectedItem = reponses.ItemsSource.Cast<IReponse>().Last(); // clôture : « Non », non conforme
                     Trouver<Entry>(question).Text = valeur;
                 });
                 await Appli.CliquerAsync(question, "button_enregistrer");
@@ -74,8 +74,20 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => vmQuestion.IsEndQuestionnaireViewVisible);
             await Appli.ExecuterAsync(vmQuestion.ValiderQuestionnaireCommand);
             await Appli.AttendrePageAsync<AuditDetailPage>();
+            // La fiche qui réapparaît envoie d'elle-même l'audit jamais synchronisé.
+            await Appli.AttendreAsync(() => vmDetail.Audit.IDBdPorc != "0");
+
+            // Questionnaire visualisé : sa famille ; résultat : la non-conformité de niveau 3 comptée.
             await Appli.ExecuterAsync(vmDetail.VisualiserQuestionnaireCommand);
-            await Appli.ExecuterAsync(((ListeFamilleViewModel)(await Appli.AttendrePageAsync<ListeFamillePage>()).BindingContext).BackCommand);
+            var familles = await Appli.AttendrePageAsync<ListeFamillePage>();
+            var vmFamilles = (ListeFamilleViewModel)familles.BindingContext;
+            await Appli.AttendreAsync(() => vmFamilles.IsViewVisible && Appli.Affiche(familles, "Accès au site (2 questions)"));
+            await Appli.ExecuterAsync(vmFamilles.BackCommand);
+            await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.ExecuterAsync(vmDetail.ResultatAuditCommand);
+            familles = await Appli.AttendrePageAsync<ListeFamillePage>();
+            await Appli.AttendreAsync(() => vmFamilles.NC3 == 1 && Appli.Affiche(familles, "1 non conformités de niveau 3"));
+            await Appli.ExecuterAsync(vmFamilles.BackCommand);
             await Appli.AttendrePageAsync<AuditDetailPage>();
             await Appli.ExecuterAsync(vmDetail.ParamCommand);
             var vmParam = (AuditParamViewModel)(await Appli.AttendrePageAsync<AuditParamPage>()).BindingContext;
@@ -87,12 +99,14 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => vmDetail.Audit.IDBdPorc != "0");
             string envoye;
             lock (Appli.Serveur) envoye = Appli.Serveur.Audits[vmDetail.Audit.IDBdPorc].ToJsonString();
-            Assert.Contains("1111", envoye);
+            Assert.Contains("1112", envoye);
             Assert.Contains("Sas avec p", envoye);
 
+            // Supprimé : la liste retrouvée se recharge, vide.
             Appli.Repondre(true);
             await Appli.ExecuterAsync(vmDetail.DeleteAuditCommand);
-            await Appli.AttendrePageAsync<AuditListPage>();
+            var vmListe = (AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext;
+            await Appli.AttendreAsync(() => vmListe.IsViewVisible && vmListe.Items.Count == 0);
             lock (Appli.Serveur) Assert.False(Appli.Serveur.Audits.ContainsKey(vmDetail.Audit.IDBdPorc));
             Assert.Empty(await BusinessServices.AuditService.GetAll(null, -1));
         }
@@ -112,7 +126,7 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => vmQuestion.Etape == 2);
             await Appli.ExecuterAsync(vmQuestion.AccueilCommand);
             await Appli.AttendrePageAsync<AuditDetailPage>();
-            await Appli.ExecuterAsync(vmDetail.SyncCommand);
+            // De retour sur la fiche, l'audit répondu et jamais synchronisé s'envoie de lui-même.
             await Appli.AttendreAsync(() => vmDetail.Audit.IDBdPorc != "0");
             var id = vmDetail.Audit.IDBdPorc;
 
@@ -191,6 +205,7 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => vmQuestion.IsEndFamilleViewVisible);
             await Appli.ExecuterAsync(vmQuestion.AccueilCommand);
             await Appli.AttendrePageAsync<AuditDetailPage>();
+            await Appli.AttendreReposAsync(); // la fiche retrouvée a fini d'envoyer d'elle-même la réponse
 
             Appli.Repondre(true);
             await Appli.ExecuterAsync(vm.PublishCommand);

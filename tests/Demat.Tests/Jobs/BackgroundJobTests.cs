@@ -125,6 +125,7 @@ namespace Demat.Tests
             await AttendreAsync(async () => await BusinessServices.CamionService.GetCountAsync() == 2);
             Assert.Equal(new[] { "CR01" }, (await BusinessServices.CentreRassemblementService.GetAsync()).Select(c => c.IDBdPorc));
             Assert.Equal(("Transports Martin", "FR-35-001"), (BusinessServices.SettingsService.Transporteur, BusinessServices.SettingsService.NumeroAgrement));
+            await AttendreAsync(async () => (await BusinessServices.EtapeService.GetAsync()).Any(e => e.IDBdPorcSite == "AB123" && e.CodePaysSite == "FR")); // étape prévue et son pays
 
             await Appli.DemarrerAsync("auditeur1", "auditeur");
             await AttendreAsync(async () => await BusinessServices.QuestionnaireService.GetCountAsync() == serveur.Questionnaires.Count);

@@ -6,6 +6,7 @@ using Demat.Business.BusinessService;
 using Demat.View.Views;
 using Demat.View.Views.Transporteur.Chargement;
 using Demat.View.Views.Transporteur.Commun;
+using Demat.View.Views.Transporteur.Dechargement;
 using Demat.ViewModel.ViewModels.Transporteur.Dechargement;
 using Demat.ViewModel.ViewModels.Transporteur.Chargement;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
@@ -136,6 +137,7 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => BonEnvoye() != avant, 15000, "le bon envoyé");
             Assert.Equal("30", (string)BonEnvoye().Element("nombres").Element("nombre").Element("chauffeurNombre"));
             Assert.Equal("AB-123-CD", (string)BonEnvoye().Element("immatriculation"));
+            Assert.Equal("FR", (string)BonEnvoye().Element("paysSiteEngraisseur")); // pays de l'étape prévue
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(confirmation).ContinuerCommand);
             var menu = await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>();
             await Appli.AttendreAsync(() => Vm<MenuPrincipalChauffeurViewModel>(menu).SaisieDechargementAutorisee);
@@ -167,13 +169,26 @@ namespace Demat.Tests
             await Appli.ExecuterAsync((await DechargerAsync("AB123")).NextButtonCommand);
             await Appli.AttendrePageAsync<LieuEtapePage>();
             Assert.Null(BonEnvoye().Element("dechargement"));
+            // Le lieu cherché et choisi est parmi les recherches récentes de l'étape de déchargement rouverte.
+            var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
+            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesHistorique.Any(l => l.IDBdPorc == "AB123"));
         }
 
         [Fact]
         public async Task DechargementALAbattoirCamionVideEnvoieLeBonPuisOuvreLaValidationDeLaTournee()
         {
             var vmAnimaux = await DechargerAsync("ABT01");
-            var acceptation = await EnvoyerAsync(() => Appli.ExecuterAsync(vmAnimaux.NextButtonCommand));
+
+            // Bon abattoir sans groupement déchargé à l'abattoir : groupement cherché et choisi, puis commercialisation.
+            var vmGroupement = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<GroupementParChauffeurViewModel>();
+            await ApresAsync(() => vmGroupement.GroupementsAffichesRecherches, () => Appli.ExecuterAsync(vmAnimaux.NextButtonCommand));
+            await Appli.SurUiAsync(() => vmGroupement.CritereRecherche = "Ouest");
+            var groupements = await ApresAsync(() => vmGroupement.GroupementsAffichesRecherches, () => Appli.ExecuterAsync(vmGroupement.RechercherGroupementCommand));
+            await Appli.SurUiAsync(() => vmGroupement.GroupementAfficheSelectionne = groupements.Single());
+            await Appli.ExecuterAsync(vmGroupement.SelectionnerGroupementCommand);
+            var vmInformations = Vm<InformationsDechargementParChauffeurViewModel>(await Appli.AttendrePageAsync<InformationsDechargementParChauffeurPage>());
+            await Appli.SurUiAsync(() => vmInformations.Negoce = true);
+            var acceptation = await EnvoyerAsync(() => Appli.ExecuterAsync(vmInformations.NextButtonCommand));
 
             // Acceptation envoyée, puis détail : camion vide, envoi final et validation de la tournée.
             var vmDetail = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<DetailDechargementViewModel>();
@@ -182,6 +197,7 @@ namespace Demat.Tests
             var fin = await EnvoyerAsync(() => Appli.ExecuterAsync(vmDetail.NextButtonCommand));
             Assert.Equal("1", (string)BonEnvoye().Element("camionVideApresChargement"));
             Assert.Equal("ABT01", (string)BonEnvoye().Element("idmSiteProprietaire"));
+            Assert.Equal("GRP01", (string)BonEnvoye().Element("idBdporcGroupement"));
             Assert.NotNull(BonEnvoye().Element("dechargement"));
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(fin).ContinuerCommand);
             await Appli.AttendrePageAsync<ConsultationValidationTourneePage>();
@@ -211,6 +227,7 @@ namespace Demat.Tests
                     Assert.Equal("chauffeur1", chauffeur);
                     Assert.Equal("GRP01", (string)tournee.Element("qui"));
                     Assert.Equal("AB123", (string)tournee.Element("tournee").Element("idmSite"));
+                    Assert.Equal("FR", (string)tournee.Element("tournee").Element("paysSite"));
                 }
                 // Retour à l'accueil, attendu jusqu'à ses camions rechargés (le test suivant redémarre l'application).
                 var vmAccueil = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<HomeChauffeurViewModel>();

@@ -15,7 +15,6 @@ namespace Demat.Business.BusinessObject.Interface
         SaisieEleveurEtChauffeur = 7,
         ICAACompleter = 8,
         ValideAbattoir = 9,
-        Transporte = 10,
         Charge = 11,
         AcceptationEnCours = 12,
         Dechargement_EnAttenteConfirmSignature = 13,

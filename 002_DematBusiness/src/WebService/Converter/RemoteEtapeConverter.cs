@@ -32,6 +32,7 @@ namespace Demat.Business.WebService.Converter
                     localObject.DateHeurePrevu = remoteObject.DateHeure;
                     localObject.DateHeureEtape = remoteObject.DateHeure;
                     localObject.IDBdPorcSite = remoteObject.IDMSite;
+                    localObject.CodePaysSite = remoteObject.CodePaysSite;
                 }
             }
         }

@@ -402,10 +402,13 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             {
                 IBonEnlevement bonEnlevement = BonEnlevementService.CreateObject();
 
-                bonEnlevement.Etat = EtatBonEnlevement.Transporte;
+                bonEnlevement.Etat = EtatBonEnlevement.Charge;
                 bonEnlevement.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
                 bonEnlevement.DateCreation = DateTime.Now;
                 bonEnlevement.IDBdPorcSiteChargement = bonEnlevementSite.Key;
+                // Un lot du site de l'étape : le bon prend le pays de l'étape (repris par les étapes de la tournée envoyée).
+                if (bonEnlevementSite.Key == Etape.IDBdPorcSite)
+                    bonEnlevement.CodePaysSiteChargement = Etape.CodePaysSite;
 
                 // Enregistrement du BE par défaut sur le serveur
                 await BonEnlevementService.SaveWithChildDataAsync(new List<IBonEnlevement> { bonEnlevement });
@@ -512,7 +515,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             }
 
             // Proposition de compléter le BE avec l'éleveur lorsque l'élevage n'a qu'un seul BE transporté
-            if (Etape.TypeSite == TypeSite.Elevage && listeBonEnlevement.Count == 1 && listeBonEnlevement[0].Etat == EtatBonEnlevement.Transporte)
+            if (Etape.TypeSite == TypeSite.Elevage && listeBonEnlevement.Count == 1 && listeBonEnlevement[0].Etat == EtatBonEnlevement.Charge)
             {
                 try
                 {

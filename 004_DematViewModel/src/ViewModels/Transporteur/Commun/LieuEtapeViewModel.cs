@@ -134,6 +134,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             RechercherLieuCommand = new RelayCommand(async () => await RechercherLieuAsync());
             SelectionnerLieuCommand = new RelayCommand(async () =>
             {
+                var lieu = LieuAfficheSelectionne;
                 // The step is saved only when the chosen place differs from the initial one.
                 // Keeping the initial place moves on without saving, and a failed save stays on
                 // this page.
@@ -154,11 +155,11 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     bool idBdPorcDejaExistant = false;
                     foreach (var h in historique)
                     {
-                        if (h.IDBdPorc == LieuAfficheSelectionne.IDBdPorc)
+                        if (h.IDBdPorc == lieu.IDBdPorc)
                             idBdPorcDejaExistant = true;
                     }
                     if (!idBdPorcDejaExistant)
-                        await DataService.SaveItemAsync(new LieuAfficheeHistorique() { IDBdPorc = LieuAfficheSelectionne.IDBdPorc, IdUtilisateur = BusinessServices.SettingsService.Identifiant });
+                        await DataService.SaveItemAsync(new LieuAfficheeHistorique() { IDBdPorc = lieu.IDBdPorc, IdUtilisateur = BusinessServices.SettingsService.Identifiant });
                 }
 
             });

@@ -164,10 +164,10 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
                         bonsSelectionnes.Add(bon);
                 }
             }
-            // && binds before ||. So a farm stop with a farm-to-slaughterhouse slip that has no
-            // group and no independent farm goes to the group page. So does any stop that itself
+            // && binds before ||. So a slaughterhouse stop with a farm-to-slaughterhouse slip that has
+            // no group and no independent farm goes to the group page. So does any stop that itself
             // has a group or is an independent farm. Everything else goes to send confirmation.
-            if (Etape.TypeSite == TypeSite.Elevage && bonsSelectionnes.Count > 0 || Etape.IDGroupement != null || Etape.ElevageIndependant == true)
+            if (Etape.TypeSite == TypeSite.Abattoir && bonsSelectionnes.Count > 0 || Etape.IDGroupement != null || Etape.ElevageIndependant == true)
             {
                 NavigationService.Navigate(typeof(IGroupementParChauffeurView), false, Tournee, Etape);
             }

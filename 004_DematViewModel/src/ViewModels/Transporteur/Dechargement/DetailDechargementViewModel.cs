@@ -185,7 +185,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 
 		protected override void AllerPagePrecedente()
 		{
-			if (Etape.TypeSite == TypeSite.Elevage)
+			if (Etape.TypeSite == TypeSite.Abattoir)
 			{
 				// Stops that are grouped or independent farms came from the driver-entry
 				// information screen, so Back returns there.
