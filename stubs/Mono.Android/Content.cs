@@ -218,6 +218,16 @@ namespace Android.Content
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
         public abstract void OnReceive(Context context, Intent intent);
+
+        /// <summary>Garde la diffusion ouverte après le retour de OnReceive, jusqu'à Finish.</summary>
+        public PendingResult GoAsync() => new PendingResult();
+
+        public sealed class PendingResult : Java.Lang.Object
+        {
+            public void Finish()
+            {
+            }
+        }
     }
 
     /// <summary>Préférences partagées.</summary>

@@ -20,6 +20,7 @@ namespace Demat.Droid.Service
     {
         public override async void OnReceive(Context context, Intent intent)
         {
+            var pendingResult = GoAsync();
             var pm = (PowerManager)context.GetSystemService(Context.PowerService);
             // A partial wake lock keeps the CPU running until every send finishes. It is released
             // in the finally block, even if initialization or sending throws.
@@ -43,6 +44,7 @@ namespace Demat.Droid.Service
             finally
             {
                 wakeLock.Release();
+                pendingResult.Finish();
             }
         }
     }
