@@ -370,6 +370,7 @@ namespace Android.App
     {
         internal string Title { get; set; }
         internal string Text { get; set; }
+        internal string ChannelId { get; set; }
 
         public abstract class Style : Java.Lang.Object
         {
@@ -411,15 +412,47 @@ namespace Android.App
 
             public Builder SetDefaults(NotificationDefaults defaults) => this;
 
+            public Builder SetChannelId(string channelId) { _notification.ChannelId = channelId; return this; }
+
             public Notification Build() => _notification;
         }
     }
 
-    /// <summary>Affiche les notifications sur la console.</summary>
+    public enum NotificationImportance
+    {
+        Default = 3
+    }
+
+    /// <summary>Canal de notifications (Android 8 et plus).</summary>
+    public class NotificationChannel : Java.Lang.Object
+    {
+        public NotificationChannel(string id, string name, NotificationImportance importance)
+        {
+            Id = id;
+        }
+
+        public string Id { get; }
+    }
+
+    /// <summary>Affiche les notifications sur la console ; comme Android 8 et plus, ignore celles sans canal créé.</summary>
     public class NotificationManager : Java.Lang.Object
     {
+        private static readonly HashSet<string> Channels = new HashSet<string>();
+
+        public void CreateNotificationChannel(NotificationChannel channel)
+        {
+            lock (Channels)
+                Channels.Add(channel.Id);
+        }
+
         public void Notify(int id, Notification notification)
         {
+            lock (Channels)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.O && (notification.ChannelId == null || !Channels.Contains(notification.ChannelId)))
+                {
+                    Console.WriteLine($"[Android] Notification {id} ignorée : pas de canal");
+                    return;
+                }
             Console.WriteLine($"[Android] Notification {id}: {notification.Title} - {notification.Text}");
         }
     }

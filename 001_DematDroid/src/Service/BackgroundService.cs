@@ -21,6 +21,7 @@ namespace Demat.Droid.Service
         private const int SUCCESS_SEND_NOTIFICATION_ID = 9000;
         private const int SUCCESS_DELETE_NOTIFICATION_ID = 9001;
         private const int ERROR_NOTIFICATION_ID = 9002;
+        private const string NOTIFICATION_CHANNEL_ID = "background_service";
 
         /// <summary>
         /// Only SetAlarm sets this flag. Stop clears it, but an alarm that is already scheduled
@@ -169,6 +170,12 @@ namespace Demat.Droid.Service
             .SetStyle(bigStyle)
             .SetSmallIcon(isError ? Resource.Drawable.ic_error : Resource.Drawable.ic_schedule)
             .SetDefaults(NotificationDefaults.Sound);
+
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.O)
+            {
+                notificationManager.CreateNotificationChannel(new NotificationChannel(NOTIFICATION_CHANNEL_ID, context.GetString(Resource.String.notification_title), NotificationImportance.Default));
+                builder.SetChannelId(NOTIFICATION_CHANNEL_ID);
+            }
 
             notificationManager.Notify(idNotification, builder.Build());
         }
