@@ -212,7 +212,7 @@ namespace Demat.Business.BusinessService.Implementation.Audit
         /// </summary>
         public async Task<IList<IAudit>> GetAuditByQuestionnaire(string CodeQuestionnaire)
         {
-            var audits = await DataService.Instance.QueryAsync<Audit>("SELECT * FROM Audit, Questionnaire WHERE Audit.IdQuestionnaire = Questionnaire.ID AND Questionnaire.CodeQuestionnaire = ? AND Utilisateur = ?", CodeQuestionnaire, BusinessServices.SettingsService.Identifiant).ConfigureAwait(false);
+            var audits = await DataService.Instance.QueryAsync<Audit>("SELECT Audit.* FROM Audit, Questionnaire WHERE Audit.IdQuestionnaire = Questionnaire.ID AND Questionnaire.CodeQuestionnaire = ? AND Audit.Utilisateur = ?", CodeQuestionnaire, BusinessServices.SettingsService.Identifiant).ConfigureAwait(false);
 
             var cast = audits.Cast<IAudit>().ToList();
 
