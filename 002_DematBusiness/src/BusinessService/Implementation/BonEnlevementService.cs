@@ -67,10 +67,10 @@ namespace Demat.Business.BusinessService.Implementation
             }
             string etats = String.Join(",", listeEtatsBonEnlevement.Select(x => (int)x).ToArray());
             string queryIDSitesDemarcheQualite = String.Join(",", listeIdSiteDemarcheQualite);
-            // With SELECT * over a join, columns from both tables come back. The BonEnlevement
-            // mapping keeps the columns it matches by name. A slip linked to several matching
-            // programmes comes back once per link.
-            string query = String.Format(@"SELECT * 
+            // Only the slip's own columns are selected, so joined columns cannot overwrite them.
+            // DISTINCT returns each slip once, even when it is linked to several matching
+            // programmes.
+            string query = String.Format(@"SELECT DISTINCT B.*
                 FROM {0} B
                 INNER JOIN BonEnlevementDemarcheQualite BDQ on BDQ.IDBonEnlevement = B.ID
                 WHERE B.Etat IN ({1}) AND BDQ.IDSiteDemarcheQualite IS NOT NULL AND BDQ.IDSiteDemarcheQualite IN ({2})", TableName, etats, queryIDSitesDemarcheQualite);
