@@ -20,8 +20,8 @@ namespace Demat.Business.BusinessService.Implementation
 
         public bool VerifierValiditeImmatriculation(string immatriculation)
         {
-            Regex validation = new Regex(@"^([a-zA-Z]+[\-\s]?[0-9]+[\-\s]?[a-zA-Z]*)|([0-9]+[\-\s]?[a-zA-Z]+[\-\s]?[0-9]*)$");
-            return validation.IsMatch(immatriculation);
+            Regex validation = new Regex(@"^(([a-zA-Z]+[\-\s]?[0-9]+[\-\s]?[a-zA-Z]*)|([0-9]+[\-\s]?[a-zA-Z]+[\-\s]?[0-9]*))$");
+            return validation.IsMatch(immatriculation.Trim());
         }
 
         /// <summary>
