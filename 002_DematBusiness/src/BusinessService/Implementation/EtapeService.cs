@@ -59,11 +59,11 @@ namespace Demat.Business.BusinessService.Implementation
                     LEFT JOIN TypePorc TPD on ND.IDTypePorc = TPD.ID  
                     WHERE E.IDTournee = ?3
                     GROUP BY E.ID, CASE WHEN E.Type = ?1 THEN NC.IDTypePorc ELSE ND.IDTypePorc END 
-                    ORDER BY E.DateHeureEtape, LibelleTypePorc", 1, 1, idTournee)
+                    ORDER BY E.DateHeureEtape, E.ID, LibelleTypePorc", 1, 1, idTournee)
                 .ConfigureAwait(false);
 
-            // The query returns one row per stop and pig type, ordered by stop time, so rows of
-            // the same stop are adjacent; this rebuilds one stop per ID with one count per pig
+            // The query returns one row per stop and pig type, ordered by stop time then stop ID,
+            // so rows of the same stop are adjacent; this rebuilds one stop per ID with one count per pig
             // type.
             return ReconstruireEtape(etapesTemporaires);
         }
