@@ -121,7 +121,7 @@ namespace Demat.Business.BusinessService.Implementation
             var lst = await DataService.Instance.QueryAsync<Tournee>(@"
                     SELECT *
                     FROM Tournee
-                    WHERE IDChauffeur = ?1 AND Type == ?2 AND DATE(DateHeureCreation) = ?3", idChauffeur, (int)typeTournee, date).ConfigureAwait(false);
+                    WHERE IDChauffeur = ?1 AND Type == ?2 AND DATE(DateHeureCreation) = ?3", idChauffeur, (int)typeTournee, date.ToString("yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture)).ConfigureAwait(false);
 
             await LoadChildDataAsync(lst).ConfigureAwait(false);
 
