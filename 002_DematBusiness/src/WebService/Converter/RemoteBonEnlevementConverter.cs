@@ -143,6 +143,8 @@ namespace Demat.Business.WebService.Converter
                         localObject.AdresseSiteDechargement = addressBuilder.ToString();
                         localObject.CodePostalSiteDechargement = remoteObject.CodePostalDestination;
                         localObject.CommuneSiteDechargement = remoteObject.CommuneDestination;
+                        localObject.IDSiteDechargement = null;
+                        localObject.SiteDechargementInconnu = false;
                     }
                     else
                     {
