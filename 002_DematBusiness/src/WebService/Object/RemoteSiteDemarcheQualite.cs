@@ -42,6 +42,12 @@ namespace Demat.Business.WebService.Object
                     {
                         var remote = new RemoteDemarcheQualite();
 
+                        // An empty <indicateur/> carries no code and is passed over.
+                        if (xmlReader.IsEmptyElement)
+                        {
+                            continue;
+                        }
+
                         xmlReader.ReadStartElement();
                         // Each matched branch uses continue without calling Read, because
                         // ReadElementContentAsString already moves past the end tag. Any other
