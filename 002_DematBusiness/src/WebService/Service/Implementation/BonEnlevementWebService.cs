@@ -476,7 +476,7 @@ namespace Demat.Business.WebService.Service.Implementation
                             // The charset is upper-cased here, so "utf-8" is also accepted. A
                             // response without a charset, or with a different one, makes the
                             // method return null even though the save request was sent.
-                            if (StringUtils.Equals(httpResponseMessage.Headers.ContentType.CharSet.ToUpper(), "UTF-8"))
+                            if (StringUtils.Equals(httpResponseMessage.Headers.ContentType.CharSet?.ToUpper(), "UTF-8"))
                             {
                                 string lien = await httpResponseMessage.ReadAsStringAsync().ConfigureAwait(false);
                                 // Only the text between the lien tags is returned. This is the
