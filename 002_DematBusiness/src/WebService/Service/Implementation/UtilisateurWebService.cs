@@ -128,7 +128,7 @@ namespace Demat.Business.WebService.Service.Implementation
 
             try
             {
-                if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this) { asyncTaskCaller.RegisterAsyncTask(this); }
+                if (asyncTaskCaller != null && asyncTaskCaller.CurrentAsyncTask != this) { m_waited = true; asyncTaskCaller.RegisterAsyncTask(this); }
 
                 if (this.IsConnected)
                 {
@@ -141,7 +141,7 @@ namespace Demat.Business.WebService.Service.Implementation
                     }
 
                     Dictionary<String, String> parameters = new Dictionary<string, string>();
-                    parameters.Add("xmlEntree", $"<xmlEntree><user>{utilisateur}</user><password>{password}</password></xmlEntree>");
+                    parameters.Add("xmlEntree", $"<xmlEntree><user>{System.Security.SecurityElement.Escape(utilisateur)}</user><password>{System.Security.SecurityElement.Escape(password)}</password></xmlEntree>");
 
                     // Without an IDM, only the credentials are posted. The JSON block carrying the
                     // module and the Eleveur profile is added only when an IDM is given.
