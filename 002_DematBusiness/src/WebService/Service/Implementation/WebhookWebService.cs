@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Demat.Business.WebService.Service.Interface;
 using Demat.Business.Properties;
 using System.IO;
+using System.Security;
 using System.Text;
 using Newtonsoft.Json;
 
@@ -103,9 +104,9 @@ namespace Demat.Business.WebService.Service.Implementation
                     using (HttpClient httpClient = this.CreateHttpClient())
                     {
                         Dictionary<string, string> dictionnaire = new Dictionary<string, string>();
-						// Values are concatenated without XML escaping, so a user name or password
-						// containing characters such as "<" or "&" changes the XML structure.
-						dictionnaire.Add("xmlEntree", "<xmlEntree><user>" + utilisateur + "</user><password>" + password + "</password>" + "<idQuestion>" + idQuestion + "</idQuestion></xmlEntree>");
+						// Values are XML-escaped before concatenation, so characters such as "<" or "&"
+						// in a user name or password keep the XML structure intact.
+						dictionnaire.Add("xmlEntree", "<xmlEntree><user>" + SecurityElement.Escape(utilisateur) + "</user><password>" + SecurityElement.Escape(password) + "</password>" + "<idQuestion>" + idQuestion + "</idQuestion></xmlEntree>");
 						// jsonEntree is sent only when there is data; null or empty json leaves
 						// the field out entirely.
 						if (!string.IsNullOrEmpty(json))
@@ -160,7 +161,7 @@ namespace Demat.Business.WebService.Service.Implementation
                     using (HttpClient httpClient = this.CreateHttpClient())
                     {
                         Dictionary<string, string> dictionnaire = new Dictionary<string, string>();
-                        dictionnaire.Add("xmlEntree", "<xmlEntree><user>" + utilisateur + "</user><password>" + password + "</password></xmlEntree>");
+                        dictionnaire.Add("xmlEntree", "<xmlEntree><user>" + SecurityElement.Escape(utilisateur) + "</user><password>" + SecurityElement.Escape(password) + "</password></xmlEntree>");
                         if (!string.IsNullOrEmpty(json))
                             dictionnaire.Add("jsonEntree", json);
 
