@@ -6,13 +6,18 @@ namespace Demat.View.Controls
     public class DatePickerCtrl : DatePicker
     {
         /// <summary>
-        /// Registered under the name "Placeholder", but the Placeholder property below is a plain
-        /// auto-property and does not read or write it.
+        /// Registered under the name "Placeholder" and backs the Placeholder property below.
         /// </summary>
         public static readonly BindableProperty EnterTextProperty =
 			BindableProperty.Create(nameof(Placeholder), typeof(string), typeof(DatePickerCtrl), null, BindingMode.TwoWay);
 
-        public string Placeholder { get; set; }
+        public static readonly BindableProperty PlaceholderProperty = EnterTextProperty;
+
+        public string Placeholder
+        {
+            get { return (string)GetValue(EnterTextProperty); }
+            set { SetValue(EnterTextProperty, value); }
+        }
 
 		public int Border { get; set; }
     }
