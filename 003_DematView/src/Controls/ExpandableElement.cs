@@ -25,10 +25,10 @@ namespace Demat.View.Controls
         Image _headerIcon;
         bool IsOpened;
         public static readonly BindableProperty CaptionProperty =
-           BindableProperty.Create(nameof(Caption), typeof(string), typeof(ExpandableGrid), null);
+           BindableProperty.Create(nameof(Caption), typeof(string), typeof(ExpandableGrid), null, propertyChanged: (b, o, n) => ((ExpandableElement)b).lblTitle.Text = (string)n);
 
         public static readonly BindableProperty HasWarningProperty =
-            BindableProperty.Create(nameof(HasWarning), typeof(bool), typeof(ExpandableGrid), false);
+            BindableProperty.Create(nameof(HasWarning), typeof(bool), typeof(ExpandableGrid), false, propertyChanged: OnItemsSourceChanged);
 
         /// <summary>
         /// Values below 1 turn on the tag tint and the white action text; 1 or above turns them
@@ -45,10 +45,10 @@ namespace Demat.View.Controls
 
 
         public static readonly BindableProperty CommentaireProperty =
-            BindableProperty.Create(nameof(Commentaire), typeof(string), typeof(ExpandableGrid), null);
+            BindableProperty.Create(nameof(Commentaire), typeof(string), typeof(ExpandableGrid), null, propertyChanged: OnItemsSourceChanged);
 
         public static readonly BindableProperty PlanActionProperty =
-            BindableProperty.Create(nameof(PlanAction), typeof(string), typeof(ExpandableGrid), null);
+            BindableProperty.Create(nameof(PlanAction), typeof(string), typeof(ExpandableGrid), null, propertyChanged: OnItemsSourceChanged);
 
         public string Caption
         {
@@ -56,8 +56,8 @@ namespace Demat.View.Controls
             set
             {
                 SetValue(CaptionProperty, value);
-                // lblTitle is updated only through this setter; a value set directly with SetValue
-                // does not reach the label.
+                // lblTitle is also updated by the property-changed callback, so a value set
+                // directly with SetValue reaches the label too.
                 lblTitle.Text = value;
             }
         }
@@ -105,9 +105,10 @@ namespace Demat.View.Controls
         static readonly Thickness IconMargin = new Thickness(9, 0);
 
         /// <summary>
-        /// HideBackground, Audit and Items all share this callback, so changing any one of them
-        /// throws away and rebuilds the whole section. PopulateListAsync contains no await, so the
-        /// rebuild runs to completion before this returns.
+        /// HideBackground, Audit, Items, HasWarning, Commentaire and PlanAction all share this
+        /// callback, so changing any one of them throws away and rebuilds the whole section.
+        /// PopulateListAsync contains no await, so the rebuild runs to completion before this
+        /// returns.
         /// </summary>
         private static void OnItemsSourceChanged(BindableObject bindable, object oldvalue, object newvalue)
         {
@@ -141,7 +142,9 @@ namespace Demat.View.Controls
             // Clearing the children first stops each rebuild from stacking a second header and
             // content row on top of the previous ones.
             this.Children.Clear();
+            grid.Children.Clear();
             IsOpened = false;
+            sl_lblTitleFamille.Children.Clear();
             sl_lblTitleFamille.Children.Add(lblTitle);
 
             if (HasWarning && BusinessServices.SettingsService.ProfilUtilisateur != ProfilUtilisateur.Technicien)
