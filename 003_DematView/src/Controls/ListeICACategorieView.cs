@@ -16,6 +16,7 @@ namespace Demat.View.Controls
 	public class ListeICACategorieView : StackLayout
 	{
 		ICACategorieView _categorieOpened;
+		int _rebuildVersion;
 		public IList<CategorieICA> Categories
 		{
 			get { return (IList<CategorieICA>)GetValue(CategoriesProperty); }
@@ -36,6 +37,7 @@ namespace Demat.View.Controls
 		{
 			// Unsubscribe before clearing so removed sections no longer call back into this
 			// control.
+			var version = ++_rebuildVersion;
 			foreach (var child in Children)
 				((ICACategorieView)child).Opened -= OnCategorieOpened;
 			Children.Clear();
@@ -54,6 +56,7 @@ namespace Demat.View.Controls
 					}
 				}
 			});
+			if (version != _rebuildVersion) return;
 			foreach (var child in children)
 				Children.Add(child);
 		}
