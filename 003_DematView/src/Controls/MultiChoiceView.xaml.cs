@@ -8,7 +8,7 @@ namespace Demat.View.Controls
     public class MultiChoiceView : StackLayout
     {
         /// <summary>
-        /// Changing Choices rebuilds every button; a null list makes the foreach throw.
+        /// Changing Choices rebuilds every button; a null list leaves the view empty.
         /// </summary>
         public static readonly BindableProperty ChoicesProperty = BindableProperty.Create(
             propertyName: "Choices",
@@ -52,6 +52,9 @@ namespace Demat.View.Controls
         private void PopulateMultiChoiceView()
         {
             Children.Clear();
+
+            if (Choices == null)
+                return;
 
             foreach (var choice in Choices)
             {
