@@ -42,12 +42,12 @@ namespace Demat.View.Converters
 				}
 				else if (parametre == "Colors")
 				{
-					var lundi = DateTime.Now;
+					var lundi = DateTime.Today;
 					lundi = lundi.AddDays(-(int)(lundi.DayOfWeek) + 1);
 
 					var jeudi = lundi.AddDays(3);
 
-					var date = chargement.Date;
+					var date = chargement.Date.Date;
 
 					if(date < lundi)
 					{
@@ -71,7 +71,7 @@ namespace Demat.View.Converters
 					if (chargement.Nom == "Estimation")
 						return "box_vide.png";
 
-					return progression == 0.0 ? "box_empty.png" : (progression == 1.0 ? "box_full.png" : "box_semi_full.png");
+					return progression == 0.0 ? "box_empty.png" : (progression == 100.0 ? "box_full.png" : "box_semi_full.png");
 				}
 			}
 
