@@ -74,7 +74,7 @@ namespace Demat.View.Views.Audit
                                     
                                     // Only the first entry of "entrees" decides the mode. When it
                                     // is "ws", the other entries are ignored.
-                                    if ((string)mCriteria["entrees"][0]["type"] == "ws")
+                                    if (mCriteria["entrees"].HasValues && (string)mCriteria["entrees"][0]["type"] == "ws")
                                     {
                                         mViewModel.IsSearchMode = true;
                                         mViewModel.PlaceHolder = (string) mCriteria["entrees"][0]["placeholder"];
