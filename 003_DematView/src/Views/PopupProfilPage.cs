@@ -213,7 +213,7 @@ namespace Demat.View.Views
             container.Children.Add(identifiantMessageErreurlbl);
             container.Children.Add(motDePasseframe);
             container.Children.Add(motDePasseMessageErreurlbl);
-            container.Children.Add(erreurlbl); container.Children.Add(motDePasseMessageErreurlbl);
+            container.Children.Add(erreurlbl);
             container.Children.Add(loginButton);
             container.Children.Add(annuler);
             form.Children.Add(scroll);
