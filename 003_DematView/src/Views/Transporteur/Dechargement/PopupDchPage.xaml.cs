@@ -96,7 +96,7 @@ namespace Demat.View.Views.Transporteur.Dechargement {
             // When the total exceeds the driver's count, every field is reset to "0", which fires
             // this handler again for each field; the recalculated total drops back within the
             // count, so validation is re-enabled.
-            if (NombreChauffeur < TotalPorcsMorts){
+            if (NombreChauffeur > 0 && NombreChauffeur < TotalPorcsMorts){
                 NombreMort0.Text = "0";
                 NombreMort1.Text = "0";
                 NombreMort2.Text = "0";
@@ -107,8 +107,8 @@ namespace Demat.View.Views.Transporteur.Dechargement {
 
 		async void Button_Clicked(object sender, EventArgs e){
             // The totals and the counting error are written to the lot only when the total is
-            // within the driver's count.
-            if (NombreChauffeur >= TotalPorcsMorts)
+            // within the driver's count, or when that count is 0.
+            if (NombreChauffeur == 0 || NombreChauffeur >= TotalPorcsMorts)
             {
                 int nombre;
 
