@@ -39,7 +39,11 @@ namespace Demat.ViewModel.ViewModels.Audit
         {
             BackCommand = new GalaSoft.MvvmLight.Command.RelayCommand(() => { GoBackHome(); });
             AccueilCommand = new GalaSoft.MvvmLight.Command.RelayCommand(() => { GoBackHome(); });
-            SaveCommand = new GalaSoft.MvvmLight.Command.RelayCommand(() => { Save(); });
+            SaveCommand = new GalaSoft.MvvmLight.Command.RelayCommand(async () =>
+            {
+                try { await Save(); }
+                catch (Exception e) { await MessageService.Instance.DisplayErrorMessageAsync(e.Message, Demat.ViewModel.Properties.Resources.Erreur); }
+            });
             // This default holds only until the view opens and the audit's own values replace it.
             IsEndSection = false;
         }
