@@ -478,14 +478,20 @@ namespace Demat.ViewModel.ViewModels.Audit
 										List<IReponse> _selectedAnswer = new List<IReponse>();
 										foreach (var rep in this.CurrentQuestion.Value.ListeReponses)
 										{
-											// The suggested value is set only when REPONSEID
-											// matches one of the question's answers; otherwise an
-											// empty selection is saved.
+											// The suggested value is set when REPONSEID matches one
+											// of the question's answers, or, for a non-radio
+											// question, below when it has none.
 											if (rep.IDBdPorc == (string)jsonObj["REPONSEID"])
 											{
 												_selectedAnswer.Add(rep);
 												this.Value = (string)jsonObj["VALEUR"];
 											}
+										}
+
+										if (_selectedAnswer.Count == 0 && FormatQuestion != FormatQuestion.RADIO && string.IsNullOrEmpty((string)jsonObj["REPONSEID"]) && this.CurrentQuestion.Value.ListeReponses.Any())
+										{
+											_selectedAnswer.Add(this.CurrentQuestion.Value.ListeReponses.First());
+											this.Value = (string)jsonObj["VALEUR"];
 										}
 
 										this.SelectedAnswer = _selectedAnswer;
@@ -1338,7 +1344,8 @@ namespace Demat.ViewModel.ViewModels.Audit
 			}
 			catch (Exception e)
 			{
-
+				this.ViewVisible = true;
+				await MessageService.Instance.DisplayErrorMessageAsync(e.Message, Resources.Erreur);
 			}
 		}
 
@@ -1440,6 +1447,7 @@ namespace Demat.ViewModel.ViewModels.Audit
 			}
 			catch (Exception e)
 			{
+				await MessageService.Instance.DisplayErrorMessageAsync(e.Message, Resources.Erreur);
 			}
 		}
 
@@ -1656,13 +1664,13 @@ namespace Demat.ViewModel.ViewModels.Audit
 
 		/// <summary>
 		/// Finds the question by ID among visible questions and sets page, question and Etape (its
-		/// 1-based position among visible questions of its page). When not found, the position
-		/// stays unchanged.
+		/// 1-based position among visible questions of its page). When not found, it opens on the
+		/// first page.
 		/// </summary>
 		private async Task InitializeByQuestionAsync(int idQuestion)
 		{
 			this.ViewVisible = false;
-			var _pages = Audit.Questionnaire.ListePages;
+			var _pages = Pages;
 
 			foreach (IPage page in _pages)
 			{
@@ -1686,6 +1694,12 @@ namespace Demat.ViewModel.ViewModels.Audit
 					}
 				}
 			}
+
+			CurrentPage = Pages.First;
+			Questions = new LinkedList<IQuestion>(CurrentPage.Value.ListeQuestions);
+			CurrentQuestion = Questions.First;
+			Etape = 1;
+			await UpdateListQuestionAsync();
 		}
 
 		#endregion
