@@ -137,6 +137,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                             this.AbattoirAfficheSelectionne = null;
                         }
                     }
+
+                    ControlerValiditeSaisie();
                 }
             }
         }
