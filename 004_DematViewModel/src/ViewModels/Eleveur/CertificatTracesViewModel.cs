@@ -62,9 +62,11 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
                 if(!string.IsNullOrEmpty(CertificateValue))
                 {
-                    // Stores the value before AllerPageSuivanteAsync revalidates it, so an invalid
-                    // number can stay on BonEnlevement even though the page does not move on.
-                    BonEnlevement.NumeroCertificat = CertificateValue.ToUpper();
+                    // Stores the value only once it passes validation, so an invalid number
+                    // is not kept on BonEnlevement when the page does not move on.
+                    ControlerValiditeSaisie();
+                    if (SaisieValide)
+                        BonEnlevement.NumeroCertificat = CertificateValue.ToUpper();
                 }
 
                 AllerPageSuivanteAsync();
@@ -88,8 +90,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             CertificateValue = null;
 
             // Only unloading sites whose identifier starts with "99" restore a previously saved
-            // number; Substring throws if the identifier is a single character.
-            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+            // number.
+            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
             {
                 NumeroEtapeBETransfert = 2;
 
