@@ -51,7 +51,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
 			// A loading site whose ID starts with "99" switches the slip to transfer step
 			// numbering before the comment limit is computed.
-			if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+			if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
 				UpdateNumeroEtape(TypeBonEnlevement.Transfert, hasCert: true);
 
 			// The comment shares a 200-character budget with the tag data. With any tags, 16
