@@ -118,6 +118,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                             this.GroupementAfficheSelectionne = null;
                         }
                     }
+                    ControlerValiditeSaisie();
                 }
             }
         }
