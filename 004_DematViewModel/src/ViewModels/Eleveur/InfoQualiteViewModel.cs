@@ -99,9 +99,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             SaisieValide = false;
 
             // A loading site whose ID starts with "99" switches the step numbering to the
-            // collection type. Substring needs at least two characters, so a one-character ID
-            // would throw here.
-            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+            // collection type. An ID shorter than two characters never matches.
+            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
                 UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
 
 
