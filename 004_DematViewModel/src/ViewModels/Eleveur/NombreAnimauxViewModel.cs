@@ -98,7 +98,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
             // A discharge site whose code starts with "99" moves the slip onto the groupement step
             // numbering, whatever its type.
-            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0,2) == "99")
+            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
                 UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
 
             // The pig-type query is started here and runs while the lots are loading; the types are
@@ -167,6 +167,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         {
             var lotAffiche = new LotAffiche(SiteChargement.IDM, BonEnlevement.TypeBonEnlevement, typePorc, nombre, poids);
             LotsAffiches.Add(lotAffiche);
+            MajAjoutLotPossible();
+            MajSuppressionLotPossible();
             ControlerValiditeSaisie();
         }
 
