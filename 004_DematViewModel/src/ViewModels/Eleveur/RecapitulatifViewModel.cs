@@ -136,6 +136,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                 // Set to false only for web-service errors other than Gone. The user then stays on
                 // this page, because the slip was neither deleted nor queued for deletion.
                 bool allerPageHome = true; // Par défaut le web service doit fonctionner
+                var etatPrecedent = BonEnlevement.Etat;
                 try
                 {
                     try
@@ -146,8 +147,9 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                             BonEnlevement.Etat == EtatBonEnlevement.Envoye)
                         {
                             // The state is set before the call so the web service receives the
-                            // slip marked Supprimee. If the remote call fails, this same state is
-                            // what gets saved locally in the finally block.
+                            // slip marked Supprimee. If the remote call returns false or fails with
+                            // Gone, this state is saved locally in the finally block; another
+                            // web-service error restores the previous state.
                             BonEnlevement.Etat = EtatBonEnlevement.EnAttenteSuppression; // l'objet envoyé au WS n'est pas modifié mais il est envoyé avec l'état Supprimer
                             // Supprimer le bon d'enlèvement cloud si non brouillon. Si brouillon supprimé que en local.
                             suppressionDistant = await BonEnlevementWebService.SupprimerAsync(BonEnlevement, SiteChargement.IDM, null, this);
@@ -174,6 +176,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                             // Ex: erreur interne  (essaie du BE en local puis problème sur le webservice lui-même)
                             // Erreur 409 - Conflit écriture sur le ws. 
                             allerPageHome = false;
+                            BonEnlevement.Etat = etatPrecedent;
                         }
 
                         // L'utilisateur est informé de l'erreur
@@ -226,7 +229,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             base.OnViewOpened(view);
 
             // Mise à jour de l'état du BE si par le site fermeture (Que transfert ou que Abattoir Eleveur)
-            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
             {
                 // An unloading site whose identifier starts with "99" switches the step numbering
                 // to the transfer-and-closed-slaughterhouse case.
