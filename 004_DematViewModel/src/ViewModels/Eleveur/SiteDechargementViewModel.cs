@@ -164,6 +164,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     {
                         SiteAfficheSelectionne = null;
                     }
+
+                    ControlerValiditeSaisie();
                 }
             }
         }
@@ -213,8 +215,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                         SiteDechargementInconnu = false;
                     }
 
-                    // Validity is recomputed only here and at explicit calls. A change to
-                    // SiteDechargementInconnu alone does not recompute it.
+                    // Validity is recomputed here, when SiteDechargementInconnu changes, and at
+                    // explicit calls.
                     ControlerValiditeSaisie();
                 }
             }
@@ -393,8 +395,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             {
                 // Only the first two characters of the IDM decide the branch: a site whose IDM
                 // starts with "99" goes to the health certificate step, any other site skips it.
-                // Substring(0, 2) throws when IDM is null or shorter than two characters.
-                if (SiteAfficheSelectionne.IDM.Substring(0,2) == "99")
+                if (SiteAfficheSelectionne.IDM.StartsWith("99", StringComparison.Ordinal))
                 {
                     NavigationService.Navigate(typeof(ICertificatTracesView), false, SiteChargement, BonEnlevement);
 
