@@ -322,8 +322,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
         }
 
         /// <summary>
-        /// Returns true to allow leaving; false keeps the user here. Choosing yes without a valid
-        /// selected owner shows an error and reopens the search instead of saving.
+        /// Returns true to allow leaving; false keeps the user here. Choosing OK with neither a yes
+        /// answer nor a selected owner shows an error and reopens the search instead of saving.
         /// </summary>
         protected override async Task<bool> DemanderConfirmationEnregistrementAsync()
         {
@@ -338,7 +338,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
                 if (result == QuestionResult.OK)
                 {
-                    if (!this.SaisieValide || this.SiteAfficheSelectionne == null)
+                    if (!this.SaisieValide || (this.SiteAfficheSelectionne == null && !(this.EstSiteProprietaire.HasValue && this.EstSiteProprietaire.Value)))
                     {
                         await Valderel.Core.Navigation.MessageService.Instance.DisplayInfoMessageAsync(
                             Properties.Resources.SitePropriétaireInexistant, Properties.Resources.Erreur);
