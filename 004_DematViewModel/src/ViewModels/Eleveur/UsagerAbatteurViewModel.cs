@@ -324,9 +324,9 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                         return false;
                     }
                 }
-                else if (result == QuestionResult.No)
+                else if (result == QuestionResult.Cancel)
                 {
-                    // "No" returns false, so the caller does not navigate.
+                    // "Cancel" returns false, so the caller does not navigate.
                     return false;
                 }
             }
