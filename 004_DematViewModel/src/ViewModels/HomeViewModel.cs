@@ -278,14 +278,18 @@ namespace Demat.ViewModel.ViewModels
                 this.NavigationService.Navigate(typeof(IAuditListView), false);
             });
 
-            this.NavigationEleveurCommand = new RelayCommand(() =>
+            this.NavigationEleveurCommand = new RelayCommand(async () =>
             {
                 SettingsService.ModuleCourant = Module.MOD_ELEVAGE;
                 SettingsService.ProfilUtilisateur = ProfilUtilisateur.Eleveur;
 
                 // Opens the breeder home for the site whose IDM matches the signed-in identifier.
                 // If no site matches, nothing happens.
-                ISiteChargement site = Sites.Where(s => s.IDM == SettingsService.Identifiant).FirstOrDefault();
+                if (Sites == null)
+                {
+                    await this.UpdateSiteAffichee();
+                }
+                ISiteChargement site = Sites?.Where(s => s.IDM == SettingsService.Identifiant).FirstOrDefault();
 
                 if (site != null)
                 {
@@ -484,11 +488,14 @@ namespace Demat.ViewModel.ViewModels
                 if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur)
                 {
                     await this.UpdateSiteAffichee();
-                    ISiteChargement site = this.Sites.Where(s => s.IDM == SettingsService.Identifiant).FirstOrDefault();
-                    SettingsService.Identifiant = site.IDM;
-                    SettingsService.Password = site.Password;
-                    SettingsService.Nom = site.IDM + " -  " + site.Nom;
-                    SettingsService.Informations = site.Adresse + "\n" + site.CodePostal + " " + site.Commune;
+                    ISiteChargement site = this.Sites?.Where(s => s.IDM == SettingsService.Identifiant).FirstOrDefault();
+                    if (site != null)
+                    {
+                        SettingsService.Identifiant = site.IDM;
+                        SettingsService.Password = site.Password;
+                        SettingsService.Nom = site.IDM + " -  " + site.Nom;
+                        SettingsService.Informations = site.Adresse + "\n" + site.CodePostal + " " + site.Commune;
+                    }
                     this.IsPopupVisible = true;
                 }
 
