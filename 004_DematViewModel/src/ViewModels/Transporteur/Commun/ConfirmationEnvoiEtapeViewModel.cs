@@ -341,7 +341,10 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 			if (bonEnlevement.Nombres != null)
 			{
 				if (bonEnlevement.NombresEtape != null)
+				{
 					await NombreService.SupprimerNombresEtapeAsync(bonEnlevement.ID);
+					bonEnlevement.NombresEtape = new List<INombre>();
+				}
 
 				foreach (INombre nombre in bonEnlevement.Nombres)
 				{
@@ -358,8 +361,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 					nombreEtape.ErreurComptage = nombre.ErreurComptage;
 					nombreEtape.NombreSupplementaires = nombre.NombreSupplementaires;
 
-					// When NombresEtape was not null, the deleted rows are still in this list and
-					// the copies are added after them.
+					// The deleted rows are no longer in this list; only the copies are added.
 					if (bonEnlevement.NombresEtape == null)
 						bonEnlevement.NombresEtape = new List<INombre>();
 
