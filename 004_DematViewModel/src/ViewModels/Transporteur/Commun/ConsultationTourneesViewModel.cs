@@ -76,13 +76,15 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             base.OnViewOpened(view);
             var businessService = TourneeService;
             var tournees = await businessService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Realisee, new List<EtatTournee> { EtatTournee.EnAttenteValidation, EtatTournee.EnCours });
-            // Items are added to the list after it is assigned, so bindings only see the change if
-            // they read the list again; a fresh list replaces the previous one on every opening.
-            this.TourneesAffichees = new List<TourneeAffichee>();
+            // The list is filled before it is assigned, so bindings are notified once with all the
+            // items; a fresh list replaces the previous one on every opening.
+            var tourneesAffichees = new List<TourneeAffichee>();
             foreach (var tournee in tournees)
             {
-                this.TourneesAffichees.Add(new TourneeAffichee(tournee));
+                tourneesAffichees.Add(new TourneeAffichee(tournee));
             }
+
+            this.TourneesAffichees = tourneesAffichees;
         }
 
         public override void OnViewClosed(IView view)
