@@ -62,8 +62,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                     List<ITournee> tournees = new List<ITournee>();
 
                     tournees.Add(Tournee);
-                    // ConfigureAwait(false) means the navigation below may run off the UI thread.
-                    await Demat.Business.BusinessService.BusinessServices.TourneeService.DeleteAsync(tournees).ConfigureAwait(false);
+                    // ConfigureAwait(true) keeps the navigation below on the UI thread.
+                    await Demat.Business.BusinessService.BusinessServices.TourneeService.DeleteAsync(tournees).ConfigureAwait(true);
                     NavigationService.Navigate(typeof(IHomeView), false);
                 }
             });
@@ -203,9 +203,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 
                 if(await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, e2) == QuestionResult.Yes)
                 {
-                    // The code after this await may run off the UI thread because of
-                    // ConfigureAwait(false), and EstValidable is raised from there.
-                    var res = await BusinessServices.BackgroundService.EnvoyerTousLesBonsAsync().ConfigureAwait(false);
+                    var res = await BusinessServices.BackgroundService.EnvoyerTousLesBonsAsync();
                     if (res != null)
                     {
                         // The slips are reloaded after sending because some may still be pending;
