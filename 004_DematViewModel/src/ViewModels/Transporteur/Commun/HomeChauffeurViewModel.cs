@@ -241,7 +241,24 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 // A forced sync; any returned text is shown as a warning. Unless it is the message
                 // that nothing was sent, the home screen is reopened to reload the rounds and
                 // trucks.
-                resultSync = await SyncService.SynchronizeChauffeurAsync(true, ChangementChauffeur, this, true);
+                try
+                {
+                    resultSync = await SyncService.SynchronizeChauffeurAsync(true, ChangementChauffeur, this, true);
+                }
+                catch (WebServiceException wsEx)
+                {
+                    if (wsEx.TypeErreur == Business.WebService.TypeErreurWebService.ApplicationObsolete)
+                    {
+                        this.IsObsolete = true;
+                    }
+                    await MessageService.Instance.DisplayInfoMessageAsync(wsEx.Message, Resources.Erreur);
+                    return;
+                }
+                catch (BusinessException bEx)
+                {
+                    await MessageService.Instance.DisplayInfoMessageAsync(bEx.Message, Resources.Erreur);
+                    return;
+                }
 
                 if (!string.IsNullOrEmpty(resultSync))
                 {
