@@ -369,7 +369,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
         {
             // A criterion longer than CritereRechercheMaxLength, for example 31 characters with
             // the default of 30, is never searched.
-            if (CritereRechercheInvalide)
+            if (CritereRechercheInvalide || CritereRecherche == null)
             {
                 return;
             }
@@ -474,7 +474,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                 if (!string.IsNullOrEmpty(Etape.IDBdPorcSite))
                 {
                     // Site étranger : saisie du certificat
-                    if (Etape.IDBdPorcSite.Substring(0, 2) == "99")
+                    if (Etape.IDBdPorcSite.StartsWith("99", StringComparison.Ordinal))
                     {
                         NavigationService.Navigate(typeof(ICertificatTracesChauffeurView), false, new object[] { Tournee, Etape, TypeEtape });
                         return;
@@ -487,7 +487,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
             }
             else if (TypeEtape == TypeEtape.Dechargement)
             {
-                if (!string.IsNullOrEmpty(Etape.IDBdPorcSite) && Etape.IDBdPorcSite.Substring(0, 2) == "99")
+                if (!string.IsNullOrEmpty(Etape.IDBdPorcSite) && Etape.IDBdPorcSite.StartsWith("99", StringComparison.Ordinal))
                 {
                     NavigationService.Navigate(typeof(ICertificatTracesChauffeurView), false, new object[] { Tournee, Etape, TypeEtape });
                     return;
