@@ -126,6 +126,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
                 {
                     if (ElevageIndependant != null && ElevageIndependant.Value)
                         GroupementAfficheSelectionne = null;
+
+                    ControlerValiditeSaisie();
                 }
             }
         }
