@@ -222,7 +222,7 @@ namespace Valderel.Core.Arrays
                 }
                 foreach (DataColumn column in Columns)
                 {
-                    if (column.AutoFilter && row.Values[column.Index].IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
+                    if (column.AutoFilter && row.Values.Length > column.Index && row.Values[column.Index].IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         yield return row;
                         // Stops after the first matching column so a row is yielded once.
@@ -244,7 +244,7 @@ namespace Valderel.Core.Arrays
                 ExpandoObject myObject = new ExpandoObject();
                 for (int i = 0; i < Columns.Count; i++)
                 {
-                    ((IDictionary<string, object>)myObject).Add(Columns[i].Name, row.Values[i]);
+                    ((IDictionary<string, object>)myObject).Add(Columns[i].Name, i < row.Values.Length ? row.Values[i] : null);
                 }
                 result.Add(myObject);
             }
