@@ -84,11 +84,11 @@ namespace Valderel.Core.Expressions.Functions
                 DateTime rusaliiStart = paste.AddDays(38);
                 DateTime rusaliiEnd = paste.AddDays(49);
 
-                // Plain DateTime equality compares the time of day too, so an argument carrying a
-                // time other than midnight never matches these three dates.
-                if (date == paste ||
-                    date == rusaliiStart ||
-                    date == rusaliiEnd)
+                // Only the date part of the argument is compared, so any time of day still
+                // matches these three dates.
+                if (date.Date == paste ||
+                    date.Date == rusaliiStart ||
+                    date.Date == rusaliiEnd)
                 {
                     return new Boolean(false);
                 }
