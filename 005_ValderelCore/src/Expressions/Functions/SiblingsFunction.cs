@@ -121,9 +121,9 @@ namespace Valderel.Core.Expressions.Functions
                 Variable variable;
                 if ((variable = condition as Variable) != null)
                 {
-                    // Compares with != on object values, which is reference equality unless both
-                    // sides are the same boxed or interned value.
-                    if (SiblingsEngine.ParameterValueProvider.GetParameterValue(variable.Name) != variable.Transform().GetValue())
+                    // Both sides are compared as literals, after the same conversion, so equal
+                    // values match even when they are distinct instances or boxed types.
+                    if (!object.Equals(variable.Transform(), GetSiblingsExpression(variable.Name).Evaluate()))
                     {
                         return false;
                     }
