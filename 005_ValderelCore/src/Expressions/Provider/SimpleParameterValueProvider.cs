@@ -76,11 +76,11 @@ namespace Valderel.Core.Expressions.Provider
         }
 
         /// <summary>
-        /// Unknown parameters are reported as string. A stored null throws NullReferenceException.
+        /// Unknown parameters are reported as string. A stored null is also reported as string.
         /// </summary>
         public Type GetParameterType(string parameterName)
         {
-            if (Variables.TryGetValue(parameterName, out var result))
+            if (Variables.TryGetValue(parameterName, out var result) && result != null)
                 return result.GetType();
             return typeof(string);
         }
