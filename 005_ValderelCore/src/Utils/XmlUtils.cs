@@ -106,6 +106,10 @@ namespace Valderel.Core.Utils
                         if (reader.Depth == 1)
                         {
                             var propertyName = reader.Name;
+                            if (reader.IsEmptyElement)
+                            {
+                                continue;
+                            }
                             // Moves onto the content so the text node can be tested; an element
                             // whose first child is another element is skipped.
                             reader.Read();
