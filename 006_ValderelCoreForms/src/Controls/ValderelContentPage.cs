@@ -302,7 +302,7 @@ namespace Valderel.Core.Forms.Controls
 
 			if (e.PropertyName == "IsCurrentAsyncTaskForegroundAndBusy")
 			{
-				if (asyncTaskCaller.IsCurrentAsyncTaskForegroundAndBusy)
+				if (asyncTaskCaller.IsCurrentAsyncTaskForegroundAndBusy && PopupLayout != null)
 				{
 					AsyncTaskVisualizationView = new AsyncTaskVisualizationView();
 					PopupLayout.ShowPopup(AsyncTaskVisualizationView, Constraint.Constant(0), Constraint.Constant(0),
@@ -326,7 +326,10 @@ namespace Valderel.Core.Forms.Controls
 							// The popup is dismissed on the main UI thread so that pending gesture handling completes before it goes away.
 							Xamarin.Forms.Device.BeginInvokeOnMainThread(() =>
 							{
-								PopupLayout.DismissPopup();
+								if (AsyncTaskVisualizationView == null)
+								{
+									PopupLayout.DismissPopup();
+								}
 							});
 						}
 					}
