@@ -27,11 +27,12 @@ namespace Valderel.Core.Forms.Controls
 
             Clicked += OnClicked;
 
-            // This subscribes to a service-wide event and no unsubscribe is shown, so every
-            // instance receives progress for all documents.
-            DocumentService.Instance.DownloadProgressChanged += OnDownloadProgressChanged;
+            // This subscribes to a service-wide event, so every instance receives progress for all
+            // documents; the handlers hold the button weakly so it can still be collected.
+            var weakSelf = new WeakReference<ValderelDocumentButton>(this);
+            DocumentService.Instance.DownloadProgressChanged += (s, args) => { if (weakSelf.TryGetTarget(out ValderelDocumentButton button)) button.OnDownloadProgressChanged(s, args); };
 
-            ((INotifyPropertyChanged)Document).PropertyChanged += OnDocumentPropertyChanged;
+            ((INotifyPropertyChanged)Document).PropertyChanged += (s, args) => { if (weakSelf.TryGetTarget(out ValderelDocumentButton button)) button.OnDocumentPropertyChanged(s, args); };
 
         }
 
