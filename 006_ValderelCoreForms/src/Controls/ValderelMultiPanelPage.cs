@@ -304,9 +304,9 @@ namespace Valderel.Core.Forms.Controls {
 					this.PanTranslationX = 0;
 					break;
 				case GestureStatus.Running:
-					// TotalX is added up on every update, so the stored value grows with each
-					// Running event rather than tracking the current offset.
-					this.PanTranslationX += e.TotalX;
+					// TotalX is the offset since the pan started, so the latest value is kept
+					// as the current offset.
+					this.PanTranslationX = e.TotalX;
 					break;
 				case GestureStatus.Completed:
 					// A rightward swipe wider than half the active panel reveals the panel just
