@@ -41,6 +41,7 @@ namespace Plugin.Media.Abstractions
     {
         Task<bool> Initialize();
         bool IsCameraAvailable { get; }
+        bool IsPickPhotoSupported { get; }
         Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null);
         Task<MediaFile> TakePhotoAsync(StoreCameraMediaOptions options);
     }
@@ -78,6 +79,8 @@ namespace Plugin.Media
         public Task<bool> Initialize() => Task.FromResult(true);
 
         public bool IsCameraAvailable => Directory.Exists(Folder);
+
+        public bool IsPickPhotoSupported => Directory.Exists(Folder);
 
         public Task<MediaFile> PickPhotoAsync(PickMediaOptions options = null) => Task.FromResult(Latest());
 

@@ -130,7 +130,7 @@ namespace Valderel.Core.Forms.Controls
                 // The plugin must be initialized before its availability is checked.
                 await CrossMedia.Current.Initialize();
 
-                if (CrossMedia.Current.IsCameraAvailable)
+                if (source == PictureSource.SelectPhoto ? CrossMedia.Current.IsPickPhotoSupported : CrossMedia.Current.IsCameraAvailable)
                 {
                     var options = new PickMediaOptions
                     {
@@ -173,6 +173,10 @@ namespace Valderel.Core.Forms.Controls
             }
             catch (TaskCanceledException)
             { }
+            catch (Exception ex)
+            {
+                await MessageService.Instance.DisplayErrorMessageAsync(ex.Message);
+            }
             finally
             {
                 // Reset even on failure or cancellation, so later requests are not blocked.
