@@ -61,7 +61,7 @@ namespace Valderel.Core.Forms.Controls
 					FormattedString label = null;
 
 					// Casts to IEnumerable of Property, so the list must be that enumerable.
-					var properties = ((IEnumerable<Property>)newList).Where(p => p.IsVisible);
+					var properties = ((IEnumerable<Property>)newList ?? Enumerable.Empty<Property>()).Where(p => p.IsVisible);
 
 					foreach (Property property in properties)
 					{
