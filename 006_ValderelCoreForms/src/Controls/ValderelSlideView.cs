@@ -186,6 +186,7 @@ namespace Valderel.Core.Forms.Controls
             {
                 if (view.ItemsSource.Count > 0)
                 {
+                    view._currentIndex = -1;
                     view.CurrentIndex = 0;
                 }
                 else
