@@ -205,18 +205,18 @@ namespace Valderel.Core.Forms.Controls
 			{
 				InOnItemsChanged = true;
 
-				// Unsubscribe before clearing so later events from the old list cannot touch tiles
-				// built for the new one.
-				if (oldCollection is INotifyCollectionChanged)
-				{
-					((INotifyCollectionChanged)oldCollection).CollectionChanged -= OnItemsSourceCollectionChanged;
-				}
-
-				for (int i = Children.Count - 1; i >= 0; i--)
-					Children.RemoveAt(i);
-
 				using (await ElementExtensions.ExpensiveTaskLock.LockAsync())
 				{
+					// Unsubscribe before clearing so later events from the old list cannot touch tiles
+					// built for the new one.
+					if (oldCollection is INotifyCollectionChanged)
+					{
+						((INotifyCollectionChanged)oldCollection).CollectionChanged -= OnItemsSourceCollectionChanged;
+					}
+
+					for (int i = Children.Count - 1; i >= 0; i--)
+						Children.RemoveAt(i);
+
 					if (newcollection != null)
 					{
 						if (newcollection is INotifyCollectionChanged)
@@ -344,12 +344,18 @@ namespace Valderel.Core.Forms.Controls
 			else if (e.Action == NotifyCollectionChangedAction.Add)
 			{
 				BatchBegin();
-				CreatesTiles(e.NewItems);
+				Children.Clear();
+				if (ItemsSource != null)
+					CreatesTiles(ItemsSource);
 				BatchCommit();
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Remove)
 			{
-				Children.RemoveAt(e.OldStartingIndex);
+				BatchBegin();
+				Children.Clear();
+				if (ItemsSource != null)
+					CreatesTiles(ItemsSource);
+				BatchCommit();
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Reset)
 			{
@@ -401,11 +407,11 @@ namespace Valderel.Core.Forms.Controls
 
 		async void OnItemTapped(VisualElement visualElement)
 		{
+			if (InOnItemTapped)
+				return;
+
 			try
 			{
-				if (InOnItemTapped)
-					return;
-
 				InOnItemTapped = true;
 
 				await visualElement.PlayActionAnimation();
@@ -442,11 +448,11 @@ namespace Valderel.Core.Forms.Controls
 
 		async void OnSeeMoreItemTapped(Label seeMoreLabel)
 		{
+			if (InOnSeeMoreItemTapped)
+				return;
+
 			try
 			{
-				if (InOnSeeMoreItemTapped)
-					return;
-
 				InOnSeeMoreItemTapped = true;
 
 				await seeMoreLabel.PlayActionAnimation();
