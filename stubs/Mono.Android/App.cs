@@ -345,6 +345,9 @@ namespace Android.App
     /// <summary>Fragment qui montre un dialogue.</summary>
     public class DialogFragment : Java.Lang.Object
     {
+        /// <summary>Activité qui tient le fragment ; le stand-in ne recrée pas de fragment, elle reste nulle.</summary>
+        public Activity Activity { get; }
+
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => null;
 
         public virtual void OnDismiss(IDialogInterface dialog)

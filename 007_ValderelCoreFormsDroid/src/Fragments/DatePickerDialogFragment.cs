@@ -27,6 +27,11 @@ namespace Valderel.Core.Forms.Droid.Fragments
             _dismissListener = dismissListener;
         }
 
+        public DatePickerDialogFragment()
+        {
+            _date = DateTime.Today;
+        }
+
         public DatePickerDialogFragment(Context context, DateTime date, EventHandler<DatePickerDialog.DateSetEventArgs> eventHandler, EventHandler dismissHandler)
         {
             _context = context;
@@ -45,11 +50,11 @@ namespace Valderel.Core.Forms.Droid.Fragments
             if (_listener != null)
             {
                 // Java months are zero-based, while DateTime months run from 1 to 12.
-                picker = new DatePickerDialog(_context, _listener, _date.Year, _date.Month - 1, _date.Day);
+                picker = new DatePickerDialog(_context ?? Activity, _listener, _date.Year, _date.Month - 1, _date.Day);
             }
             else
             {
-                picker = new DatePickerDialog(_context, _eventHandler, _date.Year, _date.Month - 1, _date.Day);
+                picker = new DatePickerDialog(_context ?? Activity, _eventHandler, _date.Year, _date.Month - 1, _date.Day);
             }
 
             if (_dismissListener != null)
