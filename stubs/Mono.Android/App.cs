@@ -120,7 +120,7 @@ namespace Android.App
     }
 
     /// <summary>
-    /// Dialogue d'alerte. Son texte est écrit sur la console ; la réponse est prise de <see cref="Answers"/> :
+    /// Dialogue d'alerte. Son texte est écrit sur la console ; la réponse, donnée ensuite sur le fil principal, est prise de <see cref="Answers"/> :
     /// un index (0 ou plus) coche ou choisit cet élément puis la réponse suivante est lue, un DialogButtonType
     /// (-1 positif, -2 négatif, -3 neutre) appuie sur ce bouton, int.MinValue annule ; file vide : bouton positif.
     /// </summary>
@@ -144,6 +144,13 @@ namespace Android.App
             Console.WriteLine("[Android] AlertDialog: " + string.Join(" - ", new[] { b.Title, b.Message }.Where(t => t != null))
                 + (b.Items != null ? " [" + string.Join(" | ", b.Items.Select((item, i) => $"{i}:{item}")) + "]" : "")
                 + string.Concat(b.Buttons.Select(button => $" ({button.Value.Text})")));
+            // Comme sur l'appareil, l'utilisateur répond après le retour de Show.
+            Looper.MainLooper.Post(Answer);
+        }
+
+        private void Answer()
+        {
+            var b = _builder;
             var answer = NextAnswer();
             while (answer >= 0)
             {

@@ -96,9 +96,9 @@ namespace Valderel.Core.Forms.Droid.Navigation
                     builder.SetNeutralButton(Resources.Cancel, (e, args) => tcs.TrySetResult(QuestionResult.Cancel));
                     break;
             }
-            // The task completes only when a button is pressed; no cancel listener is set, so
-            // dismissing the dialog another way leaves it pending.
-            builder.Show();
+            // Dismissing the dialog without a button (back key, outside touch) answers No to a
+            // yes/no question and Cancel to the others.
+            builder.Show().CancelEvent += (s, e) => tcs.TrySetResult(type == QuestionType.YesNo ? QuestionResult.No : QuestionResult.Cancel);
 
             return tcs.Task;
         }
@@ -204,7 +204,7 @@ namespace Valderel.Core.Forms.Droid.Navigation
             builder.SetPositiveButton(Android.Resource.String.Ok, (s, e) => tcs.TrySetResult(which));
             builder.SetNegativeButton(Android.Resource.String.Cancel, (s, e) => tcs.TrySetResult(-1));
 
-            builder.Show();
+            builder.Show().CancelEvent += (s, e) => tcs.TrySetResult(-1);
             return tcs.Task;
         }
 
