@@ -107,9 +107,9 @@ namespace Valderel.Core.Forms.Droid.Renderers
 
                 if (imageData != null)
                 {
-                    // An array's hash code is per instance, so equal bytes in a new array produce
-                    // a new key and a new cache entry.
-                    var key = imageData.GetHashCode().ToString() + "-" + Element.WidthRequest + "-" + Element.HeightRequest + "-" + Element.InvertImage;
+                    // The key is built from the content, so equal bytes in a new array reuse the
+                    // same cache entry.
+                    var key = Convert.ToBase64String(imageData).GetHashCode().ToString() + "-" + Element.WidthRequest + "-" + Element.HeightRequest + "-" + Element.InvertImage;
 
                     if (key == CurrentImageKey)
                         return;
