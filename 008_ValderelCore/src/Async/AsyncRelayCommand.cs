@@ -109,6 +109,12 @@ namespace Valderel.Core.Async
 
 		public async Task ExecuteAsync(object parameter)
 		{
+			if (ExecuteMethod != null)
+			{
+				ExecuteMethod();
+				return;
+			}
+
 			await AsyncExecuteMethod();
 		}
 
