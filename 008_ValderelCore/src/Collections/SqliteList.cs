@@ -265,9 +265,14 @@ namespace Valderel.Core.Collections
 					queryArguments = regularArguments;
 				}
 
+				RT[] targetArray = InnerArray;
 				// Because of ConfigureAwait(false), the rest of this method, including
 				// CollectionChanged, may run on a background thread.
 				var result = await DataService.Instance.QueryAsync<RT>(Query, queryArguments).ConfigureAwait(false);
+				if (!ReferenceEquals(targetArray, InnerArray))
+				{
+					return;
+				}
 
 				RT[] oldItems = new RT[result.Count];
 				RT[] newItems = new RT[result.Count];
