@@ -118,7 +118,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
             // A site ID whose first two characters are "99" switches this step to the other step
             // numbering before anything else reads it.
-            if (!String.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+            if (!String.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
             {
                 UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }

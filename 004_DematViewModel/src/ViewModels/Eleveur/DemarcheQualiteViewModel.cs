@@ -74,7 +74,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
             // When the unloading site ID starts with "99", step numbering switches to the
             // Tmp_BestiauxRepresentatif slip type.
-            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+            if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement) && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
             {
                 UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }

@@ -176,7 +176,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
             // A site identifier starting with "99" switches step numbering to the slaughterhouse
             // slip type.
             if (!string.IsNullOrEmpty(BonEnlevement.IDBdPorcSiteDechargement)
-                && BonEnlevement.IDBdPorcSiteDechargement.Substring(0, 2) == "99")
+                && BonEnlevement.IDBdPorcSiteDechargement.StartsWith("99", StringComparison.Ordinal))
             {
                 UpdateNumeroEtape(TypeBonEnlevement.Transfert, true);
             }

@@ -128,7 +128,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
                 // A site ID starting with "99" places the certificate screen before this one, so
                 // this screen becomes step 3 instead of 2. AllerPagePrecedente follows the same
                 // rule.
-                if (Etape.IDBdPorcSite.Substring(0, 2) == "99")
+                if (Etape.IDBdPorcSite.StartsWith("99", System.StringComparison.Ordinal))
                 {
                     NumeroEtapeChargement = 3;
                     UpdateNumeroEtape(TypeEtape, true);
@@ -235,7 +235,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
         {
             if (!string.IsNullOrEmpty(Etape.IDBdPorcSite))
             {
-                if (Etape.IDBdPorcSite.Substring(0, 2) == "99")
+                if (Etape.IDBdPorcSite.StartsWith("99", System.StringComparison.Ordinal))
                 {
                     NavigationService.Navigate(typeof(ICertificatTracesChauffeurView), false, Tournee, Etape);
                 }

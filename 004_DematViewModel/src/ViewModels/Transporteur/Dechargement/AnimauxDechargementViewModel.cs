@@ -34,7 +34,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 
         /// <summary>
         /// Sites whose ID starts with 99 have no acceptance step, so unloading becomes step 3
-        /// instead of 2. Substring throws if the site ID is shorter than two characters.
+        /// instead of 2. A truck has no site ID.
         /// </summary>
         public override async void OnViewOpened(IView view)
         {
@@ -43,7 +43,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
             NumeroEtapeDechargement = 2;
 
             // Pour un site dont l'identifiant commence par 99, il n'y a pas d'acceptation
-            if (Etape.IDBdPorcSite.Substring(0, 2) == "99")
+            if (!string.IsNullOrEmpty(Etape.IDBdPorcSite) && Etape.IDBdPorcSite.StartsWith("99", StringComparison.Ordinal))
             {
                 NumeroEtapeDechargement = 3;
                 UpdateNumeroEtape(Etape.Type, true);
