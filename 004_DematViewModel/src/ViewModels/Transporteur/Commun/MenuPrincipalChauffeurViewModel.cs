@@ -174,7 +174,14 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 						// The sync runs after the local delete, so the server state is pulled
 						// without the removed route. Tournee is cleared afterwards, so the menu no
 						// longer points to it.
-						await SyncService.SynchronizeChauffeurAsync(false, false, this);
+						try
+						{
+							await SyncService.SynchronizeChauffeurAsync(false, false, this);
+						}
+						catch (Demat.Business.WebService.WebServiceException ex)
+						{
+							await MessageService.Instance.DisplayInfoMessageAsync(ex.Message, Resources.Erreur);
+						}
 						Tournee = null;
 						await MessageService.Instance.DisplayInfoMessageAsync("La suppression de la tournée a été effectuée", "Confirmation");
 					}
