@@ -501,8 +501,8 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 
         /// <summary>
         /// Returns true when navigation may proceed. With no changes it proceeds silently. "Oui"
-        /// saves only if the form is complete, otherwise it shows the form and stays. "Non" stays,
-        /// and cancel proceeds without saving.
+        /// saves only if the form is complete, otherwise it shows the form and stays. "Non" proceeds
+        /// without saving, and cancel stays.
         /// </summary>
         protected async override Task<bool> DemanderConfirmationEnregistrementAsync()
         {
@@ -522,7 +522,7 @@ namespace Demat.ViewModel.ViewModels.Eleveur
                     return resultat;
 
                 }
-                if (reponse == QuestionResult.No)
+                if (reponse == QuestionResult.Cancel)
                 {
                     return false;
                 }
