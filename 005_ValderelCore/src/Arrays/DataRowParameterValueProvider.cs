@@ -97,7 +97,7 @@ namespace Valderel.Core.Arrays
                 {
                     if (StringUtils.Equals(column.Name, parameterName))
                     {
-                        value = DataRow.Values[column.Index];
+                        value = column.Index < DataRow.Values.Length ? DataRow.Values[column.Index] : null;
                         return true;
                     }
                 }

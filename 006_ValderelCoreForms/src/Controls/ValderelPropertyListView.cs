@@ -190,7 +190,7 @@ namespace Valderel.Core.Forms.Controls
 
 			foreach (DataRow dataRow in array.Rows)
 			{
-				AddSpan(ref text, new Span { Text = dataRow.Values[dataColumn.Index] }, false);
+				AddSpan(ref text, new Span { Text = dataColumn.Index < dataRow.Values.Length ? dataRow.Values[dataColumn.Index] : "" }, false);
 
 				if (linkColumns.Count > 0)
 				{
@@ -199,7 +199,7 @@ namespace Valderel.Core.Forms.Controls
 
 					foreach (DataColumn linkColumn in linkColumns)
 					{
-						var identifier = dataRow.Values[linkColumn.Index];
+						var identifier = linkColumn.Index < dataRow.Values.Length ? dataRow.Values[linkColumn.Index] : null;
 						if (!string.IsNullOrWhiteSpace(identifier))
 						{
 							var label = new Label { Margin = 0, TextColor = Color.FromHex("#3366BB"), Text = linkColumn.Caption };
