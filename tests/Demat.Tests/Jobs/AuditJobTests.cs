@@ -102,7 +102,8 @@ namespace Demat.Tests
             Assert.Contains("1112", envoye);
             Assert.Contains("Sas avec p", envoye);
 
-            // Supprimé : la liste retrouvée se recharge, vide.
+            // Supprimé : la liste retrouvée se recharge, vide (après l'envoi que la fiche a pu relancer d'elle-même).
+            await Appli.AttendreReposAsync();
             Appli.Repondre(true);
             await Appli.ExecuterAsync(vmDetail.DeleteAuditCommand);
             var vmListe = (AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext;
