@@ -158,7 +158,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         if (h.IDBdPorc == lieu.IDBdPorc)
                             idBdPorcDejaExistant = true;
                     }
-                    if (!idBdPorcDejaExistant)
+                    // A truck has no identifier (the column is NOT NULL) and is not kept.
+                    if (!idBdPorcDejaExistant && !string.IsNullOrEmpty(lieu.IDBdPorc))
                         await DataService.SaveItemAsync(new LieuAfficheeHistorique() { IDBdPorc = lieu.IDBdPorc, IdUtilisateur = BusinessServices.SettingsService.Identifiant });
                 }
 
