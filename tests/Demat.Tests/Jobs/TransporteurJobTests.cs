@@ -12,6 +12,7 @@ using Demat.ViewModel.ViewModels.Transporteur.Chargement;
 using Demat.ViewModel.ViewModels.Transporteur.Commun;
 using Demat.Business.Helpers;
 using System.Xml.Linq;
+using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xunit;
 
@@ -153,8 +154,9 @@ namespace Demat.Tests
             await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => Appli.ExecuterAsync(vmMenu.SaisirDechargementCommand));
             await Appli.SurUiAsync(() => vmLieu.CritereRecherche = lieu);
             await Appli.ExecuterAsync(vmLieu.RechercherLieuCommand);
-            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == lieu));
-            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == lieu));
+            // Un site par son identifiant, un camion par sa plaque.
+            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == lieu || l.NomLieu == lieu));
+            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == lieu || l.NomLieu == lieu));
 
             var vmAnimaux = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<AnimauxDechargementViewModel>();
             var lots = await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
@@ -172,6 +174,20 @@ namespace Demat.Tests
             // Le lieu cherché et choisi est parmi les recherches récentes de l'étape de déchargement rouverte.
             var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
             await Appli.AttendreAsync(() => vmLieu.LieuxAffichesHistorique.Any(l => l.IDBdPorc == "AB123"));
+        }
+
+        [Fact]
+        public async Task DechargementDansUnCamionGardeLesMortsDeclaresSurUnLotCompteAZero()
+        {
+            // Un camion n'a pas d'identifiant de site : l'écran des animaux s'ouvre quand même.
+            var lot = (await DechargerAsync("XY-123-ZZ")).LotsSaisisChauffeur.Single();
+            await Appli.SurUiAsync(() => lot.NombreChauffeur.ValeurSaisie = "0");
+            await Appli.SurUiAsync(() => Appli.PageAffichee.Navigation.PushPopupAsync(new PopupDchPage(lot)));
+            var popup = await Appli.AttendrePageAsync<PopupDchPage>();
+            await Appli.SaisirAsync(popup, "NombreMort1", "2");
+            await Appli.CliquerAsync(popup, "button_valider");
+            await Appli.AttendrePageAsync<AnimauxDechargementPage>();
+            Assert.Equal(2, lot.Nombre.NombreMorts);
         }
 
         [Fact]
