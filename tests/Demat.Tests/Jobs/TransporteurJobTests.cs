@@ -58,6 +58,11 @@ namespace Demat.Tests
             await Appli.CliquerAsync(profil, "Valider");
             accueil = await Appli.AttendrePageAsync<HomeChauffeurPage>();
             Assert.Equal("nouveau", CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password));
+            // Synchronisation forcée refusée par le serveur (le mot de passe n'y a pas changé) : l'erreur est montrée.
+            await Appli.AttendreReposAsync();
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(Vm<HomeChauffeurViewModel>(accueil).SynchronisationForceeCommand);
+            await Appli.AttendreAsync(() => Android.App.AlertDialog.Answers.IsEmpty);
 
             var menu = await CamionAsync<MenuPrincipalChauffeurPage>(accueil);
             Assert.Equal("AB-123-CD", Vm<MenuPrincipalChauffeurViewModel>(menu).Camion.Immatriculation);
