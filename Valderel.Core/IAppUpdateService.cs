@@ -38,7 +38,7 @@ namespace Valderel.Core
 		/// <summary>
 		/// Précise si une version pre-release peut être utilisée.
 		/// </summary>
-		Boolean IncludePrelease { get; set; }
+		Boolean IncludePrerelease { get; set; }
 
 		/// <summary>
 		/// Demande à notre serveur si une mise à jour est disponible, puis affiche la popup de mise à jour.

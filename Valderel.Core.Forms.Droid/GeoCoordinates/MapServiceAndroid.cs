@@ -20,11 +20,11 @@ namespace Valderel.Core.Forms.Droid.GeoCoordinates
             return await AndroidUtils.StartActivityAsync(CrossCurrentActivity.Current.Activity, intent);
         }
 
-        public async Task<bool> DisplayLocationAsync(string addess)
+        public async Task<bool> DisplayLocationAsync(string address)
         {
             // Line breaks become commas and carriage returns are removed, so a multi-line address
             // fits on one query line.
-            var geoUri = Uri.Parse(string.Format(CultureInfo.InvariantCulture, "geo:0,0?q={0}", addess.Replace('\n', ',').Replace("\r", "")));
+            var geoUri = Uri.Parse(string.Format(CultureInfo.InvariantCulture, "geo:0,0?q={0}", address.Replace('\n', ',').Replace("\r", "")));
 
             var intent = new Intent(Intent.ActionView, geoUri);
             return await AndroidUtils.StartActivityAsync(CrossCurrentActivity.Current.Activity, intent);
@@ -40,9 +40,9 @@ namespace Valderel.Core.Forms.Droid.GeoCoordinates
             return await AndroidUtils.StartActivityAsync(CrossCurrentActivity.Current.Activity, intent);
         }
 
-        public async Task<bool> DisplayRouteAsync(string addess)
+        public async Task<bool> DisplayRouteAsync(string address)
         {
-            var navigationUri = Uri.Parse(string.Format(CultureInfo.InvariantCulture, "google.navigation:q={0}", addess.Replace('\n', ',').Replace("\r", "")));
+            var navigationUri = Uri.Parse(string.Format(CultureInfo.InvariantCulture, "google.navigation:q={0}", address.Replace('\n', ',').Replace("\r", "")));
 
             var intent = new Intent(Intent.ActionView, navigationUri);
             return await AndroidUtils.StartActivityAsync(CrossCurrentActivity.Current.Activity, intent);

@@ -25,7 +25,7 @@ namespace Valderel.Core.Forms.Droid.Networking
         public string DeviceDescription { get; }
         public Version CurrentVersion { get; }
         public Version MaxVersion { get; set; }
-        public bool IncludePrelease { get; set; }
+        public bool IncludePrerelease { get; set; }
 
         public AppUpdateServiceAndroid(string applicationName, string deviceIdentifier, string deviceDescription, Version version)
         {
@@ -39,7 +39,7 @@ namespace Valderel.Core.Forms.Droid.Networking
         {
             try
             {
-                var task = new GenericAsyncTask(default(GenericAsyncTaskType), true);
+                var task = new GenericAsyncTask(GenericAsyncTaskType.Task, true);
                 Resultat resRechercheMaj;
                 try
                 {
@@ -136,7 +136,7 @@ namespace Valderel.Core.Forms.Droid.Networking
 
             args["NomApplication"] = ApplicationName;
             args["VersionActuelle"] = CurrentVersion.ToString();
-            args["VersionPreliminaire"] = IncludePrelease.ToString();
+            args["VersionPreliminaire"] = IncludePrerelease.ToString();
             if (MaxVersion != null)
             {
                 args["VersionMax"] = MaxVersion.ToString();

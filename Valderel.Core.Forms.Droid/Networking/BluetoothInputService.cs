@@ -95,8 +95,8 @@ namespace Valderel.Core.Forms.Droid.Networking
                                 break;
                             }
 
-                            var dd = ((Java.Lang.Object)item).Class.GetMethod("getAliasName");
-                            if (StringUtils.Equals(dd != null ? (String)dd.Invoke(((Java.Lang.Object)item)) : "", this.DeviceName))
+                            var getAliasNameMethod = ((Java.Lang.Object)item).Class.GetMethod("getAliasName");
+                            if (StringUtils.Equals(getAliasNameMethod != null ? (String)getAliasNameMethod.Invoke(((Java.Lang.Object)item)) : "", this.DeviceName))
                             {
                                 bluetoothDevice = item;
                                 break;
@@ -151,11 +151,11 @@ namespace Valderel.Core.Forms.Droid.Networking
                     catch (System.Exception) { }
                     finally
                     {
-                        var HasBeenConnected = socket?.IsConnected ?? false;
+                        var hasBeenConnected = socket?.IsConnected ?? false;
                         socket?.Close();
                         ((Java.Lang.Object)socket)?.Dispose();
 
-                        if (HasBeenConnected)
+                        if (hasBeenConnected)
                             PlaySound(Tone.PropNack);
                     }
                     Thread.Sleep(200);

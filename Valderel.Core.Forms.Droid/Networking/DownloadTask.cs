@@ -143,7 +143,7 @@ namespace Valderel.Core.Forms.Droid.Networking
                                 throw new BusinessException(ex.Message, ex, false);
                             }
                         }
-                        else if ((int)response.StatusCode == 404)
+                        else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
                         {
                             throw new BusinessException(Properties.FormsResources.ErreurDocumentInexistant, null, true);
                         }

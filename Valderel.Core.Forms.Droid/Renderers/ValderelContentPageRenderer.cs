@@ -19,7 +19,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
         /// -1 means no orientation saved yet; the first visible pass stores the activity's
         /// orientation so it can be restored.
         /// </summary>
-        private Android.Content.PM.ScreenOrientation _previousOrientation = (Android.Content.PM.ScreenOrientation)(-1);
+        private Android.Content.PM.ScreenOrientation _previousOrientation = Android.Content.PM.ScreenOrientation.Unspecified;
 
         public ValderelContentPageRenderer(Android.Content.Context context) : base(context)
         {
@@ -39,7 +39,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
             }
             else if (visibility == ViewStates.Visible && element.LimitWidthInLandscape && Device.Idiom == TargetIdiom.Tablet)
             {
-                if (_previousOrientation == (Android.Content.PM.ScreenOrientation)(-1))
+                if (_previousOrientation == Android.Content.PM.ScreenOrientation.Unspecified)
                 {
                     _previousOrientation = activity.RequestedOrientation;
                 }

@@ -45,8 +45,8 @@ namespace Valderel.Core.Forms.Droid.Renderers
 
             // The displayed text is refreshed directly because the base picker text follows the
             // non-nullable Time value.
-            if(Element is ValderelNullableTimePicker ktp)
-                SetDisplayedTime(ktp.NullableTime);
+            if(Element is ValderelNullableTimePicker timePicker)
+                SetDisplayedTime(timePicker.NullableTime);
         }
 
         protected override void OnElementChanged(ElementChangedEventArgs<global::Xamarin.Forms.TimePicker> e)
@@ -55,11 +55,11 @@ namespace Valderel.Core.Forms.Droid.Renderers
 
             // The base renderer also handles plain TimePickers; only the nullable subclass gets
             // centred text and the custom display.
-            if (Element is ValderelNullableTimePicker ktp)
+            if (Element is ValderelNullableTimePicker timePicker)
             {
                 Control.Gravity = global::Android.Views.GravityFlags.CenterHorizontal;
 
-                SetDisplayedTime(ktp.NullableTime);
+                SetDisplayedTime(timePicker.NullableTime);
             }
         }
 

@@ -32,7 +32,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
             {
                 Control.SetOnLongClickListener(this);
 
-                UpdatFontSize((ValderelPicker)args.NewElement);
+                UpdateFontSize((ValderelPicker)args.NewElement);
                 UpdatePlaceholder((ValderelPicker)args.NewElement);
             }
         }
@@ -44,12 +44,12 @@ namespace Valderel.Core.Forms.Droid.Renderers
                // Font size and placeholder are reapplied on change because the base renderer does
                // not handle these properties.
                if (e.PropertyName == ValderelPicker.FontSizeProperty.PropertyName)
-                UpdatFontSize((ValderelPicker)Element);
+                UpdateFontSize((ValderelPicker)Element);
             else if(e.PropertyName == nameof(ValderelPicker.Placeholder))
                 UpdatePlaceholder((ValderelPicker)Element);
         }
 
-        private void UpdatFontSize(ValderelPicker element)            
+        private void UpdateFontSize(ValderelPicker element)            
         {                           
 			Control.TextSize = (float)element.FontSize;
         }

@@ -29,12 +29,12 @@ namespace Valderel.Core.Forms.Droid.Renderers
             if (Control == null && e.NewElement != null)
             {
                 var radioButton = new global::Android.Widget.RadioButton(Context) { Checked = e.NewElement.Checked, Text = e.NewElement.Text };
-                radioButton.CheckedChange += OnRadButtonCheckedChange;
+                radioButton.CheckedChange += OnRadioButtonCheckedChange;
                 SetNativeControl(radioButton);
             }
         }
 
-        private void OnRadButtonCheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
+        private void OnRadioButtonCheckedChange(object sender, CompoundButton.CheckedChangeEventArgs e)
         {
             // The comparison stops the echo when a Checked change pushed from the element comes
             // back through this event.

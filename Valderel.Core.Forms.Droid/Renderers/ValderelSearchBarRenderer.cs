@@ -26,15 +26,15 @@ namespace Valderel.Core.Forms.Droid.Renderers
         {
             base.OnElementChanged(e);
 
-            if (e.NewElement is ValderelSearchBar ksb)
+            if (e.NewElement is ValderelSearchBar searchBar)
             {
                 // The keyboard type is applied only when a new element is attached.
-                Control.SetInputType(ksb.KeyboardType.ToInputType());
+                Control.SetInputType(searchBar.KeyboardType.ToInputType());
                 
                 //Set icon and background color
-                if (ksb.IconColor != Color.Default)
+                if (searchBar.IconColor != Color.Default)
                 {
-                    var color = ksb.IconColor.ToAndroid();
+                    var color = searchBar.IconColor.ToAndroid();
 
                     // The plate and magnifier views are found by platform resource ids; a missing
                     // id makes FindViewById return null.
@@ -43,7 +43,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
                     var backgroundView = Control.FindViewById(identifier);
 
                     //Background
-                    if ((int)Build.VERSION.SdkInt >= 21) //Lollipop
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                     {
                         backgroundView.BackgroundTintList = global::Android.Content.Res.ColorStateList.ValueOf(color);
                     }

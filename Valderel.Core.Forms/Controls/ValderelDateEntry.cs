@@ -46,12 +46,12 @@ namespace Valderel.Core.Forms.Controls
             // The conversion result is ignored; a date left null falls back to today below.
             ConvertUtils.TryConvertToDateTime(this.Text, out date);
 
-            var newTime = await MessageService.Instance.SelectDateAsync(date ?? DateTime.Today);
+            var selectedDate = await MessageService.Instance.SelectDateAsync(date ?? DateTime.Today);
             // When no value comes back, Text keeps its previous content.
-            if (newTime.HasValue)
+            if (selectedDate.HasValue)
             {
                 // Stored as text rather than as a DateTime, formatted by ConvertUtils.
-                this.Text = ConvertUtils.ConvertToString(newTime.Value);
+                this.Text = ConvertUtils.ConvertToString(selectedDate.Value);
             }
         }
     }

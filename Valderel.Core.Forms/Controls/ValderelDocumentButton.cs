@@ -32,7 +32,7 @@ namespace Valderel.Core.Forms.Controls
             var weakSelf = new WeakReference<ValderelDocumentButton>(this);
             DocumentService.Instance.DownloadProgressChanged += (s, args) => { if (weakSelf.TryGetTarget(out ValderelDocumentButton button)) button.OnDownloadProgressChanged(s, args); };
 
-            ((INotifyPropertyChanged)Document).PropertyChanged += (s, args) => { if (weakSelf.TryGetTarget(out ValderelDocumentButton button)) button.OnDocumentPropertyChanged(s, args); };
+            Document.PropertyChanged += (s, args) => { if (weakSelf.TryGetTarget(out ValderelDocumentButton button)) button.OnDocumentPropertyChanged(s, args); };
 
         }
 

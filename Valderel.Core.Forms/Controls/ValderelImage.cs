@@ -12,7 +12,7 @@ namespace Valderel.Core.Forms.Controls
 
         public object ImageData
         {
-            get { return (object)GetValue(ImageDataProperty); }
+            get { return GetValue(ImageDataProperty); }
             set { SetValue(ImageDataProperty, value); }
         }
 

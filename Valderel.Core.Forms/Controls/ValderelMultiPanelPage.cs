@@ -220,16 +220,16 @@ namespace Valderel.Core.Forms.Controls {
 			if ( Panels.Count <= VisiblePanelCount ) {
 				return;
 			}
-			var visibilePanelRange = GetCurrentVisiblePanelRange ();
-			if ( visibilePanelRange.Contains ( newActivePanelIndex ) ) {
+			var visiblePanelRange = GetCurrentVisiblePanelRange ();
+			if ( visiblePanelRange.Contains ( newActivePanelIndex ) ) {
 				return;
 			}
-			if ( newActivePanelIndex < visibilePanelRange.FirstPanelIndex ) {
+			if ( newActivePanelIndex < visiblePanelRange.FirstPanelIndex ) {
 				// Slides one panel at a time toward the new active panel: each pass shifts the
 				// window left by one, brings the panel at the new left edge in from the left and
 				// pushes the old rightmost panel out to the right. With 2 visible panels and a
 				// range of 3..4, going to 1 runs two passes for first indexes 2 and 1.
-				for ( var firstPanelIndex = visibilePanelRange.FirstPanelIndex - 1; firstPanelIndex >= newActivePanelIndex; firstPanelIndex-- ) {
+				for ( var firstPanelIndex = visiblePanelRange.FirstPanelIndex - 1; firstPanelIndex >= newActivePanelIndex; firstPanelIndex-- ) {
 					FirstVisiblePanelIndex--;
 					// Captured before its column changes; it is the panel just past the new
 					// window, and its width sets the slide distance for every panel in this pass.
@@ -256,11 +256,11 @@ namespace Valderel.Core.Forms.Controls {
 					panelAtEnd.IsVisible = false;
 					panelAtEnd.TranslationX = 0;
 				}
-			} else if ( newActivePanelIndex > visibilePanelRange.LastPanelIndex ) {
+			} else if ( newActivePanelIndex > visiblePanelRange.LastPanelIndex ) {
 				// Mirror of the backward case: each pass shifts the window right by one and pushes
 				// the old leftmost panel out to the left. With 2 visible panels and a range of
 				// 0..1, going to 3 runs passes for indexes 2 and 3.
-				for ( var lastPanelInFirstPanelIndex = visibilePanelRange.LastPanelIndex + 1; lastPanelInFirstPanelIndex <= newActivePanelIndex; lastPanelInFirstPanelIndex++ ) {
+				for ( var lastPanelInFirstPanelIndex = visiblePanelRange.LastPanelIndex + 1; lastPanelInFirstPanelIndex <= newActivePanelIndex; lastPanelInFirstPanelIndex++ ) {
 					FirstVisiblePanelIndex++;
 					// The panel leaving on the left; the new window ends at the loop index.
 					var panelAtStart = Panels [ lastPanelInFirstPanelIndex - VisiblePanelCount ];
@@ -288,11 +288,11 @@ namespace Valderel.Core.Forms.Controls {
 
 		private static void OnFirstVisiblePanelIndexChanged ( BindableObject bindable, object oldValue, object newValue ) {
 			var page = (ValderelMultiPanelPage)bindable;
-			var foo = (int)newValue;
+			var firstVisiblePanelIndex = (int)newValue;
 			foreach ( var backButton in page.BackButtons ) {
 				// Only the back button in the panel that is now leftmost is shown, and only when
 				// earlier panels exist to go back to.
-				backButton.IsVisible = foo > 0 && foo == backButton.PanelIndex;
+				backButton.IsVisible = firstVisiblePanelIndex > 0 && firstVisiblePanelIndex == backButton.PanelIndex;
 			}
 		}
 

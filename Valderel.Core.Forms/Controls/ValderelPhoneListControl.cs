@@ -42,10 +42,10 @@ namespace Valderel.Core.Forms.Controls
                     // Phones arrive as one string split on '|'; each entry goes on its own line
                     // below the caption, e.g. "1|2" shows the caption, then 1, then 2.
                     var splitPhones = control.Phones.Split('|');
-                    var location = new FormattedString();
-                    location.Spans.Add(new Span { Text = control.Caption, ForegroundColor = SystemColors.ValderelBlue });
-                    location.Spans.Add(new Span { Text = Environment.NewLine + string.Join(Environment.NewLine, splitPhones) });
-                    control.FormattedText = location;
+                    var formattedText = new FormattedString();
+                    formattedText.Spans.Add(new Span { Text = control.Caption, ForegroundColor = SystemColors.ValderelBlue });
+                    formattedText.Spans.Add(new Span { Text = Environment.NewLine + string.Join(Environment.NewLine, splitPhones) });
+                    control.FormattedText = formattedText;
                     control.IsVisible = true;
                 }
                 else

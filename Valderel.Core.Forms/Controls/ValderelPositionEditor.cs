@@ -113,7 +113,7 @@ namespace Valderel.Core.Forms.Controls
             {
                 // The busy task is registered only when a caller exists, so the lookup also runs
                 // without one.
-                var task = AsyncTaskCaller != null ? new GenericAsyncTask(default(GenericAsyncTaskType), true) : null;
+                var task = AsyncTaskCaller != null ? new GenericAsyncTask(GenericAsyncTaskType.Task, true) : null;
 
                 if (task != null)
                 {

@@ -185,14 +185,14 @@ namespace Valderel.Core.Forms.Controls
 
 		private static void OnSelectedItemChanged(BindableObject bindable, object oldValue, object newValue)
 		{
-			var namedView = (ValderelTileView)bindable;
-			namedView._itemSelected?.Invoke(namedView, EventArgs.Empty);
+			var tileView = (ValderelTileView)bindable;
+			tileView._itemSelected?.Invoke(tileView, EventArgs.Empty);
 		}
 
 		private static void OnItemsChanged(BindableObject bindable, object oldValue, object newValue)
 		{
-			var namedView = (ValderelTileView)bindable;
-			namedView.OnItemsChanged((IEnumerable)oldValue, (IEnumerable)newValue);
+			var tileView = (ValderelTileView)bindable;
+			tileView.OnItemsChanged((IEnumerable)oldValue, (IEnumerable)newValue);
 		}
 
 		/// <summary>
@@ -224,7 +224,7 @@ namespace Valderel.Core.Forms.Controls
 							((INotifyCollectionChanged)newcollection).CollectionChanged += OnItemsSourceCollectionChanged;
 						}
 
-						CreatesTiles(newcollection);
+						CreateTiles(newcollection);
 					}
 				}
 
@@ -346,7 +346,7 @@ namespace Valderel.Core.Forms.Controls
 				BatchBegin();
 				Children.Clear();
 				if (ItemsSource != null)
-					CreatesTiles(ItemsSource);
+					CreateTiles(ItemsSource);
 				BatchCommit();
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Remove)
@@ -354,7 +354,7 @@ namespace Valderel.Core.Forms.Controls
 				BatchBegin();
 				Children.Clear();
 				if (ItemsSource != null)
-					CreatesTiles(ItemsSource);
+					CreateTiles(ItemsSource);
 				BatchCommit();
 			}
 			else if (e.Action == NotifyCollectionChangedAction.Reset)
@@ -373,7 +373,7 @@ namespace Valderel.Core.Forms.Controls
 			UpdateLayout(false);
 		}
 
-		void CreatesTiles(IEnumerable items)
+		void CreateTiles(IEnumerable items)
 		{
 			foreach (var item in items)
 			{

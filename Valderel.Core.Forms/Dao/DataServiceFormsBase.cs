@@ -35,39 +35,39 @@ namespace Valderel.Core.Forms.Dao
 
             if (typeof(T) == typeof(bool))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, false);
+                value = CrossSettings.Current.GetValueOrDefault(key, false);
             }
             else if (typeof(T) == typeof(DateTime))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(DateTime));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(DateTime));
             }
             else if (typeof(T) == typeof(decimal))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(decimal));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(decimal));
             }
             else if (typeof(T) == typeof(double))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(double));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(double));
             }
             else if (typeof(T) == typeof(float))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(float));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(float));
             }
             else if (typeof(T) == typeof(Guid))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(Guid));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(Guid));
             }
             else if (typeof(T) == typeof(int))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(int));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(int));
             }
             else if (typeof(T) == typeof(long))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, default(long));
+                value = CrossSettings.Current.GetValueOrDefault(key, default(long));
             }
             else if (typeof(T) == typeof(string))
             {
-                value = (object)CrossSettings.Current.GetValueOrDefault(key, null);
+                value = CrossSettings.Current.GetValueOrDefault(key, null);
             }
             else
             {

@@ -75,8 +75,8 @@ namespace Valderel.Core.Forms.Exceptions
         {
             // The two transmission switches are saved so that the user's settings are put back
             // even when the purge throws.
-            bool flag1 = Insights.DisableDataTransmission;
-            bool flag2 = Insights.ForceDataTransmission;
+            bool wasDataTransmissionDisabled = Insights.DisableDataTransmission;
+            bool wasDataTransmissionForced = Insights.ForceDataTransmission;
 
             try
             {
@@ -87,8 +87,8 @@ namespace Valderel.Core.Forms.Exceptions
             }
             finally
             {
-                Insights.DisableDataTransmission = flag1;
-                Insights.ForceDataTransmission = flag2;
+                Insights.DisableDataTransmission = wasDataTransmissionDisabled;
+                Insights.ForceDataTransmission = wasDataTransmissionForced;
             }
         }
 

@@ -5,6 +5,6 @@ namespace Valderel.Core.Forms.Interfaces
 		/// <summary>
 		/// Called when the page is appearing.
 		/// </summary>
-		void OnPagAppearing();
+		void OnPageAppearing();
 	}
 }

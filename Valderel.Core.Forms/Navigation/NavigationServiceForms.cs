@@ -241,7 +241,7 @@ namespace Valderel.Core.Forms.Navigation
             {
                 foreach (IPageAppearingListener listener in contentPage.Content.GetChildren<IPageAppearingListener>())
                 {
-                    listener.OnPagAppearing();
+                    listener.OnPageAppearing();
                 }
             }
 

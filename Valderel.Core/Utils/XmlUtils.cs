@@ -417,11 +417,11 @@ namespace Valderel.Core.Utils
             var widthsString = reader.GetAttribute("ColumnWidths");
             var alignmentsString = reader.GetAttribute("ColumnAlignments");
             var captionsString = reader.GetAttribute("ColumnCaptions");
-            var visiblesSring = reader.GetAttribute("ColumnVisibles");
+            var visiblesString = reader.GetAttribute("ColumnVisibles");
 
             // Columns listed in attributes are added before Column child elements, so the columns
             // from attributes come first.
-            dataArray.AddColumns(columnsString, widthsString, alignmentsString, captionsString, visiblesSring);
+            dataArray.AddColumns(columnsString, widthsString, alignmentsString, captionsString, visiblesString);
             
             var autoFilterColumns = reader.GetAttribute("AutoFilterColumns");
             var autoFilterKeyboard = reader.GetAttribute("AutoFilterKeyboard");
@@ -620,9 +620,9 @@ namespace Valderel.Core.Utils
         public static string ConvertToXml(PropertyList propertyList)
         {
 
-            var stringBuider = new System.Text.StringBuilder();
+            var stringBuilder = new System.Text.StringBuilder();
             var settings = new XmlWriterSettings() {Indent = true, Encoding = System.Text.Encoding.UTF8};
-            using (var xmlWriter = XmlWriter.Create(stringBuider, settings))
+            using (var xmlWriter = XmlWriter.Create(stringBuilder, settings))
             {
                 // Each property becomes a child element named by its key, so keys must be valid
                 // XML names or the write throws.
@@ -640,7 +640,7 @@ namespace Valderel.Core.Utils
                 }
                 xmlWriter.WriteEndElement();
             }
-            return stringBuider.ToString();
+            return stringBuilder.ToString();
         }
     }
 }

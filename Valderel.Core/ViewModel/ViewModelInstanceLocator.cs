@@ -25,14 +25,14 @@ namespace Valderel.Core.ViewModel
         /// </summary>
         public static void RegisterViewModelInstance(ValderelViewModelBase viewModelInstance)
         {
-            var walkValue = 0;
-            if (!References.TryGetValue(viewModelInstance, out walkValue))
+            var referenceCount = 0;
+            if (!References.TryGetValue(viewModelInstance, out referenceCount))
             {
                 References[viewModelInstance] = 1;
             }
             else
             {
-                References[viewModelInstance] = walkValue + 1;
+                References[viewModelInstance] = referenceCount + 1;
             }
         }
 
@@ -41,16 +41,16 @@ namespace Valderel.Core.ViewModel
         /// </summary>
         public static void UnregisterViewModelInstance(ValderelViewModelBase viewModelInstance)
         {
-            var walkValue = 0;
-            if (References.TryGetValue(viewModelInstance, out walkValue))
+            var referenceCount = 0;
+            if (References.TryGetValue(viewModelInstance, out referenceCount))
             {
-                if (walkValue == 1)
+                if (referenceCount == 1)
                 {
                     References.Remove(viewModelInstance);
                 }
                 else
                 {
-                    References[viewModelInstance] = walkValue - 1;
+                    References[viewModelInstance] = referenceCount - 1;
                 }
             }
         }

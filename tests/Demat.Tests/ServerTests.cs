@@ -55,7 +55,7 @@ namespace Demat.Tests
             public string DeviceDescription => "test";
             public Version CurrentVersion => new Version(1, 0);
             public Version MaxVersion { get; set; }
-            public bool IncludePrelease { get; set; }
+            public bool IncludePrerelease { get; set; }
             public Task CheckForUpdateAsync(IAsyncTaskCaller caller) => Task.CompletedTask;
             public Task<Version> GetLastAvailableVersionAsync() => Task.FromResult(CurrentVersion);
         }

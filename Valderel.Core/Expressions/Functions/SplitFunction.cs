@@ -1,6 +1,5 @@
 using System.Linq;
 using HiSystems.Interpreter;
-using String = HiSystems.Interpreter.Text;
 
 namespace Valderel.Core.Expressions.Functions
 {
@@ -18,7 +17,7 @@ namespace Valderel.Core.Expressions.Functions
         public override Literal Execute(IConstruct[] arguments)
         {
             EnsureArgumentCountIsBetween(arguments, 1, 2);
-            var @string = GetTransformedArgument<String>(arguments, 0);
+            var text = GetTransformedArgument<Text>(arguments, 0);
             char[] separators = null;
 
             if (arguments.Length == 2)
@@ -30,7 +29,7 @@ namespace Valderel.Core.Expressions.Functions
                 separators = new[] { '|' };
             }
 
-            var results = ((string)@string).Split(separators, System.StringSplitOptions.RemoveEmptyEntries).Select(s => new String(s)).ToArray();
+            var results = ((string)text).Split(separators, System.StringSplitOptions.RemoveEmptyEntries).Select(s => new Text(s)).ToArray();
 
             return new Array(results);
         }

@@ -116,23 +116,23 @@ namespace Valderel.Core.Dao
 					asyncTaskCaller.RegisterAsyncTask(currentTask);
 				}
 
-				int stucturalVersion = DataService.DatabaseVersion;
+				int structuralVersion = DataService.DatabaseVersion;
 				bool hasToUpdateVersion = false;
 				// A negative stored version is treated as a database that has not been created
 				// yet.
-				if (stucturalVersion < 0)
+				if (structuralVersion < 0)
 				{
 					await OnCreateAsync().ConfigureAwait(false);
 					hasToUpdateVersion = true;
 				}
-				else if (stucturalVersion < Version) // Calcul normal : mise à jour en cours
+				else if (structuralVersion < Version) // Calcul normal : mise à jour en cours
 				{
-					await OnUpgradeAsync(stucturalVersion, Version).ConfigureAwait(false);
+					await OnUpgradeAsync(structuralVersion, Version).ConfigureAwait(false);
 					hasToUpdateVersion = true;
 				}
-				else if (stucturalVersion > Version) // Calcul improbable. Semble nécessaire lors du déploiement d'une version ancienne
+				else if (structuralVersion > Version) // Calcul improbable. Semble nécessaire lors du déploiement d'une version ancienne
 				{
-					await OnDowngradeAsync(stucturalVersion, Version).ConfigureAwait(false);
+					await OnDowngradeAsync(structuralVersion, Version).ConfigureAwait(false);
 					hasToUpdateVersion = true;
 				}
 				// The version is written only after the hook completes; if the hook throws, the
