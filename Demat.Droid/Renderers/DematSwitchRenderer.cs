@@ -24,9 +24,9 @@ namespace Demat.Droid.Renderers
             // _dematPink unchanged.
             Application.Current.Resources.TryGetValue("DematPink", out object color);
 
-            if (color is Xamarin.Forms.Color dmatColor)
+            if (color is Xamarin.Forms.Color dematPink)
             {
-                _dematPink = (Android.Graphics.Color)dmatColor.ToAndroid();
+                _dematPink = dematPink.ToAndroid();
             }
 
             UpdateThumbDrawableColor();

@@ -19,8 +19,7 @@ namespace Demat.ViewModel.ValidationSaisie
             // An unset or non-boolean value reads as false.
             if (ValeurSaisie is bool)
             {
-                bool val = (bool)ValeurSaisie;
-                return val;
+                return (bool)ValeurSaisie;
             }
 
             return false;

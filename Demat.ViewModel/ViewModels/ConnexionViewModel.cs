@@ -251,7 +251,7 @@ namespace Demat.ViewModel.ViewModels
 
                 // Site handling applies only to farmer accounts with a five-character identifier.
                 // That identifier, in upper case, is used as the site IDM.
-                if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur && identifiant.Length == 5)
+                if (SettingsService.ProfilUtilisateur == ProfilUtilisateur.Eleveur && identifiant.Length == Demat.Business.WebService.WebServiceSiteResource.IDMLength)
                 {
                     string idm = identifiant.ToUpper();
 

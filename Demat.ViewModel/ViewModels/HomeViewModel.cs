@@ -219,8 +219,8 @@ namespace Demat.ViewModel.ViewModels
             this.AErreurGlobale = false;
             this.MessageErreurGlobale = string.Empty;
             // Input limits: 5 characters for the IDM, 150 for the password.
-            this.IDM = new ValidationSaisieTexte() { MaxLength = 5 };
-            this.MotPasse = new ValidationSaisieTexte() { MaxLength = 150 };
+            this.IDM = new ValidationSaisieTexte() { MaxLength = Demat.Business.WebService.WebServiceSiteResource.IDMLength };
+            this.MotPasse = new ValidationSaisieTexte() { MaxLength = Demat.Business.WebService.WebServiceUtilisateurResource.PasswordMaxLength };
             // Starts from the main profile. The navigation commands below may change it.
             SettingsService.ProfilUtilisateur = SettingsService.MainProfilUtilisateur;
 

@@ -1,7 +1,7 @@
 namespace Demat.Business.BusinessObject.Interface
 {
     /// <summary>
-    /// Type d'un nombre d'animaux. La valeur 1 (Chauffeur) est écrite en dur dans EtapeService et NombreService.
+    /// Type d'un nombre d'animaux.
     /// </summary>
     public enum TypeNombre
     {

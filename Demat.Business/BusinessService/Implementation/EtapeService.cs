@@ -59,7 +59,7 @@ namespace Demat.Business.BusinessService.Implementation
                     LEFT JOIN TypePorc TPD on ND.IDTypePorc = TPD.ID  
                     WHERE E.IDTournee = ?3
                     GROUP BY E.ID, CASE WHEN E.Type = ?1 THEN NC.IDTypePorc ELSE ND.IDTypePorc END 
-                    ORDER BY E.DateHeureEtape, E.ID, LibelleTypePorc", 1, 1, idTournee)
+                    ORDER BY E.DateHeureEtape, E.ID, LibelleTypePorc", (int)TypeEtape.Chargement, (int)TypeNombre.Chauffeur, idTournee)
                 .ConfigureAwait(false);
 
             // The query returns one row per stop and pig type, ordered by stop time then stop ID,

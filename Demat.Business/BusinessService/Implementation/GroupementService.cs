@@ -18,8 +18,7 @@ namespace Demat.Business.BusinessService.Implementation
             // returns an arbitrary row when names repeat.
             var query = "SELECT * FROM " + TableName + " WHERE Nom = ? LIMIT 1 ";
 
-            var val = (await DataService.Instance.QueryAsync<Groupement>(query, nom).ConfigureAwait(false)).FirstOrDefault();
-            return val;
+            return (await DataService.Instance.QueryAsync<Groupement>(query, nom).ConfigureAwait(false)).FirstOrDefault();
         }
 
         public async Task<IList<IGroupement>> FindAllAsync()

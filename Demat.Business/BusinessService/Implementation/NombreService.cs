@@ -76,9 +76,7 @@ namespace Demat.Business.BusinessService.Implementation
                             INNER JOIN Etape EC ON B.IDEtapeChargement = EC.ID 
                             WHERE EC.IDTournee = ?1 AND (B.IDEtapeDechargement IS NULL OR B.IDEtapeDechargement = ?2) AND N.Type = ?3";
 
-            // The literal 1 filters on the numeric value of the count type, unlike the other
-            // lookups, which cast a TypeNombre; it must stay in step with that enumeration.
-            var resultat = await DataService.Instance.QueryAsync<Nombre>(query, idTournee, idEtape, 1);
+            var resultat = await DataService.Instance.QueryAsync<Nombre>(query, idTournee, idEtape, (int)TypeNombre.Chauffeur);
 
             var nombres = resultat.Cast<INombre>().ToList<INombre>();
 

@@ -34,16 +34,14 @@ namespace Demat.Business.BusinessService.Implementation
             // A stage maps to its slips first; answers are then matched on each slip's
             // IDBonEnlevement.
             var bons = await BusinessServices.BonEnlevementService.FindByIDEtapeChargementAsync(idetapeChargement);
-            var reponse = await this.FindReponseByBonsEnlevementAsync(bons);
-            return reponse;
+            return await this.FindReponseByBonsEnlevementAsync(bons);
         }
         public async Task<IList<IReponseQuestionICA>> FindReponseByIDEtapeDechargementAsync(int idetapeDechargement)
 		{
 
 
             var bons = await BusinessServices.BonEnlevementService.FindByIDEtapeDechargementAsync(idetapeDechargement);
-            var reponse = await this.FindReponseByBonsEnlevementAsync(bons);
-            return reponse;
+            return await this.FindReponseByBonsEnlevementAsync(bons);
 		}
 
 

@@ -33,7 +33,7 @@ namespace Demat.Business.BusinessService.Implementation
         }
         /// <summary>
         /// The date of the last synchronisation. 
-        /// Note: We use DateTime, not DateTimeoffset as SQLite.NET does not support it
+        /// Note: We use DateTime, not DateTimeOffset as SQLite.NET does not support it
         /// </summary>
         public DateTime DateHeureDerniereSynchronisation
         {

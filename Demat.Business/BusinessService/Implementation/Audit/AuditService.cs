@@ -214,9 +214,7 @@ namespace Demat.Business.BusinessService.Implementation.Audit
         {
             var audits = await DataService.Instance.QueryAsync<Audit>("SELECT Audit.* FROM Audit, Questionnaire WHERE Audit.IdQuestionnaire = Questionnaire.ID AND Questionnaire.CodeQuestionnaire = ? AND Audit.Utilisateur = ?", CodeQuestionnaire, BusinessServices.SettingsService.Identifiant).ConfigureAwait(false);
 
-            var cast = audits.Cast<IAudit>().ToList();
-
-            return cast;
+            return audits.Cast<IAudit>().ToList();
         }
 
         private async Task ChargerDonneesEnfantsAsync(IList<Audit> Audits)
