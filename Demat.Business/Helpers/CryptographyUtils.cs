@@ -5,15 +5,15 @@ namespace Demat.Business.Helpers
 {
 	public static class CryptographyUtils
 	{
-		private static ICryptographicKey _symetricKey;
+		private static ICryptographicKey _symmetricKey;
 
-		private static void CreateSymetricKey(int keyLengthInBytes = 32, int iterations = 1000)
+		private static void CreateSymmetricKey(int keyLengthInBytes = 32, int iterations = 1000)
 		{
 
 			var salt = new byte[] { 0, 0, 0, 0, 0, 0, 0, 0 };
 			var derivedData = PCLCrypto.NetFxCrypto.DeriveBytes.GetBytes("YOUR_KEY_DERIVATION_PASSWORD", salt, iterations, keyLengthInBytes);
 
-			_symetricKey = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(
+			_symmetricKey = WinRTCrypto.SymmetricKeyAlgorithmProvider.OpenAlgorithm(
 				SymmetricAlgorithm.AesEcbPkcs7).CreateSymmetricKey(keyMaterial: derivedData);
 		}
 
@@ -23,11 +23,11 @@ namespace Demat.Business.Helpers
 			{
 				return null;
 			}
-			if (_symetricKey == null)
+			if (_symmetricKey == null)
 			{
-				CreateSymetricKey();
+				CreateSymmetricKey();
 			}
-			var encrypted = WinRTCrypto.CryptographicEngine.Encrypt(_symetricKey, System.Text.Encoding.UTF8.GetBytes(data));
+			var encrypted = WinRTCrypto.CryptographicEngine.Encrypt(_symmetricKey, System.Text.Encoding.UTF8.GetBytes(data));
 			return Convert.ToBase64String(encrypted);
 		}
 
@@ -37,12 +37,12 @@ namespace Demat.Business.Helpers
 			{
 				return null;
 			}
-			if (_symetricKey == null)
+			if (_symmetricKey == null)
 			{
-				CreateSymetricKey();
+				CreateSymmetricKey();
 			}
 			var data = Convert.FromBase64String(dataEncrypted);
-			var decrypted = WinRTCrypto.CryptographicEngine.Decrypt(_symetricKey, data);
+			var decrypted = WinRTCrypto.CryptographicEngine.Decrypt(_symmetricKey, data);
 			return System.Text.Encoding.UTF8.GetString(decrypted, 0, decrypted.Length);
 		}
 	}

@@ -81,17 +81,17 @@ namespace Demat.Droid.Service
                     }
                 }
 
-                var auditsEnvoyes = await base.EnvoyerToutesLesTourneesAsync();
+                var tourneesEnvoyees = await base.EnvoyerToutesLesTourneesAsync();
 
-                if (auditsEnvoyes != null)
+                if (tourneesEnvoyees != null)
                 {
-                    if (auditsEnvoyes.NombreEnvoye > 0)
+                    if (tourneesEnvoyees.NombreEnvoye > 0)
                     {
-                        var message = string.Format(auditsEnvoyes.NombreEnvoye <= 1 ? BusinessResources.ConfirmationEnvoiTourneeDeconnecteSingulier : BusinessResources.ConfirmationEnvoiTourneeDeconnectePluriel, auditsEnvoyes.NombreEnvoye);
+                        var message = string.Format(tourneesEnvoyees.NombreEnvoye <= 1 ? BusinessResources.ConfirmationEnvoiTourneeDeconnecteSingulier : BusinessResources.ConfirmationEnvoiTourneeDeconnectePluriel, tourneesEnvoyees.NombreEnvoye);
                         PushNotification(context, SUCCESS_SEND_NOTIFICATION_ID, message, false);
                     }
 
-                    if (!auditsEnvoyes.ToutEnvoye)
+                    if (!tourneesEnvoyees.ToutEnvoye)
                     {
                         SetAlarm(context);
                     }

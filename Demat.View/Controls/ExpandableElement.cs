@@ -301,7 +301,7 @@ namespace Demat.View.Controls
                     }
                     else
                     {
-                        CircleProgressBar progess = new CircleProgressBar()
+                        CircleProgressBar progression = new CircleProgressBar()
                         {
                             WidthRequest = 30,
                             HeightRequest = 30,
@@ -369,16 +369,16 @@ namespace Demat.View.Controls
                     // the Technicien profile.
                     if (item.IsPlanActionManquant && BusinessServices.SettingsService.ProfilUtilisateur != ProfilUtilisateur.Technicien)
                     {
-                        var margedee = new StackLayout
+                        var ligneActionManquante = new StackLayout
                         {
                             Orientation = StackOrientation.Horizontal
                         };
-                        margedee.Children.Add(new Image()
+                        ligneActionManquante.Children.Add(new Image()
                         {
                             Source = "warning",
                             HeightRequest = 15,
                         });
-                        margedee.Children.Add(new Label()
+                        ligneActionManquante.Children.Add(new Label()
                         {
                             Text = "Aucune action corrective renseignée",
                             VerticalOptions = LayoutOptions.End,
@@ -386,7 +386,7 @@ namespace Demat.View.Controls
                             FontAttributes = FontAttributes.Bold,
                             VerticalTextAlignment = TextAlignment.Center
                         });
-                        stackLayout.Children.Add(margedee);
+                        stackLayout.Children.Add(ligneActionManquante);
                     }
 
                     // The handler captures this iteration's item, so each card opens its own
@@ -472,11 +472,11 @@ namespace Demat.View.Controls
                     };
                     decimal value;
                     value = 0M;
-                    ProgressRing progess = null;
+                    ProgressRing progression = null;
                     // Scales the 0 to 100 percentage to the 0 to 1 range used for
                     // AnimatedProgress, e.g. 66 becomes 0.66.
                     value = decimal.Divide((decimal)numRep, (decimal)100);
-                    progess = new ProgressRing()
+                    progression = new ProgressRing()
                     {
                         AnimatedProgress = (float)value,
                         ProgressColor = Color.FromHex("#8ee69a"),
@@ -488,9 +488,9 @@ namespace Demat.View.Controls
                         WidthRequest = 40
                     };
 
-                    if (progess != null && grid != null)
+                    if (progression != null && grid != null)
                     {
-                        grid.Children.Add(progess, 0, 0);
+                        grid.Children.Add(progression, 0, 0);
                     }
 
                     grid.Children.Add(label, 0, 0);
@@ -499,7 +499,7 @@ namespace Demat.View.Controls
                 {
                     // On other platforms the bar draws its own percentage text and uses the green
                     // or red chosen above.
-                    CircleProgressBar progess = new CircleProgressBar()
+                    CircleProgressBar progression = new CircleProgressBar()
                     {
                         WidthRequest = 40,
                         HeightRequest = 40,
@@ -515,7 +515,7 @@ namespace Demat.View.Controls
                         TextSize = 20,
                         Text = string.Concat(numRep.ToString(), "%")
                     };
-                    grid.Children.Add(progess, 0, 0);
+                    grid.Children.Add(progression, 0, 0);
                 }
             }
 

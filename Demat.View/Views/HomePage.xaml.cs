@@ -248,49 +248,49 @@ namespace Demat.View.Views
             // A gap of one second or more restarts the count at 1, so only a run of taps each
             // under a second apart can reach the popup. The first tap ever has no LastTap and
             // falls through to the increment below.
-            if (LastTap != null && !((DateTime.Now - (DateTime)LastTap).TotalMilliseconds < 1000))
+            if (LastTap != null && !((DateTime.Now - (DateTime)LastTap).TotalMilliseconds < ToleranceInMs))
             {
                 NumberOfTaps = 1;
                 LastTap = DateTime.Now;
             }
-            else if (NumberOfTaps == 9)
+            else if (NumberOfTaps == NumberOfTapsRequired - 1)
             {
                 string dev = "Développement";
                 string preprod = "Préproduction";
                 string prod = "Production";
 
-                ValderelRadioButton _prod = new ValderelRadioButton { Text = dev, Checked = false };
-                ValderelRadioButton _preprod = new ValderelRadioButton { Text = preprod, Checked = false };
-                ValderelRadioButton _dev = new ValderelRadioButton { Text = prod, Checked = false };
+                ValderelRadioButton boutonDev = new ValderelRadioButton { Text = dev, Checked = false };
+                ValderelRadioButton boutonPreprod = new ValderelRadioButton { Text = preprod, Checked = false };
+                ValderelRadioButton boutonProd = new ValderelRadioButton { Text = prod, Checked = false };
 
                 // Exactly one button is pre-checked from the current URL. Any URL other than these
                 // two matches goes to the final branch.
                 if (WebServiceBaseResource.UrlServeur == "https://dev.server.example/WebService/")
                 {
-                    _prod.Checked = true;
+                    boutonDev.Checked = true;
                 }
                 else if (WebServiceBaseResource.UrlServeur == "https://www.server.example/bdporcpreprod_v4/")
                 {
-                    _preprod.Checked = true;
+                    boutonPreprod.Checked = true;
                 }
                 else
                 {
-                    _dev.Checked = true;
+                    boutonProd.Checked = true;
                 }
 
                 PopupView popupPage = new PopupView();
 
-                ValderelRadioButtonGroup test = new ValderelRadioButtonGroup
+                ValderelRadioButtonGroup groupeServeurs = new ValderelRadioButtonGroup
                 {
                     Children =
                     {
-                        _prod,
-                        _preprod,
-                        _dev
+                        boutonDev,
+                        boutonPreprod,
+                        boutonProd
                     }
                 };
 
-                AddComment(test, popupPage, _prod, _preprod, _dev);
+                AddComment(groupeServeurs, popupPage, boutonDev, boutonPreprod, boutonProd);
 
                 await PopupNavigation.Instance.PushAsync(popupPage);
 

@@ -17,9 +17,9 @@ namespace Demat.ViewModel.Objects
         {
             IList<GroupementAffiche> lieux = new List<GroupementAffiche>();
 
-            foreach (var groupemente in groupements)
+            foreach (var groupement in groupements)
             {
-                lieux.Add(new GroupementAffiche(groupemente, modifiable, modifierCommand));
+                lieux.Add(new GroupementAffiche(groupement, modifiable, modifierCommand));
             }
 
             return lieux.OrderBy(a => a.Nom).ToList();
@@ -33,9 +33,9 @@ namespace Demat.ViewModel.Objects
         {
             IList<GroupementAffiche> lieux = new List<GroupementAffiche>();
 
-            foreach (var groupemente in groupements)
+            foreach (var groupementHistorique in groupements)
             {
-                lieux.Add(new GroupementAffiche(groupemente.Groupement, modifiable, modifierCommand));
+                lieux.Add(new GroupementAffiche(groupementHistorique.Groupement, modifiable, modifierCommand));
             }
 
             return lieux.OrderBy(a => a.Nom).ToList();

@@ -185,8 +185,8 @@ namespace Demat.ViewModel.Utils
 
                                 if (codesAlerteActivite.Contains("V") && !isFicheDeclassee)
                                 {
-                                    var reponsesClasseVerra = await BusinessServices.UtilisateurReponseService.FindByQuestionType(Audit.ID, "TYPE_VERRAT", 1);
-                                    if (reponsesClasseVerra != null && reponsesClasseVerra.Count() == 0)
+                                    var reponsesClasseVerrat = await BusinessServices.UtilisateurReponseService.FindByQuestionType(Audit.ID, "TYPE_VERRAT", 1);
+                                    if (reponsesClasseVerrat != null && reponsesClasseVerrat.Count() == 0)
                                     {
                                         isFicheDeclassee = true;
                                     }

@@ -135,21 +135,21 @@ namespace Demat.ViewModel.ValidationSaisie
             return ValeurSaisie == ValeurParDefaut;
         }
 
-        public void AjouterErreur(string messagerErreur)
+        public void AjouterErreur(string messageErreur)
         {
             // The first error is kept. A later error does not overwrite one already shown.
             if (ValeurInvalide)
                 return;
 
-            MessageErreur = messagerErreur;
+            MessageErreur = messageErreur;
             ValeurInvalide = true;
         }
 
-        public void SupprimerErreur(string messagerErreur)
+        public void SupprimerErreur(string messageErreur)
         {
             // Clears only the error that is currently displayed, so removing one rule's error
             // cannot wipe out another rule's message.
-            if (MessageErreur != messagerErreur)
+            if (MessageErreur != messageErreur)
                 return;
 
             ValeurInvalide = false;

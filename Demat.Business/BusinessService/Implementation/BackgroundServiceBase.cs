@@ -360,7 +360,7 @@ namespace Demat.Business.BusinessService.Implementation
             string motDePasse = CryptographyUtils.Decrypt(BusinessServices.SettingsService.Password);
 
             IList<BusinessObject.Implementation.Audit.Audit> audits = await Valderel.Core.Dao.DataService.Instance.GetItemsAsync<BusinessObject.Implementation.Audit.Audit, string>(a => (int)a.Etat == (int)EtatAudit.EnAttenteSuppression).ConfigureAwait(false);
-			bool audisOk = true;
+			bool auditsOk = true;
 			int nbAuditEnvoyes = 0;
 			try
 			{
@@ -378,13 +378,13 @@ namespace Demat.Business.BusinessService.Implementation
 						// Deleted locally without a server call and not counted as sent.
 						await BusinessServices.AuditService.DeleteWithChildrenAsync(a);
 					} else {
-						audisOk = false;
+						auditsOk = false;
 					}
 				}
 
 				return new ResultatEnvoi
 				{
-					ToutEnvoye = audisOk,
+					ToutEnvoye = auditsOk,
 					NombreEnvoye = nbAuditEnvoyes
 				};
 			}

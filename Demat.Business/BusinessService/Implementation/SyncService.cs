@@ -706,11 +706,11 @@ namespace Demat.Business.BusinessService.Implementation
                 // The stored date is assumed to be convertible to local time; if it was never set,
                 // the elapsed span is large and the sync runs.
                 DateTime dateHeureDerniereSynchro = derniereSynchro.ToLocalTime();
-                TimeSpan? laDerniereSynchroDeLApp = DateTime.Now - dateHeureDerniereSynchro;
+                TimeSpan? tempsDepuisDerniereSynchro = DateTime.Now - dateHeureDerniereSynchro;
 
                 // Forced, or more than one hour since the last successful sync. Deletions are sent
                 // before pending audits.
-                if (syncForcee || laDerniereSynchroDeLApp.Value.TotalHours > 1)
+                if (syncForcee || tempsDepuisDerniereSynchro.Value.TotalHours > 1)
                 {
                     // Audits are sent even without connectivity; the check below gates only the
                     // questionnaire update.
@@ -1038,22 +1038,22 @@ namespace Demat.Business.BusinessService.Implementation
             Description = BusinessResources.MajAbattoirs;
             var abs = await WebServices.AbattoirWebService.GetAbattoirsAsync(utilisateur, password).ConfigureAwait(false);
 
-            var abCreats = new List<IAbattoir>();
-            var abModifs = new List<IAbattoir>();
+            var abattoirsASupprimer = new List<IAbattoir>();
+            var abattoirsAMettreAJour = new List<IAbattoir>();
 
             // A false result here means the remote list could not be reconciled, and nothing local
             // is changed.
-            if (!(await GetChangeAsync(abs, BusinessResources.ErreurSynchronisationAbattoir, BusinessServices.AbattoirService, new RemoteAbattoirConverter(), abModifs, abCreats)))
+            if (!(await GetChangeAsync(abs, BusinessResources.ErreurSynchronisationAbattoir, BusinessServices.AbattoirService, new RemoteAbattoirConverter(), abattoirsAMettreAJour, abattoirsASupprimer)))
                 return false;
 
             // The save ends before the deletions below, which go through the same service and
             // would reset its change lists under it.
-            await BusinessServices.AbattoirService.SaveAsync(abModifs).ConfigureAwait(false);
-            var abattoirsSync = abCreats.Select(a => a.ID).ToList();
+            await BusinessServices.AbattoirService.SaveAsync(abattoirsAMettreAJour).ConfigureAwait(false);
+            var idsAbattoirsASupprimer = abattoirsASupprimer.Select(a => a.ID).ToList();
 
             // Only orders still pointing at a synced slaughterhouse ID in one of these four states
             // are affected; other states keep their unloading site untouched.
-            var abattoirs = await BusinessServices.BonEnlevementService.FindBySiteDechargementTypeBonAndEtatAsync(abattoirsSync, TypeBonEnlevement.Abattoir, new List<EtatBonEnlevement>
+            var abattoirs = await BusinessServices.BonEnlevementService.FindBySiteDechargementTypeBonAndEtatAsync(idsAbattoirsASupprimer, TypeBonEnlevement.Abattoir, new List<EtatBonEnlevement>
             {
                 EtatBonEnlevement.Envoye,
                 EtatBonEnlevement.EnCreation,
@@ -1100,7 +1100,7 @@ namespace Demat.Business.BusinessService.Implementation
             }
 
             // D'abord je supprime les abattoirs
-            await BusinessServices.AbattoirService.DeleteAsync(abCreats).ConfigureAwait(false);
+            await BusinessServices.AbattoirService.DeleteAsync(abattoirsASupprimer).ConfigureAwait(false);
 
             return true;
         }
@@ -1290,12 +1290,12 @@ namespace Demat.Business.BusinessService.Implementation
                 // These are the ids of the schemes about to be deleted. Only farmer users have
                 // their pickup slips checked against them.
                 IList<int> listeIdsSiteDemarcheQualiteToDelete = localDemarchesQualite.Select(o => o.ID).ToList();
-                IList<Demat.Business.BusinessObject.Interface.EtatBonEnlevement> listeEtatsAneteoyer = new List<Demat.Business.BusinessObject.Interface.EtatBonEnlevement>() 
+                IList<Demat.Business.BusinessObject.Interface.EtatBonEnlevement> listeEtatsANettoyer = new List<Demat.Business.BusinessObject.Interface.EtatBonEnlevement>() 
                 { 
                     BusinessObject.Interface.EtatBonEnlevement.EnCreation, 
                     BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi 
                 };
-                IList<IBonEnlevement> bonEnlevementsFound = await BusinessServices.BonEnlevementService.FindByListeIdSiteDemarcheQualiteAndEtatAsync(listeIdsSiteDemarcheQualiteToDelete, listeEtatsAneteoyer).ConfigureAwait(false);
+                IList<IBonEnlevement> bonEnlevementsFound = await BusinessServices.BonEnlevementService.FindByListeIdSiteDemarcheQualiteAndEtatAsync(listeIdsSiteDemarcheQualiteToDelete, listeEtatsANettoyer).ConfigureAwait(false);
                 if (bonEnlevementsFound.Count > 0)
                 {
                     foreach (IBonEnlevement bon in bonEnlevementsFound)

@@ -502,7 +502,7 @@ namespace Demat.Business.WebService.Converter
                 {
                     // Only the time of day is kept. For example, 2020-05-04 06:30:15 gives
                     // 06:30:15.
-                    localObject.HeureMiseQuai = new TimeSpan((int)((DateTime)remoteObject.HeureMiseSurQuai).Hour, (int)((DateTime)remoteObject.HeureMiseSurQuai).Minute, (int)((DateTime)remoteObject.HeureMiseSurQuai).Second);
+                    localObject.HeureMiseQuai = new TimeSpan(((DateTime)remoteObject.HeureMiseSurQuai).Hour, ((DateTime)remoteObject.HeureMiseSurQuai).Minute, ((DateTime)remoteObject.HeureMiseSurQuai).Second);
                 }
 
                 // Etape 4 des bons d'enlèvement
@@ -590,14 +590,14 @@ namespace Demat.Business.WebService.Converter
                     {
                         // Découpage de notre chaîne
                         string[] stringSeparators = new string[] { ";" };
-                        string[] skmlLocalisation = remoteObject?.GeolocalisationKml.Coordonnees.Split(stringSeparators, StringSplitOptions.None);
+                        string[] coordonneesKml = remoteObject?.GeolocalisationKml.Coordonnees.Split(stringSeparators, StringSplitOptions.None);
 
                         // On vérifie que notre chaîne est bien coupée uniquement en deux
                         // On vérifie que nos donnés sont de type Double
-                        if (skmlLocalisation.Length == 2 && double.TryParse(skmlLocalisation[0], out double latitudeString) && double.TryParse(skmlLocalisation[1], out double longtitudeString))
+                        if (coordonneesKml.Length == 2 && double.TryParse(coordonneesKml[0], out double latitudeKml) && double.TryParse(coordonneesKml[1], out double longitudeKml))
                         {
-                            localObjectLatitude = latitudeString;
-                            localObjectLongitude = longtitudeString;
+                            localObjectLatitude = latitudeKml;
+                            localObjectLongitude = longitudeKml;
                         }
                     }
                 }
@@ -621,9 +621,9 @@ namespace Demat.Business.WebService.Converter
                     // photocommentairechauffeur and certificatTraces is applied. For example, when
                     // both photo and photocommentairechauffeur are present, only the lot photo is
                     // set and the driver photo keeps its old value.
-                    if (remoteObject.Complements.TryGetValue("photoCommentaire", out var newValue) && newValue is byte[] photoGLessuivi)
+                    if (remoteObject.Complements.TryGetValue("photoCommentaire", out var newValue) && newValue is byte[] photoCommentaire)
                     {
-                        localObject.PhotoLot = photoGLessuivi;
+                        localObject.PhotoLot = photoCommentaire;
                     }
                     else if (remoteObject.Complements.TryGetValue("photo", out var value2) && value2 is byte[] photo)
                     {

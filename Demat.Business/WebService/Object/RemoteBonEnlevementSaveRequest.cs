@@ -347,9 +347,9 @@ namespace Demat.Business.WebService.Object
                 var commentaireChauffeur = bonEnlevement.CommentaireChauffeur;
                 // A comment over 200 characters stops the whole conversion with a user-facing
                 // error. It is not cut short. A null comment passes through as an empty element.
-                if (commentaireChauffeur != null && commentaireChauffeur.Length > 200)
+                if (commentaireChauffeur != null && commentaireChauffeur.Length > WebServiceBonEnlevementResource.CommentaireMaxLength)
                 {
-                    throw new WebServiceException(TypeErreurWebService.ContenuInvalide, string.Format(BusinessResources.ErreurMaxLengthCommentaire, 200), null, true);
+                    throw new WebServiceException(TypeErreurWebService.ContenuInvalide, string.Format(BusinessResources.ErreurMaxLengthCommentaire, WebServiceBonEnlevementResource.CommentaireMaxLength), null, true);
                 }
                 properties.Add("commentairesChauffeur", commentaireChauffeur);
 
@@ -402,9 +402,9 @@ namespace Demat.Business.WebService.Object
                     // The limit is 95 characters. For example, a 120-character label is cut to its
                     // first 95. Two labels that match over those 95 characters would share one
                     // photo key. In that case Add throws on the second photo.
-                    if (libelleDemarcheQualite.Length > 95)// 95=6 char "autre_" + 89 car libellé = 95 => tag49
+                    if (libelleDemarcheQualite.Length > WebServiceBonEnlevementResource.LibelleDemarcheQualiteMaxLength)// 95=6 char "autre_" + 89 car libellé = 95 => tag49
                     {
-                        libelleDemarcheQualite = libelleDemarcheQualite.Substring(0, 95);
+                        libelleDemarcheQualite = libelleDemarcheQualite.Substring(0, WebServiceBonEnlevementResource.LibelleDemarcheQualiteMaxLength);
                     }
 
                     tatouages.Add(libelleDemarcheQualite);
@@ -459,9 +459,9 @@ namespace Demat.Business.WebService.Object
 
                 var commentairesGenerauxValue = commentairesGeneraux.ToString();
                 //tag59 en 200 chars
-                if (commentairesGenerauxValue.Length > 200)
+                if (commentairesGenerauxValue.Length > WebServiceBonEnlevementResource.CommentaireMaxLength)
                 {
-                    throw new WebServiceException(TypeErreurWebService.ContenuInvalide, string.Format(BusinessResources.ErreurMaxLengthCommentaire, 200), null, true);
+                    throw new WebServiceException(TypeErreurWebService.ContenuInvalide, string.Format(BusinessResources.ErreurMaxLengthCommentaire, WebServiceBonEnlevementResource.CommentaireMaxLength), null, true);
                 }
                 properties.Add("commentairesGeneraux", commentairesGenerauxValue);
 
@@ -583,12 +583,12 @@ namespace Demat.Business.WebService.Object
                 var remoteConverter = new RemoteTypePorcConverter();
                 // The element name is read from RemoteLot's DataContract so that it stays in step
                 // with the serialized type.
-                string lotevirginNombreXmlName = typeof(RemoteLot).GetTypeInfo().GetCustomAttribute<DataContractAttribute>().Name;
+                string lotXmlName = typeof(RemoteLot).GetTypeInfo().GetCustomAttribute<DataContractAttribute>().Name;
 
                 foreach (var lot in transientRemoteBonEnlevement.Lots)
                 {
-                    //write element <lotevirgin>
-                    xmlWriter.WriteStartElement(lotevirginNombreXmlName);
+                    //write element <lot>
+                    xmlWriter.WriteStartElement(lotXmlName);
 
                     //write subelements
                     RemoteTypePorcs remoteTypePorc = remoteConverter.ConvertToRemoteTypePorc(lot.TypePorc);

@@ -46,8 +46,8 @@ namespace Demat.View.Views.Audit
             var nom = BusinessServices.SettingsService.Identifiant;
             // Long identifiers are cut to 8 characters plus a dot so they fit in the toolbar. For
             // example, "abcdefghij" becomes "abcdefgh.".
-            string subtring = nom.Length > 8 ? nom.Substring(0, 8) + "." : nom;
-            var toolbarItemUser = new ToolbarItem { Text = subtring, Order = ToolbarItemOrder.Primary, Priority = 0 };
+            string nomAbrege = nom.Length > 8 ? nom.Substring(0, 8) + "." : nom;
+            var toolbarItemUser = new ToolbarItem { Text = nomAbrege, Order = ToolbarItemOrder.Primary, Priority = 0 };
             this.ToolbarItems.Add(toolbarItemUser);
             if (BindingContext is AuditDetailViewModel viewModelHome) toolbarItemHome.Command = viewModelHome.AccueilCommand;
             this.ToolbarItems.Add(toolbarItemHome);

@@ -78,35 +78,35 @@ namespace Demat.View.Views.Audit
         /// </summary>
         private async void ModifierSignatureClicked(object sender, EventArgs e)
         {
-            var fpclient = BindingContext as FeuilleEngagementViewModel;
-            if (fpclient != null)
+            var viewModel = BindingContext as FeuilleEngagementViewModel;
+            if (viewModel != null)
             {
                 // The image is cleared first so the old signature is not shown while the popup is
                 // closed. The four signature properties are reset before PopAsync, so nothing from
                 // the previous capture remains afterwards.
                 ImgSignature.Source = "";
-                fpclient.ClientSignature = null;
-                fpclient.DemandeSignature = null;
-                fpclient.FaitSignature = null;
-                fpclient.FaitAccordSignature = null;
+                viewModel.ClientSignature = null;
+                viewModel.DemandeSignature = null;
+                viewModel.FaitSignature = null;
+                viewModel.FaitAccordSignature = null;
                 await NavigationExtension.PopupNavigation.PopAsync();
                 // FromStream takes a factory, so GetSignature is called each time the image loads,
                 // not once here. The image follows whatever the view model holds at that time.
-                ImgSignature.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+                ImgSignature.Source = ImageSource.FromStream(() => viewModel.GetSignature());
             }
         }
         private async void ModifierSignature2Clicked(object sender, EventArgs e)
         {
-            var fpclient = BindingContext as FeuilleEngagementViewModel;
-            if (fpclient != null)
+            var viewModel = BindingContext as FeuilleEngagementViewModel;
+            if (viewModel != null)
             {
                 ImgSignature2.Source = "";
-                fpclient.ClientSignature = null;
-                fpclient.DemandeSignature = null;
-                fpclient.FaitSignature = null;
-                fpclient.FaitAccordSignature = null;
+                viewModel.ClientSignature = null;
+                viewModel.DemandeSignature = null;
+                viewModel.FaitSignature = null;
+                viewModel.FaitAccordSignature = null;
                 await NavigationExtension.PopupNavigation.PopAsync();
-                ImgSignature2.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+                ImgSignature2.Source = ImageSource.FromStream(() => viewModel.GetSignature());
             }
         }
         /// <summary>
@@ -115,8 +115,8 @@ namespace Demat.View.Views.Audit
         /// </summary>
         private async void SupprimerSignatureClicked(object sender, EventArgs e)
         {
-            var fpclient = BindingContext as FeuilleEngagementViewModel;
-            if (fpclient != null)
+            var viewModel = BindingContext as FeuilleEngagementViewModel;
+            if (viewModel != null)
             {
                 // The image and stored signature change only if the user confirms. Cancelling
                 // leaves both as they are.
@@ -124,14 +124,14 @@ namespace Demat.View.Views.Audit
                 if (canDelete)
                 {
                     ImgSignature.Source = "";
-                    fpclient.ClientSignature = null;
+                    viewModel.ClientSignature = null;
                 }
             }
         }
         private async void SupprimerSignature2Clicked(object sender, EventArgs e)
         {
-            var fpclient = BindingContext as FeuilleEngagementViewModel;
-            if (fpclient != null)
+            var viewModel = BindingContext as FeuilleEngagementViewModel;
+            if (viewModel != null)
             {
                 bool canDelete = await Valderel.Core.Navigation.MessageService.Instance.AskQuestionAsync(Valderel.Core.Navigation.QuestionType.OKCancel, "Êtes-vous sûr de vouloir supprimer la signature de l'auditeur ?", "Validation") == Valderel.Core.Navigation.QuestionResult.OK;
                 if (canDelete)
@@ -139,7 +139,7 @@ namespace Demat.View.Views.Audit
                     ImgSignature2.Source = "";
                     // The second pad's delete clears DemandeSignature, while its validation writes
                     // ClientSignature.
-                    fpclient.DemandeSignature = null;
+                    viewModel.DemandeSignature = null;
                 }
             }
         }
@@ -155,13 +155,13 @@ namespace Demat.View.Views.Audit
                 // the same validation message and leaves the popup open.
                 if (lst.Count > 11)
                 {
-                    var fpclient = BindingContext as FeuilleEngagementViewModel;
-                    if (fpclient != null)
+                    var viewModel = BindingContext as FeuilleEngagementViewModel;
+                    if (viewModel != null)
                     {
 
                         var sourceStream = await mySignaturePad.GetImageStreamAsync(SignatureImageFormat.Png);
-                        fpclient.ClientSignature = ReadFully(sourceStream);
-                        ImgSignature.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+                        viewModel.ClientSignature = ReadFully(sourceStream);
+                        ImgSignature.Source = ImageSource.FromStream(() => viewModel.GetSignature());
                         // The popup is closed only after the image is stored and displayed. On the
                         // failure paths it stays open so the user can sign again.
                         await NavigationExtension.PopupNavigation.PopAsync();
@@ -187,15 +187,15 @@ namespace Demat.View.Views.Audit
                 lst = mySignaturePad2.Points.ToList();
                 if (lst.Count > 11)
                 {
-                    var fpclient = BindingContext as FeuilleEngagementViewModel;
-                    if (fpclient != null)
+                    var viewModel = BindingContext as FeuilleEngagementViewModel;
+                    if (viewModel != null)
                     {
 
                         var sourceStream = await mySignaturePad2.GetImageStreamAsync(SignatureImageFormat.Png);
                         // This pad's PNG is also stored in ClientSignature, the same property the
                         // first pad writes to.
-                        fpclient.ClientSignature = ReadFully(sourceStream);
-                        ImgSignature2.Source = ImageSource.FromStream(() => fpclient.GetSignature());
+                        viewModel.ClientSignature = ReadFully(sourceStream);
+                        ImgSignature2.Source = ImageSource.FromStream(() => viewModel.GetSignature());
                         await NavigationExtension.PopupNavigation.PopAsync();
                     }
                 }

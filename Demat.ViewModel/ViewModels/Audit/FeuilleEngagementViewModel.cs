@@ -274,11 +274,11 @@ namespace Demat.ViewModel.ViewModels.Audit
         /// <summary>
         ///  Indique si la signature est nulle.
         /// </summary>
-        protected bool _isSignatuerNull;
+        protected bool _isSignatureNull;
         public bool IsSignatureNull
         {
-            get { return _isSignatuerNull; }
-            set { Set(ref _isSignatuerNull, value); }
+            get { return _isSignatureNull; }
+            set { Set(ref _isSignatureNull, value); }
         }
 
         /// <summary>
@@ -453,10 +453,10 @@ namespace Demat.ViewModel.ViewModels.Audit
                 var result = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, "Etes-vous sur de vouloir supprimer l'engagement du contrôle en cours ?");
                 if (result == QuestionResult.Yes)
                 {
-                    var issetanswer = await BusinessServices.UtilisateurReponseService.FindByQuestionCode(this.Audit.ID, "FE5-3");
-                    if (issetanswer != null && issetanswer.Count > 0)
+                    var reponsesExistantes = await BusinessServices.UtilisateurReponseService.FindByQuestionCode(this.Audit.ID, "FE5-3");
+                    if (reponsesExistantes != null && reponsesExistantes.Count > 0)
                     {
-                        await BusinessServices.UtilisateurReponseService.DeleteAsync(issetanswer);
+                        await BusinessServices.UtilisateurReponseService.DeleteAsync(reponsesExistantes);
                     }
 
                     var audit = new ParametrageAudit
@@ -513,8 +513,8 @@ namespace Demat.ViewModel.ViewModels.Audit
             IsConditionVisible = false;
             IsSignatureVisible = false;
             IsRecapVisible = false;
-            var issetage = await BusinessServices.ParametrageAuditService.GetAllByAuditIdAsync(this.Audit.ID);
-            var ficheValidated = issetage.FirstOrDefault(p => p.Cle == "FicheValidated");
+            var parametrages = await BusinessServices.ParametrageAuditService.GetAllByAuditIdAsync(this.Audit.ID);
+            var ficheValidated = parametrages.FirstOrDefault(p => p.Cle == "FicheValidated");
             IsFicheAssociated = false;
             if (ficheValidated != null && ficheValidated.Valeur.ToUpper() == "TRUE")
             {
@@ -855,8 +855,7 @@ namespace Demat.ViewModel.ViewModels.Audit
                 {
                     // A stored key that is not in Types yields the default pair with a null key.
                     // The step 2 check then treats it as no type chosen.
-                    var test = this.Types.FirstOrDefault(type => type.Key == reponseTypeElevage.Valeur);
-                    this.SelectedItem = test;
+                    this.SelectedItem = this.Types.FirstOrDefault(type => type.Key == reponseTypeElevage.Valeur);
                 }
 
                 IUtilisateurReponse reponseFaitA;
@@ -884,11 +883,11 @@ namespace Demat.ViewModel.ViewModels.Audit
                     this.ReponseIdUtilisateur.ValeurSaisie = reponseIdUtilisateur.Valeur;
                 }
 
-                IUtilisateurReponse reponseEntitSup;
-                reponseEntitSup = await GetUtilisateurReponse(Audit.ID, "FE5-2");
-                if (reponseEntitSup != null)
+                IUtilisateurReponse reponseEntiteSup;
+                reponseEntiteSup = await GetUtilisateurReponse(Audit.ID, "FE5-2");
+                if (reponseEntiteSup != null)
                 {
-                    this.ReponseEntiteSup.ValeurSaisie = reponseEntitSup.Valeur;
+                    this.ReponseEntiteSup.ValeurSaisie = reponseEntiteSup.Valeur;
                 }
 
                 IUtilisateurReponse reponseDateEngagement;
@@ -1132,13 +1131,13 @@ namespace Demat.ViewModel.ViewModels.Audit
         /// <summary>
         /// Every answer is stamped with the current time and carries no action plan.
         /// </summary>
-        private IUtilisateurReponse CreateReponse(int questinonaireId, int pageId, int questionId, int reponseId, string valeur, string commentaire)
+        private IUtilisateurReponse CreateReponse(int questionnaireId, int pageId, int questionId, int reponseId, string valeur, string commentaire)
         {
             var answer = new UtilisateurReponse()
             {
                 AuditId = Audit.ID,
                 Commentaire = commentaire,
-                QuestionnaireId = questinonaireId,
+                QuestionnaireId = questionnaireId,
                 PageId = pageId,
                 QuestionId = questionId,
                 ReponseId = reponseId,
@@ -1370,11 +1369,11 @@ namespace Demat.ViewModel.ViewModels.Audit
         /// </summary>
         private async Task<IUtilisateurReponse> GetUtilisateurReponse(int auditId, string questionCode)
         {
-            var issetanswer = await BusinessServices.UtilisateurReponseService.FindByQuestionCode(auditId, questionCode);
+            var reponsesExistantes = await BusinessServices.UtilisateurReponseService.FindByQuestionCode(auditId, questionCode);
             IUtilisateurReponse result = null;
-            if (issetanswer?.Count() > 0)
+            if (reponsesExistantes?.Count() > 0)
             {
-                result = issetanswer.FirstOrDefault();
+                result = reponsesExistantes.FirstOrDefault();
             }
             return result;
         }

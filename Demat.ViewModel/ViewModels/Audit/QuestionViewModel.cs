@@ -322,12 +322,12 @@ namespace Demat.ViewModel.ViewModels.Audit
 
             DeletePlanAction = new RelayCommand(async () =>
             {
-                var fmr = QuestionResult.Yes;
+                var resultat = QuestionResult.Yes;
                 // Asks for confirmation only when a description exists; an empty plan is cleared
                 // without asking.
                 if (DescPlan != "")
-                    fmr = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionSuppressionPlanAction);
-                if (fmr == QuestionResult.Yes)
+                    resultat = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionSuppressionPlanAction);
+                if (resultat == QuestionResult.Yes)
                 {
                     ShowPlanFamille = !ShowPlanFamille;
                     DescPlan = "";
@@ -337,10 +337,10 @@ namespace Demat.ViewModel.ViewModels.Audit
 
             HideComments = new RelayCommand(async () =>
             {
-                var fmr = QuestionResult.Yes;
+                var resultat = QuestionResult.Yes;
                 if (Commentaire != "")
-                    fmr = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionSuppressionCommentaire);
-                if (fmr == QuestionResult.Yes)
+                    resultat = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionSuppressionCommentaire);
+                if (resultat == QuestionResult.Yes)
                 {
                     ShowCommentsFamille = !ShowCommentsFamille;
                     Commentaire = "";
@@ -1477,8 +1477,8 @@ namespace Demat.ViewModel.ViewModels.Audit
 		{
 			try
 			{
-				var fmr = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionSuppressionReponse);
-				if(fmr == QuestionResult.Yes)
+				var resultat = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, Resources.QuestionSuppressionReponse);
+				if(resultat == QuestionResult.Yes)
 				{
 					if (this.CurrentUtilisateurReponse != null)
 					{

@@ -59,18 +59,18 @@ namespace Demat.ViewModel.ViewModels.Eleveur
 			// example, one tag with count 25 and tattoo "ABCD" gives 16+2+4+2 = 24, leaving
 			// MaxLength 176.
 			IList<IContremarque> lContremarques = await ContremarqueService.FindByIDBonEnlevementAsync(BonEnlevement.ID);
-			int nbCarateresContremarque = 0;
+			int nbCaracteresContremarque = 0;
 			if (lContremarques.Count > 0)
 			{
-				nbCarateresContremarque = 16;
+				nbCaracteresContremarque = 16;
 				foreach (var lContremarque in lContremarques)
-					nbCarateresContremarque += (lContremarque.Nombre.ToString().Length + lContremarque.Tatouage.Length + 2);
+					nbCaracteresContremarque += (lContremarque.Nombre.ToString().Length + lContremarque.Tatouage.Length + 2);
 			}
 
 			Commentaire = new ValidationSaisieTexte
 			{
 				ValeurSaisie = string.IsNullOrWhiteSpace(BonEnlevement.CommentaireLot) ? string.Empty : BonEnlevement.CommentaireLot,
-				MaxLength = 200 - (Int32)nbCarateresContremarque,
+				MaxLength = Demat.Business.WebService.WebServiceBonEnlevementResource.CommentaireMaxLength - nbCaracteresContremarque,
 				EstObligatoire = false
 			};
 			// Subscribe before validating so the first ValeurInvalide change updates SaisieValide.

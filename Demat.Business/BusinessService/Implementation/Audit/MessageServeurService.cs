@@ -18,10 +18,10 @@ namespace Demat.Business.BusinessService.Implementation.Audit
         {
             // The Audit join's ON clause also carries the AuditId filter, so only messages whose
             // QuestionId matches a Question.IDBdPorc and whose audit exists are returned.
-            var taberesult = await DataService.Instance.QueryAsync<MessageServeur>("SELECT R.* FROM MessageServeur R INNER JOIN Question Q ON  R.QuestionId = Q.IDBdPorc INNER JOIN Audit A ON  A.ID = R.AuditId" +
+            var messagesServeur = await DataService.Instance.QueryAsync<MessageServeur>("SELECT R.* FROM MessageServeur R INNER JOIN Question Q ON  R.QuestionId = Q.IDBdPorc INNER JOIN Audit A ON  A.ID = R.AuditId" +
                 " AND R.AuditId = " + AuditId.ToString() + " ").ConfigureAwait(false);
 
-            return taberesult.Cast<IMessageServeur>().ToList();
+            return messagesServeur.Cast<IMessageServeur>().ToList();
 
         }
 
@@ -31,10 +31,10 @@ namespace Demat.Business.BusinessService.Implementation.Audit
         /// </summary>
         public async Task<IList<IMessageServeur>> FindByQuestionId(int AuditId, string QuestionIdBdPorc)
         {
-            var taberesult = await DataService.Instance.QueryAsync<MessageServeur>("SELECT R.* FROM MessageServeur R INNER JOIN Question Q ON  R.QuestionId = Q.IDBdPorc INNER JOIN Audit A ON  A.ID = R.AuditId WHERE Q.IDBdPorc = ?"
+            var messagesServeur = await DataService.Instance.QueryAsync<MessageServeur>("SELECT R.* FROM MessageServeur R INNER JOIN Question Q ON  R.QuestionId = Q.IDBdPorc INNER JOIN Audit A ON  A.ID = R.AuditId WHERE Q.IDBdPorc = ?"
                  + " AND R.AuditId = " + AuditId.ToString() + " ", QuestionIdBdPorc).ConfigureAwait(false);
 
-            return taberesult.Cast<IMessageServeur>().ToList();
+            return messagesServeur.Cast<IMessageServeur>().ToList();
 
         }
         /// <summary>
@@ -43,8 +43,8 @@ namespace Demat.Business.BusinessService.Implementation.Audit
         public async Task<IList<IMessageServeur>> FindAll()
         {
 
-            var taberesult = await DataService.Instance.QueryAsync<MessageServeur>("SELECT * FROM MessageServeur").ConfigureAwait(false);
-            return taberesult.Cast<IMessageServeur>().ToList();
+            var messagesServeur = await DataService.Instance.QueryAsync<MessageServeur>("SELECT * FROM MessageServeur").ConfigureAwait(false);
+            return messagesServeur.Cast<IMessageServeur>().ToList();
         }
 
 

@@ -13,8 +13,8 @@ namespace Demat.Business.BusinessService.Implementation.Audit
     {
         public async Task<IList<IParametrageAudit>> GetAllAsync()
         {
-            var taberesult = await DataService.Instance.QueryAsync<ParametrageAudit>("SELECT * FROM ParametrageAudit").ConfigureAwait(false);
-            return taberesult.Cast<IParametrageAudit>().ToList();
+            var parametrages = await DataService.Instance.QueryAsync<ParametrageAudit>("SELECT * FROM ParametrageAudit").ConfigureAwait(false);
+            return parametrages.Cast<IParametrageAudit>().ToList();
         }
 
         /// <summary>
@@ -22,8 +22,8 @@ namespace Demat.Business.BusinessService.Implementation.Audit
         /// </summary>
         public async Task<IList<IParametrageAudit>> GetAllByAuditIdAsync(int AuditId)
         {
-            var taberesult = await DataService.Instance.QueryAsync<ParametrageAudit>("SELECT * FROM ParametrageAudit WHERE AuditId = " + AuditId.ToString()).ConfigureAwait(false);
-            return taberesult.Cast<IParametrageAudit>().ToList();
+            var parametrages = await DataService.Instance.QueryAsync<ParametrageAudit>("SELECT * FROM ParametrageAudit WHERE AuditId = " + AuditId.ToString()).ConfigureAwait(false);
+            return parametrages.Cast<IParametrageAudit>().ToList();
         }
 
         /// <summary>

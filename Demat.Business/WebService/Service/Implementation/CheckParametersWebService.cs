@@ -41,7 +41,7 @@ namespace Demat.Business.WebService.Service.Implementation
 		/// </summary>
 		public async Task<string> CheckParameters(string utilisateur, string password,string json, string codePays, IAsyncTaskCaller asyncTaskCaller = null)
 		{
-			var taskRegistred = false;
+			var taskRegistered = false;
 
 			try
 			{
@@ -50,13 +50,13 @@ namespace Demat.Business.WebService.Service.Implementation
 					if (asyncTaskCaller != null)
 					{
 						// Busy state is set only when a caller is given to display it, and
-						// taskRegistred records that it must be undone.
+						// taskRegistered records that it must be undone.
 						IsBusy = true;
 
 						Description = string.Format(BusinessResources.VerificationFormulaireAudit);
 
 						asyncTaskCaller.RegisterAsyncTask(this);
-						taskRegistred = true;
+						taskRegistered = true;
 					}
 
 					var pairs = new Dictionary<string, string>();
@@ -101,7 +101,7 @@ namespace Demat.Business.WebService.Service.Implementation
 			{
 				// Cleanup runs on success, on error and when offline, but only if the task was
 				// registered.
-				if (taskRegistred)
+				if (taskRegistered)
 				{
 					asyncTaskCaller.UnregisterAsyncTask(this);
 					Description = string.Empty;
@@ -119,7 +119,7 @@ namespace Demat.Business.WebService.Service.Implementation
 		/// </summary>
 		public async Task<IList<BusinessObject.Interface.Audit.IResultParameter>> SearchParameters(string url, string utilisateur, string password, string critere, IAsyncTaskCaller asyncTaskCaller = null)
 		{
-			var taskRegistred = false;
+			var taskRegistered = false;
 
 			IList<BusinessObject.Interface.Audit.IResultParameter> resultParams = null;
 
@@ -134,7 +134,7 @@ namespace Demat.Business.WebService.Service.Implementation
 						Description = string.Format(BusinessResources.VerificationFormulaireAudit);
 
 						asyncTaskCaller.RegisterAsyncTask(this);
-						taskRegistred = true;
+						taskRegistered = true;
 					}
 					var pairs = new Dictionary<string, string>();
 					pairs.Add("xmlEntree",
@@ -163,9 +163,9 @@ namespace Demat.Business.WebService.Service.Implementation
 
 							// The content is read a second time as a stream after being read as a
 							// string; this depends on the content being buffered.
-							var appelProlongmentListeStationsLavage =  await response.ReadAsStreamAsync().ConfigureAwait(false);
+							var fluxStationsLavage =  await response.ReadAsStreamAsync().ConfigureAwait(false);
 
-							var lstParams = XmlSerializerUtils.DeserializeList<RemoteStationsLavage, RemoteStationLavage>(appelProlongmentListeStationsLavage);
+							var lstParams = XmlSerializerUtils.DeserializeList<RemoteStationsLavage, RemoteStationLavage>(fluxStationsLavage);
 
 							var converter = new RemoteStationLavageConverter();
 							converter.UpdateLocalObjects(resultParams, lstParams);
@@ -177,7 +177,7 @@ namespace Demat.Business.WebService.Service.Implementation
 			}
 			finally
 			{
-				if (taskRegistred)
+				if (taskRegistered)
 				{
 					asyncTaskCaller.UnregisterAsyncTask(this);
 					Description = string.Empty;

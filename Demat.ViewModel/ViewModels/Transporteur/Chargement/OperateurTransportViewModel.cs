@@ -154,8 +154,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             // Rechercher le groupement correspondant a l etape
             if (Etape != null && Etape.IDOperateurTransport != null)
             {
-                IGroupement jeuneAgriculteurFound = await BusinessServices.GroupementService.GetByIDAsync(Etape.IDOperateurTransport.Value);
-                _operateurTransportInitial = new GroupementAffiche(jeuneAgriculteurFound);
+                IGroupement operateurTransport = await BusinessServices.GroupementService.GetByIDAsync(Etape.IDOperateurTransport.Value);
+                _operateurTransportInitial = new GroupementAffiche(operateurTransport);
                 ChargerOperateurTransportInitial();
             }
 

@@ -173,8 +173,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 
 
             var bonsEnAttenteEnvoi = 0;
-            var bonsEnAttenteEnvoiCount = await BusinessServices.BonEnlevementService.FindAll();
-            var bonsEnAttente = bonsEnAttenteEnvoiCount.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi);
+            var tousLesBons = await BusinessServices.BonEnlevementService.FindAll();
+            var bonsEnAttente = tousLesBons.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi);
             if (bonsEnAttente != null)
                 bonsEnAttenteEnvoi = bonsEnAttente.Count();
 
@@ -209,8 +209,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
                         // The slips are reloaded after sending because some may still be pending;
                         // validation is re-enabled only if none remain and the round is still
                         // MODIFIABLE.
-                        bonsEnAttenteEnvoiCount = await BusinessServices.BonEnlevementService.FindAll();
-                        bonsEnAttente = bonsEnAttenteEnvoiCount.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi);
+                        tousLesBons = await BusinessServices.BonEnlevementService.FindAll();
+                        bonsEnAttente = tousLesBons.Where(be => be.Etat == Demat.Business.BusinessObject.Interface.EtatBonEnlevement.EnAttenteEnvoi);
                         if (bonsEnAttente != null)
                             bonsEnAttenteEnvoi = bonsEnAttente.Count();
 

@@ -226,7 +226,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
             var lots = LotsSaisisChauffeur.OrderBy(l => l.IDBonEnlevement).ToList();
             var dechargementComplet = true;
             int idBonEnlevement = 0;
-            bool existenciateur = false;
+            bool premierLotDecharge = false;
             string lieu = null;
 
             foreach (var lotTransporteur in lots)
@@ -243,7 +243,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
                     if (lotTransporteur.IDBonEnlevement != null)
                     {
                         idBonEnlevement = (int)lotTransporteur.IDBonEnlevement;
-                        existenciateur = estSelectionne;
+                        premierLotDecharge = estSelectionne;
                         if (estSelectionne == false)
                             continue;
                         else
@@ -261,7 +261,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
                
                 // A lot whose state differs from the first lot of its slip means the slip was only
                 // partly unloaded.
-                if (existenciateur != estSelectionne)
+                if (premierLotDecharge != estSelectionne)
                 {
                     dechargementComplet = false;
                     lieu = lotTransporteur.LieuChargement;

@@ -474,13 +474,13 @@ namespace Demat.Business.WebService.Service.Implementation.Audit
             }
 
 			// Liste des reponses de l'audit
-            IList<IUtilisateurReponse> distantsAudits = await UtilisateurReponseService.FindByAudit(auditToSend.ID);
+            IList<IUtilisateurReponse> reponsesAudit = await UtilisateurReponseService.FindByAudit(auditToSend.ID);
 
 			// A null answer list yields an envelope with an empty Reponses list instead of a null
 			// one.
-			if (distantsAudits != null)
+			if (reponsesAudit != null)
 			{
-				foreach (IUtilisateurReponse element in distantsAudits)
+				foreach (IUtilisateurReponse element in reponsesAudit)
 				{
 					enveloppe.Reponses.Add(element);
 				}
