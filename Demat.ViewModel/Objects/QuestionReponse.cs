@@ -53,7 +53,7 @@ namespace Demat.ViewModel.Objects
             switch (question.Type)
             {
                 case TypeQuestion.Booleen:
-                    return new ValidatioSaisieBooleen();
+                    return new ValidationSaisieBooleen();
                 case TypeQuestion.Entier:
                     return new ValidationSaisieEntier { ValeurMin = 0 };
                 case TypeQuestion.Date:

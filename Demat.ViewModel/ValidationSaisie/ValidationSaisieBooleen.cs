@@ -2,7 +2,7 @@ using Demat.ViewModel.Properties;
 
 namespace Demat.ViewModel.ValidationSaisie
 {
-    public class ValidatioSaisieBooleen : ValidationSaisieBase
+    public class ValidationSaisieBooleen : ValidationSaisieBase
     {
         public override bool ValiderValeurSaisie()
         {
