@@ -341,16 +341,9 @@ namespace Valderel.Core.Forms.Controls
 
 				BatchCommit();
 			}
-			else if (e.Action == NotifyCollectionChangedAction.Add)
+			else if (e.Action == NotifyCollectionChangedAction.Add || e.Action == NotifyCollectionChangedAction.Remove)
 			{
-				BatchBegin();
-				Children.Clear();
-				if (ItemsSource != null)
-					CreateTiles(ItemsSource);
-				BatchCommit();
-			}
-			else if (e.Action == NotifyCollectionChangedAction.Remove)
-			{
+				// The tiles are rebuilt from the source, so their order and the tile cap follow it.
 				BatchBegin();
 				Children.Clear();
 				if (ItemsSource != null)
