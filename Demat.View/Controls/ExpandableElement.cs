@@ -53,13 +53,7 @@ namespace Demat.View.Controls
         public string Caption
         {
             get { return (string)GetValue(CaptionProperty); }
-            set
-            {
-                SetValue(CaptionProperty, value);
-                // lblTitle is also updated by the property-changed callback, so a value set
-                // directly with SetValue reaches the label too.
-                lblTitle.Text = value;
-            }
+            set { SetValue(CaptionProperty, value); }
         }
 
         public bool HasWarning
