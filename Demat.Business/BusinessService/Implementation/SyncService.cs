@@ -215,9 +215,9 @@ namespace Demat.Business.BusinessService.Implementation
                                 if (json["RIGHTS"] != null)
                                 {
                                     // Only the first entry is checked for PERIMETRE_FONCTIONNEL;
-                                    // an empty RIGHTS array throws here. Later entries missing the
+                                    // an empty RIGHTS array is refused. Later entries missing the
                                     // field store a MODULE row with a null value.
-                                    if (json["RIGHTS"][0]["PERIMETRE_FONCTIONNEL"] != null)
+                                    if (json["RIGHTS"].HasValues && json["RIGHTS"][0]["PERIMETRE_FONCTIONNEL"] != null)
                                     {
                                         List<ParametrageAppli> localData = new List<ParametrageAppli>();
                                         // Stored first, so a successful login is not repeated the
@@ -276,15 +276,13 @@ namespace Demat.Business.BusinessService.Implementation
             }
             finally
             {
-                // Busy state is reset only when a caller was given; with a null caller IsBusy
-                // stays true.
                 if (asyncTaskCaller != null)
                 {
                     asyncTaskCaller.UnregisterAsyncTask(this);
-
-                    Description = string.Empty;
-                    IsBusy = false;
                 }
+
+                Description = string.Empty;
+                IsBusy = false;
                 this._inSynchronize = false;
             }
         }
@@ -428,9 +426,9 @@ namespace Demat.Business.BusinessService.Implementation
                 if (asyncTaskCaller != null)
                 {
                     asyncTaskCaller.UnregisterAsyncTask(this);
-                    Description = string.Empty;
-                    IsBusy = false;
                 }
+                Description = string.Empty;
+                IsBusy = false;
 
                 _inSynchronize = false;
             }
@@ -659,14 +657,12 @@ namespace Demat.Business.BusinessService.Implementation
             }
             finally
             {
-                // Busy state and description are reset only when a caller was given, so without
-                // one IsBusy stays true after the call.
                 if (asyncTaskCaller != null)
                 {
                     asyncTaskCaller.UnregisterAsyncTask(this);
-                    Description = string.Empty;
-                    IsBusy = false;
                 }
+                Description = string.Empty;
+                IsBusy = false;
 
                 // Cleared in finally so an exception cannot leave the guard set and block every
                 // later synchronisation.
@@ -776,10 +772,10 @@ namespace Demat.Business.BusinessService.Implementation
                 if (asyncTaskCaller != null)
                 {
                     asyncTaskCaller.UnregisterAsyncTask(this);
-
-                    Description = string.Empty;
-                    IsBusy = false;
                 }
+
+                Description = string.Empty;
+                IsBusy = false;
                 _inSynchronize = false;
             }
 
@@ -832,7 +828,10 @@ namespace Demat.Business.BusinessService.Implementation
                 {                  
                     // si le questionnaire est validé ne pas supprimer (risque de perdre le travail terrain)
                     if(audits.Count(i => i.Questionnaire.CodeQuestionnaire == localObject.CodeQuestionnaire && i.Questionnaire.Version == localObject.Version) > 0)
-                        localObject.Disponible = false;                        
+                    {
+                        localObject.Disponible = false;
+                        await BusinessServices.QuestionnaireService.SaveAsync(localObject).ConfigureAwait(false);
+                    }
                     else
                         forDelete.Add(localObject);
                 }
@@ -870,7 +869,10 @@ namespace Demat.Business.BusinessService.Implementation
                         // audit is kept and made unavailable.
                         if (remoteObject.VersionQuestionnaire > localObject.Version)
                             if(audits.Count(i => i.Questionnaire.CodeQuestionnaire == remoteObject.CodeQuestionnaire && i.Questionnaire.Version == localObject.Version) > 0)
+                            {
                                 localObject.Disponible = false;
+                                await BusinessServices.QuestionnaireService.SaveAsync(localObject).ConfigureAwait(false);
+                            }
                             else
                                 objectsToDelete.Add(localObject);                        
                     }
