@@ -937,14 +937,11 @@ namespace Demat.Business.Dao
                         // rather than an integer flag.
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        // IDGroupement is added as a plain column first. The constraint statement
-                        // two lines down refers to it, so that statement must keep coming after
-                        // this one.
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        // SQLite has no ADD CONSTRAINT: the foreign key comes with the column.
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         // Unlike its neighbours, this call is awaited without
                         // ConfigureAwait(false).
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         // The last three statements are the only change that version 103 still
                         // needs, which is why they close every branch.
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
@@ -982,9 +979,8 @@ namespace Demat.Business.Dao
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SignatureDestinataire BLOB NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
@@ -1006,9 +1002,8 @@ namespace Demat.Business.Dao
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SignatureDestinataire BLOB NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
@@ -1028,9 +1023,8 @@ namespace Demat.Business.Dao
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SignatureDestinataire BLOB NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
@@ -1047,9 +1041,8 @@ namespace Demat.Business.Dao
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SignatureDestinataire BLOB NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
@@ -1062,9 +1055,8 @@ namespace Demat.Business.Dao
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SignatureDestinataire BLOB NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
@@ -1075,9 +1067,8 @@ namespace Demat.Business.Dao
                         // Reponse.IsSelected.
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
@@ -1087,9 +1078,8 @@ namespace Demat.Business.Dao
                         // Same statements as the version 101 branch.
                         await this.DataService.ExecuteAsync("ALTER TABLE Reponse ADD IsSelected VARCHAR(1000) NULL").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD TypeCommercialisation INT NULL").ConfigureAwait(false);
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL").ConfigureAwait(false);
+                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD IDGroupement INT NULL REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD ElevageIndependant INTEGER NULL");
-                        await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD CONSTRAINT FK_IDGroupement FOREIGN KEY (IDGroupement) REFERENCES Groupement(ID) ON DELETE CASCADE").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Groupement ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE GroupementHistorique ADD SaisieDchChauffeur INTEGER NOT NULL DEFAULT 0").ConfigureAwait(false);
                         await this.DataService.ExecuteAsync("ALTER TABLE Etape ADD SaisieDchChauffeur INTEGER NULL").ConfigureAwait(false);
