@@ -7,6 +7,7 @@ using Demat.Business.WebService.Object;
 using Valderel.Core.Utils;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
@@ -582,8 +583,9 @@ namespace Demat.Business.WebService.Converter
                 double? localObjectLongitude = null;
 
                 // Coordinates are expected as "latitude;longitude", for example "47.2;-1.55". Any
-                // other shape, or a part that does not parse, clears both values. Parsing follows
-                // the current culture's number format.
+                // other shape, or a part that does not parse, clears both values. Parsing uses the
+                // invariant format, a comma (written by a device in a comma locale) being read as the
+                // decimal point.
                 if (remoteObject?.GeolocalisationKml != null)
                 {
                     if (remoteObject?.GeolocalisationKml.Coordonnees != null)
@@ -594,7 +596,7 @@ namespace Demat.Business.WebService.Converter
 
                         // On vérifie que notre chaîne est bien coupée uniquement en deux
                         // On vérifie que nos donnés sont de type Double
-                        if (coordonneesKml.Length == 2 && double.TryParse(coordonneesKml[0], out double latitudeKml) && double.TryParse(coordonneesKml[1], out double longitudeKml))
+                        if (coordonneesKml.Length == 2 && double.TryParse(coordonneesKml[0].Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double latitudeKml) && double.TryParse(coordonneesKml[1].Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out double longitudeKml))
                         {
                             localObjectLatitude = latitudeKml;
                             localObjectLongitude = longitudeKml;

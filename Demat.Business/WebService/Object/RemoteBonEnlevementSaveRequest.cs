@@ -475,12 +475,11 @@ namespace Demat.Business.WebService.Object
                 }
 
                 var geolocalisationKml = new Dictionary<string, string>();
-                // Coordinates are sent only when both latitude and longitude are present.
-                // string.Format uses the current culture, so the decimal separator follows the
-                // device locale.
+                // Coordinates are sent only when both latitude and longitude are present, with a
+                // dot as the decimal separator whatever the device locale.
                 if (bonEnlevement.Latitude.HasValue && bonEnlevement.Longitude.HasValue)
                 {
-                    geolocalisationKml.Add("coord", string.Format("{0};{1}", bonEnlevement.Latitude, bonEnlevement.Longitude));
+                    geolocalisationKml.Add("coord", string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0};{1}", bonEnlevement.Latitude, bonEnlevement.Longitude));
                 }
 
                 properties.Add("delegation", XmlSerializerUtils.ConvertToXmlType(bonEnlevement.NotificationEstDeleguee));
