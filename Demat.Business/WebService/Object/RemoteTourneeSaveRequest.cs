@@ -69,12 +69,10 @@ namespace Demat.Business.WebService.Object
 
             // Ajout des étapes de la tournée
             IList<IEtape> etapes = await EtapeService.FindByTourneeAsync(tournee.ID);
+            // Numbered across the whole round, so the sort in WriteToXml keeps the stored stop order.
+            int ordre = 0;
             foreach (IEtape etape in etapes.OrderBy(e => e.Ordre))
             {
-                // Reset for each stored stop, so generated orders restart at 0 per stop and can
-                // repeat across stops; WriteToXml then sorts by Ordre only.
-                int ordre = 0;
-
                 await BonEnlevementService.FindByEtapeAsync(etape);
 
                 // Ajout d'une étape pour chaque site de chargement des BE
