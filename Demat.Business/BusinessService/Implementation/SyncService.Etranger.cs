@@ -1574,11 +1574,11 @@ namespace Demat.Business.BusinessService.Implementation
                     List<RemoteEtape> validListRemoteEtape = new List<RemoteEtape>(rbe.Etapes);
                     List<RemoteEtape> duplicateListRemoteEtape = new List<RemoteEtape>(rbe.Etapes);
 
-                    // The outer loop walks a copy of the list, so removing items from
+                    // Both loops walk a copy of the list, so removing items from
                     // duplicateListRemoteEtape does not change the list being enumerated.
                     foreach (RemoteEtape etapeDistante in validListRemoteEtape)
                     {
-                        foreach (RemoteEtape etapeDist in duplicateListRemoteEtape)
+                        foreach (RemoteEtape etapeDist in validListRemoteEtape)
                         {
                             // When remote steps with different BonembarquementID share the same
                             // status and type, only the most recently modified one is kept. For
@@ -1609,7 +1609,7 @@ namespace Demat.Business.BusinessService.Implementation
 
                     foreach (RemoteDefaut defautDistant in validDefautList)
                     {
-                        foreach (RemoteDefaut defautDist in duplicateDefautList)
+                        foreach (RemoteDefaut defautDist in validDefautList)
                         {
                             if ((defautDistant.BonembarquementID != defautDist.BonembarquementID) && (defautDistant.Code == defautDist.Code) && (defautDistant.Designation == defautDist.Designation) && (defautDistant.Lettre == defautDist.Lettre))
                             {
