@@ -63,23 +63,23 @@ namespace Demat.ViewModel.Utils
             string idAudit = null;
             string note = null;
 
-            var degreAutorise = new Dictionary<string, string>();
-            // These fixed keys go in before the user parameters, so a parameter named
-            // IdQuestionnaire, CodeQuestionnaire or SaveState makes Add throw.
-            degreAutorise.Add("IdQuestionnaire", QuestionnaireItem.IDBdPorc);
-            degreAutorise.Add("CodeQuestionnaire", QuestionnaireItem.CodeQuestionnaire);
-            degreAutorise.Add("SaveState", "true");
-
-            foreach (var item in ListeParameters)
-            {
-                // Add throws ArgumentException on a duplicate Nom, and Trim throws on a null
-                // Value. Either one ends in the catch below, which shows the message and returns
-                // false.
-                degreAutorise.Add(item.Nom, item.Value.Trim());
-            }
-
             try
             {
+                var degreAutorise = new Dictionary<string, string>();
+                // These fixed keys go in before the user parameters, so a parameter named
+                // IdQuestionnaire, CodeQuestionnaire or SaveState makes Add throw.
+                degreAutorise.Add("IdQuestionnaire", QuestionnaireItem.IDBdPorc);
+                degreAutorise.Add("CodeQuestionnaire", QuestionnaireItem.CodeQuestionnaire);
+                degreAutorise.Add("SaveState", "true");
+
+                foreach (var item in ListeParameters)
+                {
+                    // Add throws ArgumentException on a duplicate Nom, and Trim throws on a null
+                    // Value. Either one ends in the catch below, which shows the message and returns
+                    // false.
+                    degreAutorise.Add(item.Nom, item.Value.Trim());
+                }
+
                 var jsonString = await CheckUtils.CheckParametersAsync(degreAutorise, asyncTaskCaller);
 
                 var jsonObject = JObject.Parse(jsonString);
