@@ -640,7 +640,15 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
             {
                 // A single matching order is linked directly; several ask the driver to choose,
                 // and none leaves the lot unlinked.
-                IList<IBonEnlevement> bonsEnlevement = await BonEnlevementUtils.ObtenirBonsEnlevementAsync((string)lot.IDM.ValeurSaisie, RemoteEtatBonEnlevement.SaisieEleveur, null);
+                IList<IBonEnlevement> bonsEnlevement = new List<IBonEnlevement>();
+                try
+                {
+                    bonsEnlevement = await BonEnlevementUtils.ObtenirBonsEnlevementAsync((string)lot.IDM.ValeurSaisie, RemoteEtatBonEnlevement.SaisieEleveur, null);
+                }
+                catch (WebServiceException exception)
+                {
+                    await MessageService.Instance.DisplayInfoMessageAsync(exception.Message, Properties.Resources.Erreur);
+                }
 
                 if (bonsEnlevement.Count == 1)
                 {
@@ -650,9 +658,8 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Chargement
                 {
                     int selection = await MessageService.Instance.SelectItemAsync(Properties.Resources.SelectionBe, bonsEnlevement);
 
-                    // Index 0 is never applied here, so the first listed order cannot be chosen
-                    // through this test.
-                    if (selection > 0)
+                    // -1 when the driver cancels.
+                    if (selection >= 0)
                     {
                         lot.IDBonEnlevement = bonsEnlevement[selection]?.ID;
                     }

@@ -107,7 +107,14 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
         /// </summary>
         protected override async void AllerPageSuivanteAsync()
         {
-            await BonEnlevementUtils.ObtenirBonsEnlevementAsync(Etape);
+            try
+            {
+                await BonEnlevementUtils.ObtenirBonsEnlevementAsync(Etape);
+            }
+            catch (Demat.Business.WebService.WebServiceException exception)
+            {
+                await MessageService.Instance.DisplayInfoMessageAsync(exception.Message, Properties.Resources.Erreur);
+            }
             foreach (var lot in LotsSaisisChauffeur)
             {
                 if (lot.NombreChauffeur.ValeurSaisie.ToString() != "0")
