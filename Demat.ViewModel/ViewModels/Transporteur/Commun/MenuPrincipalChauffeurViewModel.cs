@@ -166,9 +166,7 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 								}
 							}
 						}
-						// The route deleted is the first one found by the query, which can differ
-						// from Tournee when several match.
-						var tournee = liTournees[0];
+						var tournee = Tournee;
 						await TourneeService.DeleteByIDAsync(tournee.ID);
 						liTournees.Clear();
 						// The sync runs after the local delete, so the server state is pulled
