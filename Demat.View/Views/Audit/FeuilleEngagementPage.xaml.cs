@@ -111,7 +111,7 @@ namespace Demat.View.Views.Audit
         }
         /// <summary>
         /// The "Supprimer" handler for the first signature. It asks for confirmation, then clears
-        /// the image and ClientSignature.
+        /// the image and the signature stored on the audit.
         /// </summary>
         private async void SupprimerSignatureClicked(object sender, EventArgs e)
         {
@@ -124,7 +124,7 @@ namespace Demat.View.Views.Audit
                 if (canDelete)
                 {
                     ImgSignature.Source = "";
-                    viewModel.ClientSignature = null;
+                    await viewModel.DeleteSignatureCurrentAuditAsync();
                 }
             }
         }
@@ -137,9 +137,7 @@ namespace Demat.View.Views.Audit
                 if (canDelete)
                 {
                     ImgSignature2.Source = "";
-                    // The second pad's delete clears DemandeSignature, while its validation writes
-                    // ClientSignature.
-                    viewModel.DemandeSignature = null;
+                    await viewModel.DeleteSignatureAuditeurCurrentAuditAsync();
                 }
             }
         }
