@@ -134,9 +134,11 @@ namespace Demat.View.Views
                 else
                     ((Application)ValderelApplication.Current).Properties["RUNNING_IN_DEV_MODE"] = "true";
 
-                // This only builds the pop-up content. The server is applied only when its button
-                // is clicked, not when a radio button is checked.
-                AddComment(radioButtonGroup, new PopupView(), dev, pre, prod);
+                // The server is applied only when its button is clicked, not when a radio button
+                // is checked.
+                var popupPage = new PopupView();
+                AddComment(radioButtonGroup, popupPage, dev, pre, prod);
+                await Rg.Plugins.Popup.Services.PopupNavigation.Instance.PushAsync(popupPage);
             }
 
 
