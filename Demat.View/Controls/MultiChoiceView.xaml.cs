@@ -47,7 +47,7 @@ namespace Demat.View.Controls
         }
 
         /// <summary>
-        /// Buttons are created only from Intitule; nothing here wires them to SelectedChoice.
+        /// One button per choice, labelled with its Intitule; a tap makes it the SelectedChoice.
         /// </summary>
         private void PopulateMultiChoiceView()
         {
@@ -58,7 +58,7 @@ namespace Demat.View.Controls
 
             foreach (var choice in Choices)
             {
-                var selectedButton = new DematSelectedButton { Text = choice.Intitule };
+                var selectedButton = new DematSelectedButton { Text = choice.Intitule, Command = new Command(() => SelectedChoice = choice) };
                 Children.Add(selectedButton);
             }
         }
