@@ -103,7 +103,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
                 // button is visible, which requires a position.
                 DriveToButton.Click += async (s, e) =>
                 {
-                    await MapService.Instance.DisplayLocationAsync(Element.Position.Latitude, Element.Position.Longitude);
+                    await MapService.Instance.DisplayRouteAsync(Element.Position.Latitude, Element.Position.Longitude);
                 };
 
                 //Create map-button, if a position is set
@@ -111,7 +111,7 @@ namespace Valderel.Core.Forms.Droid.Renderers
 
                 MapButton.Click += async (s, e) =>
                 {
-                    await MapService.Instance.DisplayRouteAsync(Element.Position.Latitude, Element.Position.Longitude);
+                    await MapService.Instance.DisplayLocationAsync(Element.Position.Latitude, Element.Position.Longitude);
                 };
 
                 //Create get-current-position-button, if enabled and if position-set is allowed
