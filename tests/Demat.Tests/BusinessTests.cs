@@ -75,6 +75,19 @@ namespace Demat.Tests
             Assert.Equal(104, data.DatabaseVersion);
             Assert.Equal(0, await data.ExecuteScalarAsync<int>("SELECT COUNT(SaisieDchChauffeur) FROM Groupement"));
             Assert.Equal(0, await data.ExecuteScalarAsync<int>("SELECT COUNT(SaisieDchChauffeur) FROM Etape"));
+
+            // Une base en version 102 : Etape sans ses dernières colonnes (la vraie mise de côté), Reponse sans IsSelected.
+            await data.ExecuteAsync("ALTER TABLE Etape RENAME TO EtapeGardee");
+            await data.ExecuteAsync("CREATE TABLE Etape (ID INTEGER PRIMARY KEY)");
+            await data.ExecuteAsync("ALTER TABLE Reponse DROP COLUMN IsSelected");
+            foreach (var table in new[] { "Groupement", "GroupementHistorique" })
+                await data.ExecuteAsync($"ALTER TABLE {table} DROP COLUMN SaisieDchChauffeur");
+            data.DatabaseVersion = 102;
+            await new DbStructureUpdater().CheckDatabaseAsync();
+            Assert.Equal(0, await data.ExecuteScalarAsync<int>("SELECT COUNT(SaisieDchChauffeur) FROM Groupement"));
+            Assert.Equal(0, await data.ExecuteScalarAsync<int>("SELECT COUNT(IDGroupement + SaisieDchChauffeur) FROM Etape"));
+            await data.ExecuteAsync("DROP TABLE Etape");
+            await data.ExecuteAsync("ALTER TABLE EtapeGardee RENAME TO Etape");
         }
 
         [Fact]

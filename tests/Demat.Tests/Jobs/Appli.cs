@@ -69,11 +69,9 @@ namespace Demat.Tests
             await ServeurAsync();
             if (_activite == null)
                 _activite = Launcher.Start();
-            // Le travail du démarrage précédent (création de la base, synchronisation) se termine avant qu'on vide l'appareil
-            // (une synchronisation lancée sans appelant laisse IsBusy vrai : on n'attend pas plus de 10 s).
+            // Le travail du démarrage précédent (création de la base, synchronisation) se termine avant qu'on vide l'appareil.
             var sync = (IAsyncTask)BusinessServices.SyncService;
-            try { await AttendreAsync(() => !sync.IsBusy, 10000); }
-            catch (TimeoutException) { }
+            await AttendreAsync(() => !sync.IsBusy);
             await SurUiAsync(() => PopupNavigation.Instance.PopAllAsync(false));
             AlertDialog.Answers.Clear();
             // Les pages du démarrage précédent finissent leurs lectures avant que la base soit effacée sous elles

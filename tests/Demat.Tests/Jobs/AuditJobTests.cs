@@ -113,6 +113,42 @@ namespace Demat.Tests
         }
 
         [Fact]
+        public async Task QuestionnaireRemplaceOuRetireSurLeServeurGardeIndisponibleTantQuUnAuditLUtilise()
+        {
+            await DemarrerAuditAsync();
+            await Appli.RetourAsync();
+            var vmListe = (AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext;
+            var serveur = Appli.Serveur.Questionnaires;
+            var biosec = serveur.Single(q => (string)q["code_questionnaire"] == "BIOSEC");
+            var rang = serveur.IndexOf(biosec);
+            Task<IQuestionnaire> LocalAsync() => BusinessServices.QuestionnaireService.GetAllWithChildren().ContinueWith(t => t.Result.Single(q => q.CodeQuestionnaire == "BIOSEC" && q.Version == 1));
+            try
+            {
+                // Version 2 sur le serveur, puis questionnaire retiré : la version 1 de l'audit reste, indisponible en base.
+                lock (Appli.Serveur)
+                    biosec["version_questionnaire"] = "2";
+                await Appli.ExecuterAsync(vmListe.SynchronisationForceeCommand);
+                await AttendreBaseAsync(async () => !(await LocalAsync()).Disponible);
+                var local = await LocalAsync();
+                local.Disponible = true;
+                await BusinessServices.QuestionnaireService.SaveAsync(local);
+                lock (Appli.Serveur)
+                    serveur.Remove(biosec);
+                await Appli.ExecuterAsync(vmListe.SynchronisationForceeCommand);
+                await AttendreBaseAsync(async () => !(await LocalAsync()).Disponible);
+            }
+            finally
+            {
+                lock (Appli.Serveur)
+                {
+                    biosec["version_questionnaire"] = "1";
+                    if (biosec.Parent == null)
+                        serveur.Insert(rang, biosec);
+                }
+            }
+        }
+
+        [Fact]
         public async Task AuditEnvoyeReprisDepuisLeServeurSurUnAppareilVide()
         {
             var vmDetail = (AuditDetailViewModel)(await DemarrerAuditAsync()).BindingContext;
@@ -163,8 +199,19 @@ namespace Demat.Tests
             await Appli.ExecuterAsync(vm.AccueilCommand);
             await Appli.AttendrePageAsync<AuditDetailPage>();
             await Appli.ExecuterAsync(vmDetail.FeuilleEngagementCommand);
-            await Appli.AttendrePageAsync<FeuilleEngagementPage>();
+            feuille = await Appli.AttendrePageAsync<FeuilleEngagementPage>();
             await Appli.AttendreAsync(() => vm.IsSignatureImageVisible && !vm.IsSignaturePadVisible);
+
+            // Signature de l'auditeur gardée, puis chacune supprimée par le bouton de sa barre, confirmé : l'audit ne la garde plus.
+            var barre2 = feuille.FindByName<StackLayout>("sl_toolbar_exist2");
+            var boutons2 = ((StackLayout)barre2.Parent).Children;
+            await Appli.SurUiAsync(() => feuille.FindByName<SignaturePadView>("mySignaturePad2").Points = Enumerable.Range(0, 20).Select(i => new SignaturePoint(5 + i * 5, 20 + i % 7 * 10)));
+            await Appli.SurUiAsync(() => ((Button)((StackLayout)boutons2[boutons2.IndexOf(barre2) + 1]).Children[1]).SendClicked());
+            await AttendreBaseAsync(async () => (await BusinessServices.AuditService.GetAll(null, -1)).Single().Signature2 != null);
+            Appli.Repondre(true, true);
+            await Appli.SurUiAsync(() => ((Button)barre2.Children[0]).SendClicked());
+            await Appli.CliquerAsync(feuille, "Supprimer");
+            await AttendreBaseAsync(async () => (await BusinessServices.AuditService.GetAll(null, -1)).Single() is var a && a.Signature1 == null && a.Signature2 == null);
         }
 
         [Fact]
@@ -172,6 +219,15 @@ namespace Demat.Tests
         {
             var accueil = await Appli.DemarrerAsync("auditeur1", "auditeur");
             await QuestionnairesSynchronisesAsync();
+            // Valider avant d'avoir choisi un questionnaire : l'erreur est montrée et l'accueil revient.
+            await Appli.CliquerAsync(accueil, "frame_mod_lpf");
+            await Appli.ExecuterAsync(((AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext).AddNewItemCommand);
+            var vide = await Appli.AttendrePageAsync<AuditEditionPage>();
+            await Appli.AttendreAsync(() => ((AuditEditionViewModel)vide.BindingContext).IsViewVisible && Trouver<Picker>(vide).ItemsSource?.Count > 0);
+            await Appli.SurUiAsync(() => Trouver<Picker>(vide).SelectedIndex = -1);
+            await Appli.ExecuterAsync(((AuditEditionViewModel)vide.BindingContext).SaveCommand);
+            accueil = await Appli.AttendrePageAsync<HomePage>();
+
             await Appli.CliquerAsync(accueil, "frame_mod_lpf");
             await Appli.ExecuterAsync(((AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext).AddNewItemCommand);
             var edition = await Appli.AttendrePageAsync<AuditEditionPage>();

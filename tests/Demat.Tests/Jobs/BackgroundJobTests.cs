@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using Demat.Business.BusinessObject.Interface;
 using Demat.Business.BusinessObject.Interface.Audit;
 using Demat.Business.BusinessService;
@@ -87,6 +89,22 @@ namespace Demat.Tests
             lock (Appli.Serveur)
                 Assert.DoesNotContain(Appli.Serveur.Bons, b => b.Lien == lien);
 
+            // Bon de l'éleveur en attente : l'alarme l'envoie puis synchronise l'éleveur, sans laisser le service occupé.
+            await Appli.DemarrerAsync("AB123", "eleveur");
+            await Appli.AttendreAsync(() => !((IAsyncTask)BusinessServices.SyncService).IsBusy);
+            bon = BusinessServices.BonEnlevementService.CreateObject();
+            bon.Etat = EtatBonEnlevement.EnAttenteEnvoi;
+            bon.DateCreation = DateTime.Now;
+            bon.IDSiteChargement = (await BusinessServices.SiteChargementService.GetAsync()).Single().ID;
+            bon.IDBdPorcSiteChargement = "AB123";
+            bon.CodePaysSiteChargement = "FR";
+            bon.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
+            await BusinessServices.BonEnlevementService.SaveAsync(bon);
+            Alarme();
+            await AttendreAsync(async () => (await BusinessServices.BonEnlevementService.GetByIDAsync(bon.ID)).Etat == EtatBonEnlevement.Envoye);
+            await Appli.AttendreReposAsync();
+            Assert.False(((IAsyncTask)BusinessServices.SyncService).IsBusy);
+
             await Appli.DemarrerAsync("auditeur1", "auditeur");
             await AttendreAsync(async () => await BusinessServices.QuestionnaireService.GetCountAsync() > 0);
             var audit = BusinessServices.AuditService.CreateObject();
@@ -108,10 +126,29 @@ namespace Demat.Tests
         [Fact]
         public async Task LaSynchronisationRapporteLesDonneesDuServeur()
         {
-            await Appli.DemarrerAsync("AB123", "eleveur");
+            // Position du bon semé, écrite par le serveur avec un point, relue par un appareil en français.
             var serveur = Appli.Serveur;
-            await OuvrirModuleAsync(h => h.NavigationEleveurCommand);
-            await Appli.AttendrePageAsync<HomeSitePage>();
+            var seme = serveur.Bons.First(b => b.Idm == "AB123");
+            var position = new XElement("geolocalisationKML", new XElement("coord", "48.11;-1.68"));
+            var culture = CultureInfo.DefaultThreadCurrentCulture;
+            lock (serveur)
+                seme.Be.Add(position);
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                await Appli.DemarrerAsync("AB123", "eleveur");
+                await OuvrirModuleAsync(h => h.NavigationEleveurCommand);
+                await Appli.AttendrePageAsync<HomeSitePage>();
+                await AttendreAsync(async () => (await BusinessServices.BonEnlevementService.FindAll()).Any(b => b.Lien == seme.Lien));
+                var relu = (await BusinessServices.BonEnlevementService.FindAll()).First(b => b.Lien == seme.Lien);
+                Assert.Equal((48.11, -1.68), (relu.Latitude, relu.Longitude));
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = culture;
+                lock (serveur)
+                    position.Remove();
+            }
             Assert.Equal(serveur.Abattoirs.Select(a => (string)a["identifiant"]), (await BusinessServices.AbattoirService.GetAsync()).Select(a => a.IDBdPorc).OrderBy(i => i));
             Assert.Equal(serveur.Groupements.Select(g => (string)g["identifiant"]), (await BusinessServices.GroupementService.GetAsync()).Select(g => g.IDBdPorc).OrderBy(i => i));
             var site = (await BusinessServices.SiteChargementService.GetAsync()).Single();

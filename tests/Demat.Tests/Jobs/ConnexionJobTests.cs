@@ -65,6 +65,24 @@ namespace Demat.Tests
             await Task.Delay(500);
             Assert.False(await Appli.SurUiAsync(() => Appli.Affiche(connexion, Refus)));
             Assert.IsType<ConnexionPage>(Appli.PageAffichee);
+
+            // Compte sans aucun droit : l'accueil oublie l'identité et revient à la connexion.
+            var sansDroit = new DematServer.Utilisateur { Identifiant = "sansdroit", MotDePasse = "aucun", Profil = "AUDITEUR", Nom = "Sans droit" };
+            lock (Appli.Serveur)
+                Appli.Serveur.Utilisateurs.Add(sansDroit);
+            try
+            {
+                await Appli.SaisirAsync(connexion, "entry_identifiant", "sansdroit");
+                await Appli.SaisirAsync(connexion, "entry_motPasse", "aucun");
+                await Appli.CliquerAsync(connexion, "button_connexion");
+                await Appli.AttendreAsync(() => Appli.PageAffichee is ConnexionPage p && p != connexion, 15000, "retour à la connexion");
+                Assert.Null(BusinessServices.SettingsService.Identifiant);
+            }
+            finally
+            {
+                lock (Appli.Serveur)
+                    Appli.Serveur.Utilisateurs.Remove(sansDroit);
+            }
         }
 
         [Fact]

@@ -92,27 +92,12 @@ namespace Demat.Tests
         }
 
         /// <summary>
-        /// Chargement à l'étape prévue AB123 (reprise proposée à l'ouverture du menu, réponse par défaut : oui), 30 coches
-        /// ajoutées par le chauffeur, envoi ; rend la page de confirmation.
+        /// Chargement à l'étape prévue AB123 (reprise proposée à l'ouverture du menu, réponse par défaut : oui), ou depuis
+        /// le menu au lieu cherché, 30 coches ajoutées par le chauffeur, envoi ; rend la page de confirmation.
         /// </summary>
-        private static async Task<ConfirmationEnvoiEtapePage> ChargerAsync()
+        private static async Task<ConfirmationEnvoiEtapePage> ChargerAsync(string lieu = null)
         {
-            var accueil = await AccueilChauffeurAsync();
-            var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
-            await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => CamionAsync<LieuEtapePage>(accueil));
-            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == "AB123"));
-            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == "AB123"));
-
-            var vmOperateur = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<OperateurTransportViewModel>();
-            await ApresAsync(() => vmOperateur.OperateursTransportRecherches, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
-            await Appli.SurUiAsync(() => vmOperateur.CritereRecherche = "Ouest");
-            var operateurs = await ApresAsync(() => vmOperateur.OperateursTransportRecherches, () => Appli.ExecuterAsync(vmOperateur.RechercherOperateurTransportCommand));
-            await Appli.SurUiAsync(() => vmOperateur.OperateurTransportSelectionne = operateurs.Single());
-
-            var vmAnimaux = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<AnimauxChargementViewModel>();
-            await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmOperateur.SelectionnerOperateurTransportCommand));
-            await Appli.ExecuterAsync(vmAnimaux.AjouterLotCommand);
-            await Appli.AttendreAsync(() => vmAnimaux.LotsSaisisChauffeur.Count == 1);
+            var vmAnimaux = await AnimauxAsync(lieu);
             await Appli.SurUiAsync(() =>
             {
                 var lot = vmAnimaux.LotsSaisisChauffeur.Single();
@@ -126,6 +111,39 @@ namespace Demat.Tests
             var duree = await ApresAsync(() => vmDetail.DureeChargement, () => Appli.ExecuterAsync(vmAnimaux.NextButtonCommand));
             await Appli.SurUiAsync(() => duree.ValeurSaisie = TimeSpan.FromMinutes(30));
             return await EnvoyerAsync(() => Appli.ExecuterAsync(vmDetail.NextButtonCommand));
+        }
+
+        /// <summary>Lieu (AB123 au démarrage, sinon cherché depuis le menu) et opérateur choisis : page des animaux, un lot ajouté.</summary>
+        private static async Task<AnimauxChargementViewModel> AnimauxAsync(string lieu = null)
+        {
+            var vmLieu = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<LieuEtapeViewModel>();
+            if (lieu == null)
+            {
+                var accueil = await AccueilChauffeurAsync();
+                await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => CamionAsync<LieuEtapePage>(accueil));
+                lieu = "AB123";
+            }
+            else
+            {
+                var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>());
+                await ApresAsync(() => vmLieu.LieuxAffichesRecherches, () => Appli.ExecuterAsync(vmMenu.SaisirChargementCommand));
+                await Appli.SurUiAsync(() => vmLieu.CritereRecherche = lieu);
+                await Appli.ExecuterAsync(vmLieu.RechercherLieuCommand);
+            }
+            await Appli.AttendreAsync(() => vmLieu.LieuxAffichesRecherches.Any(l => l.IDBdPorc == lieu));
+            await Appli.SurUiAsync(() => vmLieu.LieuAfficheSelectionne = vmLieu.LieuxAffichesRecherches.First(l => l.IDBdPorc == lieu));
+
+            var vmOperateur = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<OperateurTransportViewModel>();
+            await ApresAsync(() => vmOperateur.OperateursTransportRecherches, () => Appli.ExecuterAsync(vmLieu.SelectionnerLieuCommand));
+            await Appli.SurUiAsync(() => vmOperateur.CritereRecherche = "Ouest");
+            var operateurs = await ApresAsync(() => vmOperateur.OperateursTransportRecherches, () => Appli.ExecuterAsync(vmOperateur.RechercherOperateurTransportCommand));
+            await Appli.SurUiAsync(() => vmOperateur.OperateurTransportSelectionne = operateurs.Single());
+
+            var vmAnimaux = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<AnimauxChargementViewModel>();
+            await ApresAsync(() => vmAnimaux.LotsSaisisChauffeur, () => Appli.ExecuterAsync(vmOperateur.SelectionnerOperateurTransportCommand));
+            await Appli.ExecuterAsync(vmAnimaux.AjouterLotCommand);
+            await Appli.AttendreAsync(() => vmAnimaux.LotsSaisisChauffeur.Count == 1);
+            return vmAnimaux;
         }
 
         /// <summary>Bon de chauffeur1 reçu par le serveur pour AB123 (le dernier), ou null.</summary>
@@ -146,9 +164,63 @@ namespace Demat.Tests
             Assert.Equal("FR", (string)BonEnvoye().Element("paysSiteEngraisseur")); // pays de l'étape prévue
             await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(confirmation).ContinuerCommand);
             var menu = await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>();
-            await Appli.AttendreAsync(() => Vm<MenuPrincipalChauffeurViewModel>(menu).SaisieDechargementAutorisee);
+            var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(menu);
+            await Appli.AttendreAsync(() => vmMenu.SaisieDechargementAutorisee);
+
+            // Une autre tournée en cours, plus récente : la suppression depuis le menu retire la tournée du menu, pas l'autre.
+            var autre = BusinessServices.TourneeService.CreateObject();
+            autre.IDChauffeur = "chauffeur1";
+            autre.IDCamion = vmMenu.Camion.ID;
+            autre.Type = Demat.Business.BusinessObject.Interface.TypeTournee.Realisee;
+            autre.Etat = Demat.Business.BusinessObject.Interface.EtatTournee.EnCours;
+            autre.DateHeureCreation = DateTime.Now.AddHours(1);
+            await BusinessServices.TourneeService.SaveAsync(autre);
+            var tournee = vmMenu.Tournee;
+            Appli.Repondre(true);
+            await Appli.ExecuterAsync(vmMenu.DeleteTourneeCommand);
+            await Appli.AttendreAsync(() => vmMenu.Tournee == null, 15000, "la tournée retirée du menu");
+            Assert.Null(await BusinessServices.TourneeService.GetByIDAsync(tournee.ID));
+            Assert.NotNull(await BusinessServices.TourneeService.GetByIDAsync(autre.ID));
         }
     
+        [Fact]
+        public async Task IdentifiantSaisiSurUnLotLieAuPremierBonProposeOuErreurDuServeurMontree()
+        {
+            var vmAnimaux = await AnimauxAsync();
+            var lot = vmAnimaux.LotsSaisisChauffeur.Single();
+            // Deux bons signés de l'éleveur CD456 : le premier proposé est choisi (réponse par défaut : OK).
+            DematServer.Bon[] bons;
+            var chauffeur = Appli.Serveur.Utilisateurs.Single(u => u.Identifiant == "chauffeur1");
+            var motDePasse = chauffeur.MotDePasse;
+            lock (Appli.Serveur)
+            {
+                bons = new[] { "2026-12-15T06:00:00", "2026-12-16T06:00:00" }.Select(quand => new DematServer.Bon { Lien = DematServer.Donnees.NouveauLien(),
+                    Be = new XElement("be", new XElement("typeBon", "A"), new XElement("quand", quand), new XElement("paysSiteEngraisseur", "FR"),
+                        new XElement("idmSiteEngraisseur", "CD456"), new XElement("signatureEleveur", "CD456")) }).ToArray();
+                Appli.Serveur.Bons.AddRange(bons);
+            }
+            try
+            {
+                await Appli.SurUiAsync(() => lot.IDM.ValeurSaisie = "CD456");
+                await Appli.AttendreAsync(() => lot.IDBonEnlevement != null, 15000, "le lot lié au bon");
+
+                // Serveur qui refuse (mot de passe changé) : l'erreur est montrée et la page reste.
+                lock (Appli.Serveur)
+                    chauffeur.MotDePasse = "change";
+                await Appli.SurUiAsync(() => lot.IDM.ValeurSaisie = "AB123");
+                await Appli.AttendreReposAsync();
+                Assert.IsType<AnimauxChargementPage>(Appli.PageAffichee);
+            }
+            finally
+            {
+                lock (Appli.Serveur)
+                {
+                    chauffeur.MotDePasse = motDePasse;
+                    Appli.Serveur.Bons.RemoveAll(bons.Contains);
+                }
+            }
+        }
+
         /// <summary>Après le chargement, déchargement au lieu cherché : 30 animaux comptés.</summary>
         private static async Task<AnimauxDechargementViewModel> DechargerAsync(string lieu)
         {
@@ -232,7 +304,9 @@ namespace Demat.Tests
                 prevues = Appli.Serveur.TourneesPrevues.ToList();
             try
             {
+                // Deux chargements, à AB123 puis à CD456 : deux étapes envoyées dans leur ordre.
                 await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(await ChargerAsync()).ContinuerCommand);
+                await Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(await ChargerAsync("CD456")).ContinuerCommand);
                 var vmMenu = Vm<MenuPrincipalChauffeurViewModel>(await Appli.AttendrePageAsync<MenuPrincipalChauffeurPage>());
                 await Appli.ExecuterAsync(vmMenu.ConsulterTourneeEnCoursCommand);
                 var consultation = await Appli.AttendrePageAsync<ConsultationValidationTourneePage>();
@@ -247,7 +321,7 @@ namespace Demat.Tests
                     var (chauffeur, tournee) = Appli.Serveur.TourneesValidees.Last();
                     Assert.Equal("chauffeur1", chauffeur);
                     Assert.Equal("GRP01", (string)tournee.Element("qui"));
-                    Assert.Equal("AB123", (string)tournee.Element("tournee").Element("idmSite"));
+                    Assert.Equal(new[] { ("AB123", "0"), ("CD456", "1") }, tournee.Elements("tournee").Select(e => ((string)e.Element("idmSite"), (string)e.Element("ordre"))));
                     Assert.Equal("FR", (string)tournee.Element("tournee").Element("paysSite"));
                 }
                 // Retour à l'accueil, attendu jusqu'à ses camions rechargés (le test suivant redémarre l'application).
