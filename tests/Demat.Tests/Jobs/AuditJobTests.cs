@@ -25,12 +25,8 @@ namespace Demat.Tests
         {
             var accueil = await Appli.DemarrerAsync("auditeur1", "auditeur");
             await QuestionnairesSynchronisesAsync();
-            await Appli.CliquerAsync(accueil, "frame_mod_biosec");
-            var liste = await Appli.AttendrePageAsync<AuditListPage>();
-            await Appli.ExecuterAsync(((AuditListViewModel)liste.BindingContext).AddNewItemCommand);
-            var edition = await Appli.AttendrePageAsync<AuditEditionPage>();
+            var edition = await EditionAsync(accueil, "frame_mod_biosec");
             var vmEdition = (AuditEditionViewModel)edition.BindingContext;
-            await Appli.AttendreAsync(() => vmEdition.IsViewVisible && Trouver<Picker>(edition).ItemsSource?.Count > 0);
             await Appli.SurUiAsync(() => Trouver<Picker>(edition).SelectedIndex = 0);
             await Appli.SurUiAsync(() => vmEdition.ListeParameters.Single().Value = "AB123");
             await Appli.ExecuterAsync(vmEdition.SaveCommand);
@@ -39,13 +35,23 @@ namespace Demat.Tests
             // La page d'édition remplace la liste (NavigationType.Root) : le retour mène à l'accueil.
             accueil = await Appli.AttendrePageAsync<HomePage>();
             await Appli.CliquerAsync(accueil, "frame_mod_biosec");
-            liste = await Appli.AttendrePageAsync<AuditListPage>();
+            var liste = await Appli.AttendrePageAsync<AuditListPage>();
             var vmListe = (AuditListViewModel)liste.BindingContext;
             // La liste (vue-modèle unique) montre l'audit créé, non celui d'un démarrage précédent.
             await Appli.AttendreAsync(() => vmListe.Items.Count == 1 && vmListe.Items[0].DateCreation == cree.DateCreation);
             Assert.Equal("AB123 - EARL du Bois", vmListe.Items[0].Nom);
             await Appli.ExecuterAsync(vmListe.SelectedCommand, vmListe.Items[0]);
             return await Appli.AttendrePageAsync<AuditDetailPage>();
+        }
+
+        /// <summary>Tuile d'un module d'audit, nouvel audit : page d'édition chargée avec ses questionnaires.</summary>
+        private static async Task<AuditEditionPage> EditionAsync(Page accueil, string tuile)
+        {
+            await Appli.CliquerAsync(accueil, tuile);
+            await Appli.ExecuterAsync(((AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext).AddNewItemCommand);
+            var edition = await Appli.AttendrePageAsync<AuditEditionPage>();
+            await Appli.AttendreAsync(() => ((AuditEditionViewModel)edition.BindingContext).IsViewVisible && Trouver<Picker>(edition).ItemsSource?.Count > 0);
+            return edition;
         }
 
         [Fact]
@@ -121,7 +127,7 @@ namespace Demat.Tests
             var serveur = Appli.Serveur.Questionnaires;
             var biosec = serveur.Single(q => (string)q["code_questionnaire"] == "BIOSEC");
             var rang = serveur.IndexOf(biosec);
-            Task<IQuestionnaire> LocalAsync() => BusinessServices.QuestionnaireService.GetAllWithChildren().ContinueWith(t => t.Result.Single(q => q.CodeQuestionnaire == "BIOSEC" && q.Version == 1));
+            async Task<IQuestionnaire> LocalAsync() => (await BusinessServices.QuestionnaireService.GetAllWithChildren()).Single(q => q.CodeQuestionnaire == "BIOSEC" && q.Version == 1);
             try
             {
                 // Version 2 sur le serveur, puis questionnaire retiré : la version 1 de l'audit reste, indisponible en base.
@@ -220,19 +226,13 @@ namespace Demat.Tests
             var accueil = await Appli.DemarrerAsync("auditeur1", "auditeur");
             await QuestionnairesSynchronisesAsync();
             // Valider avant d'avoir choisi un questionnaire : l'erreur est montrée et l'accueil revient.
-            await Appli.CliquerAsync(accueil, "frame_mod_lpf");
-            await Appli.ExecuterAsync(((AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext).AddNewItemCommand);
-            var vide = await Appli.AttendrePageAsync<AuditEditionPage>();
-            await Appli.AttendreAsync(() => ((AuditEditionViewModel)vide.BindingContext).IsViewVisible && Trouver<Picker>(vide).ItemsSource?.Count > 0);
+            var vide = await EditionAsync(accueil, "frame_mod_lpf");
             await Appli.SurUiAsync(() => Trouver<Picker>(vide).SelectedIndex = -1);
             await Appli.ExecuterAsync(((AuditEditionViewModel)vide.BindingContext).SaveCommand);
             accueil = await Appli.AttendrePageAsync<HomePage>();
 
-            await Appli.CliquerAsync(accueil, "frame_mod_lpf");
-            await Appli.ExecuterAsync(((AuditListViewModel)(await Appli.AttendrePageAsync<AuditListPage>()).BindingContext).AddNewItemCommand);
-            var edition = await Appli.AttendrePageAsync<AuditEditionPage>();
+            var edition = await EditionAsync(accueil, "frame_mod_lpf");
             var vmEdition = (AuditEditionViewModel)edition.BindingContext;
-            await Appli.AttendreAsync(() => vmEdition.IsViewVisible && Trouver<Picker>(edition).ItemsSource?.Count > 0);
             await Appli.SurUiAsync(() => { Trouver<Picker>(edition).SelectedIndex = 0; vmEdition.CritereRecherche = "AB123"; });
             await Appli.ExecuterAsync(vmEdition.SearchCommand);
             await Appli.AttendreAsync(() => vmEdition.SitesAffichesRecherches.Count == 1);

@@ -44,6 +44,20 @@ namespace Demat.Tests
                     throw new TimeoutException();
         }
 
+        /// <summary>Bon abattoir d'AB123 resté en attente d'envoi, comme les écrans le laissent sans réseau.</summary>
+        static async Task<IBonEnlevement> BonEnAttenteAsync(int? idSiteChargement)
+        {
+            var bon = BusinessServices.BonEnlevementService.CreateObject();
+            bon.Etat = EtatBonEnlevement.EnAttenteEnvoi;
+            bon.DateCreation = DateTime.Now;
+            bon.IDSiteChargement = idSiteChargement;
+            bon.IDBdPorcSiteChargement = "AB123";
+            bon.CodePaysSiteChargement = "FR";
+            bon.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
+            await BusinessServices.BonEnlevementService.SaveAsync(bon);
+            return bon;
+        }
+
         [Fact]
         public async Task LAlarmeEnvoieBonsTourneesEtAuditsEnAttente()
         {
@@ -60,13 +74,7 @@ namespace Demat.Tests
             tournee.Etat = EtatTournee.EnAttenteEnvoi;
             tournee.DateHeureCreation = DateTime.Now;
             await BusinessServices.TourneeService.SaveAsync(tournee);
-            var bon = BusinessServices.BonEnlevementService.CreateObject();
-            bon.Etat = EtatBonEnlevement.EnAttenteEnvoi;
-            bon.DateCreation = DateTime.Now;
-            bon.IDBdPorcSiteChargement = "AB123";
-            bon.CodePaysSiteChargement = "FR";
-            bon.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
-            await BusinessServices.BonEnlevementService.SaveAsync(bon);
+            var bon = await BonEnAttenteAsync(null);
             int tourneesRecues;
             lock (Appli.Serveur)
                 tourneesRecues = Appli.Serveur.TourneesValidees.Count;
@@ -92,14 +100,7 @@ namespace Demat.Tests
             // Bon de l'éleveur en attente : l'alarme l'envoie puis synchronise l'éleveur, sans laisser le service occupé.
             await Appli.DemarrerAsync("AB123", "eleveur");
             await Appli.AttendreAsync(() => !((IAsyncTask)BusinessServices.SyncService).IsBusy);
-            bon = BusinessServices.BonEnlevementService.CreateObject();
-            bon.Etat = EtatBonEnlevement.EnAttenteEnvoi;
-            bon.DateCreation = DateTime.Now;
-            bon.IDSiteChargement = (await BusinessServices.SiteChargementService.GetAsync()).Single().ID;
-            bon.IDBdPorcSiteChargement = "AB123";
-            bon.CodePaysSiteChargement = "FR";
-            bon.TypeBonEnlevement = TypeBonEnlevement.Abattoir;
-            await BusinessServices.BonEnlevementService.SaveAsync(bon);
+            bon = await BonEnAttenteAsync((await BusinessServices.SiteChargementService.GetAsync()).Single().ID);
             Alarme();
             await AttendreAsync(async () => (await BusinessServices.BonEnlevementService.GetByIDAsync(bon.ID)).Etat == EtatBonEnlevement.Envoye);
             await Appli.AttendreReposAsync();
@@ -139,8 +140,8 @@ namespace Demat.Tests
                 await Appli.DemarrerAsync("AB123", "eleveur");
                 await OuvrirModuleAsync(h => h.NavigationEleveurCommand);
                 await Appli.AttendrePageAsync<HomeSitePage>();
-                await AttendreAsync(async () => (await BusinessServices.BonEnlevementService.FindAll()).Any(b => b.Lien == seme.Lien));
-                var relu = (await BusinessServices.BonEnlevementService.FindAll()).First(b => b.Lien == seme.Lien);
+                IBonEnlevement relu = null;
+                await AttendreAsync(async () => (relu = (await BusinessServices.BonEnlevementService.FindAll()).FirstOrDefault(b => b.Lien == seme.Lien)) != null);
                 Assert.Equal((48.11, -1.68), (relu.Latitude, relu.Longitude));
             }
             finally
