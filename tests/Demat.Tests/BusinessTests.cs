@@ -125,7 +125,11 @@ namespace Demat.Tests
         public async Task StatutHttpEnErreurDonneSonTypeDeWebServiceException()
         {
             using var serveur = new HttpListener();
-            var port = new Random().Next(20000, 40000);
+            // Un port libre, pris au système (un port tiré au hasard peut être celui du serveur des tests).
+            var libre = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            libre.Start();
+            var port = ((IPEndPoint)libre.LocalEndpoint).Port;
+            libre.Stop();
             serveur.Prefixes.Add($"http://127.0.0.1:{port}/");
             serveur.Start();
             WebServiceBaseResource.UrlServeur = $"http://127.0.0.1:{port}/";

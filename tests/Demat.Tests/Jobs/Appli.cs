@@ -74,9 +74,15 @@ namespace Demat.Tests
             await AttendreAsync(() => !sync.IsBusy);
             await SurUiAsync(() => PopupNavigation.Instance.PopAllAsync(false));
             AlertDialog.Answers.Clear();
-            // Les pages du démarrage précédent finissent leurs lectures avant que la base soit effacée sous elles
-            // (l'appareil ne l'efface pas pendant qu'elles tournent).
-            using ((await AttendreReposAsync()).Lock())
+            // Les pages du démarrage précédent finissent leurs lectures, et la synchronisation qu'elles lancent, avant que la
+            // base soit effacée sous elles (l'appareil ne l'efface pas pendant qu'elles tournent).
+            SQLite.SQLiteConnectionWithLock connexion;
+            do
+            {
+                await AttendreAsync(() => !sync.IsBusy);
+                connexion = await AttendreReposAsync();
+            } while (sync.IsBusy);
+            using (connexion.Lock())
                 DataService.Instance.DropDatabase();
             await new DbStructureUpdater().CheckDatabaseAsync();
             _activite = Launcher.Start();
@@ -86,7 +92,10 @@ namespace Demat.Tests
             await SaisirAsync(page, "entry_identifiant", identifiant);
             await SaisirAsync(page, "entry_motPasse", motDePasse);
             await CliquerAsync(page, "button_connexion");
-            return await AttendrePageAsync<Demat.View.Views.HomePage>();
+            // L'accueil se montre une fois sa synchronisation faite (ses tuiles sont cachées jusque-là).
+            var accueil = await AttendrePageAsync<Demat.View.Views.HomePage>();
+            await AttendreAsync(() => ((Demat.ViewModel.ViewModels.HomeViewModel)accueil.BindingContext).IsViewVisible);
+            return accueil;
         }
 
         /// <summary>Attend l'application au repos : aucune requête SQLite depuis une demi-seconde ; rend la connexion.</summary>
@@ -112,6 +121,9 @@ namespace Demat.Tests
             }
         }
 
+        /// <summary>Une page Valderel n'est à l'écran qu'attachée à la fenêtre, son vue-modèle prévenu de l'ouverture.</summary>
+        public static bool Ouverte(Page page) => (page as Valderel.Core.Forms.Interfaces.IValderelPage)?.PageVisible != false;
+
         /// <summary>Vrai si un Label visible (et tous ses parents visibles) montre ce texte.</summary>
         public static bool Affiche(Element racine, string texte) => Descendants(racine).OfType<Label>().Any(l => l.Text == texte
             && Enumerable.Repeat<Element>(l, 1).Concat(Parents(l)).OfType<VisualElement>().All(v => v.IsVisible));
@@ -122,11 +134,11 @@ namespace Demat.Tests
                 yield return p;
         }
 
-        /// <summary>Attend que la page du dessus soit de type T.</summary>
+        /// <summary>Attend que la page du dessus soit de type T, à l'écran (ouverte pour son vue-modèle).</summary>
         public static async Task<T> AttendrePageAsync<T>(int ms = 15000) where T : Page
         {
             T page = null;
-            await AttendreAsync(() => (page = PageAffichee as T) != null, ms, "page " + typeof(T).Name);
+            await AttendreAsync(() => (page = PageAffichee as T) != null && Ouverte(page), ms, "page " + typeof(T).Name);
             return page;
         }
 

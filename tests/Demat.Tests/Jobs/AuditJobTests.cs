@@ -11,6 +11,7 @@ using Demat.ViewModel.ViewModels;
 using Demat.ViewModel.ViewModels.Audit;
 using Demat.ViewModel.ViewModels.BEEP;
 using SignaturePad.Forms;
+using Valderel.Core.Async;
 using Xamarin.Forms;
 using Xunit;
 
@@ -135,6 +136,8 @@ namespace Demat.Tests
                     biosec["version_questionnaire"] = "2";
                 await Appli.ExecuterAsync(vmListe.SynchronisationForceeCommand);
                 await AttendreBaseAsync(async () => !(await LocalAsync()).Disponible);
+                // Comme l'utilisateur, qui attend la fin de la synchronisation avant de la relancer.
+                await Appli.AttendreAsync(() => !((IAsyncTask)BusinessServices.SyncService).IsBusy);
                 var local = await LocalAsync();
                 local.Disponible = true;
                 await BusinessServices.QuestionnaireService.SaveAsync(local);

@@ -138,8 +138,6 @@ namespace Demat.Tests
             foreach (var (identifiant, motDePasse, tuile, page) in new[] { ("chauffeur1", "chauffeur", "frame_mod_chauffeur", typeof(HomeChauffeurPage)), ("auditeur1", "auditeur", "frame_mod_biosec", typeof(AuditListPage)) })
             {
                 accueil = await Appli.DemarrerAsync(identifiant, motDePasse);
-                vm = (HomeViewModel)accueil.BindingContext;
-                await Appli.AttendreAsync(() => vm.IsViewVisible);
                 await Appli.CliquerAsync(accueil, tuile);
                 await Appli.AttendreAsync(() => Appli.PageAffichee.GetType() == page);
             }

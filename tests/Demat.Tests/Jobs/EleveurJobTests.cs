@@ -140,7 +140,6 @@ namespace Demat.Tests
         private static async Task<HomeSiteViewModel> OuvrirSiteAsync()
         {
             var accueil = (HomeViewModel)(await Appli.DemarrerAsync("AB123", "eleveur")).BindingContext;
-            await Appli.AttendreAsync(() => accueil.IsViewVisible);
             await Appli.ExecuterAsync(accueil.NavigationEleveurCommand);
             return (HomeSiteViewModel)(await Appli.AttendrePageAsync<HomeSitePage>()).BindingContext;
         }
@@ -161,8 +160,10 @@ namespace Demat.Tests
         private static async Task<IBonEnlevement> SaisirEtEnvoyerAsync()
         {
             Page page;
+            var lotsAvant = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<NombreAnimauxViewModel>().LotsAffiches; // vue-modèle unique : lots d'un bon précédent
             while (!((page = Appli.PageAffichee) is RecapitulatifPage))
             {
+                await Appli.AttendreAsync(() => Appli.Ouverte(page));
                 var vm = (DematEleveurViewModelBase)page.BindingContext;
                 switch (vm)
                 {
@@ -180,7 +181,7 @@ namespace Demat.Tests
                         await Appli.CliquerAsync(page, "Non");
                         break;
                     case NombreAnimauxViewModel n:
-                        await Appli.AttendreAsync(() => n.TypesPorc != null && n.LotsAffiches?.Count == 1);
+                        await Appli.AttendreAsync(() => n.TypesPorc != null && n.LotsAffiches != lotsAvant && n.LotsAffiches?.Count == 1);
                         await Appli.SurUiAsync(() =>
                         {
                             n.LotsAffiches[0].TypePorc.ValeurSaisie = n.TypesPorc.Single(t => t.Libelle == "Porcs charcutiers");

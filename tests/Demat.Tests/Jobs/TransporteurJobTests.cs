@@ -324,7 +324,8 @@ namespace Demat.Tests
                     Assert.Equal(new[] { ("AB123", "0"), ("CD456", "1") }, tournee.Elements("tournee").Select(e => ((string)e.Element("idmSite"), (string)e.Element("ordre"))));
                     Assert.Equal("FR", (string)tournee.Element("tournee").Element("paysSite"));
                 }
-                // Retour à l'accueil, attendu jusqu'à ses camions rechargés (le test suivant redémarre l'application).
+                // Retour à l'accueil, une fois l'envoi fini, attendu jusqu'à ses camions rechargés (le test suivant redémarre l'application).
+                await Appli.AttendreAsync(() => !Vm<ConfirmationValidationTourneeViewModel>(confirmation).EnvoiEnCours);
                 var vmAccueil = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<HomeChauffeurViewModel>();
                 await ApresAsync(() => vmAccueil.CamionsAffiches, () => Appli.ExecuterAsync(Vm<ConfirmationValidationTourneeViewModel>(confirmation).AccueilCommand));
                 Assert.IsType<HomeChauffeurPage>(Appli.PageAffichee);
