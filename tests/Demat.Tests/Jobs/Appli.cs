@@ -69,13 +69,11 @@ namespace Demat.Tests
             await ServeurAsync();
             if (_activite == null)
                 _activite = Launcher.Start();
-            // Le travail du démarrage précédent (création de la base, synchronisation) se termine avant qu'on vide l'appareil.
-            var sync = (IAsyncTask)BusinessServices.SyncService;
-            await AttendreAsync(() => !sync.IsBusy);
             await SurUiAsync(() => PopupNavigation.Instance.PopAllAsync(false));
             AlertDialog.Answers.Clear();
-            // Les pages du démarrage précédent finissent leurs lectures, et la synchronisation qu'elles lancent, avant que la
-            // base soit effacée sous elles (l'appareil ne l'efface pas pendant qu'elles tournent).
+            // Le travail du démarrage précédent (création de la base, lectures des pages et synchronisation qu'elles lancent)
+            // se termine avant que la base soit effacée sous lui (l'appareil ne l'efface pas pendant qu'il tourne).
+            var sync = (IAsyncTask)BusinessServices.SyncService;
             SQLite.SQLiteConnectionWithLock connexion;
             do
             {

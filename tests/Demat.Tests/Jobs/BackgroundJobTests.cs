@@ -28,12 +28,10 @@ namespace Demat.Tests
             recepteur.OnReceive(Android.App.Application.Context, new Android.Content.Intent(Android.App.Application.Context, type));
         }
 
-        /// <summary>Touche une tuile de l'accueil une fois son chargement fini.</summary>
+        /// <summary>Touche une tuile de l'accueil (rendu par DemarrerAsync une fois son chargement fini).</summary>
         static async Task OuvrirModuleAsync(Func<HomeViewModel, System.Windows.Input.ICommand> tuile)
         {
-            var accueil = (HomeViewModel)Appli.PageAffichee.BindingContext;
-            await Appli.AttendreAsync(() => accueil.IsViewVisible);
-            await Appli.ExecuterAsync(tuile(accueil));
+            await Appli.ExecuterAsync(tuile((HomeViewModel)Appli.PageAffichee.BindingContext));
         }
 
         /// <summary>Attend, hors du fil principal, qu'une lecture de la base devienne vraie.</summary>

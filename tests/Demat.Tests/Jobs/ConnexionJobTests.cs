@@ -90,7 +90,6 @@ namespace Demat.Tests
         {
             var accueil = await Appli.DemarrerAsync("AB123", "eleveur");
             var vm = (HomeViewModel)accueil.BindingContext;
-            await Appli.AttendreAsync(() => vm.IsViewVisible);
 
             await Appli.CliquerAsync(accueil, "frame_mod_elevage");
             await Appli.AttendrePageAsync<HomeSitePage>();
