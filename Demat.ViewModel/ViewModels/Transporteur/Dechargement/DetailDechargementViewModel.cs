@@ -224,27 +224,11 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 		}
 
 		/// <summary>
-		/// Runs before the stop is saved, and a false result stops the save. The tour and the stop
-		/// fields are written before the date checks, so on a rejected date they already hold the
-		/// new values.
+		/// Runs before the stop is saved, and a false result stops the save. The date checks come
+		/// first, so on a rejected date the tour and the stop fields are left unchanged.
 		/// </summary>
 		protected override async Task<bool> AvantEnregistrementEtapeAsync()
 		{
-			// An empty truck ends the tour in DechargementVide; otherwise it returns to
-			// Chargement.
-			Tournee.Etat = CamionVide.Value == true ? EtatTournee.EnAttenteValidation : EtatTournee.EnCours;
-			await BusinessServices.TourneeService.SaveAsync(Tournee);
-
-			if (DateHeureChauffeur != null)
-			{
-				Etape.DateHeureEtape = (DateTime)DateHeureChauffeur;
-			}
-			
-			Etape.Etat = EtatEtape.Termine;
-			Etape.CamionVideAvant = false;
-			Etape.CamionVideApres = CamionVide;
-			Etape.Commentaire = string.IsNullOrWhiteSpace((string)Commentaire.ValeurSaisie) ? string.Empty : (string)Commentaire.ValeurSaisie;
-			Etape.Photo = Photo;
 			// Every bon must satisfy loading time <= unloading time <= loading time + 7 days.
 			// Example: loaded at 08:00 on the 1st, so any time from then to 08:00 on the 8th
 			// passes. The first failing bon shows its message and ends the loop.
@@ -265,6 +249,22 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Dechargement
 					}
 				}
 			}
+
+			// An empty truck ends the tour in DechargementVide; otherwise it returns to
+			// Chargement.
+			Tournee.Etat = CamionVide.Value == true ? EtatTournee.EnAttenteValidation : EtatTournee.EnCours;
+			await BusinessServices.TourneeService.SaveAsync(Tournee);
+
+			if (DateHeureChauffeur != null)
+			{
+				Etape.DateHeureEtape = (DateTime)DateHeureChauffeur;
+			}
+			
+			Etape.Etat = EtatEtape.Termine;
+			Etape.CamionVideAvant = false;
+			Etape.CamionVideApres = CamionVide;
+			Etape.Commentaire = string.IsNullOrWhiteSpace((string)Commentaire.ValeurSaisie) ? string.Empty : (string)Commentaire.ValeurSaisie;
+			Etape.Photo = Photo;
 
 			return true;
 		}
