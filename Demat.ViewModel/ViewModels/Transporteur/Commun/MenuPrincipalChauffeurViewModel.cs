@@ -129,9 +129,10 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 				if (await MessageService.Instance.AskQuestionAsync(QuestionType.YesNo, "Etes-vous sur de vouloir supprimer la tournée en cours ?") == QuestionResult.Yes)
 				{
 					// Only collection routes that are still upcoming or validated count. If none
-					// exists, nothing is deleted, even when Tournee is set.
+					// exists, or the menu no longer holds a route (a second tap answered after the
+					// first delete), nothing is deleted.
 					var liTournees = await TourneeService.FindByChauffeurTypeAndEtatsAsync(SettingsService.Identifiant, TypeTournee.Realisee, new List<EtatTournee>() { EtatTournee.EnCours, EtatTournee.EnAttenteValidation });
-					if (liTournees.Count > 0)
+					if (Tournee != null && liTournees.Count > 0)
 					{
 						var liBonEnlevementsTournee = await BonEnlevementService.FindByIDTourneeAsync(Tournee.ID);
 						foreach (var be in liBonEnlevementsTournee)
@@ -231,11 +232,13 @@ namespace Demat.ViewModel.ViewModels.Transporteur.Commun
 								? Resources.RecuperationEtapePrevue
 								: Resources.RecuperationEtapeEnCours, actionEtape, nomSite);
 
-						if (await MessageService.Instance.AskQuestionAsync(QuestionType.YesNoCancel, message, Resources.DemandeConfirmation) == QuestionResult.Yes)
+						// Cancel leaves the step in progress, as it is.
+						var reponse = await MessageService.Instance.AskQuestionAsync(QuestionType.YesNoCancel, message, Resources.DemandeConfirmation);
+						if (reponse == QuestionResult.Yes)
 						{
 							NavigationService.Navigate(typeof(ILieuEtapeView), false, Tournee, etapeEncours, typeof(IMenuPrincipalChauffeurView));
 						}
-						else if (Tournee.Type == TypeTournee.Realisee)
+						else if (reponse == QuestionResult.No && Tournee.Type == TypeTournee.Realisee)
 						{
 							liEtapes.Remove(etapeEncours);
 							await EtapeService.DeleteByIDAsync(etapeEncours.ID);
