@@ -179,11 +179,10 @@ namespace Valderel.Core.Forms.Droid.Renderers
                 //If position set - show buttons
                 if (Element.Position != null)
                 {
-                    // Reset is shown for any set position, regardless of AllowSetPosition or
-                    // IsEnabled.
+                    // Reset is shown, as at creation, only where the position may be set.
                     DriveToButton.Visibility = Element.ShowDriveButton ? ViewStates.Visible : ViewStates.Gone;
                     MapButton.Visibility = ViewStates.Visible;
-                    ResetButton.Visibility = ViewStates.Visible;
+                    ResetButton.Visibility = Element.IsEnabled && Element.AllowSetPosition ? ViewStates.Visible : ViewStates.Gone;
                 }
                 else
                 {
@@ -197,10 +196,15 @@ namespace Valderel.Core.Forms.Droid.Renderers
             }
             else if (e.PropertyName == VisualElement.IsEnabledProperty.PropertyName)
             {
-                //Enabled has changed
+                //Enabled has changed: buttons enabled and shown as at creation
                 EditText.Enabled = Element.IsEnabled;
+                DriveToButton.Enabled = Element.IsEnabled;
+                MapButton.Enabled = Element.IsEnabled;
                 GetCurrentPositionButton.Enabled = Element.IsEnabled;
                 ResetButton.Enabled = Element.IsEnabled;
+                GetCurrentPositionButton.Visibility = Element.IsEnabled && Element.AllowSetPosition ? ViewStates.Visible : ViewStates.Gone;
+                ResetButton.Visibility = Element.IsEnabled && Element.AllowSetPosition && Element.Position != null ? ViewStates.Visible : ViewStates.Gone;
+                UpdateEditTextPadding();
             }
 
             base.OnElementPropertyChanged(sender, e);
