@@ -833,7 +833,7 @@ namespace Demat.Business.BusinessService.Implementation
 
                 IList<IBonEnlevement> localBonsEnlevement = BusinessServices.BonEnlevementService.GetForSite(idSite);
                 MobileLogAccessor.LogMetric("Synchronisation.Site.UpdateBonsEnlevement.TotalTrouvesLocalement", 0, new Dictionary<string, string> { { @"bonsEnlevementTrouves", localBonsEnlevement.Count.ToString() }, { @"idSite", idSite.ToString() } });
-                foreach (var remoteBe in remoteBonsEnlevementSearched)
+                foreach (var remoteBe in remoteBonsEnlevementSearched ?? new List<RemoteBonEnlevementSearched>())
                 {
                     IBonEnlevement localBonEnlevement = localBonsEnlevement.FirstOrDefault(o => o.BeId == remoteBe.ID);
                     // This tracks the latest ChangementDate among the remote orders found for the
@@ -846,8 +846,9 @@ namespace Demat.Business.BusinessService.Implementation
                     }
                     // Only one full reconciliation is needed. It starts as soon as one remote
                     // order already exists locally, then the loop stops. If no remote order
-                    // matches a local one, nothing is queued for update or delete here.
-                    if (localBonEnlevement != null)
+                    // matches a local one, it starts at the last one, so new orders are stored
+                    // before ChangementDate moves past them.
+                    if (localBonEnlevement != null || remoteBe == remoteBonsEnlevementSearched.Last())
                     {
                         await GetChangeBonsEnlevementAsync(idSite, utilisateur, password, remoteBonsEnlevementSearched,
                             allRemoteBonsEnlevement, bonsEnlevementToUpdate, bonsEnlevementToDelete).ConfigureAwait(false);
@@ -1477,7 +1478,7 @@ namespace Demat.Business.BusinessService.Implementation
                     }
                 }
 
-                foreach (ITournee tour1 in finalListDelete2)
+                foreach (ITournee tour1 in new List<ITournee>(finalListDelete2))
                 {
                     IList<ILigneTourneeCollecte> toDelete = BusinessServices.LignetourneeCollecteService.GetByTourneeId(tour1.ID);
 
