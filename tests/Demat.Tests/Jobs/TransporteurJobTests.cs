@@ -24,10 +24,12 @@ namespace Demat.Tests
     {
         private static T Vm<T>(Page page) => (T)page.BindingContext;
 
-        /// <summary>Connexion de chauffeur1, tuile chauffeur : accueil chauffeur ouvert et synchronisé.</summary>
-        private static async Task<HomeChauffeurPage> AccueilChauffeurAsync()
+        /// <summary>Connexion de chauffeur1 (puis l'action donnée), tuile chauffeur : accueil chauffeur ouvert et synchronisé.</summary>
+        private static async Task<HomeChauffeurPage> AccueilChauffeurAsync(Func<Task> avantTuile = null)
         {
             var accueil = await Appli.DemarrerAsync("chauffeur1", "chauffeur");
+            if (avantTuile != null)
+                await avantTuile();
             var avant = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<HomeChauffeurViewModel>().CamionsAffiches; // view model unique : liste d'un test précédent
             await Appli.CliquerAsync(accueil, "frame_mod_chauffeur");
             var page = await Appli.AttendrePageAsync<HomeChauffeurPage>();
@@ -46,9 +48,37 @@ namespace Demat.Tests
         [Fact]
         public async Task AccueilChauffeurCamionsSynchronisesProfilModifieEtMenuPrincipal()
         {
-            var accueil = await AccueilChauffeurAsync();
+            // Tournée de collecte du jour, un chargement fait et un autre en cours : l'accueil la reprend.
+            Demat.Business.BusinessObject.Interface.IEtape enCours = null;
+            var accueil = await AccueilChauffeurAsync(async () =>
+            {
+                var tournee = BusinessServices.TourneeService.CreateObject();
+                tournee.IDChauffeur = "chauffeur1";
+                tournee.Type = Demat.Business.BusinessObject.Interface.TypeTournee.Realisee;
+                tournee.Etat = Demat.Business.BusinessObject.Interface.EtatTournee.EnCours;
+                tournee.DateHeureCreation = DateTime.Now;
+                await BusinessServices.TourneeService.SaveAsync(tournee);
+                foreach (var etat in new[] { Demat.Business.BusinessObject.Interface.EtatEtape.Termine, Demat.Business.BusinessObject.Interface.EtatEtape.EnCours })
+                {
+                    enCours = BusinessServices.EtapeService.CreateObject();
+                    enCours.IDTournee = tournee.ID;
+                    enCours.Type = Demat.Business.BusinessObject.Interface.TypeEtape.Chargement;
+                    enCours.Etat = etat;
+                    enCours.IDBdPorcSite = "AB123";
+                    await BusinessServices.EtapeService.SaveAsync(enCours);
+                }
+            });
             Assert.Equal(new[] { "AB-123-CD", "EF-456-GH" }, Vm<HomeChauffeurViewModel>(accueil).CamionsAffiches.Select(c => c.Immatriculation).OrderBy(i => i));
             Assert.Equal(2, (await BusinessServices.CamionService.FindByChauffeurAsync("chauffeur1")).Count);
+
+            // Annuler à la reprise du chargement en cours, proposée par le menu, le laisse en cours ; retour à l'accueil.
+            Android.App.AlertDialog.Answers.Enqueue((int)Android.Content.DialogButtonType.Neutral);
+            await CamionAsync<MenuPrincipalChauffeurPage>(accueil);
+            await Appli.AttendreAsync(() => Android.App.AlertDialog.Answers.IsEmpty);
+            await Appli.AttendreReposAsync();
+            Assert.Equal(Demat.Business.BusinessObject.Interface.EtatEtape.EnCours, (await BusinessServices.EtapeService.GetByIDAsync(enCours.ID))?.Etat);
+            await Appli.RetourAsync();
+            accueil = await Appli.AttendrePageAsync<HomeChauffeurPage>();
 
             await Appli.ExecuterAsync(Vm<HomeChauffeurViewModel>(accueil).GererProfilCommand);
             var profil = await Appli.AttendrePageAsync<GestionProfilChauffeurPage>();
@@ -284,9 +314,18 @@ namespace Demat.Tests
             var acceptation = await EnvoyerAsync(() => Appli.ExecuterAsync(vmInformations.NextButtonCommand));
 
             // Acceptation envoyée, puis détail : camion vide, envoi final et validation de la tournée.
+            // Bon daté par l'éleveur d'un enlèvement plus tardif que le déchargement : refusé, la tournée reste en cours.
+            var bon = (await BusinessServices.BonEnlevementService.FindByIDEtapeDechargementAsync(Vm<ConfirmationEnvoiEtapeViewModel>(acceptation).Etape.ID)).Single();
+            bon.DateHeureEnlevement = DateTime.Now.AddHours(1);
+            await BusinessServices.BonEnlevementService.SaveAsync(bon);
             var vmDetail = GalaSoft.MvvmLight.Ioc.SimpleIoc.Default.GetInstance<DetailDechargementViewModel>();
             await ApresAsync(() => vmDetail.Commentaire, () => Appli.ExecuterAsync(Vm<ConfirmationEnvoiEtapeViewModel>(acceptation).ContinuerCommand));
             await Appli.SurUiAsync(() => vmDetail.CamionVide = true);
+            await Appli.ExecuterAsync(vmDetail.NextButtonCommand);
+            await Appli.AttendreReposAsync();
+            Assert.IsType<DetailDechargementPage>(Appli.PageAffichee);
+            Assert.Equal(Demat.Business.BusinessObject.Interface.EtatTournee.EnCours, (await BusinessServices.TourneeService.GetByIDAsync(vmDetail.Tournee.ID)).Etat);
+            await Appli.SurUiAsync(() => vmDetail.SetDateHeureEtapeAsync(bon.DateHeureEnlevement));
             var fin = await EnvoyerAsync(() => Appli.ExecuterAsync(vmDetail.NextButtonCommand));
             Assert.Equal("1", (string)BonEnvoye().Element("camionVideApresChargement"));
             Assert.Equal("ABT01", (string)BonEnvoye().Element("idmSiteProprietaire"));
