@@ -45,6 +45,19 @@ namespace Demat.Tests
             return await Appli.AttendrePageAsync<T>();
         }
 
+        /// <summary>Tournée de collecte en cours de chauffeur1, créée à l'heure donnée, enregistrée dans la base.</summary>
+        private static async Task<Demat.Business.BusinessObject.Interface.ITournee> TourneeEnCoursAsync(DateTime creation, int? idCamion = null)
+        {
+            var tournee = BusinessServices.TourneeService.CreateObject();
+            tournee.IDChauffeur = "chauffeur1";
+            tournee.IDCamion = idCamion;
+            tournee.Type = Demat.Business.BusinessObject.Interface.TypeTournee.Realisee;
+            tournee.Etat = Demat.Business.BusinessObject.Interface.EtatTournee.EnCours;
+            tournee.DateHeureCreation = creation;
+            await BusinessServices.TourneeService.SaveAsync(tournee);
+            return tournee;
+        }
+
         [Fact]
         public async Task AccueilChauffeurCamionsSynchronisesProfilModifieEtMenuPrincipal()
         {
@@ -52,12 +65,7 @@ namespace Demat.Tests
             Demat.Business.BusinessObject.Interface.IEtape enCours = null;
             var accueil = await AccueilChauffeurAsync(async () =>
             {
-                var tournee = BusinessServices.TourneeService.CreateObject();
-                tournee.IDChauffeur = "chauffeur1";
-                tournee.Type = Demat.Business.BusinessObject.Interface.TypeTournee.Realisee;
-                tournee.Etat = Demat.Business.BusinessObject.Interface.EtatTournee.EnCours;
-                tournee.DateHeureCreation = DateTime.Now;
-                await BusinessServices.TourneeService.SaveAsync(tournee);
+                var tournee = await TourneeEnCoursAsync(DateTime.Now);
                 foreach (var etat in new[] { Demat.Business.BusinessObject.Interface.EtatEtape.Termine, Demat.Business.BusinessObject.Interface.EtatEtape.EnCours })
                 {
                     enCours = BusinessServices.EtapeService.CreateObject();
@@ -198,13 +206,7 @@ namespace Demat.Tests
             await Appli.AttendreAsync(() => vmMenu.SaisieDechargementAutorisee);
 
             // Une autre tournée en cours, plus récente : la suppression depuis le menu retire la tournée du menu, pas l'autre.
-            var autre = BusinessServices.TourneeService.CreateObject();
-            autre.IDChauffeur = "chauffeur1";
-            autre.IDCamion = vmMenu.Camion.ID;
-            autre.Type = Demat.Business.BusinessObject.Interface.TypeTournee.Realisee;
-            autre.Etat = Demat.Business.BusinessObject.Interface.EtatTournee.EnCours;
-            autre.DateHeureCreation = DateTime.Now.AddHours(1);
-            await BusinessServices.TourneeService.SaveAsync(autre);
+            var autre = await TourneeEnCoursAsync(DateTime.Now.AddHours(1), vmMenu.Camion.ID);
             var tournee = vmMenu.Tournee;
             Appli.Repondre(true);
             await Appli.ExecuterAsync(vmMenu.DeleteTourneeCommand);
